@@ -1,0 +1,77 @@
+using System;
+using System.Xml.Serialization;
+using EvraRen.Domain.DataTypes.Geometry;
+using NUnit.Framework;
+using TestFixtureAttribute = NUnit.Framework.TestFixtureAttribute;
+
+namespace EvraRen.Domain.Computation.Geometry.Tests
+{
+    [TestFixture]
+    public class IntersectionsUnitTests
+    {
+        /// <summary>
+        /// Paths come in input and output pairs; case n reads entries 2n and 2n+1.
+        /// </summary>
+        static readonly string[] paths =
+            {
+                TestContext.CurrentContext.TestDirectory + @"\..\..\..\Computation\Geometry\Tests\Data\LineAndDatasetIntersectionInput.xml",
+                TestContext.CurrentContext.TestDirectory + @"\..\..\..\Computation\Geometry\Tests\Data\LineAndDatasetIntersectionOutput.xml",
+                TestContext.CurrentContext.TestDirectory + @"\..\..\..\Computation\Geometry\Tests\Data\LineAndDatasetIntersectionInput01.xml",
+                TestContext.CurrentContext.TestDirectory + @"\..\..\..\Computation\Geometry\Tests\Data\LineAndDatasetIntersectionOutput01.xml",
+                TestContext.CurrentContext.TestDirectory + @"\..\..\..\Computation\Geometry\Tests\Data\LineAndDatasetIntersectionInput02.xml",
+                TestContext.CurrentContext.TestDirectory + @"\..\..\..\Computation\Geometry\Tests\Data\LineAndDatasetIntersectionOutput02.xml",
+            };
+
+        private void LineAndDatasetIntersection_Case(int icase)
+        {
+            // Parse input
+            var serializer = new XmlSerializer(typeof(Data.LineAndDatasetIntersectionInput));
+            Data.LineAndDatasetIntersectionInput input;
+            using (var reader = System.Xml.XmlReader.Create(paths[icase * 2 + 0]))
+            {
+                input = (Data.LineAndDatasetIntersectionInput)serializer.Deserialize(reader);
+            }
+
+            // Parse output
+            serializer = new XmlSerializer(typeof(Data.LineAndDatasetIntersectionOutput));
+            Data.LineAndDatasetIntersectionOutput output;
+            using (var reader = System.Xml.XmlReader.Create(paths[icase * 2 + 1]))
+            {
+                output = (Data.LineAndDatasetIntersectionOutput)serializer.Deserialize(reader);
+            }
+
+            var result = Intersections.LineAndDatasetIntersection(input.Line, input.Dataset);
+
+            // Every data case must produce an intersection; the coordinates are then compared
+            // within the tolerances stored in the output file.
+            Assert.IsTrue(result.IsValid);
+            Assert.AreEqual(output.Result.X, result.X, output.ResultXTolerance);
+            Assert.AreEqual(output.Result.Y, result.Y, output.ResultYTolerance);
+        }
+
+        [Test]
+        public void LineAndDatasetIntersection_ArgumentValidation()
+        {
+            // A null dataset must throw before any geometry is computed.
+            Assert.Throws<ArgumentNullException>(() => Intersections.LineAndDatasetIntersection(new DoubleLineEquation(), null));
+        }
+
+        [Test]
+        public void LineAndDatasetIntersection_Case0()
+        {
+            LineAndDatasetIntersection_Case(0);
+        }
+
+        [Test]
+        public void LineAndDatasetIntersection_Case1()
+        {
+            LineAndDatasetIntersection_Case(1);
+        }
+
+        [Test]
+        public void LineAndDatasetIntersection_Case2()
+        {
+            LineAndDatasetIntersection_Case(2);
+        }
+    }
+}

@@ -1,0 +1,58 @@
+namespace EvraRen.Domain.DataTypes.IO
+{
+    using System;
+    using System.ComponentModel;
+
+    using EvraRen.Utilities.InputOutputHelper;
+
+    /// <summary>
+    /// Contains parameters used to configure a data output service for streaming over a digital connection.
+    /// </summary>
+    [Serializable]
+    public class DigitalOutputServiceParameters : ServiceParametersBase
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="DigitalOutputServiceParameters"/> class.
+        /// </summary>
+        public DigitalOutputServiceParameters()
+        {
+            // By default this service uses a serial connection, though the property accepts any
+            // digital connection.
+            ConnectionParameters = new ComDataParameters();
+            OutputFormat = new OutputFormatParameters();
+        }
+
+        /// <summary>
+        /// Gets or sets the parameters for connecting to the receiving device.
+        /// </summary>
+        [LocalizedDisplayName(ResourceType.Settings, "apiConnectionParameters")]
+        [TypeConverter(typeof(ExpandableObjectConverter))]
+        public DigitalConnectionParameters ConnectionParameters { get; set; }
+
+        /// <summary>
+        /// Gets or sets the output format of the data send to the receiving device.
+        /// </summary>
+        [LocalizedDisplayName(ResourceType.Settings, "outputFormat")]
+        [LocalizedDescription(ResourceType.Settings, "outputFormatDesc")]
+        [TypeConverter(typeof(ExpandableObjectConverter))]
+        public OutputFormatParameters OutputFormat { get; set; }
+
+        /// <inheritdoc />
+        [Browsable(false)]
+        public override string UniqueIdentifier
+        {
+            get
+            {
+                // The identifier comes straight from the connection parameters.
+                return ConnectionParameters.UniqueIdentifier;
+            }
+        }
+
+        /// <inheritdoc />
+        public override bool Validate()
+        {
+            // An empty connection identifier fails validation.
+            return UniqueIdentifier != string.Empty;
+        }
+    }
+}

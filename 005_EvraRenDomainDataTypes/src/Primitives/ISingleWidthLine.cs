@@ -1,0 +1,13 @@
+using EvraRen.Domain.DataTypes.Geometry;
+
+namespace EvraRen.Domain.DataTypes.Primitives
+{
+    public interface ISingleWidthLine
+    {
+        DoublePoint WidthAnchorPoint { get; }
+
+        DoubleLine WidthLine { get; set; }
+
+        bool IsWidthTracked { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace EvraRen.Domain.DataTypes.Primitives
+{
+    public interface IStressableLine
+    {
+        double CrossSectionArea { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace EvraRen.Domain.DataTypes.Primitives
+{
+    public interface IValidity
+    {
+        bool IsValid { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace EvraRen.Domain.DataTypes.Primitives
+{
+    public interface IVectorInfo
+    {
+        bool HideVectors { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+
+namespace EvraRen.Domain.DataTypes.Settings
+{
+    [DataContract]
+    public enum LiveTestRunMode
+    {
+        /// <summary>
+        /// Only RunAndNotAppend has an explicit value; the rest follow in order.
+        /// </summary>
+        [EnumMember]
+        RunAndNotAppend = 0,
+        [EnumMember]
+        RunInSnapMode,
+        [EnumMember]
+        RunWithTimer,
+        [EnumMember]
+        RunWithoutRecording,
+    }
+}

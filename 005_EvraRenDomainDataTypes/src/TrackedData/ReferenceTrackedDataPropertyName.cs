@@ -1,0 +1,10 @@
+namespace EvraRen.Domain.DataTypes.TrackedData
+{
+    public enum ReferenceTrackedDataPropertyName
+    {
+        ProbePairingActive,
+        FirstProbeIndexToPair,
+        ActivePrimitiveType,
+        EnteringPrimitive
+    }
+}

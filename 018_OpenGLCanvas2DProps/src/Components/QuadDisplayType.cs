@@ -1,0 +1,17 @@
+namespace OpenGLCanvas2DProps.Components
+{
+    /// <summary>
+    /// Describes the different appearances for quad HUD components.
+    /// </summary>
+    public enum QuadDisplayType
+    {
+        /// <summary>
+        /// Describes a filled quad.
+        /// </summary>
+        Fill,
+        /// <summary>
+        /// Describes a quad with outline only.
+        /// </summary>
+        Outline
+    }
+}

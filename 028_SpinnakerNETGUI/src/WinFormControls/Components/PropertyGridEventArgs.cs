@@ -1,0 +1,3 @@
+namespace SpinnakerNET.GUI.WinFormControls.Components
+{
+}
