@@ -246,6 +246,7 @@ namespace ManagedCameraLib
         public double FPS
         {
             get { return Module1.auu(m_camera); }
+            set { Module1.DSCameraSetFps(m_camera, value); }
         }
 
         public double ShutterMs

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace SpectrumAnalysis
 {
-    public class PostProcessing : IDisposable
+    public partial class PostProcessing : IDisposable
     {
         /// <summary>
         /// Only members of this class can create instances.
@@ -26,7 +26,7 @@ namespace SpectrumAnalysis
         }
     }
 
-    public class PreProcessing : IDisposable
+    public partial class PreProcessing : IDisposable
     {
         private PreProcessing() { }
 
