@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Threading;
 using System.Windows.Input;
 using EvraRen.Utilities.Contracts;
-using EvraRen.Utilities.ThreadAccessChecker;
 
 
 namespace EvraRen.Utilities

@@ -5,6 +5,11 @@ namespace EvraRen.Utilities
 {
     public class DiskSpaceInfo
     {
+        public DiskSpaceInfo()
+            : this(null)
+        {
+        }
+
         public DiskSpaceInfo(int? remainingSpaceMB)
         {
             RemainingSpaceMB = remainingSpaceMB;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Input;
 using EvraRen.Utilities.Contracts;
-using EvraRen.Utilities.ThreadAccessChecker;
 
 
 namespace EvraRen.Utilities

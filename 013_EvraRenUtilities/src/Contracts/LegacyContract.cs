@@ -42,5 +42,15 @@ namespace EvraRen.Utilities.Contracts
                 throw new InvalidOperationException(userMessage);
             }
         }
+
+        public static void Invariant(bool condition)
+        {
+            Assert(condition);
+        }
+
+        public static void Invariant(bool condition, string userMessage)
+        {
+            Assert(condition, userMessage);
+        }
     }
 }

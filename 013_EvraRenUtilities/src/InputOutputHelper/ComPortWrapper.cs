@@ -3,7 +3,6 @@ using System.IO.Ports;
 using EvraRen.Utilities;
 using EvraRen.Utilities.Contracts;
 using EvraRen.Utilities.DomainTools;
-using EvraRen.Utilities.InputOutputHelper.ModbusProtocol;
 
 // ReSharper disable once CheckNamespace
 namespace EvraRen.Utilities.InputOutputHelper

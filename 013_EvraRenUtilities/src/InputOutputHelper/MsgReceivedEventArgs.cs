@@ -1,6 +1,5 @@
 using System;
 using System.Net;
-using EvraRen.Utilities.InputOutputHelper.ModbusProtocol;
 
 // ReSharper disable once CheckNamespace
 namespace EvraRen.Utilities.InputOutputHelper
