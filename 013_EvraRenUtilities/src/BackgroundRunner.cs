@@ -28,7 +28,7 @@ namespace EvraRen.Utilities
 
         private readonly Stopwatch _stopwatch = new Stopwatch();
 
-        protected BackgroundRunner(string runnerDescription, bool requiresSystemWorkingState)
+        protected BackgroundRunner(string runnerDescription, bool requiresSystemWorkingState = false)
         {
             _thread = new Thread(ThreadLoop) {Name = "BackgroundRunner: " + runnerDescription};
             _thread.Start();
