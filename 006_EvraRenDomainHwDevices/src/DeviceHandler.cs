@@ -3,11 +3,6 @@ using System;
 namespace EvraRen.Domain.HwDevices
 {
     /// <summary>
-    /// Returns a nullable double.
-    /// </summary>
-    public delegate double? ProvideIncrementValueDelegate();
-
-    /// <summary>
     /// Handlers are disposable; whoever creates one must dispose it.
     /// </summary>
     public interface IDeviceHandler : IDisposable

@@ -41,9 +41,9 @@ namespace EvraRen.Domain.Testers
                 // Must run before the per-channel lookups so an out-of-range channel surfaces as
                 // the specific invalid-channel fault instead of the generic one.
                 CheckChannelRange(pars, _ctrl.ChannelCount);
-                _rangeInfo[(int)SensorType.Force] = GetRangeInfo(pars.LoadChannel);
-                _rangeInfo[(int)SensorType.Position] = GetRangeInfo(pars.PositionChannel);
-                _rangeInfo[(int)SensorType.Extension] = GetRangeInfo(pars.ExtensionChannel);
+                _rangeInfo[(int)SensorType.ForceN] = GetRangeInfo(pars.LoadChannel);
+                _rangeInfo[(int)SensorType.PositionMm] = GetRangeInfo(pars.PositionChannel);
+                _rangeInfo[(int)SensorType.ExtensionMm] = GetRangeInfo(pars.ExtensionChannel);
                 _rangeInfo[(int)SensorType.Sensor3] = GetRangeInfo(pars.Sensor3Channel);
                 _rangeInfo[(int)SensorType.Sensor4] = GetRangeInfo(pars.Sensor4Channel);
                 _rangeInfo[(int)SensorType.Sensor5] = GetRangeInfo(pars.Sensor5Channel);
@@ -105,9 +105,9 @@ namespace EvraRen.Domain.Testers
         {
             return new SensorData
             {
-                ForceN = GetValueFromAnalog(_params.LoadChannel, _rangeInfo[(int)SensorType.Force]),
-                ExtensionMm = GetValueFromAnalog(_params.ExtensionChannel, _rangeInfo[(int)SensorType.Extension]),
-                PositionMm = GetValueFromAnalog(_params.PositionChannel, _rangeInfo[(int)SensorType.Position]),
+                ForceN = GetValueFromAnalog(_params.LoadChannel, _rangeInfo[(int)SensorType.ForceN]),
+                ExtensionMm = GetValueFromAnalog(_params.ExtensionChannel, _rangeInfo[(int)SensorType.ExtensionMm]),
+                PositionMm = GetValueFromAnalog(_params.PositionChannel, _rangeInfo[(int)SensorType.PositionMm]),
                 Sensor3 = GetValueFromAnalog(_params.Sensor3Channel, _rangeInfo[(int)SensorType.Sensor3]),
                 Sensor4 = GetValueFromAnalog(_params.Sensor4Channel, _rangeInfo[(int)SensorType.Sensor4]),
                 Sensor5 = GetValueFromAnalog(_params.Sensor5Channel, _rangeInfo[(int)SensorType.Sensor5]),

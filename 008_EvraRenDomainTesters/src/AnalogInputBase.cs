@@ -32,9 +32,9 @@ namespace EvraRen.Domain.Testers
         /// </summary>
         public void TareAll()
         {
-            TareSensor(SensorType.Force);
-            TareSensor(SensorType.Position);
-            TareSensor(SensorType.Extension);
+            TareSensor(SensorType.ForceN);
+            TareSensor(SensorType.PositionMm);
+            TareSensor(SensorType.ExtensionMm);
             TareSensor(SensorType.Sensor3);
             TareSensor(SensorType.Sensor4);
             TareSensor(SensorType.Sensor5);
@@ -51,13 +51,13 @@ namespace EvraRen.Domain.Testers
             _originalData = ReadAnalogData();
             switch (sensorType)
             {
-                case SensorType.Force:
+                case SensorType.ForceN:
                     _tareData.ForceN = _originalData.ForceN;
                     break;
-                case SensorType.Position:
+                case SensorType.PositionMm:
                     _tareData.PositionMm = _originalData.PositionMm;
                     break;
-                case SensorType.Extension:
+                case SensorType.ExtensionMm:
                     _tareData.ExtensionMm = _originalData.ExtensionMm;
                     break;
                 case SensorType.Sensor3:

@@ -13,7 +13,7 @@ namespace EvraRen.Domain.Testers
     [ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.Single)]
     public class DigitalInput : TestRigBase, ITestRig
     {
-        private ComPortAsciiWrapper _comPort;
+        protected ComPortAsciiWrapper _comPort;
         protected SensorData _originalData;
         protected SensorData _tareData;
 
@@ -92,9 +92,9 @@ namespace EvraRen.Domain.Testers
 
         public void TareAll()
         {
-            TareSensor(SensorType.Force);
-            TareSensor(SensorType.Position);
-            TareSensor(SensorType.Extension);
+            TareSensor(SensorType.ForceN);
+            TareSensor(SensorType.PositionMm);
+            TareSensor(SensorType.ExtensionMm);
             TareSensor(SensorType.Sensor3);
             TareSensor(SensorType.Sensor4);
             TareSensor(SensorType.Sensor5);
@@ -110,13 +110,13 @@ namespace EvraRen.Domain.Testers
         {
             switch (sensorType)
             {
-                case SensorType.Force:
+                case SensorType.ForceN:
                     _tareData.ForceN = _originalData.ForceN;
                     break;
-                case SensorType.Position:
+                case SensorType.PositionMm:
                     _tareData.PositionMm = _originalData.PositionMm;
                     break;
-                case SensorType.Extension:
+                case SensorType.ExtensionMm:
                     _tareData.ExtensionMm = _originalData.ExtensionMm;
                     break;
                 case SensorType.Sensor3:

@@ -113,7 +113,7 @@ namespace EvraRen.Domain.Testers
             double basicTare = 0;
             double limit = pars.Limit;
             var sensor = (DoPE.SENSOR)(short)pars.SensorType;
-            var mode = pars.Mode;
+            var mode = (DoPE.CHK_MODE)(short)pars.Mode;
 
             _edc.Tare.GetBasicTare(sensor, ref basicTare);
 
@@ -198,14 +198,14 @@ namespace EvraRen.Domain.Testers
         /// </summary>
         public void TareAll()
         {
-            TareSensor(SensorType.DrivePosition);
-            TareSensor(SensorType.Force);
-            TareSensor(SensorType.Extension);
-            TareSensor(SensorType.User3);
-            TareSensor(SensorType.User4);
-            TareSensor(SensorType.User5);
-            TareSensor(SensorType.User6);
-            TareSensor(SensorType.User7);
+            TareSensor(SensorType.PositionMm);
+            TareSensor(SensorType.ForceN);
+            TareSensor(SensorType.ExtensionMm);
+            TareSensor(SensorType.Sensor3);
+            TareSensor(SensorType.Sensor4);
+            TareSensor(SensorType.Sensor5);
+            TareSensor(SensorType.Sensor6);
+            TareSensor(SensorType.Sensor7);
         }
 
         public void TareSensor(SensorType sensorType)
@@ -253,7 +253,7 @@ namespace EvraRen.Domain.Testers
             var sweepSuperposition = pars.Superposition;
             // Unknown falls back to a sine wave, so a caller that leaves the waveform unset still
             // gets a valid cycle.
-            var waveForm = pars.WaveForm == WaveForm.Unknown ? WaveForm.Sinus : pars.WaveForm;
+            var waveForm = pars.WaveForm == WaveForm.Unknown ? WaveForm.Sine : pars.WaveForm;
             var cmd = _edc.Move.DynCycles(
                     waveForm, false, DoPE.DYN_PEAKCTRL.Peak, (DoPE.CTRL) (short) pars.SensorType,
                     pars.Relative, pars.SpeedToStart, pars.Offset, pars.Amplitude, pars.HaltAtPlusAmplitude,

@@ -32,13 +32,13 @@ namespace EvraRen.Domain.Testers
             }
             catch (AnalogChannelOutOfRangeException ex)
             {
-                const string errorMessage = TesterTypes.mccAnalogInput + " " + TesterTypes.initFailed + " "
+                var errorMessage = TesterTypes.mccAnalogInput + " " + TesterTypes.initFailed + " "
                     + TesterTypes.invalidAnalogInputChannel;
                 throw new FaultException<TestRigFault>(new TestRigFault(errorMessage), ex.ToString());
             }
             catch (Exception ex)
             {
-                const string errorMessage = TesterTypes.mccAnalogInput + " " + TesterTypes.initFailed + " "
+                var errorMessage = TesterTypes.mccAnalogInput + " " + TesterTypes.initFailed + " "
                     + TesterTypes.mccAnalogInputSuggestion;
                 throw new FaultException<TestRigFault>(new TestRigFault(errorMessage), ex.ToString());
             }

@@ -43,7 +43,9 @@ namespace EvraRen.Domain.Testers
     [LocalizedDescription("waveFormSawToothInv")]
     SAW_TOOTH_INV = 4,
     [LocalizedDescription("waveFormPulse")]
-    PULSE = 5
+    PULSE = 5,
+    // Not chosen: the EDC rig runs a sine wave instead.
+    Unknown
   }//end enum WaveForm
 
   //needs to be located in non-test assy as xml object serialization with NUnit.Core 2.5.2 fails
@@ -68,7 +70,10 @@ namespace EvraRen.Domain.Testers
     [LocalizedDescription("tensoampAnalogBridgeInput")]
     TensoampAnalogBridgeInput,
     [LocalizedDescription("digitalInput")]
-    DigitalInput
+    DigitalInput,
+    // Controllable rigs (005's TestRigParameters.IsControllableTestRigActive); no resource text.
+    TiraTest2300,
+    LabSystem
   }
 
   [TypeConverter(typeof(DescriptionEnumConverter))]

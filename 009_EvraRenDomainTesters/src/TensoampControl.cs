@@ -103,7 +103,7 @@ namespace EvraRen.Domain.Testers
             
             var commandArgs = new List<byte>();
             commandArgs.Add(Convert.ToByte(channelIndex));
-            commandArgs.Add((byte)InputOption.AI);
+            commandArgs.Add((byte)TensoampInputType.AnalogInput);
             // Six zero bytes pad the packet to the same length as a bridge configuration.
             commandArgs.AddRange(new byte[6]);
               
@@ -116,7 +116,7 @@ namespace EvraRen.Domain.Testers
             
             var commandArgs = new List<byte>();
             commandArgs.Add(Convert.ToByte(channelIndex));
-            commandArgs.Add((byte)InputOption.Bridge);
+            commandArgs.Add((byte)TensoampInputType.BridgeAmplifier);
             commandArgs.Add((byte)setup.ExcitationSource);
             commandArgs.Add((byte)setup.BridgeConfiguration);
             // The sensitivity is sent big-endian; BitConverter gives little-endian bytes on the

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using EvraRen.Domain.Models;
 using EvraRen.Utilities;
 
 namespace EvraRen.Domain.Testers

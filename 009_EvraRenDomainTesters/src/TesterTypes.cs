@@ -23,7 +23,12 @@ namespace EvraRen.Domain.Testers
         StrainGaugePercentage,
 
         [LocalizedDescription("GeneralGauge")]
-        General
+        General,
+
+        // Names the Tensoamp settings panel (011) uses; they have no resource text.
+        Tensocell,
+        MS,
+        S
     }
 
     /// <summary>
@@ -42,7 +47,13 @@ namespace EvraRen.Domain.Testers
 
         [EnumMember]
         [LocalizedDescription("in2")]
-        In2 = 2
+        In2 = 2,
+
+        /// <summary>
+        /// The default of a test-rig user value (005).
+        /// </summary>
+        [EnumMember]
+        Active = 3
     }
 
     /// <summary>
@@ -68,7 +79,10 @@ namespace EvraRen.Domain.Testers
         QuarterBridge350R = 0x12,
 
         [LocalizedDescription("QuarterBridge1000R")]
-        QuarterBridge1000R = 0x14
+        QuarterBridge1000R = 0x14,
+
+        // Used by the Tensoamp channel panel (011); its device value is not known.
+        Quarter
     }
 
     /// <summary>
@@ -87,7 +101,10 @@ namespace EvraRen.Domain.Testers
         Precise3V,
 
         [LocalizedDescription("Precise5V")]
-        Precise5V
+        Precise5V,
+
+        // Used by the Tensoamp settings panel (011); its device value is not known.
+        Internal
     }
 
     /// <summary>
@@ -100,7 +117,8 @@ namespace EvraRen.Domain.Testers
         /// </summary>
         Mcc,
         Advantech,
-        DigiGauge
+        DigiGauge,
+        NotUsed
     }
 
     /// <summary>
@@ -113,7 +131,10 @@ namespace EvraRen.Domain.Testers
         /// members are reordered; do not renumber them.
         /// </summary>
         Immediately = 72,
-        Flush = 70
+        Flush = 70,
+        // 'S': stops the outputs together; the letter follows the two above, the device's value
+        // is not known.
+        Simulatenous = 83
     }
 
     /// <summary>

@@ -3,7 +3,6 @@ using log4net;
 using EvraRen.Domain.DataTypes;
 using EvraRen.Domain.HwDevices.UsbRelay;
 using EvraRen.Utilities;
-using NUnit.Framework;
 
 namespace EvraRen.Domain.HwDevices.UsbRelay
 {
