@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Pipes;
 using System.ServiceModel;
 using Automation.BDaq;
 using Doli.DoPE;
@@ -44,6 +45,28 @@ namespace EvraRen.Tests.Testers
 
 			fault = Assert.Throws<FaultException<TestRigFault>>(() => factory.CreateEdcTestRig(new DoliEdcParameters(), "EvraRen"));
 			Assert.AreEqual(TesterTypes.doliEdc + " " + TesterTypes.initFailed, fault.Detail.LocalizedMessage);
+		}
+
+		[Test]
+		public void FactoryHostsTheRigItBuildsAtTheRigsAddress()
+		{
+			SimulatedDevices.Add(7, new SimulatedDevice(4, ValueRange.V_Neg10To10));
+			var factory = new TestRigFactoryService(() => { });
+			try
+			{
+				factory.CreateAdvantechAnalogInput(new AnalogInputParameters { DeviceNumber = 7 });
+
+				// Under Mono the host is checked as far as its pipe accepting a connection.
+				using (var pipe = new NamedPipeClientStream(".", new Uri(ServiceAddresses.AdvantechAnalogInputServiceAddress).AbsolutePath.Trim('/')))
+				{
+					pipe.Connect(2000);
+				}
+			}
+			finally
+			{
+				factory.Dispose();
+				SimulatedDevices.Remove(7);
+			}
 		}
 
 		[Test]
