@@ -71,9 +71,16 @@ namespace EvraRen.Domain.Testers
                 () => new TensoampAnalogBrigeInput(connectionPars, inputPars, samplingRateHz, configs));
         }
 
+        /// <summary>
+        /// Inside a service call the process ends only once the reply has left.
+        /// </summary>
         public void Shutdown()
         {
-            _shutdownRequested();
+            var context = OperationContext.Current;
+            if (context != null)
+                context.OperationCompleted += (sender, e) => _shutdownRequested();
+            else
+                _shutdownRequested();
         }
 
         /// <summary>
