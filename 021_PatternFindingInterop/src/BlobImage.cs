@@ -95,6 +95,20 @@ namespace PatternFinding.Interop
 		}
 
 		/// <summary>
+		/// The distance from a region's centre to its farthest pixel.
+		/// </summary>
+		internal double Reach(Blob blob)
+		{
+			var centre = blob.Centre;
+			double farthest = 0;
+			foreach (var p in PixelsOf(blob))
+			{
+				farthest = Math.Max(farthest, (p.X - centre.X) * (p.X - centre.X) + (p.Y - centre.Y) * (p.Y - centre.Y));
+			}
+			return Math.Sqrt(farthest);
+		}
+
+		/// <summary>
 		/// Otsu's threshold: the grey level that best parts the histogram in two classes. False
 		/// where the two classes' means lie less than MinContrast apart.
 		/// </summary>

@@ -56,6 +56,8 @@ namespace EvraRen.Tests.PatternFinding
 			Disc(image, 150, 90, 5, 20);
 			Plus(image, 100.5, 40.5, 12, 2, 20);
 			Plus(image, 60, 90, 15, 1.5, 20);
+			// A square is neither.
+			Paint(image, 20, (x, y) => Math.Abs(x - 100) <= 6 && Math.Abs(y - 95) <= 6);
 
 			using (var circles = new CircleMarkerFinder())
 			{
