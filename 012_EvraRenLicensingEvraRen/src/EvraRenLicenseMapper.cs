@@ -3,7 +3,7 @@ namespace EvraRen.Licensing.EvraRen
 	using System.Drawing;
 	using System.ComponentModel.Composition;
 
-	using EvraRen.LicenseManager;
+	using global::EvraRen.LicenseManager;
 
 
 	/// <summary>

@@ -42,7 +42,11 @@ namespace EvraRen.LicenseManager
       CoordForm_PlaneOffset,
 
       SaveComputedData,
-      BetaFeature
+      BetaFeature,
+
+      FullFieldIppEnable,
+      IxEnablePointDisplacements,
+      VideoStabilization
    }
 
    /// <summary>
@@ -59,6 +63,9 @@ namespace EvraRen.LicenseManager
       SceneForm_StrainGaugeMaxCount,
       SceneForm_PointGroupMaxCount,
       SceneForm_NeckGaugeMaxCount,
-      SceneForm_CrackProbeMaxCount
+      SceneForm_CrackProbeMaxCount,
+      PairedProbeMaxNum,
+      AveragingProbeMaxNum,
+      MotionRemoval
    }
 }

@@ -29,6 +29,15 @@ namespace EvraRen.LicenseManager
       TestingOnly = 4,
       [EnumMember(Value = "Student")]
       [Description("Student")]
-      Student = 5
+      Student = 5,
+      [EnumMember(Value = "Viewer")]
+      [Description("Viewer")]
+      Viewer = 6,
+      [EnumMember(Value = "Eval_for_project")]
+      [Description("Evaluation for Project")]
+      Eval_for_project = 7,
+      [EnumMember(Value = "Complete_for_project")]
+      [Description("Complete for Project")]
+      Complete_for_project = 8
    }
 }
