@@ -188,6 +188,17 @@ namespace EvraRen.Tests.Licensing
 			Assert.IsFalse(usbBound.IsHardwareValid(thisComputer, "USB1", null));
 		}
 
+		[Test]
+		public void BinaryDataThatIsNotALicenseIsRefused()
+		{
+			int? daysToExpire;
+			foreach (var data in new[] { null, new byte[0], new byte[] { 0, 1, 2 }, new byte[] { 2, 30, 0, 1, 2, 3 }, new byte[] { 9 } })
+			{
+				Assert.IsNull(LicenseInfo.ImportFromBinaryData(data, out daysToExpire));
+				Assert.IsNull(daysToExpire);
+			}
+		}
+
 		internal static void AssertEveryFeatureDenied(ILicenseMapper mapper)
 		{
 			AssertEveryFeatureDenied(mapper.GetFeatureBool, mapper.GetFeatureInt);
