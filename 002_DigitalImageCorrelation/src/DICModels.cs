@@ -18,6 +18,11 @@ namespace DigitalImageCorrelation
         Cubic = 0x2,
         Lanczos = 0x4,
         BSpline = 0x5,
+        /// <summary>
+        /// The name settings and callers use for BSpline.
+        /// </summary>
+        [Browsable(false)]
+        Spline = BSpline,
     }
 
     [TypeConverter(typeof(DisplayNameEnumCoverter))]
@@ -32,6 +37,11 @@ namespace DigitalImageCorrelation
         Fast = 0x1,
         Normal = 0x2,
         Slow = 0x3,
+        /// <summary>
+        /// The name callers use for FastestGpu. No GPU is supported here (SequenceCorrelator2D).
+        /// </summary>
+        [Browsable(false)]
+        Gpu = FastestGpu,
     }
 
     [TypeConverter(typeof(DisplayNameEnumCoverter))]
@@ -59,6 +69,13 @@ namespace DigitalImageCorrelation
         /// FullPerspective sets two further bits above the six affine ones.
         /// </summary>
         FullPerspective = 0xFF,
+        /// <summary>
+        /// Translation is Translate; Rotation adds one rigid rotation angle, a bit above the eight
+        /// of FullPerspective, so Translation | Rotation moves and turns the template rigidly.
+        /// </summary>
+        [Browsable(false)]
+        Translation = Translate,
+        Rotation = 0x100,
     }
 
     public interface ISaveable
@@ -67,11 +84,23 @@ namespace DigitalImageCorrelation
         void Load(string path);
     }
 
-    public static class PatternAnalyzer
+    public static partial class PatternAnalyzer
     {
+        /// <summary>
+        /// The names callers use stand for the same five levels, worst to best after Undetermined;
+        /// Excellent is one level above High.
+        /// </summary>
         public enum Quality
         {
-            Undetermined, None, Low, Medium, High
+            Undetermined, None, Low, Medium, High,
+            Unknown = Undetermined,
+            NotComputed = Undetermined,
+            Unusable = None,
+            Poor = Low,
+            Warning = Low,
+            Fair = Medium,
+            Good = High,
+            Excellent = 5,
         }
     }
 
@@ -90,7 +119,17 @@ namespace DigitalImageCorrelation
         BiotStrain = 5,
         TrueStrain = 6,
         AlmansiStrain = 7,
-
+        /// <summary>
+        /// The names callers use: the deformation tensors (DeformationYy is the right one, built
+        /// on the reference state) and the four strains built on the reference state.
+        /// </summary>
+        DeformationXx = LeftCauchyGreenDeformation_B,
+        DeformationYx = CauchyFingerDeformation_c,
+        DeformationYy = RightCauchyGreenDeformation_C,
+        RightAngleXx = LagrangianFiniteStrain_E,
+        RightAngleXy = BiotStrain,
+        RightAngleXz = TrueStrain,
+        RightAngleYz = AlmansiStrain,
     }
 
     public enum CorrelationLossGuard

@@ -16,7 +16,7 @@ namespace DigitalImageCorrelation
 	/// Owns a native zs object. Points and Triangles return the managed fields as stored and do not
 	/// read the native object.
 	/// </summary>
-	public class OrderedNullablePoints3D : IDisposable
+	public partial class OrderedNullablePoints3D : IDisposable
 	{
 		unsafe zs* m_native;
 

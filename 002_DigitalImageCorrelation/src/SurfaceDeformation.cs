@@ -11,7 +11,7 @@ using utils_opencv;
 
 namespace DigitalImageCorrelation
 {
-	public class SurfaceDeformation : ITransformation, IDisposable
+	public partial class SurfaceDeformation : ITransformation, IDisposable
 	{
 		unsafe DigitalImageCorrelation_native.SurfaceDeformation* m_native;
 

@@ -10,7 +10,7 @@ namespace DigitalImageCorrelation
 	/// <summary>
 	/// The constructor is private, so instances come only from members of this class.
 	/// </summary>
-	public class WidthDetector : IDisposable
+	public partial class WidthDetector : IDisposable
 	{
 		unsafe DigitalImageCorrelation_native.WidthDetector* m_native;
 

@@ -14,12 +14,12 @@ namespace DigitalImageCorrelation
 	/// <summary>
 	/// Wraps a native Transformation. The pointer is null only after disposal.
 	/// </summary>
-	public class XYDeformation : ITransformation, IDisposable
+	public partial class XYDeformation : ITransformation, IDisposable
 	{
-		unsafe Transformation* m_native;
+		unsafe utils_opencv.Transformation* m_native;
 
 		//Begin by internal class methods, they are not to be exposed by DLL.
-		internal unsafe XYDeformation(Transformation* instance)
+		internal unsafe XYDeformation(utils_opencv.Transformation* instance)
 		{
 			if (instance == null)
 			{
@@ -29,7 +29,7 @@ namespace DigitalImageCorrelation
 			m_native = instance;
 		}
 
-		internal unsafe Transformation* GetNative()
+		internal unsafe utils_opencv.Transformation* GetNative()
 		{
 			var nativeRef = m_native;
 			// Reads the field once so the check and the return use the same pointer. After
