@@ -50,14 +50,14 @@ namespace DigitalImageCorrelation
 		/// <summary>
 		/// The grey value at (x, y) and its derivatives along x and y.
 		/// </summary>
-		public double Sample(double x, double y, out double gradientX, out double gradientY)
+		public unsafe double Sample(double x, double y, out double gradientX, out double gradientY)
 		{
 			int x0 = (int)Math.Floor(x), y0 = (int)Math.Floor(y);
 			double tx = x - x0, ty = y - y0;
-			var wx = new double[m_support];
-			var dwx = new double[m_support];
-			var wy = new double[m_support];
-			var dwy = new double[m_support];
+			double* wx = stackalloc double[m_support];
+			double* dwx = stackalloc double[m_support];
+			double* wy = stackalloc double[m_support];
+			double* dwy = stackalloc double[m_support];
 			Weights(tx, wx, dwx);
 			Weights(ty, wy, dwy);
 
@@ -81,6 +81,15 @@ namespace DigitalImageCorrelation
 			return value;
 		}
 
+		/// <summary>
+		/// The stored value of a pixel (the grey value itself, except for B-spline coefficients);
+		/// pixels outside take the nearest edge pixel.
+		/// </summary>
+		public double Pixel(int x, int y)
+		{
+			return m_coefficients[Clamp(y, m_height) * m_width + Clamp(x, m_width)];
+		}
+
 		public double Sample(double x, double y)
 		{
 			double gx, gy;
@@ -96,7 +105,7 @@ namespace DigitalImageCorrelation
 		/// Kernel weights (and their derivatives) of the samples at floor - before ... for the
 		/// fractional offset t.
 		/// </summary>
-		void Weights(double t, double[] w, double[] dw)
+		unsafe void Weights(double t, double* w, double* dw)
 		{
 			switch (m_interpolation)
 			{
@@ -121,15 +130,18 @@ namespace DigitalImageCorrelation
 					for (int i = 0; i < m_support; i++)
 					{
 						double d = t - (i - m_before);
-						w[i] = Lanczos(d, out dw[i]);
-						// The weight of a sample at distance d from x changes with -d/dx.
+						double derivative;
+						w[i] = Lanczos(d, out derivative);
+						dw[i] = derivative;
 					}
 					break;
 				default:
 					for (int i = 0; i < m_support; i++)
 					{
 						double d = t - (i - m_before);
-						w[i] = Keys(d, out dw[i]);
+						double derivative;
+						w[i] = Keys(d, out derivative);
+						dw[i] = derivative;
 					}
 					break;
 			}

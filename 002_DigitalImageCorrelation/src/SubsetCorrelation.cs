@@ -46,6 +46,7 @@ namespace DigitalImageCorrelation
 		readonly int m_maxIterations;
 		readonly double m_tolerance;
 		readonly bool m_alwaysSearch;
+		readonly double m_acceptStart;
 		readonly int m_step;
 
 		public SubsetCorrelation(CorrelationOptions options)
@@ -61,18 +62,18 @@ namespace DigitalImageCorrelation
 			switch (options.Speed)
 			{
 				case CorrelationSpeed.Slow:
-					m_searchRadius = 20; m_maxIterations = 50; m_tolerance = 0.0005; m_alwaysSearch = true; m_step = 1;
+					m_searchRadius = 20; m_maxIterations = 50; m_tolerance = 0.0005; m_alwaysSearch = true; m_acceptStart = 1; m_step = 1;
 					break;
 				case CorrelationSpeed.Normal:
-					m_searchRadius = 12; m_maxIterations = 30; m_tolerance = 0.002; m_alwaysSearch = true; m_step = 1;
+					m_searchRadius = 12; m_maxIterations = 30; m_tolerance = 0.002; m_alwaysSearch = false; m_acceptStart = 0.9; m_step = 1;
 					break;
 				case CorrelationSpeed.Fast:
-					m_searchRadius = 8; m_maxIterations = 20; m_tolerance = 0.005; m_alwaysSearch = false; m_step = 1;
+					m_searchRadius = 8; m_maxIterations = 20; m_tolerance = 0.005; m_alwaysSearch = false; m_acceptStart = MinimumZncc; m_step = 1;
 					break;
 				default:
 					// Fastest, and the GPU speed, which runs on the processor here: a sparser
 					// template and a smaller search.
-					m_searchRadius = 5; m_maxIterations = 15; m_tolerance = 0.01; m_alwaysSearch = false;
+					m_searchRadius = 5; m_maxIterations = 15; m_tolerance = 0.01; m_alwaysSearch = false; m_acceptStart = MinimumZncc;
 					m_step = m_templateWidth >= 11 && m_templateHeight >= 11 ? 2 : 1;
 					break;
 			}
@@ -166,8 +167,10 @@ namespace DigitalImageCorrelation
 			double[] p = (double[])start.Clone();
 			if (!m_alwaysSearch && candidates == null)
 			{
+				// The faster speeds keep what the start converges to where it correlates well
+				// enough; only the others search.
 				var refined = Refine(subset, image, p, out zncc);
-				if (refined != null) return refined;
+				if (refined != null && zncc >= m_acceptStart) return refined;
 			}
 
 			p = Search(subset, searchImage, p, candidates);
@@ -181,33 +184,42 @@ namespace DigitalImageCorrelation
 		/// </summary>
 		double[] Search(Subset subset, InterpolatedImage image, double[] start, IList<PointD> candidates)
 		{
+			// The search runs on whole pixels: the template's samples where the start puts them,
+			// rounded, moved by whole-pixel offsets. The refinement finds the fraction.
 			int n = subset.F.Length;
-			var xs = new double[n];
-			var ys = new double[n];
-			for (int k = 0; k < n; k++) Map(subset, start, k, out xs[k], out ys[k]);
+			var xs = new int[n];
+			var ys = new int[n];
+			for (int k = 0; k < n; k++)
+			{
+				double x, y;
+				Map(subset, start, k, out x, out y);
+				xs[k] = (int)Math.Round(x);
+				ys[k] = (int)Math.Round(y);
+			}
 			double cx, cy;
 			MapCentre(subset, start, out cx, out cy);
 
-			var offsets = new List<PointD>();
+			var offsets = new List<KeyValuePair<int, int>>();
 			if (candidates != null)
 			{
-				foreach (var candidate in candidates) offsets.Add(new PointD(candidate.X - cx, candidate.Y - cy));
+				foreach (var candidate in candidates)
+					offsets.Add(new KeyValuePair<int, int>((int)Math.Round(candidate.X - cx), (int)Math.Round(candidate.Y - cy)));
 			}
 			else
 			{
 				for (int l = -m_searchRadius; l <= m_searchRadius; l++)
 					for (int k = -m_searchRadius; k <= m_searchRadius; k++)
-						offsets.Add(new PointD(k, l));
+						offsets.Add(new KeyValuePair<int, int>(k, l));
 			}
 
 			double best = double.NegativeInfinity;
-			PointD bestOffset = new PointD(0, 0);
+			var bestOffset = new KeyValuePair<int, int>(0, 0);
 			var g = new double[n];
 			foreach (var offset in offsets)
 			{
-				double ox = offset.X, oy = offset.Y;
+				int ox = offset.Key, oy = offset.Value;
 				if (cx + ox < 0 || cy + oy < 0 || cx + ox > image.Width - 1 || cy + oy > image.Height - 1) continue;
-				for (int k = 0; k < n; k++) g[k] = image.Sample(xs[k] + ox, ys[k] + oy);
+				for (int k = 0; k < n; k++) g[k] = image.Pixel(xs[k] + ox, ys[k] + oy);
 				if (!Normalize(g, 1e-6)) continue;
 				double c = 0;
 				for (int k = 0; k < n; k++) c += g[k] * subset.F[k];
@@ -222,8 +234,8 @@ namespace DigitalImageCorrelation
 			var p = (double[])start.Clone();
 			// A shift of the centre by (ox, oy) is a change of u and v scaled by the denominator,
 			// which is 1 at the centre.
-			p[0] += bestOffset.X;
-			p[1] += bestOffset.Y;
+			p[0] += bestOffset.Key;
+			p[1] += bestOffset.Value;
 			return p;
 		}
 

@@ -80,7 +80,7 @@ namespace DigitalImageCorrelation
 		/// Peels off border triangles (with an edge no other triangle shares) whose smallest angle
 		/// is below the minimum (radians), until no such triangle is left on the border.
 		/// </summary>
-		public static Triangulation RemoveSharpBorderTriangles(Triangulation triangulation, PointF[] points, float minimumAngle)
+		public static Triangulation RemoveSharpBorderTriangles(Triangulation triangulation, PointF[] points, double minimumAngle)
 		{
 			if (triangulation == null) throw new ArgumentNullException("triangulation");
 			if (points == null) throw new ArgumentNullException("points");
