@@ -309,6 +309,7 @@ namespace DigitalImageCorrelation
 				converged = largest < m_tolerance;
 			}
 
+			if (!converged) return null;
 			double cx, cy;
 			MapCentre(subset, p, out cx, out cy);
 			if (cx < 0 || cy < 0 || cx > image.Width - 1 || cy > image.Height - 1) return null;
