@@ -4,7 +4,7 @@ using SharedCvTypes;
 
 namespace CameraCalibration_NET
 {
-    public class CameraCalibrator : IDisposable
+    public partial class CameraCalibrator : IDisposable
     {
 		/// <summary>
 		/// Owned native object, cleared only by InternalDisposeNative.

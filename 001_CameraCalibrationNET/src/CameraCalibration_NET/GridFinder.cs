@@ -44,6 +44,9 @@ namespace CameraCalibration_NET
 				// GridFindingMethod are returned as they are.
 				return (GridFindingMethod)global::Module1.GridFinderGetMethod(GetNative());
 			}
+			set {
+				global::Module1.GridFinderSetMethod(GetNative(), (int)value);
+			}
 		}
 
         /// <summary>

@@ -3,7 +3,7 @@ using SharedCvTypes;
 
 namespace CameraCalibration_NET
 {
-    public class PerspectivePointsOffsetter : IDisposable
+    public partial class PerspectivePointsOffsetter : IDisposable
     {
 		private unsafe global::CameraCalibration.PerspectivePointsOffsetter * m_offseter;
 
