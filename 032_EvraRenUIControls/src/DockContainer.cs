@@ -15,9 +15,10 @@ namespace EvraRen.UI.Controls
         public DockContainer()
         {
             // The factory is set in the constructor, before anything can float. The cast in
-            // SetResizeEnabled depends on every float window being a CustomFloatWindow.
-            Extender.FloatWindowFactory = new CustomFloatWindowFactory();
+            // SetResizeEnabled depends on every float window being a CustomFloatWindow. The
+            // factories live in the theme, so the theme comes first.
             Theme = new VS2003Theme();
+            Theme.Extender.FloatWindowFactory = new CustomFloatWindowFactory();
             BackColor = SystemColors.ControlLight;
             DockLeftPortion = .5;
             DockRightPortion = .5;
