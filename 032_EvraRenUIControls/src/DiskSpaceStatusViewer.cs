@@ -90,7 +90,7 @@ namespace EvraRen.UI.Controls
 			}
 			set
 			{
-				if (this._diskInfo == null)
+				if (value == null)
 				{
 					throw new InvalidOperationException("_diskInfo cannot be null!");
 				}
