@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace EvraRen.UI.Controls
 {
     /// <summary>
-    /// Small progress window with a title and a progress bar. The bar runs as a marquee until a
+    /// Small captionless progress window with a title and a progress bar. The bar runs as a marquee until a
     /// percentage is set. It is closed by setting DialogResult.
     /// </summary>
     public class SimpleProgressDialog : Form, IBackgroundModalDialog
@@ -44,16 +44,12 @@ namespace EvraRen.UI.Controls
         }
 
         /// <summary>
-        /// Shown in the window's caption and above the bar.
+        /// Shown above the bar.
         /// </summary>
         public string Title
         {
             get { return _titleLbl.Text; }
-            set
-            {
-                _titleLbl.Text = value;
-                Text = value;
-            }
+            set { _titleLbl.Text = value; }
         }
 
         /// <summary>

@@ -198,6 +198,32 @@ namespace EvraRen.Tests.UIControls
         }
 
         [Test]
+        public void FormMessagesRedirector_SendsMouseWheelToControlUnderCursor()
+        {
+            var focused = new NumericUpDown { Location = new Point(10, 10), Maximum = 1000, Value = 500 };
+            var hovered = new NumericUpDown { Location = new Point(300, 10), Maximum = 1000, Value = 500 };
+            _form.Controls.Add(focused);
+            _form.Controls.Add(hovered);
+            ShowForm();
+            focused.Focus();
+            Cursor.Position = hovered.PointToScreen(new Point(hovered.Width / 2, hovered.Height / 2));
+            Application.DoEvents();
+
+            // One notch up, as the focused control receives it.
+            var message = Message.Create(focused.Handle, 0x020A, (IntPtr)(120 << 16), IntPtr.Zero);
+            bool blocked = new FormMessagesRedirector().PreFilterMessage(ref message);
+            for (int i = 0; i < 50 && hovered.Value == 500; i++)
+            {
+                Thread.Sleep(20);
+                Application.DoEvents();
+            }
+
+            Assert.That(blocked, Is.True);
+            Assert.That(hovered.Value, Is.EqualTo(501));
+            Assert.That(focused.Value, Is.EqualTo(500));
+        }
+
+        [Test]
         public void MutualGroupProbeButtons_ClickChecksOnlyTheClickedButton()
         {
             var a = new ToolStripButton("a") { CheckOnClick = true };
