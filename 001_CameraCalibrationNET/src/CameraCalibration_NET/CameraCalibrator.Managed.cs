@@ -125,7 +125,7 @@ namespace CameraCalibration_NET
 			if (mask != null && mask.Length != Views.Count) {
 				return false;
 			}
-			return Selected(mask).Length >= 2;
+			return Enumerable.Range(0, Views.Count).Count(i => mask == null || mask[i]) >= 2;
 		}
 
 		internal int[] Selected(bool[] mask)
