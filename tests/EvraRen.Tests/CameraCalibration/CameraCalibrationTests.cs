@@ -154,6 +154,38 @@ namespace EvraRen.Tests.CameraCalibration
 		}
 
 		[Test]
+		public void StereoCalibrationIsSavedLoadedAndCutToAreasOfInterest()
+		{
+			var left = new SyntheticCamera();
+			var right = new SyntheticCamera { Cx = 150 };
+			var rightFromLeft = new SyntheticCamera.Pose(0, -8, -40, 0, 5);
+			var grid = new SyntheticCamera.Pose(5, 5, -20, -10, 150);
+			PointD3D[] obj = Enumerable.Range(0, 12).Select(i => new PointD3D(i % 4 * 10, i / 4 * 10, 0)).ToArray();
+			PointD[] l = obj.Select(o => left.Project(grid.Apply(o.X, o.Y, o.Z))).ToArray();
+			PointD[] r = obj.Select(o => right.Project(Apply(rightFromLeft, grid.Apply(o.X, o.Y, o.Z)))).ToArray();
+			StereoCalibrationInfo info = StereoCameraCalibrator.CalibrateCameraPositions(new[] { Info(left), Info(right) }, obj, l, r);
+			string path = System.IO.Path.GetTempFileName();
+			try {
+				info.Save(path);
+				StereoCalibrationInfo loaded = StereoCalibrationInfo.Load(path);
+				Assert.AreEqual(info.Properties.ReprojectionError, loaded.Properties.ReprojectionError);
+				double e1 = 0, e2 = 0;
+				using (var t1 = new StereoCameraTriangulator(info))
+				using (var t2 = new StereoCameraTriangulator(loaded))
+					Assert.AreEqual(t1.TriangulatePoint(l[5], r[5], ref e1).Z, t2.TriangulatePoint(l[5], r[5], ref e2).Z, 1e-9);
+				// A mono calibration is not read from a stereo file.
+				Assert.That(() => MonoCalibrationInfo.Load(path), Throws.Exception);
+			} finally {
+				System.IO.File.Delete(path);
+			}
+			// Cut to areas of interest, the principal points move with their offsets.
+			StereoCalibrationInfo aoi = info.CreateAoiCalibration(new[] { new Rectangle(10, 20, 100, 100), new Rectangle(-5, 0, 100, 100) });
+			Assert.AreEqual(left.Cx - 10, aoi.Cameras[0].CameraMatrix.CenterX, 1e-9);
+			Assert.AreEqual(left.Cy - 20, aoi.Cameras[0].CameraMatrix.CenterY, 1e-9);
+			Assert.AreEqual(right.Cx + 5, aoi.Cameras[1].CameraMatrix.CenterX, 1e-9);
+		}
+
+		[Test]
 		public void ImageWithoutGridIsRefused()
 		{
 			var random = new Random(5);
