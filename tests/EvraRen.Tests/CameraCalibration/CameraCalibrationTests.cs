@@ -186,6 +186,38 @@ namespace EvraRen.Tests.CameraCalibration
 		}
 
 		[Test]
+		public void DotGridsAreFound()
+		{
+			var camera = new SyntheticCamera();
+			var pose = SyntheticCamera.Pose.Facing(20, -15, 35, 25, 160);
+			foreach (GridFindingMethod method in new[] { GridFindingMethod.Contrast, GridFindingMethod.Binarisation }) {
+				PointF[] px, mm;
+				using (var finder = new RegularCircleGridFinder(10) { GridSize = new Size(Cols, Rows), Method = method })
+				using (DicImage image = camera.DrawDots(pose, Cols, Rows, 10)) {
+					Assert.IsTrue(finder.Find(image, out px, out mm));
+					Assert.AreEqual(Cols * Rows, px.Length);
+					AssertSeenAt(camera, pose, px, mm, 0, 0);
+				}
+				// The L of rings at (2, 2), (3, 2) and (2, 3) is the origin and the X and Y axes.
+				using (var finder = new MarkedGridFinder(10) { Method = method })
+				using (DicImage image = camera.DrawDots(pose, Cols, Rows, 10, new Point(2, 2), new Point(3, 2), new Point(2, 3))) {
+					Assert.IsTrue(finder.Find(image, out px, out mm));
+					Assert.AreEqual(Cols * Rows, px.Length);
+					AssertSeenAt(camera, pose, px, mm, 20, 20);
+				}
+			}
+		}
+
+		static void AssertSeenAt(SyntheticCamera camera, SyntheticCamera.Pose pose, PointF[] px, PointF[] mm, double originX, double originY)
+		{
+			for (int i = 0; i < px.Length; i++) {
+				PointD expected = camera.Project(pose.Apply(mm[i].X + originX, mm[i].Y + originY, 0));
+				Assert.AreEqual(expected.X, px[i].X, 0.5);
+				Assert.AreEqual(expected.Y, px[i].Y, 0.5);
+			}
+		}
+
+		[Test]
 		public void ImageWithoutGridIsRefused()
 		{
 			var random = new Random(5);

@@ -6,7 +6,7 @@ namespace EvraRen.Tests.CameraCalibration
 {
 	/// <summary>
 	/// A camera with known intrinsics (pinhole, radial distortion k1, k2) that projects points and
-	/// draws a chessboard seen from a given pose (world to camera: rotation about X, then Y, then
+	/// draws a chessboard or a dot grid seen from a given pose (world to camera: rotation about X, then Y, then
 	/// translation).
 	/// </summary>
 	internal sealed class SyntheticCamera
@@ -60,23 +60,51 @@ namespace EvraRen.Tests.CameraCalibration
 
 		/// <summary>
 		/// A chessboard of (cols + 1) x (rows + 1) squares of side mm whose inner corners lie at
-		/// (i * side, j * side, 0), on a white background, 2 x 2 samples a pixel.
+		/// (i * side, j * side, 0), on a white background.
 		/// </summary>
 		public DicImage DrawChessboard(Pose pose, int cols, int rows, double side)
+		{
+			return Draw(pose, (x, y) => {
+				int i = (int)Math.Floor(x / side), j = (int)Math.Floor(y / side);
+				return i >= -1 && i <= cols - 1 && j >= -1 && j <= rows - 1 && ((i + j) & 1) == 0;
+			});
+		}
+
+		/// <summary>
+		/// Dark dots of diameter 0.6 side at (i * side, j * side, 0); the dots listed as rings have
+		/// a light centre.
+		/// </summary>
+		public DicImage DrawDots(Pose pose, int cols, int rows, double side, params System.Drawing.Point[] rings)
+		{
+			return Draw(pose, (x, y) => {
+				int i = (int)Math.Round(x / side), j = (int)Math.Round(y / side);
+				double d = Math.Sqrt((x - i * side) * (x - i * side) + (y - j * side) * (y - j * side));
+				bool ring = Array.IndexOf(rings, new System.Drawing.Point(i, j)) >= 0;
+				return i >= 0 && i < cols && j >= 0 && j < rows && d < 0.3 * side && !(ring && d < 0.14 * side);
+			});
+		}
+
+		/// <summary>
+		/// Draws the board plane, isDark telling which board points (mm) are dark, 2 x 2 samples a
+		/// pixel.
+		/// </summary>
+		private DicImage Draw(Pose pose, Func<double, double, bool> isDark)
 		{
 			var data = new byte[Width * Height];
 			for (int v = 0; v < Height; v++) {
 				for (int u = 0; u < Width; u++) {
 					int sum = 0;
-					for (int s = 0; s < 4; s++)
-						sum += Shade(pose, u + (s % 2 - 0.5) / 2, v + (s / 2 - 0.5) / 2, cols, rows, side);
+					for (int s = 0; s < 4; s++) {
+						double[] b = BoardPoint(pose, u + (s % 2 - 0.5) / 2, v + (s / 2 - 0.5) / 2);
+						sum += isDark(b[0], b[1]) ? 30 : 230;
+					}
 					data[v * Width + u] = (byte)(sum / 4);
 				}
 			}
 			return new DicImage(Width, Height, data);
 		}
 
-		private int Shade(Pose pose, double u, double v, int cols, int rows, double side)
+		private double[] BoardPoint(Pose pose, double u, double v)
 		{
 			// Undistort the pixel, then meet its ray with the board plane.
 			double xd = (u - Cx) / Fx, yd = (v - Cy) / Fy, x = xd, y = yd;
@@ -92,16 +120,13 @@ namespace EvraRen.Tests.CameraCalibration
 				num += pose.R[k, 2] * pose.T[k];
 				den += pose.R[k, 2] * ray[k];
 			}
-			double s = num / den;
-			double bx = 0, by = 0;
+			double scale = num / den;
+			var board = new double[2];
 			for (int k = 0; k < 3; k++) {
-				bx += pose.R[k, 0] * (s * ray[k] - pose.T[k]);
-				by += pose.R[k, 1] * (s * ray[k] - pose.T[k]);
+				board[0] += pose.R[k, 0] * (scale * ray[k] - pose.T[k]);
+				board[1] += pose.R[k, 1] * (scale * ray[k] - pose.T[k]);
 			}
-			int i0 = (int)Math.Floor(bx / side), j0 = (int)Math.Floor(by / side);
-			if (i0 < -1 || i0 > cols - 1 || j0 < -1 || j0 > rows - 1)
-				return 230;
-			return ((i0 + j0) & 1) == 0 ? 30 : 230;
+			return board;
 		}
 	}
 }
