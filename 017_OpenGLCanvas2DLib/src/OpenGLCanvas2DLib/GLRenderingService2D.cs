@@ -13,7 +13,7 @@ namespace OpenGLCanvas2DLib
 	/// the current layer and overlay decide stacking. Each alpha is scaled by (1 - Transparency) to
 	/// fade whole shapes.
 	/// </summary>
-	public sealed class GLRenderingService2D : GLRenderingServiceBase
+	public sealed partial class GLRenderingService2D : GLRenderingServiceBase
 	{
 		private float m_overlayZIndex;
 		private float m_layerZIndex;

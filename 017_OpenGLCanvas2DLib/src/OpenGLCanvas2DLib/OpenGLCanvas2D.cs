@@ -9,7 +9,7 @@ using OpenGLCanvasBase;
 
 namespace OpenGLCanvas2DLib
 {
-	public class OpenGLCanvas2D : GLCanvasBase, IUserInteractive
+	public partial class OpenGLCanvas2D : GLCanvasBase, IUserInteractive
 	{
 		private Point m_LButtonDownPoint;
 

@@ -12,6 +12,14 @@ namespace OpenGLCanvas2DProps.Components
         /// <summary>
         /// Describes a quad with outline only.
         /// </summary>
-        Outline
+        Outline,
+        /// <summary>
+        /// Describes a quad drawn by its lines only, whose area grabs the whole quad.
+        /// </summary>
+        None,
+        /// <summary>
+        /// Describes a quad drawn with its template markers and fill.
+        /// </summary>
+        Template
     }
 }

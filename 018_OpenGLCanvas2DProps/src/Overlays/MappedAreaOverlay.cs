@@ -309,10 +309,4 @@ namespace OpenGLCanvas2DProps.Overlays {
 		#endregion
 	}
 
-	public class PolygonChangedOrSelectedEventArgs : CanvasMouseEventArgs {
-		public int PolygonId { get; private set; }
-		public PolygonChangedOrSelectedEventArgs(CanvasMouseEventArgs cmea, int polygonId) : base(cmea.Button, cmea.X, cmea.Y) {
-			PolygonId = polygonId;
-		}
-	}
 }

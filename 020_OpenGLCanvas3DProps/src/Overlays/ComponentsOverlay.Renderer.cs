@@ -101,7 +101,7 @@ namespace OpenGLCanvas3DProps.Overlays
                 foreach (var polyline in Polylines)
                     list.AddRange(polyline.GetAllNodes());
 
-                if (PolygonVisibility == PolygonVisibilityType.Both || PolygonVisibility == PolygonVisibilityType.OuterOnly)
+                if (PolygonVisibility == PolygonVisibilityType.All || PolygonVisibility == PolygonVisibilityType.OuterOnly)
                 {
                     foreach (var poly in OuterPolys)
                     {
@@ -251,7 +251,7 @@ namespace OpenGLCanvas3DProps.Overlays
 
             // Polygons are drawn first, then lines and polylines, then their text, then nodes,
             // then reference lines.
-            if (PolygonVisibility == PolygonVisibilityType.Both || PolygonVisibility == PolygonVisibilityType.OuterOnly)
+            if (PolygonVisibility == PolygonVisibilityType.All || PolygonVisibility == PolygonVisibilityType.OuterOnly)
             {
                 foreach (var poly in OuterPolys)
                 {
@@ -262,7 +262,7 @@ namespace OpenGLCanvas3DProps.Overlays
                 }
             }
 
-            if (PolygonVisibility == PolygonVisibilityType.Both || PolygonVisibility == PolygonVisibilityType.InnerOnly)
+            if (PolygonVisibility == PolygonVisibilityType.All || PolygonVisibility == PolygonVisibilityType.InnerOnly)
             {
                 foreach (var poly in InnerPolys)
                 {
