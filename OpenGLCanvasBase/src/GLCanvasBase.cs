@@ -3,15 +3,14 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using OpenTK;
-using OpenTK.Graphics;
 
 namespace OpenGLCanvasBase
 {
 	/// <summary>
-	/// A WinForms control that draws with OpenGL. InitGL puts an OpenTK GLControl over its whole
-	/// client area, makes the rendering context and hands the control's mouse and key input on to
-	/// this control's own handlers, so that the overrides of the 2D and 3D canvases see it. The
-	/// UI thread that owns the control is its render-context thread.
+	/// A WinForms control that draws with OpenGL. InitGL puts a GL surface (a child window with
+	/// its own rendering context) over its whole client area and hands the surface's mouse and key
+	/// input on to this control's own handlers, so that the overrides of the 2D and 3D canvases
+	/// see it. The UI thread that owns the control is its render-context thread.
 	/// </summary>
 	public abstract class GLCanvasBase : UserControl
 	{
@@ -19,7 +18,7 @@ namespace OpenGLCanvasBase
 
 		protected GLNativeWindowBase m_nativeWindow;
 
-		private GLControl m_glControl;
+		private GLSurface m_glControl;
 		private bool m_autoRefresh = true;
 		private object m_movementLock;
 		private Color m_backgroundColor = Color.Black;
@@ -86,7 +85,8 @@ namespace OpenGLCanvasBase
 
 		/// <summary>
 		/// Makes the GL surface and its context. It must run (on the UI thread) before any overlay
-		/// is made; later calls do nothing.
+		/// is made; later calls do nothing. No separate debug context is made: the context is the
+		/// same with useDebugContext.
 		/// </summary>
 		public void InitGL(bool useDebugContext)
 		{
@@ -99,8 +99,7 @@ namespace OpenGLCanvasBase
 				Toolkit.Init(new ToolkitOptions { Backend = PlatformBackend.PreferNative });
 				s_toolkitReady = true;
 			}
-			var mode = new GraphicsMode(new ColorFormat(8, 8, 8, 8), 24, 8, m_multisamplingEnabled ? 4 : 0);
-			var control = new GLControl(mode, 2, 1, useDebugContext ? GraphicsContextFlags.Debug : GraphicsContextFlags.Default)
+			var control = new GLSurface(m_multisamplingEnabled)
 			{
 				Dock = DockStyle.Fill,
 				TabStop = false

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
-using OpenTK;
+using System.Windows.Forms;
 using OpenTK.Graphics.OpenGL;
 
 namespace OpenGLCanvasBase
@@ -15,7 +15,7 @@ namespace OpenGLCanvasBase
 	public abstract class GLNativeWindowBase : IDisposable
 	{
 		private readonly GLCanvasBase m_owner;
-		private GLControl m_control;
+		private GLSurface m_control;
 		private ManagedRenderingContext m_context;
 		private GLRenderingServiceBase m_service;
 
@@ -60,7 +60,7 @@ namespace OpenGLCanvasBase
 		{
 		}
 
-		internal void Attach(GLControl control)
+		internal void Attach(GLSurface control)
 		{
 			m_control = control;
 			m_context = new ManagedRenderingContext(control);
@@ -78,7 +78,7 @@ namespace OpenGLCanvasBase
 		/// </summary>
 		public void RefreshWindow()
 		{
-			GLControl control = m_control;
+			GLSurface control = m_control;
 			if (control == null || control.IsDisposed)
 			{
 				return;
@@ -96,7 +96,7 @@ namespace OpenGLCanvasBase
 		/// </summary>
 		public void RepaintWindow()
 		{
-			GLControl control = m_control;
+			GLSurface control = m_control;
 			if (control == null || control.IsDisposed)
 			{
 				return;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using OpenTK;
+using System.Windows.Forms;
 
 namespace OpenGLCanvasBase
 {
@@ -15,7 +15,7 @@ namespace OpenGLCanvasBase
 	{
 		private static readonly List<ManagedRenderingContext> s_active = new List<ManagedRenderingContext>();
 
-		private readonly GLControl m_control;
+		private readonly GLSurface m_control;
 		private bool m_disposed;
 
 		/// <summary>
@@ -23,7 +23,7 @@ namespace OpenGLCanvasBase
 		/// </summary>
 		public static event EventHandler DestroyingLastActiveRC;
 
-		internal ManagedRenderingContext(GLControl control)
+		internal ManagedRenderingContext(GLSurface control)
 		{
 			m_control = control;
 			lock (s_active)
@@ -32,7 +32,7 @@ namespace OpenGLCanvasBase
 			}
 		}
 
-		internal GLControl Control
+		internal GLSurface Control
 		{
 			get { return m_control; }
 		}
@@ -47,12 +47,12 @@ namespace OpenGLCanvasBase
 
 		public bool IsCurrent
 		{
-			get { return !m_disposed && m_control.Context != null && m_control.Context.IsCurrent; }
+			get { return !m_disposed && m_control.IsCurrent; }
 		}
 
 		public void MakeCurrent()
 		{
-			if (!m_disposed && m_control.Context != null && !m_control.Context.IsCurrent)
+			if (!m_disposed && !m_control.IsCurrent)
 			{
 				m_control.MakeCurrent();
 			}
@@ -114,10 +114,11 @@ namespace OpenGLCanvasBase
 			bool last;
 			lock (s_active)
 			{
-				s_active.Remove(this);
-				last = s_active.Count == 0;
+				last = s_active.Count == 1 && s_active[0] == this;
 			}
-			if (last && m_control.Context != null && !m_control.IsDisposed)
+			// The holders of shared objects drop them while this context still counts as active,
+			// so that they are deleted with it current.
+			if (last && !m_control.IsDisposed)
 			{
 				MakeCurrent();
 				EventHandler handler = DestroyingLastActiveRC;
@@ -127,6 +128,11 @@ namespace OpenGLCanvasBase
 				}
 				GLResourceManager.Instance.ReleaseAll();
 			}
+			lock (s_active)
+			{
+				s_active.Remove(this);
+			}
+			m_control.DestroyContext();
 			m_disposed = true;
 		}
 	}
