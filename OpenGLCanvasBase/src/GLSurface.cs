@@ -36,7 +36,7 @@ namespace OpenGLCanvasBase
 
 		private static readonly Type s_xplatUI = Type.GetType("System.Windows.Forms.XplatUIX11, System.Windows.Forms");
 		private static IntPtr s_shareContext;
-		private static GraphicsContext s_entryPoints;
+		private static bool s_entryPointsLoaded;
 
 		private readonly bool m_multisampling;
 		private IntPtr m_display;
@@ -44,6 +44,7 @@ namespace OpenGLCanvasBase
 		private IntPtr m_visual;
 		private IntPtr m_colormap;
 		private IntPtr m_context;
+		private GraphicsContext m_wrapper;
 
 		public GLSurface(bool multisampling)
 		{
@@ -88,12 +89,17 @@ namespace OpenGLCanvasBase
 			{
 				throw new OpenGLCanvasException("glXMakeCurrent failed.");
 			}
-			if (s_entryPoints == null)
+			if (m_wrapper == null)
 			{
-				s_entryPoints = new GraphicsContext(new ContextHandle(m_context),
+				// OpenTK knows each context by its handle; the entry points are loaded once.
+				m_wrapper = new GraphicsContext(new ContextHandle(m_context),
 					name => glXGetProcAddressARB(name),
 					() => new ContextHandle(glXGetCurrentContext()));
-				s_entryPoints.LoadAll();
+				if (!s_entryPointsLoaded)
+				{
+					m_wrapper.LoadAll();
+					s_entryPointsLoaded = true;
+				}
 			}
 		}
 
@@ -119,8 +125,10 @@ namespace OpenGLCanvasBase
 			// context can share only with a live one.
 			if (m_context != s_shareContext)
 			{
+				m_wrapper.Dispose();
 				glXDestroyContext(m_display, m_context);
 			}
+			m_wrapper = null;
 			m_context = IntPtr.Zero;
 		}
 
