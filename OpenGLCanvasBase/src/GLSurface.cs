@@ -65,7 +65,7 @@ namespace OpenGLCanvasBase
 
 		public bool IsCurrent
 		{
-			get { return m_context != IntPtr.Zero && glXGetCurrentContext() == m_context && glXGetCurrentDrawable() == Handle; }
+			get { return m_context != IntPtr.Zero && IsHandleCreated && glXGetCurrentContext() == m_context && glXGetCurrentDrawable() == Handle; }
 		}
 
 		/// <summary>

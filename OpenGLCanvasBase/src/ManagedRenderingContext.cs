@@ -118,7 +118,7 @@ namespace OpenGLCanvasBase
 			}
 			// The holders of shared objects drop them while this context still counts as active,
 			// so that they are deleted with it current.
-			if (last && !m_control.IsDisposed)
+			if (last && !m_control.IsDisposed && m_control.IsHandleCreated)
 			{
 				MakeCurrent();
 				EventHandler handler = DestroyingLastActiveRC;

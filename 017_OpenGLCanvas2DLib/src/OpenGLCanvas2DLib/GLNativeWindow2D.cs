@@ -104,7 +104,8 @@ namespace OpenGLCanvas2DLib
 			}
 			m_overlays.Add(overlay);
 			overlay.OverlayRegistered = true;
-			UpdateBoundingRectangle();
+			// The new extent joins the bounding rectangle, and a fitted view is fitted to it.
+			m_canvas.NotifyOverlayMetricsChanged();
 			// Overlays registered after RegisterEvents take part in the input as well.
 			if (m_eventsRegistered)
 			{
