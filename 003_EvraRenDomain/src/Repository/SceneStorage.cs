@@ -437,7 +437,7 @@ namespace EvraRen.Domain.Repository
             _computedGraphData = new GraphFrameData[dataLength].ToList();
 
             // Initialize extensometers
-            if (LicenseManager.RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.ExtensometerClipOn))
+            if (LicenseManager.RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.MainForm_ExtensometerCalibration))
             {
                 var path = FilePaths.GetExtensometerCalibrationXmlFilePath();
                 if (File.Exists(path)) ExtensometerCalibration = ObjectSerializer<MeasurementCalibration>.DeserializeFromFile(path, immediatelyFlush : false);

@@ -208,7 +208,7 @@ namespace EvraRen.Domain.Workflow
         /// </summary>
         public void SaveProject()
         {
-            if (RegistrationManager.Instance.CurrentLicense.LicenseDesignation == LicenseDesignation.Demo)
+            if (RegistrationManager.Instance.CurrentLicense.LicenseDesignation == LicenseDesignation.Viewer)
             {
                 return;
             }

@@ -141,7 +141,7 @@ namespace EvraRen.UI.Controls
 
             // The custom series item is only added when licensed, so its action can only arrive
             // from a licensed install.
-            if (LicenseManager.RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.CustomSeriesConfiguration))
+            if (LicenseManager.RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.MainForm_ExpressionEditor))
             {
                 AddNewMenuItem(GraphsPanelContextMenuActionType.ConfigureCustomSeries);
             }

@@ -131,7 +131,7 @@ namespace EvraRen.UI.Dialogs
             _serialNumber.Text = licenseInfo.SerialNumber.ToString();
             // A missing project id leaves the box empty.
             _projectId.Text = licenseInfo.ProjectId != null ? licenseInfo.ProjectId.ToString() : null;
-            _applyChangesBtn.Visible = licenseInfo.LicenseDesignation == LicenseDesignation.VolumeLicense;
+            _applyChangesBtn.Visible = licenseInfo.LicenseDesignation == LicenseDesignation.TestingOnly;
             UpdateLicenseTypes(licenseInfo.AppLicenseType, licenseInfo.ModuleLicenseTypes, licenseInfo.LicenseDesignation, licenseInfo.BoundHWType);
         }
 
@@ -149,7 +149,7 @@ namespace EvraRen.UI.Dialogs
                 }
             }
             _licenseType.SelectedItem = licenseType;
-            _licenseType.Enabled = designation == LicenseDesignation.VolumeLicense;
+            _licenseType.Enabled = designation == LicenseDesignation.TestingOnly;
 
             // module license types
             _modulesLicenses.Items.Clear();
@@ -165,7 +165,7 @@ namespace EvraRen.UI.Dialogs
             }
             // SelectionMode.None stops the user from toggling checks, so module changes are only
             // possible on volume licenses.
-            _modulesLicenses.SelectionMode = designation == LicenseDesignation.VolumeLicense
+            _modulesLicenses.SelectionMode = designation == LicenseDesignation.TestingOnly
                 ? SelectionMode.One
                 : SelectionMode.None;
 

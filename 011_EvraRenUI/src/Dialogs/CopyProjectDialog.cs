@@ -85,7 +85,7 @@ namespace EvraRen.UI.Dialogs
 
         private void SetGuiBasedOnLicense(ILicenseMapper mapper)
         {
-            _reuseNoneCalibrationBtn.Visible = mapper.GetFeatureBool(LicensedBoolFeature.CalibrationProject);
+            _reuseNoneCalibrationBtn.Visible = mapper.GetFeatureBool(LicensedBoolFeature.MainForm_ExtensometerCalibration);
         }
 
         #region ICopyProjectDialogView Members

@@ -204,7 +204,7 @@ namespace EvraRen.UI.Panels
 
         private void SetGuiBasedOnLicense(ILicenseMapper mapper)
         {
-            _lockReference.Visible = mapper.GetFeatureBool(LicensedBoolFeature.ReferenceFrames);
+            _lockReference.Visible = mapper.GetFeatureBool(LicensedBoolFeature.SceneForm_ReferenceLock);
         }
 
         // Presenter.Base.IView implementation

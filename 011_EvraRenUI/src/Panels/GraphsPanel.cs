@@ -103,7 +103,7 @@ namespace EvraRen.UI.Panels
             }
 
             _educationLabel.Visible = RegistrationManager.Instance.CurrentLicense.LicenseDesignation ==
-                                      LicenseDesignation.Education;
+                                      LicenseDesignation.Educational;
 
             // The list must exist before InitializeAreaCrossSectionGraph inserts the first chart
             // service into it.

@@ -101,7 +101,7 @@ namespace EvraRen.UI.Panels
 
 		private void SetGuiBasedOnLicense(ILicenseMapper mapper)
 		{
-			_pointProbeMax = mapper.GetFeatureInt(LicensedIntFeature.PointProbeMaxNum);
+			_pointProbeMax = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_PointProbeMaxCount);
 			// Every grouping button needs a nonzero point-probe limit as well as its own feature.
 			_pairProbes.Visible = _pointProbeMax > 0 && mapper.GetFeatureInt(LicensedIntFeature.PairedProbeMaxNum)>0;
 			_groupProbesAverage.Visible = _pointProbeMax > 0 && 
@@ -120,7 +120,7 @@ namespace EvraRen.UI.Panels
 			Presenter = factory.CreatePresenter<GroupOperationsPanelPresenter>();
 			// Depends on Id.SceneType, so Id must be set before Reinitialize is called.
 			_groupProbesPiv.Visible = _pointProbeMax > 0 && Id.SceneType == SceneGroupConfigType.Problem &&
-				RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.PivProbeEnable);
+				RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.SceneForm_PivSelection);
 			_specifyProbeCoords.Visible = Id.SceneType == SceneGroupConfigType.Post;
 			// Available reflects each item's own setting, whereas Visible reads false while the
 			// toolbar itself is not shown. The separator hides when nothing above it can appear.

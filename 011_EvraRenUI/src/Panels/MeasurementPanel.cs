@@ -110,9 +110,9 @@ namespace EvraRen.UI.Panels
             var currentMapper = RegistrationManager.Instance.CurrentMapper;
             // Kept so ShowRunProperties never shows run controls when live testing is not
             // licensed.
-            _runTestSupported = currentMapper.GetFeatureBool(LicensedBoolFeature.Use_Live_Testing);
+            _runTestSupported = currentMapper.GetFeatureBool(LicensedBoolFeature.MainForm_RunTest);
             _runTest.Visible = _dataComputed.Visible = _framesSaved.Visible = _runTestSupported;
-            _recomputeData.Visible = currentMapper.GetFeatureBool(LicensedBoolFeature.Use_Recomputation);
+            _recomputeData.Visible = currentMapper.GetFeatureBool(LicensedBoolFeature.MainForm_RecomputeTest);
         }
 
         private void RunTest_SelectedItemChanged(object sender, EventArgs e)

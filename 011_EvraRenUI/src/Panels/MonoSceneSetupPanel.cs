@@ -79,12 +79,12 @@ namespace EvraRen.UI.Panels
     {
       // The &= lets the licence hide an item but never show one that the designer resources
       // already hid.
-      _cameraCalibration.Available &= mapper.GetFeatureBool(LicensedBoolFeature.ExtectPositioning);
-      _distortionsShown.Available &= mapper.GetFeatureBool(LicensedBoolFeature.ExtectPositioning);
+      _cameraCalibration.Available &= mapper.GetFeatureBool(LicensedBoolFeature.SceneForm_CameraCalibrationForm);
+      _distortionsShown.Available &= mapper.GetFeatureBool(LicensedBoolFeature.SceneForm_CameraCalibrationForm);
 
       // Kept in a field because SetExtensometerCalibrationActive needs it later.
       _extensometerCalibrationAllowed =
-        mapper.GetFeatureBool(LicensedBoolFeature.CalibrateExtensometers);
+        mapper.GetFeatureBool(LicensedBoolFeature.MainForm_ExtensometerCalibration);
       _toolStripSeparator.Available &= _extensometerCalibrationAllowed;
       _loadCalibrationBtn.Available &= _extensometerCalibrationAllowed;
       _unloadCalibrationBtn.Available &= _extensometerCalibrationAllowed;

@@ -156,14 +156,14 @@ namespace EvraRen.UI.Panels
         {
             // Each count is the number of probes of that kind the license allows; zero hides the
             // button.
-            _pointProbe.Visible = mapper.GetFeatureInt(LicensedIntFeature.AvailablePointProbe) > 0;
-            _lineProbe.Visible = mapper.GetFeatureInt(LicensedIntFeature.AvailableLineProbe) > 0;
-            _chainProbe.Visible = mapper.GetFeatureInt(LicensedIntFeature.AvailableChainProbe) > 0;
-            _polylineProbe.Visible = mapper.GetFeatureInt(LicensedIntFeature.AvailablePolylineProbe) > 0;
-            _forceGauge.Visible = mapper.GetFeatureInt(LicensedIntFeature.AvailableForceGaugeProbe) > 0;
-            _pointGroup.Visible = mapper.GetFeatureInt(LicensedIntFeature.AvailablePointGroupProbe) > 0;
+            _pointProbe.Visible = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_PointMaxCount) > 0;
+            _lineProbe.Visible = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_LineMaxCount) > 0;
+            _chainProbe.Visible = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_ChainMaxCount) > 0;
+            _polylineProbe.Visible = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_PolylineMaxCount) > 0;
+            _forceGauge.Visible = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_ForceGaugeMaxCount) > 0;
+            _pointGroup.Visible = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_PointGroupMaxCount) > 0;
 
-            var areaSelectionVisible = mapper.GetFeatureBool(LicensedBoolFeature.AreaSelection);
+            var areaSelectionVisible = mapper.GetFeatureBool(LicensedBoolFeature.SceneForm_AreaSelection);
             _toolStripSeparator1.Visible =
             _areaSelectionLabel.Visible =
             _includeArea.Visible =
@@ -194,17 +194,17 @@ namespace EvraRen.UI.Panels
         {
             var mapper = RegistrationManager.Instance.CurrentMapper;
             _rigidPlaneProbe.Visible = isMotionRemovalWidthAndPivSupported &&
-                                       mapper.GetFeatureInt(LicensedIntFeature.AvailableRigidPlaneProbe) > 0;
+                                       mapper.GetFeatureInt(LicensedIntFeature.SceneForm_RigidPlaneMaxCount) > 0;
             // The separator follows the same condition as the PIV button so it never stands alone.
             _toolStripSeparator2.Visible = isMotionRemovalWidthAndPivSupported &&
-                                           mapper.GetFeatureBool(LicensedBoolFeature.PivEnabled);
-            _pivField.Visible = isMotionRemovalWidthAndPivSupported && mapper.GetFeatureBool(LicensedBoolFeature.PivEnabled);
-            _strainGauge.Visible = mapper.GetFeatureInt(LicensedIntFeature.AvailableStrainGaugeProbe) > 0;
+                                           mapper.GetFeatureBool(LicensedBoolFeature.SceneForm_PivSelection);
+            _pivField.Visible = isMotionRemovalWidthAndPivSupported && mapper.GetFeatureBool(LicensedBoolFeature.SceneForm_PivSelection);
+            _strainGauge.Visible = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_StrainGaugeMaxCount) > 0;
             // The surface probe is offered only in 3D scenes.
             _surface.Visible = false;
-            _neckGauge.Visible = isMotionRemovalWidthAndPivSupported && mapper.GetFeatureInt(LicensedIntFeature.AvailableNeckGaugeProbe) > 0;
+            _neckGauge.Visible = isMotionRemovalWidthAndPivSupported && mapper.GetFeatureInt(LicensedIntFeature.SceneForm_NeckGaugeMaxCount) > 0;
 
-            var showCrackProbes = isMotionRemovalWidthAndPivSupported && mapper.GetFeatureInt(LicensedIntFeature.AvailableCrackProbes) > 0;
+            var showCrackProbes = isMotionRemovalWidthAndPivSupported && mapper.GetFeatureInt(LicensedIntFeature.SceneForm_CrackProbeMaxCount) > 0;
             _crackProbe.Visible = showCrackProbes;
             _toolStripSeparator3.Visible = showCrackProbes;
             _crackDetectionLabel.Visible = showCrackProbes;

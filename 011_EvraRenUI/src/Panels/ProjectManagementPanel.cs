@@ -108,7 +108,7 @@ namespace EvraRen.UI.Panels
 
         private void SetGuiBasedOnLicense(ILicenseMapper mapper)
         {
-            _projectLayout.Visible = mapper.GetFeatureBool(LicensedBoolFeature.MultipleProjects);
+            _projectLayout.Visible = mapper.GetFeatureBool(LicensedBoolFeature.MainForm_ProjectMgmtFunctions);
         }
 
         #region Send To Model

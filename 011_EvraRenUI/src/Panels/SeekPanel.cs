@@ -150,7 +150,7 @@ namespace EvraRen.UI.Panels
 			bool isVideoStabilizationEnabled = mapper.GetFeatureBool(LicensedBoolFeature.VideoStabilization);
 			_setAsReference.Visible = isVideoStabilizationEnabled;
 			_setAsEnd.Visible = isVideoStabilizationEnabled;
-			_setTimeSliceMark.Visible = mapper.GetFeatureBool(LicensedBoolFeature.PartialTessellationRangeSetup);
+			_setTimeSliceMark.Visible = mapper.GetFeatureBool(LicensedBoolFeature.MainForm_SetMark);
 		}
 
 		public void EnableRangeManipulation(bool enabledNotDisabled)
@@ -164,7 +164,7 @@ namespace EvraRen.UI.Panels
 				_frameSeeker.RangeEndFixed = !enabledNotDisabled;
 				_setAsReference.Visible = videoStabilizationEnabled & enabledNotDisabled;
 				_setAsEnd.Visible = videoStabilizationEnabled & enabledNotDisabled;
-				_setTimeSliceMark.Visible = currentMapper.GetFeatureBool(LicensedBoolFeature.PartialTessellationRangeSetup) & enabledNotDisabled;
+				_setTimeSliceMark.Visible = currentMapper.GetFeatureBool(LicensedBoolFeature.MainForm_SetMark) & enabledNotDisabled;
 			});
 		}
 

@@ -89,7 +89,7 @@ namespace EvraRen.UI.Panels
             // Using &= means the license can only hide items, never show one already hidden.
             _motionRemoval.Available &= mapper.GetFeatureInt(LicensedIntFeature.MotionRemoval) > 0;
 
-            _extensometerCalibrationAllowed = mapper.GetFeatureBool(LicensedBoolFeature.ExtensometerCalibrationMode);
+            _extensometerCalibrationAllowed = mapper.GetFeatureBool(LicensedBoolFeature.MainForm_ExtensometerCalibration);
             _toolStripSeparator2.Available &= _extensometerCalibrationAllowed;
             _loadCalibrationBtn.Available &= _extensometerCalibrationAllowed;
             _unloadCalibrationBtn.Available &= _extensometerCalibrationAllowed;

@@ -145,9 +145,9 @@ namespace EvraRen.UI.Windows
         {
             Icon = mapper.CoordinateSystemWinIcon;
 
-            bool loadFromFileEnabled = mapper.GetFeatureBool(LicensedBoolFeature.CoordinateSystemLoadFromFile);
-            bool addPointEnabled = mapper.GetFeatureBool(LicensedBoolFeature.CoordinateSystemAddPoint);
-            bool offsetEnabled = mapper.GetFeatureBool(LicensedBoolFeature.CoordinateSystemOffset);
+            bool loadFromFileEnabled = mapper.GetFeatureBool(LicensedBoolFeature.CoordForm_LoadSave);
+            bool addPointEnabled = mapper.GetFeatureBool(LicensedBoolFeature.CoordForm_PointEdit);
+            bool offsetEnabled = mapper.GetFeatureBool(LicensedBoolFeature.CoordForm_PlaneOffset);
 
             // Each licensed group is hidden together with its separator so the toolbar has no
             // empty gaps.

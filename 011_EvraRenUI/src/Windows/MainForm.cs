@@ -157,26 +157,26 @@ namespace EvraRen.UI.Windows
         {
             ILicenseMapper mapper = RegistrationManager.Instance.CurrentMapper;
 
-            bool isCalibrationLicence = mapper.GetFeatureBool(LicensedBoolFeature.ExtensometerCalibrationSoftware);
+            bool isCalibrationLicence = mapper.GetFeatureBool(LicensedBoolFeature.MainForm_ExtensometerCalibration);
 
             Icon = mapper.MainWindowIcon;
 
-            _newProjectMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.CanCreateNewProject);
+            _newProjectMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.MainForm_NewProject);
             _newExtensometerCalibMenuItem.Visible = isCalibrationLicence;
 
-            _saveMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.CanCreateAndSaveProject);
-            _saveAsMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.CanCreateAndSaveProject);
-            _importMainMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.ImportDataProcessable);
-            _vibrographyMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.VibrographySoftware);
+            _saveMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.MainForm_SaveProject);
+            _saveAsMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.MainForm_SaveProject);
+            _importMainMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.MainForm_ImportData);
+            _vibrographyMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.MainForm_Vibrography);
             // Depends on system settings, not on the licence. The group is hidden when no test rig
             // is active.
             _testRigGroup.Visible = _settings.SystemParameters.TestRigParameters.ActiveTestRig != TestRigType.None;
-            _ioServicesGroup.Visible = mapper.GetFeatureBool(LicensedBoolFeature.IOServices);
+            _ioServicesGroup.Visible = mapper.GetFeatureBool(LicensedBoolFeature.MainForm_IOPanel);
             _extensometerCalibrationGroup.Visible = isCalibrationLicence;
-            _flcFldMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.FlcFldSoftware);
-            _cadFeaMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.CadFeaSoftware);
-            _exportStlModelMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.ExportDataFeature);
-            _exportVtkModelMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.ExportSurfaceModelFeature);
+            _flcFldMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.MainForm_RunFlcTool);
+            _cadFeaMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.MainForm_CadFea);
+            _exportStlModelMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.MainForm_ExportStl);
+            _exportVtkModelMenuItem.Visible = mapper.GetFeatureBool(LicensedBoolFeature.MainForm_ExportStl);
             _ssgMenuItem.Visible = mapper.SsgAvailable;
             _viewHelpMenuItem.Visible = mapper.HelpAvailable;
 
@@ -795,7 +795,7 @@ namespace EvraRen.UI.Windows
             // Checked only after both dialogs. More than one camera group needs the multi-camera
             // licence; for example, two group configs without it show the warning and nothing is
             // created.
-            if (!RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.CanUseMultipleCameras) &&
+            if (!RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.System_MultipleLiveCameras) &&
                 newProjectArgs.SelectedCameraConfigs.GroupConfigs.Length > 1)
             {
                 MessageReporter.ShowWarnMessage(UiStrings.LicenseCameraWarning, UIBaseResources.warningStr);

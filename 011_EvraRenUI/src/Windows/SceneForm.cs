@@ -102,13 +102,13 @@ namespace EvraRen.UI.Windows
         private void SetGuiBasedOnLicense(ILicenseMapper mapper)
         {
             Icon = mapper.SceneWindowIcon;
-            bool probesLicensed = mapper.GetFeatureBool(LicensedBoolFeature.Probes);
+            bool probesLicensed = mapper.GetFeatureBool(LicensedBoolFeature.SceneForm_CoordSystemAndProbesPanel);
             _monoSceneSetupPanel.Visible = probesLicensed;
             _stereoSceneSetupPanel.Visible = probesLicensed;
             _probesAndMarkersPanel.Visible = probesLicensed;
-            _cameraCalibrationStatus.Visible = mapper.GetFeatureBool(LicensedBoolFeature.CameraCalibration);
-            _extensometerCalibrationStatus.Visible = mapper.GetFeatureBool(LicensedBoolFeature.Extensometer);
-            _parametersGroup.Visible = mapper.GetFeatureBool(LicensedBoolFeature.Stereo);
+            _cameraCalibrationStatus.Visible = mapper.GetFeatureBool(LicensedBoolFeature.SceneForm_CameraCalibrationForm);
+            _extensometerCalibrationStatus.Visible = mapper.GetFeatureBool(LicensedBoolFeature.MainForm_ExtensometerCalibration);
+            _parametersGroup.Visible = mapper.GetFeatureBool(LicensedBoolFeature.SceneForm_ParametersPanel);
         }
 
         private void RegisterUIEvents()
@@ -216,7 +216,7 @@ namespace EvraRen.UI.Windows
                 // Leaving calibration mode shows the extensometer status again only if the licence
                 // allows it.
                 _extensometerCalibrationStatus.Visible =
-                    !calibrationModeOn && RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.Extensometer);
+                    !calibrationModeOn && RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.MainForm_ExtensometerCalibration);
 
                 _probesGroup.Enabled = !calibrationModeOn;
                 _groupOperationsGroup.Enabled = !calibrationModeOn;

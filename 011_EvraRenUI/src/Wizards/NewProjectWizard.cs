@@ -187,7 +187,7 @@ namespace EvraRen.UI.Wizards
         {
             // Without the multi-camera feature, at most one camera unit may be selected. The count
             // passed in is the number of units, so two units fail without it.
-            bool passed = RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.IsMultiCamerasAvailable) ? true : selectedCameraCount <= 1;
+            bool passed = RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.System_MultipleLiveCameras) ? true : selectedCameraCount <= 1;
             if (!passed)
             {
                 MessageReporter.ShowWarnMessage(UiStrings.LicenseCameraWarning, UIBaseResources.warningStr);

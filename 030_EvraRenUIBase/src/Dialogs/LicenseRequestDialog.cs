@@ -83,7 +83,7 @@ namespace EvraRen.UI.Base.Dialogs
 			//so overwrite it here again:
 			var licenseDesignation = (LicenseDesignation) _licenseDesignation.SelectedItem;
 			// The trial label is shown only for Eval.
-			_trialLabel.Visible = (licenseDesignation == LicenseDesignation.Eval);
+			_trialLabel.Visible = (licenseDesignation == LicenseDesignation.Trial);
 
 			// The project ID field is shown only for the two "for_project" designations.
 			bool projectIdRequested = (licenseDesignation == LicenseDesignation.Eval_for_project || licenseDesignation == LicenseDesignation.Complete_for_project);
@@ -159,7 +159,7 @@ namespace EvraRen.UI.Base.Dialogs
 		private void LicenseDesignation_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			var licenseDesignation = (LicenseDesignation) _licenseDesignation.SelectedItem;
-			_trialLabel.Visible = (licenseDesignation == LicenseDesignation.Eval);
+			_trialLabel.Visible = (licenseDesignation == LicenseDesignation.Trial);
 
 			bool projectIdRequested = (licenseDesignation == LicenseDesignation.Eval_for_project || licenseDesignation == LicenseDesignation.Complete_for_project);
 			_projectIdLbl.Visible = _projectId.Visible = projectIdRequested;

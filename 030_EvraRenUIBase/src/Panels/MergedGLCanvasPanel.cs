@@ -567,7 +567,7 @@ namespace EvraRen.UI.Base.Panels
                                 EmSize = 240,
                                 FontStyle = FontStyle.Italic,
                                 Transparency = 0.75f,
-                                Visible = RegistrationManager.Instance.CurrentLicense.LicenseDesignation == LicenseDesignation.TrialVersion
+                                Visible = RegistrationManager.Instance.CurrentLicense.LicenseDesignation == LicenseDesignation.Trial
                             };
             _openGLCanvas.RegisterOverlay(_watermarkHud);
 
@@ -581,7 +581,7 @@ namespace EvraRen.UI.Base.Panels
         private void SetGuiBasedOnLicense(ILicenseMapper mapper)
         {
             // The lock button is shown only when the license grants reference image locking.
-            _lockReference.Visible = mapper.GetFeatureBool(LicensedBoolFeature.ReferenceImageLocking);
+            _lockReference.Visible = mapper.GetFeatureBool(LicensedBoolFeature.SceneForm_ReferenceLock);
         }
 
         private void RegisterUIEvents()

@@ -116,9 +116,9 @@ namespace EvraRen.UI.Wizards.Controls
 
         private void CameraCategoryChanged(object sender, EventArgs e)
         {
-            var hasStereoLicense = RegistrationManager.Instance.CurrentLicense.ModuleLicenseTypes.HasFlag(ModuleLicenseType.Stereo);
+            var hasStereoLicense = RegistrationManager.Instance.CurrentLicense.ModuleLicenseTypes.HasFlag(ModuleLicenseType.ThreeDVideo);
             var hasMonoStitchingLicense = RegistrationManager.Instance.CurrentMapper.GetFeatureBool(
-                LicensedBoolFeature.MonoStitchProcessing);
+                LicensedBoolFeature.System_StitchedCameras);
 
             if ((_categories.SelectedItem == _stereoCams && !hasStereoLicense) || (_categories.SelectedItem == _monoStitchedCams && !hasMonoStitchingLicense))
             {

@@ -723,7 +723,7 @@ namespace EvraRen.Presenter.Base.Services.IO
                                 | InvalidityConditions.TestRunning
                                 | InvalidityConditions.PlaybackRunning
                                 | InvalidityConditions.RunIsNotAllowed,
-                                LicensedBoolFeature.AllowRunLive))
+                                LicensedBoolFeature.MainForm_RunTest))
                             break;
 
                         string mode = parsedMessage.Length > 1 ? parsedMessage[1] : string.Empty;
@@ -739,7 +739,7 @@ namespace EvraRen.Presenter.Base.Services.IO
                                 | InvalidityConditions.TestRunning
                                 | InvalidityConditions.PlaybackRunning
                                 | InvalidityConditions.RecomputeIsNotAllowed,
-                                LicensedBoolFeature.AllowRecompute))
+                                LicensedBoolFeature.MainForm_RecomputeTest))
                             break;
 
                         ProcessRecomputeCommand();
@@ -895,7 +895,7 @@ namespace EvraRen.Presenter.Base.Services.IO
                                 | InvalidityConditions.CalibrationProject
                                 | InvalidityConditions.NullCameraProject
                                 | InvalidityConditions.TestRunning,
-                                LicensedBoolFeature.AllowChangeMarkerLayout))
+                                LicensedBoolFeature.SceneForm_CoordSystemAndProbesPanel))
                             break;
 
                         ProcessDetectCommand();
@@ -910,7 +910,7 @@ namespace EvraRen.Presenter.Base.Services.IO
                                 | InvalidityConditions.CalibrationProject
                                 | InvalidityConditions.NullCameraProject
                                 | InvalidityConditions.TestRunning,
-                                LicensedBoolFeature.AllowChangeMarkerLayout))
+                                LicensedBoolFeature.SceneForm_CoordSystemAndProbesPanel))
                             break;
 
                         ProcessClearCommand();

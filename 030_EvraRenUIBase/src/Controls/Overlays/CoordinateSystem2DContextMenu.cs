@@ -36,7 +36,7 @@ namespace EvraRen.UI.Base.Controls.Overlays
 
             CoordinateSystemActionType coordinateSystemActionTypes = FlagEnumHelpers.AllEnums<CoordinateSystemActionType>();
             //Only show Free Editing if the licensed feature is enabled
-            if (!RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.CompareReversedPublish))
+            if (!RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.SceneForm_CoordSystemFreeEdit))
             {
                 // Removing the flag before AddNewMenuItems means no FreeEdit item exists, so Show
                 // finds none and skips it.

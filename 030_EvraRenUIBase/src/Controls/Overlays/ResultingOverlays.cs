@@ -70,7 +70,7 @@ namespace EvraRen.UI.Base.Controls.Overlays
             if ( !InteractivityEnabled || !Visible || !_valuesPresent || _refDataPx.IsSecondary )
                 return;
 
-            if (!RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.AreaCalculations ) )
+            if (!RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.MainForm_AreaCrossSections ) )
             {
                 return;
             }
