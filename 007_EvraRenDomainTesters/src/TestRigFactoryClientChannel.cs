@@ -108,7 +108,7 @@ namespace EvraRen.Domain.Testers
                 case TestRigType.TensoampAnalogInput:
                     _testRigFactory.CreateTensoampAnalogInput(pars.DigitalInputComPortParameters, pars.AnalogInputParameters, pars.SamplingRateHz);
                     return CreateTestRigDuplexChannel<ITestRig>(ServiceAddresses.TensoampAnalogInputServiceAddress, instanceContext);
-                case TestRigType.TensoampAnalogBridge:
+                case TestRigType.TensoampAnalogBridgeInput:
                     _testRigFactory.CreateTensoampAnalogBridge(pars.DigitalInputComPortParameters, pars.AnalogInputParameters, pars.SamplingRateHz, tensoampChannelConfigs);
                     return CreateTestRigDuplexChannel<IAnalogBridgeTestRig>(ServiceAddresses.TensoampAnalogBridgeInputServiceAddress, instanceContext);
                 default:

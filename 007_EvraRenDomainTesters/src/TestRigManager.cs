@@ -120,7 +120,7 @@ namespace EvraRen.Domain.Testers
                 else
                 {
                     double movementSpeedMmPerSec = generalParams.TestMovementSpeedMmPerSec;
-                    var dirPos = generalParams.MoveDirection == MoveDirection.Pos;
+                    var dirPos = generalParams.MoveDirection == MoveDirection.Up;
                     this.ControlableTestRigOrNull.MoveContinuously(dirPos, movementSpeedMmPerSec, channelSupervision);
                 }
             }

@@ -31,15 +31,15 @@ namespace EvraRen.Presenter.Panels
         }
 
         public void TareForceSensor() {
-            _testRig.TareSensor(SensorType.Force);
+            _testRig.TareSensor(SensorType.ForceN);
         }
 
         public void TarePositionSensor() {
-            _testRig.TareSensor(SensorType.Position);
+            _testRig.TareSensor(SensorType.PositionMm);
         }
 
         public void TareExtensionSensor() {
-            _testRig.TareSensor(SensorType.Extension);
+            _testRig.TareSensor(SensorType.ExtensionMm);
         }
 
         #endregion

@@ -254,7 +254,7 @@ namespace EvraRen.Presenter.Base.Services.IO
             // Any device kind not listed throws, and Start turns that into the Error state.
             switch (ConcreteServiceParameters.AnalogOutputDevice)
             {
-                case EvraRen.Domain.Testers.AnalogOutputDevice.MCC:
+                case EvraRen.Domain.Testers.AnalogOutputDevice.Mcc:
                     InitMccOutput(ConcreteServiceParameters);
                     break;
                 case EvraRen.Domain.Testers.AnalogOutputDevice.Advantech:
