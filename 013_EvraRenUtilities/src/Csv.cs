@@ -56,9 +56,7 @@ namespace EvraRen.Utilities
         public void ApplyDecimalSeparator()
         {
             _savedCulture = Thread.CurrentThread.CurrentCulture;
-            var culture = (CultureInfo)_savedCulture.Clone();
-            culture.NumberFormat.NumberDecimalSeparator = DecimalSeparator == DecimalSeparator.Comma ? "," : ".";
-            Thread.CurrentThread.CurrentCulture = culture;
+            Thread.CurrentThread.CurrentCulture = DecimalSeparator == DecimalSeparator.Comma ? StringConversions.CommaInfo : StringConversions.PointInfo;
         }
 
         public void RestoreDecimalSeparator()

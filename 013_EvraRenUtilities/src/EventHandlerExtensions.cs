@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 
 namespace EvraRen.Utilities
 {
@@ -20,11 +19,6 @@ namespace EvraRen.Utilities
         }
 
         public static void SafeInvoke<T>(this EventHandler<T> handler, object sender, T e)
-        {
-            if (handler != null) handler(sender, e);
-        }
-
-        public static void SafeInvoke(this PropertyChangedEventHandler handler, object sender, PropertyChangedEventArgs e)
         {
             if (handler != null) handler(sender, e);
         }
