@@ -11,11 +11,11 @@ namespace EvraRen.Domain.Testers
     public class MccAnalogLib
     {
         /// <summary>
-        /// Analog channel types as plain numbers: callers pass either these or the number itself.
+        /// Analog channel types as plain numbers: any other number than AO (MccAnalogInput passes 1)
+        /// asks for the input channels.
         /// </summary>
         public static class ANALOGTYPE
         {
-            public const int AI = 1;
             public const int AO = 2;
         }
 

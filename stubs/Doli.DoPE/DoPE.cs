@@ -2,8 +2,8 @@
 // serves: only the members the project calls. It finds no controller: opening one throws
 // DoPEException unless a test's own call (SimulatedControllers.Add) gives a simulated controller
 // that serial number. A simulated controller keeps what the commands set (setup, drive, basic
-// tares, moves, checks, enabled keys, display) and raises the controller's messages (data, checks,
-// keys) when the test asks it to; the data it sends are the raw values minus the basic tares.
+// tares, moves, checks, enabled keys, display) and sends the controller's data message when the
+// test asks it to; the data it sends are the raw values minus the basic tares.
 using System;
 using System.Collections.Generic;
 
@@ -83,7 +83,7 @@ namespace Doli.DoPE
 		public DoPE.ACTION Action;
 	}
 
-	/// <summary>A simulated EDC controller; commands change its state, the Raise methods send its messages.</summary>
+	/// <summary>A simulated EDC controller; commands change its state, RaiseData sends its data message.</summary>
 	public class SimulatedController
 	{
 		internal Edc Connection;
@@ -111,20 +111,6 @@ namespace Doli.DoPE
 				sensors[i] = RawSensors[i] - BasicTares[i];
 			var msg = new DoPE.OnData { DoPError = DoPE.ERR.SUCCESS, Data = new DoPE.SensorData { Sensor = sensors } };
 			Connection?.Eh.Raise(msg);
-		}
-
-		public void RaiseCheck(DoPE.CHK_ID checkId)
-		{
-			SimulatedCheck check;
-			if (Checks.TryGetValue(checkId, out check) && check.Action == DoPE.ACTION.PRA_STOP)
-				Moving = false;
-			Checks.Remove(checkId);
-			Connection?.Eh.Raise(new DoPE.OnCheckMsg { CheckId = checkId });
-		}
-
-		public void RaiseKeys(long keys)
-		{
-			Connection?.Eh.Raise(new DoPE.OnKeyMsg { Keys = keys });
 		}
 	}
 
@@ -229,8 +215,6 @@ namespace Doli.DoPE
 		public event DoPE.MessageHandler<DoPE.OnKeyMsg> OnKeyMsgHdlr;
 
 		internal void Raise(DoPE.OnData message) { OnDataHdlr?.Invoke(ref message, null); }
-		internal void Raise(DoPE.OnCheckMsg message) { OnCheckMsgHdlr?.Invoke(ref message, null); }
-		internal void Raise(DoPE.OnKeyMsg message) { OnKeyMsgHdlr?.Invoke(ref message, null); }
 	}
 
 	public class EdcDisplay
