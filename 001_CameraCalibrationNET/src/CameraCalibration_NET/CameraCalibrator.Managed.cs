@@ -105,7 +105,7 @@ namespace CameraCalibration_NET
 				if (Views.Count > 0 && (images[c].Width != Widths[c] || images[c].Height != Heights[c])) {
 					return false;
 				}
-				if (!m_finder.Find(new GrayPixels(images[c].Width, images[c].Height, images[c].Data), out PointD[] px, out PointD[] mm)) {
+				if (!m_finder.Find(images[c], out PointD[] px, out PointD[] mm)) {
 					return false;
 				}
 				views[c] = new GridView(px, mm);

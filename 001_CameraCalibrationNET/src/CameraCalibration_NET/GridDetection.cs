@@ -2,27 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using DigitalImageCorrelation;
 using SharedCvTypes;
 
 namespace CameraCalibration_NET
 {
-	/// <summary>
-	/// An 8-bit grey image, row by row.
-	/// </summary>
-	internal sealed class GrayPixels
-	{
-		internal GrayPixels(int width, int height, byte[] data)
-		{
-			Width = width;
-			Height = height;
-			Data = data;
-		}
-
-		internal int Width { get; }
-		internal int Height { get; }
-		internal byte[] Data { get; }
-	}
-
 	/// <summary>
 	/// A dark spot of a thresholded image.
 	/// </summary>
@@ -45,7 +29,7 @@ namespace CameraCalibration_NET
 	{
 		#region filtering
 
-		internal static float[] GaussianBlur(GrayPixels image, double sigma)
+		internal static float[] GaussianBlur(DicImage image, double sigma)
 		{
 			int w = image.Width, h = image.Height;
 			int radius = Math.Max(1, (int)Math.Ceiling(3 * sigma));
@@ -94,7 +78,7 @@ namespace CameraCalibration_NET
 		/// smoothed image around which the grey level changes sign four times, refined to
 		/// subpixel precision.
 		/// </summary>
-		internal static List<PointD> FindChessboardCorners(GrayPixels image, double sigma)
+		internal static List<PointD> FindChessboardCorners(DicImage image, double sigma)
 		{
 			int w = image.Width, h = image.Height;
 			float[] s = GaussianBlur(image, sigma);
@@ -246,7 +230,7 @@ namespace CameraCalibration_NET
 		/// Dark, roughly elliptic spots: with Binarisation below Otsu's global threshold, with
 		/// Contrast darker than their neighbourhood.
 		/// </summary>
-		internal static List<Blob> FindDarkBlobs(GrayPixels image, GridFindingMethod method)
+		internal static List<Blob> FindDarkBlobs(DicImage image, GridFindingMethod method)
 		{
 			int w = image.Width, h = image.Height;
 			byte[] d = image.Data;

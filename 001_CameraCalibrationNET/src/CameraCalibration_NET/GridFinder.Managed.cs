@@ -20,13 +20,13 @@ namespace CameraCalibration_NET
 			if (image == null) {
 				throw new ArgumentNullException(nameof (image));
 			}
-			bool found = Find(new GrayPixels(image.Width, image.Height, image.Data), out PointD[] px, out PointD[] mm);
+			bool found = Find(image, out PointD[] px, out PointD[] mm);
 			pointsPx = found ? px.Select(p => new PointF((float)p.X, (float)p.Y)).ToArray() : new PointF[0];
 			pointsMm = found ? mm.Select(p => new PointF((float)p.X, (float)p.Y)).ToArray() : new PointF[0];
 			return found;
 		}
 
-		internal bool Find(GrayPixels image, out PointD[] pointsPx, out PointD[] pointsMm)
+		internal bool Find(DicImage image, out PointD[] pointsPx, out PointD[] pointsMm)
 		{
 			GridFinderState state = State;
 			if (!state.Find(image, out pointsPx, out Point[] lattice)) {
@@ -125,7 +125,7 @@ namespace CameraCalibration_NET
 		/// <summary>
 		/// The grid points in pixels with their lattice positions, row by row.
 		/// </summary>
-		internal abstract bool Find(GrayPixels image, out PointD[] pointsPx, out Point[] lattice);
+		internal abstract bool Find(DicImage image, out PointD[] pointsPx, out Point[] lattice);
 
 		protected static bool FindLattice(PointD[] candidates, Size size, out PointD[] pointsPx, out Point[] lattice)
 		{
@@ -151,7 +151,7 @@ namespace CameraCalibration_NET
 
 		internal Size GridSize;
 
-		internal override bool Find(GrayPixels image, out PointD[] pointsPx, out Point[] lattice)
+		internal override bool Find(DicImage image, out PointD[] pointsPx, out Point[] lattice)
 		{
 			if (Method == GridFindingMethod.Binarisation) {
 				image = Binarise(image);
@@ -168,10 +168,10 @@ namespace CameraCalibration_NET
 			return false;
 		}
 
-		private static GrayPixels Binarise(GrayPixels image)
+		private static DicImage Binarise(DicImage image)
 		{
 			double mean = image.Data.Average(b => (double)b);
-			return new GrayPixels(image.Width, image.Height, image.Data.Select(b => b < mean ? (byte)0 : (byte)255).ToArray());
+			return new DicImage(image.Width, image.Height, image.Data.Select(b => b < mean ? (byte)0 : (byte)255).ToArray());
 		}
 	}
 
@@ -184,7 +184,7 @@ namespace CameraCalibration_NET
 		internal Size GridSize;
 		internal bool TryHarder;
 
-		internal override bool Find(GrayPixels image, out PointD[] pointsPx, out Point[] lattice)
+		internal override bool Find(DicImage image, out PointD[] pointsPx, out Point[] lattice)
 		{
 			foreach (GridFindingMethod method in TryHarder ? new[] { Method, 1 - Method } : new[] { Method }) {
 				PointD[] centers = GridDetection.FindDarkBlobs(image, method).Select(b => b.Center).ToArray();
@@ -206,7 +206,7 @@ namespace CameraCalibration_NET
 
 		internal bool TryHarder;
 
-		internal override bool Find(GrayPixels image, out PointD[] pointsPx, out Point[] lattice)
+		internal override bool Find(DicImage image, out PointD[] pointsPx, out Point[] lattice)
 		{
 			foreach (GridFindingMethod method in TryHarder ? new[] { Method, 1 - Method } : new[] { Method }) {
 				Blob[] blobs = GridDetection.FindDarkBlobs(image, method).ToArray();
