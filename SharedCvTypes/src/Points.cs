@@ -15,11 +15,6 @@ namespace SharedCvTypes
 
 		public double X { get; }
 		public double Y { get; }
-
-		public override string ToString()
-		{
-			return "{X=" + X + ", Y=" + Y + "}";
-		}
 	}
 
 	/// <summary>
@@ -37,11 +32,6 @@ namespace SharedCvTypes
 		public double X { get; }
 		public double Y { get; }
 		public double Z { get; }
-
-		public override string ToString()
-		{
-			return "{X=" + X + ", Y=" + Y + ", Z=" + Z + "}";
-		}
 	}
 
 	/// <summary>
@@ -74,22 +64,5 @@ namespace SharedCvTypes
 
 		public uint X { get; }
 		public uint Y { get; }
-	}
-
-	/// <summary>
-	/// Width, height and depth of a box (a 3D size in float).
-	/// </summary>
-	public struct Size3F
-	{
-		public Size3F(float width, float height, float depth)
-		{
-			Width = width;
-			Height = height;
-			Depth = depth;
-		}
-
-		public float Width { get; }
-		public float Height { get; }
-		public float Depth { get; }
 	}
 }

@@ -33,23 +33,6 @@ namespace SharedCvTypes
 	}
 
 	/// <summary>
-	/// 3D vector in double (cv::Vec3d).
-	/// </summary>
-	public struct Vec3D
-	{
-		public Vec3D(double x, double y, double z)
-		{
-			X = x;
-			Y = y;
-			Z = z;
-		}
-
-		public double X { get; }
-		public double Y { get; }
-		public double Z { get; }
-	}
-
-	/// <summary>
 	/// 3D vector in float (cv::Vec3f), e.g. barycentric coordinates.
 	/// </summary>
 	public struct Vec3F
