@@ -72,7 +72,7 @@ namespace DigitalImageCorrelation
 						// The window runs along and across the axis.
 						double x = p.X + i * ux - j * uy, y = p.Y + i * uy + j * ux;
 						reference[k] = m_reference.Sample(x, y);
-						var q = LinearAlgebra.Map(move, new PointD(x, y));
+						var q = move.MapPoint(new PointD(x, y));
 						moved[k] = current.Sample(q.X, q.Y);
 					}
 				bool referenceTextured = SubsetCorrelation.Normalize(reference, 0.5);
@@ -81,7 +81,7 @@ namespace DigitalImageCorrelation
 				if (zncc < CrackZncc)
 				{
 					lastCrack = s;
-					tip = LinearAlgebra.Map(move, p);
+					tip = move.MapPoint(p);
 				}
 			}
 			if (!tip.HasValue) return null;

@@ -85,11 +85,5 @@ namespace DigitalImageCorrelation
 		{
 			return new Transformation(1, 0, 0, 0, 1, 0, 0, 0);
 		}
-
-		public static PointD Map(Transformation t, PointD p)
-		{
-			double w = t.Px * p.X + t.Py * p.Y + 1;
-			return new PointD((t.Sxx * p.X + t.Sxy * p.Y + t.Tx) / w, (t.Syx * p.X + t.Syy * p.Y + t.Ty) / w);
-		}
 	}
 }

@@ -51,7 +51,7 @@ namespace DigitalImageCorrelation
 		{
 			if (points == null) throw new ArgumentNullException("points");
 			if (m_inverse == null) throw new DicException("No move has been computed.");
-			return points.Select(p => LinearAlgebra.Map(m_inverse, p)).ToArray();
+			return points.Select(p => m_inverse.MapPoint(p)).ToArray();
 		}
 
 		static Transformation Rigid(PointD[] from, PointD[] to)

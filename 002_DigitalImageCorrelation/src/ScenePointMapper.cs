@@ -60,7 +60,7 @@ namespace CameraCalibration_NET
 		{
 			var projection = m_projectionsToPx[cameraIndex];
 			if (projection == null) return null;
-			var undistorted = LinearAlgebra.Map(projection, new PointD(point.X, point.Y));
+			var undistorted = projection.MapPoint(new PointD(point.X, point.Y));
 			return StereoGeometry.Distort(m_cameras[cameraIndex], undistorted);
 		}
 
@@ -73,7 +73,7 @@ namespace CameraCalibration_NET
 			{
 				if (!imagePoints[i].HasValue || m_projectionsToMm[i] == null) continue;
 				var undistorted = StereoGeometry.Undistort(m_cameras[i], imagePoints[i].Value);
-				var mm = LinearAlgebra.Map(m_projectionsToMm[i], undistorted);
+				var mm = m_projectionsToMm[i].MapPoint(undistorted);
 				x += mm.X;
 				y += mm.Y;
 				count++;

@@ -107,7 +107,7 @@ namespace DigitalImageCorrelation
 				{
 					if (transformations[k] != null)
 					{
-						perPoint[m_pointIndices[c][k]][c] = LinearAlgebra.Map(transformations[k], m_imagePoints[c][k]);
+						perPoint[m_pointIndices[c][k]][c] = transformations[k].MapPoint(m_imagePoints[c][k]);
 					}
 				}
 			}

@@ -54,7 +54,7 @@ namespace DigitalImageCorrelation
 			m_rightPoints = new PointD?[m_leftPoints.Length];
 			for (int i = 0; i < m_leftPoints.Length; i++)
 			{
-				if (ReferenceTransformations[i] != null) m_rightPoints[i] = LinearAlgebra.Map(ReferenceTransformations[i], m_leftPoints[i]);
+				if (ReferenceTransformations[i] != null) m_rightPoints[i] = ReferenceTransformations[i].MapPoint(m_leftPoints[i]);
 			}
 			m_rightIndices = Enumerable.Range(0, m_leftPoints.Length).Where(i => m_rightPoints[i].HasValue).ToArray();
 
@@ -84,12 +84,12 @@ namespace DigitalImageCorrelation
 			var rightPoints = new PointD?[m_leftPoints.Length];
 			for (int i = 0; i < leftPoints.Length; i++)
 			{
-				if (leftResults[i] != null) leftPoints[i] = LinearAlgebra.Map(leftResults[i], m_leftPoints[i]);
+				if (leftResults[i] != null) leftPoints[i] = leftResults[i].MapPoint(m_leftPoints[i]);
 			}
 			for (int k = 0; k < m_rightIndices.Length; k++)
 			{
 				int i = m_rightIndices[k];
-				if (rightResults[k] != null) rightPoints[i] = LinearAlgebra.Map(rightResults[k], m_rightPoints[i].Value);
+				if (rightResults[k] != null) rightPoints[i] = rightResults[k].MapPoint(m_rightPoints[i].Value);
 			}
 			return Triangulate(leftPoints, rightPoints);
 		}

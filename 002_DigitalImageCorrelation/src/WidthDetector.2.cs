@@ -61,8 +61,8 @@ namespace DigitalImageCorrelation
 				ends = new PointD?[count];
 				for (int i = 0; i < count; i++)
 				{
-					if (found[i] != null) starts[i] = LinearAlgebra.Map(found[i], m_starts[i]);
-					if (found[count + i] != null) ends[i] = LinearAlgebra.Map(found[count + i], m_ends[i]);
+					if (found[i] != null) starts[i] = found[i].MapPoint(m_starts[i]);
+					if (found[count + i] != null) ends[i] = found[count + i].MapPoint(m_ends[i]);
 				}
 			}
 
