@@ -45,8 +45,8 @@ namespace DigitalImageCorrelation
 	}
 
 	/// <summary>
-	/// Shows the members of an enum by their DisplayName or Description where they carry one, and
-	/// offers each browsable value once.
+	/// Offers each browsable value of an enum once (the names callers use besides, marked
+	/// Browsable(false), are left out).
 	/// </summary>
 	internal class DisplayNameEnumCoverter : EnumConverter
 	{
@@ -63,37 +63,6 @@ namespace DigitalImageCorrelation
 				.Distinct()
 				.ToArray();
 			return new StandardValuesCollection(values);
-		}
-
-		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
-		{
-			if (destinationType == typeof(string) && value != null && value.GetType() == EnumType)
-			{
-				var field = EnumType.GetField(Enum.GetName(EnumType, value) ?? string.Empty);
-				var text = field == null ? null : GetText(field);
-				if (text != null) return text;
-			}
-			return base.ConvertTo(context, culture, value, destinationType);
-		}
-
-		public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
-		{
-			var text = value as string;
-			if (text != null)
-			{
-				var field = EnumType.GetFields(BindingFlags.Public | BindingFlags.Static)
-					.FirstOrDefault(item => GetText(item) == text);
-				if (field != null) return field.GetValue(null);
-			}
-			return base.ConvertFrom(context, culture, value);
-		}
-
-		static string GetText(FieldInfo field)
-		{
-			var displayName = field.GetCustomAttributes(typeof(DisplayNameAttribute), false).Cast<DisplayNameAttribute>().FirstOrDefault();
-			if (displayName != null) return displayName.DisplayName;
-			var description = field.GetCustomAttributes(typeof(DescriptionAttribute), false).Cast<DescriptionAttribute>().FirstOrDefault();
-			return description == null ? null : description.Description;
 		}
 	}
 
