@@ -15,11 +15,6 @@ namespace DigitalImageCorrelation
 			m_cancellationRequested = true;
 		}
 
-		public bool IsCancellationRequested
-		{
-			get { return m_cancellationRequested; }
-		}
-
 		/// <summary>
 		/// True once cancellation was requested. A token of null never cancels.
 		/// </summary>

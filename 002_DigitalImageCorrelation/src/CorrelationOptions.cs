@@ -182,16 +182,6 @@ namespace DigitalImageCorrelation
 			InTime.SetIncrementalOptions(options);
 		}
 
-		internal CorrelationOptions3D Clone()
-		{
-			return new CorrelationOptions3D
-			{
-				InTime = InTime.Clone(),
-				Stereo = Stereo.Clone(),
-				MaximumAcceptedTriangulationError = MaximumAcceptedTriangulationError
-			};
-		}
-
 		public void Dispose()
 		{
 		}

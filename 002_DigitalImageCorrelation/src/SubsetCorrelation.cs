@@ -83,8 +83,6 @@ namespace DigitalImageCorrelation
 
 		public int TemplateHeight { get { return m_templateHeight; } }
 
-		public int SearchRadius { get { return m_searchRadius; } }
-
 		/// <summary>
 		/// The parameters each flag of CorrelatedParameters frees. Rotation is left out where both
 		/// shears already give the template every linear shape.

@@ -20,15 +20,12 @@ namespace DigitalImageCorrelation
 
 	/// <summary>
 	/// A tensor of a surface, in the surface's own plane: principal values E1 &gt;= E2 with their
-	/// directions (3D, in the plane) and the components along the plane's own axes.
+	/// directions (3D, in the plane).
 	/// </summary>
 	public class TensorSurface
 	{
 		public double E1 { get; internal set; }
 		public double E2 { get; internal set; }
-		public double Exx { get; internal set; }
-		public double Eyy { get; internal set; }
-		public double Exy { get; internal set; }
 		public PointD3D DirectionE1 { get; internal set; }
 		public PointD3D DirectionE2 { get; internal set; }
 	}
@@ -89,7 +86,7 @@ namespace DigitalImageCorrelation
 			Eigen(t, out e1, out e2, out v1, out v2);
 			return new TensorSurface
 			{
-				E1 = e1, E2 = e2, Exx = t[0, 0], Eyy = t[1, 1], Exy = t[0, 1],
+				E1 = e1, E2 = e2,
 				DirectionE1 = ToPoint(a1 * v1[0] + a2 * v1[1]),
 				DirectionE2 = ToPoint(a1 * v2[0] + a2 * v2[1])
 			};
