@@ -36,8 +36,8 @@ namespace PatternFinding.Interop
 			var location = new Point2<float>((bottomLeft.X + topRight.X) / 2, (bottomLeft.Y + topRight.Y) / 2);
 			double rotation = Math.Atan2(topRight.Y - topLeft.Y, topRight.X - topLeft.X) * 180 / Math.PI;
 			int number = 0;
-			bool isCustom = result.Text.Length > 0 && result.Text.All(c => c >= '0' && c <= '9')
-				&& int.TryParse(result.Text, NumberStyles.None, CultureInfo.InvariantCulture, out number);
+			// NumberStyles.None takes decimal digits only: no sign, space or empty text.
+			bool isCustom = int.TryParse(result.Text, NumberStyles.None, CultureInfo.InvariantCulture, out number);
 			return new QrCode(location, rotation, result.Text, isCustom, number);
 		}
 	}
