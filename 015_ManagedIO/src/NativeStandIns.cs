@@ -1,5 +1,5 @@
 // Stand-in for the parts of OpenCV and of the C++ runtime that the decompiled class files of
-// ManagedIO point at: the matrix header cv::Mat (built over a locked bitmap's pixels), the video
+// ManagedIO point at: the matrix header cv::Mat (opaque: nothing reads it), the video
 // capture object (never made here: SimpleVideoReader decodes through ffmpeg instead), and the
 // operators new/delete. Managed code reads none of it.
 using System;
@@ -8,16 +8,10 @@ using System.Runtime.InteropServices;
 namespace cv
 {
 	/// <summary>
-	/// A matrix header over pixels it does not own.
+	/// Opaque: a matrix header over pixels it does not own, which nothing reads.
 	/// </summary>
-	[StructLayout(LayoutKind.Sequential)]
-	internal unsafe struct Mat
+	internal struct Mat
 	{
-		internal int rows;
-		internal int cols;
-		internal int type;
-		internal void* data;
-		internal ulong step;
 	}
 
 	/// <summary>
@@ -48,15 +42,11 @@ internal static unsafe class Module1
 	}
 
 	/// <summary>
-	/// cv::Mat::Mat(rows, cols, type, data, step): a header over data the caller keeps.
+	/// cv::Mat::Mat(rows, cols, type, data, step): a header over data the caller keeps; no
+	/// managed code reads it, so it stays opaque.
 	/// </summary>
 	internal static cv.Mat* zv(cv.Mat* mat, int rows, int cols, int type, void* data, ulong step)
 	{
-		mat->rows = rows;
-		mat->cols = cols;
-		mat->type = type;
-		mat->data = data;
-		mat->step = step;
 		return mat;
 	}
 
