@@ -24,11 +24,6 @@ namespace OpenGLCanvasBase
 			m_owner = owner;
 		}
 
-		protected GLCanvasBase Owner
-		{
-			get { return m_owner; }
-		}
-
 		/// <summary>
 		/// The window handle of the GL surface, which stands for the device context.
 		/// </summary>

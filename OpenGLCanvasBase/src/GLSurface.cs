@@ -58,11 +58,6 @@ namespace OpenGLCanvasBase
 			ChooseConfig();
 		}
 
-		public bool HasContext
-		{
-			get { return m_context != IntPtr.Zero; }
-		}
-
 		public bool IsCurrent
 		{
 			get { return m_context != IntPtr.Zero && IsHandleCreated && glXGetCurrentContext() == m_context && glXGetCurrentDrawable() == Handle; }

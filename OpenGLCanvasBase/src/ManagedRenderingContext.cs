@@ -32,19 +32,6 @@ namespace OpenGLCanvasBase
 			}
 		}
 
-		internal GLSurface Control
-		{
-			get { return m_control; }
-		}
-
-		/// <summary>
-		/// True when the calling thread is the RC thread of this context.
-		/// </summary>
-		public bool IsRCThread
-		{
-			get { return !m_control.InvokeRequired; }
-		}
-
 		public bool IsCurrent
 		{
 			get { return !m_disposed && m_control.IsCurrent; }

@@ -52,10 +52,5 @@ namespace OpenGLCanvasBase
 		{
 			return new PointF3D(a.X / f, a.Y / f, a.Z / f);
 		}
-
-		public override string ToString()
-		{
-			return "{X=" + X + ", Y=" + Y + ", Z=" + Z + "}";
-		}
 	}
 }
