@@ -23,7 +23,6 @@ namespace OpenGLCanvas2DLib
 		private GLRenderingService2D m_renderingService;
 		private RectangleF m_boundingRectangle;
 		private Matrix4 m_warp = Matrix4.Identity;
-		private Matrix4 m_inverseWarp = Matrix4.Identity;
 		private bool m_eventsRegistered;
 
 		public GLNativeWindow2D(OpenGLCanvas2D owner)
@@ -162,7 +161,6 @@ namespace OpenGLCanvas2DLib
 		public void SetPerspectiveMatrix(float sxx, float sxy, float syx, float syy, float tx, float ty, float px, float py)
 		{
 			m_warp = PerspectiveMatrix(sxx, sxy, syx, syy, tx, ty, px, py);
-			m_inverseWarp = Matrix4.Invert(m_warp);
 		}
 
 		/// <summary>
