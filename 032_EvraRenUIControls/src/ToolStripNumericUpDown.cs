@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
+using EvraRen.Utilities;
 
 namespace EvraRen.UI.Controls
 {
@@ -14,7 +15,7 @@ namespace EvraRen.UI.Controls
         public ToolStripNumericUpDown()
             : base(new NumericUpDownEx())
         {
-            NumericUpDownControl.ValueChanged += (s, e) => OnValueChanged(e);
+            NumericUpDownControl.ValueChanged += (s, e) => ValueChanged.SafeInvoke(this, e);
         }
 
         [Browsable(false)]
@@ -47,24 +48,9 @@ namespace EvraRen.UI.Controls
             set { NumericUpDownControl.DecimalPlaces = value; }
         }
 
-        public decimal Increment
-        {
-            get { return NumericUpDownControl.Increment; }
-            set { NumericUpDownControl.Increment = value; }
-        }
-
         /// <summary>
         /// Raised when the hosted control's value changes.
         /// </summary>
         public event EventHandler ValueChanged;
-
-        protected virtual void OnValueChanged(EventArgs e)
-        {
-            var handler = ValueChanged;
-            if (handler != null)
-            {
-                handler(this, e);
-            }
-        }
     }
 }
