@@ -78,9 +78,7 @@ namespace EvraRen.UI.Controls
             {
                 return value == 0;
             }
-            return item.IsFlag
-                ? item.IsMemberFlag(new FlagCheckedListBoxItem(value, string.Empty))
-                : (item.Value & value) == item.Value;
+            return (item.Value & value) == item.Value;
         }
 
         private void UpdateCheckedItems(int value, int skippedIndex)

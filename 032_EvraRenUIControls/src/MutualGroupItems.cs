@@ -27,11 +27,6 @@ namespace EvraRen.UI.Controls
         /// <param name="items">Items; each one's Click is handled by <see cref="Button_Click"/>.</param>
         protected MutualGroupItems(params T[] items)
         {
-            if (items == null)
-            {
-                throw new ArgumentNullException("items");
-            }
-
             _buttons = items;
             foreach (var item in _buttons)
             {
