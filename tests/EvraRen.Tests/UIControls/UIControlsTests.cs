@@ -139,7 +139,7 @@ namespace EvraRen.Tests.UIControls
 
             Assert.That(viewer.Text, Does.StartWith((freeMB.Value / 1024d).ToStringInUI() + "GB @ "));
             Assert.That(viewer.Text, Does.Contain("MB/s = "));
-            Assert.That(viewer.BackColor, Is.Not.EqualTo(SystemColorsControl()));
+            Assert.That(viewer.BackColor, Is.Not.EqualTo(SystemColors.Control));
         }
 
         [Test]
@@ -149,14 +149,9 @@ namespace EvraRen.Tests.UIControls
             viewer.DiskInfo = new DiskSpaceInfo(2048);
 
             Assert.That(viewer.Text, Does.EndWith("N/A = N/A"));
-            Assert.That(viewer.BackColor, Is.EqualTo(SystemColorsControl()));
+            Assert.That(viewer.BackColor, Is.EqualTo(SystemColors.Control));
             Assert.Throws<InvalidOperationException>(() => viewer.DiskInfo = null);
             Assert.That(viewer.Text, Does.StartWith(2d.ToStringInUI() + "GB"));
-        }
-
-        private static Color SystemColorsControl()
-        {
-            return SystemColors.Control;
         }
 
         [Test]
