@@ -74,7 +74,7 @@ namespace EvraRen.Domain.DataTypes.Settings
         /// <summary>
         /// Gets the collection of id counters for language processor unique id generator.
         /// </summary>
-        public SerializableDictionary<string, int> UniqueIdCounters { get; set; }
+        public SerializableDictionary UniqueIdCounters { get; set; }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="HiddenSystemInfo"/> class.
@@ -86,7 +86,7 @@ namespace EvraRen.Domain.DataTypes.Settings
             LastPresetName = TestRigPreset.DefaultName;
             // The collections and nested preferences are created up front so callers can use them
             // without null checks on a new instance.
-            UniqueIdCounters = new SerializableDictionary<string, int>();
+            UniqueIdCounters = new SerializableDictionary();
             TensoampChannelConfigs = new TensoampChannelConfigs();
             HsCaptureToolPreferences = new HighSpeedCaptureToolPreferences();
         }

@@ -1,4 +1,4 @@
-using DigitalImageCorrelation.PatternAnalyzer;
+using static DigitalImageCorrelation.PatternAnalyzer;
 using EvraRen.Domain.DataTypes.Geometry;
 
 namespace EvraRen.Domain.DataTypes.TrackedData

@@ -46,9 +46,9 @@ namespace EvraRen.Domain.DataTypes.TrackedData
 		/// <returns>Values corresponding to specified primitive type or <c>null</c> if not present in SubsetData</returns>
 		public double?[] ExtractSourceVibrographyData( PrimitiveType type, GraphDataValueType valueType )
 		{
-			var source = this.FindPrimitiveByTypeIndex( type, DeformedPrimitiveCategory.Base ) as ComputedPolygonArea;
-			// Only computed polygon areas of the base category hold full-field values; any other
-			// primitive, or none found, throws instead of returning null.
+			var source = this.FindPrimitiveByTypeIndex( type, -1 ) as ComputedPolygonArea;
+			// Only the single computed polygon areas (grid area, PIV field; index -1) hold
+			// full-field values; any other primitive, or none found, throws instead of returning null.
 			if ( source == null )
 				throw new NotSupportedException( "Primitive is not applicable for extraction of full-field data!" );
 

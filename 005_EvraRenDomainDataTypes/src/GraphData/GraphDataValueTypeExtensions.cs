@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using EvraRen.Utilities;
+
+namespace EvraRen.Domain.DataTypes.GraphData
+{
+    /// <summary>
+    /// The groups of value types the primitives offer, and the unit and category of each value
+    /// type.
+    /// </summary>
+    public static class GraphDataValueTypeExtensions
+    {
+        public static readonly GraphDataValueType[] Positions =
+            { GraphDataValueType.PositionX, GraphDataValueType.PositionY, GraphDataValueType.PositionZ };
+
+        public static readonly GraphDataValueType[] PolarPositions =
+            { GraphDataValueType.PositionRho, GraphDataValueType.PositionPhiRadians, GraphDataValueType.PositionPhiDegrees };
+
+        public static readonly GraphDataValueType[] Displacements =
+            { GraphDataValueType.DisplacementInX, GraphDataValueType.DisplacementInY, GraphDataValueType.DisplacementInZ, GraphDataValueType.DisplacementEuclidean };
+
+        public static readonly GraphDataValueType[] PolarDisplacements =
+            { GraphDataValueType.DisplacementInRho, GraphDataValueType.DisplacementInPhiRadians, GraphDataValueType.DisplacementInPhiDegrees };
+
+        public static readonly GraphDataValueType[] Velocities =
+            { GraphDataValueType.VelocityX, GraphDataValueType.VelocityY, GraphDataValueType.VelocityZ, GraphDataValueType.Velocity };
+
+        public static readonly GraphDataValueType[] PolarVelocities =
+            { GraphDataValueType.VelocityRho, GraphDataValueType.VelocityPhiRadians, GraphDataValueType.VelocityPhiDegrees };
+
+        public static readonly GraphDataValueType[] Accelerations =
+            { GraphDataValueType.AccelerationX, GraphDataValueType.AccelerationY, GraphDataValueType.AccelerationZ, GraphDataValueType.Acceleration };
+
+        public static readonly GraphDataValueType[] PolarAccelerations =
+            { GraphDataValueType.AccelerationRho, GraphDataValueType.AccelerationPhiRadians, GraphDataValueType.AccelerationPhiDegrees };
+
+        public static readonly GraphDataValueType[] Lengths =
+            { GraphDataValueType.LengthInX, GraphDataValueType.LengthInY, GraphDataValueType.LengthInZ, GraphDataValueType.LengthEuclidean };
+
+        public static readonly GraphDataValueType[] PolarLengths =
+            { GraphDataValueType.LengthInRho, GraphDataValueType.LengthInPhiRadians, GraphDataValueType.LengthInPhiDegrees };
+
+        /// <summary>The change of each axis-aligned extent of a line.</summary>
+        public static readonly GraphDataValueType[] LengthAxisAlignedAbsoluteChanges =
+            { GraphDataValueType.LengthChangeInX, GraphDataValueType.LengthChangeInY, GraphDataValueType.LengthChangeInZ };
+
+        /// <summary>What PrimitiveGraphDataGeneration gives for a line besides its lengths.</summary>
+        public static readonly GraphDataValueType[] LengthChanges =
+            LengthAxisAlignedAbsoluteChanges.Concat(new[] { GraphDataValueType.LengthExtensionMm, GraphDataValueType.LengthExtensionPercentage, GraphDataValueType.TrueStrain }).ToArray();
+
+        public static readonly GraphDataValueType[] PolarLengthChanges =
+            { GraphDataValueType.LengthChangeInRho, GraphDataValueType.LengthChangeInPhiRadians, GraphDataValueType.LengthChangeInPhiDegrees };
+
+        public static readonly GraphDataValueType[] Widths =
+            { GraphDataValueType.WidthInX, GraphDataValueType.WidthInY, GraphDataValueType.WidthEuclidean };
+
+        public static readonly GraphDataValueType[] PolarWidths =
+            { GraphDataValueType.WidthInRho, GraphDataValueType.WidthInPhiRadians, GraphDataValueType.WidthInPhiDegrees };
+
+        public static readonly GraphDataValueType[] WidthChanges =
+            { GraphDataValueType.WidthExtensionMm, GraphDataValueType.WidthExtensionPercentage };
+
+        public static readonly GraphDataValueType[] AllWidthTypes = Widths.Concat(PolarWidths).Concat(WidthChanges).ToArray();
+
+        public static readonly GraphDataValueType[] Angles =
+            { GraphDataValueType.AngleToXAxisRadians, GraphDataValueType.AngleToXAxisDegrees };
+
+        public static readonly GraphDataValueType[] AngleChanges =
+            { GraphDataValueType.AngleChangeRadians, GraphDataValueType.AngleChangeDegrees };
+
+        public static readonly GraphDataValueType[] AngularVelocities =
+            { GraphDataValueType.InPlaneAngularVelocityRadPerS, GraphDataValueType.InPlaneAngularVelocityDegPerS };
+
+        public static readonly GraphDataValueType[] AngularAccelerations =
+            { GraphDataValueType.InPlaneAngularAccelerationRadPerS2, GraphDataValueType.InPlaneAngularAccelerationDegPerS2 };
+
+        public static readonly GraphDataValueType[] Curvatures =
+        {
+            GraphDataValueType.CurvatureRadians, GraphDataValueType.CurvatureDegrees,
+            GraphDataValueType.CurvatureChangeRadians, GraphDataValueType.CurvatureChangeDegrees
+        };
+
+        public static readonly GraphDataValueType[] Strains =
+        {
+            GraphDataValueType.StrainEXX, GraphDataValueType.StrainEYY, GraphDataValueType.StrainEZZ,
+            GraphDataValueType.StrainEXY, GraphDataValueType.StrainEXZ, GraphDataValueType.StrainEYZ,
+            GraphDataValueType.StrainE1, GraphDataValueType.StrainE2, GraphDataValueType.StrainE3
+        };
+
+        public static readonly GraphDataValueType[] AllStresses =
+        {
+            GraphDataValueType.StressX, GraphDataValueType.StressY, GraphDataValueType.StressXY,
+            GraphDataValueType.Stress1, GraphDataValueType.Stress2,
+            GraphDataValueType.VonMisesStress, GraphDataValueType.TrescaStress
+        };
+
+        /// <summary>Value types that need the third dimension; a 2D measurement leaves them out.</summary>
+        private static readonly HashSet<GraphDataValueType> ThreeDimensionalOnly = new HashSet<GraphDataValueType>
+        {
+            GraphDataValueType.PositionZ, GraphDataValueType.DisplacementInZ, GraphDataValueType.LengthInZ,
+            GraphDataValueType.LengthChangeInZ, GraphDataValueType.VelocityZ, GraphDataValueType.AccelerationZ,
+            GraphDataValueType.StrainEZZ, GraphDataValueType.StrainEXZ, GraphDataValueType.StrainEYZ, GraphDataValueType.StrainE3,
+            GraphDataValueType.PoissonRatioZX, GraphDataValueType.PoissonRatioZY
+        };
+
+        public static readonly Dictionary<GraphDataValueType, CategorizedGraphPhysicalUnit> ValueTypeToCategorizedUnit = CreateUnitTable();
+
+        /// <summary>
+        /// The value type each bit of the old format became; empty, as those bits are not known
+        /// (see LegacyGraphDataValueType).
+        /// </summary>
+        public static readonly Dictionary<LegacyGraphDataValueType, GraphDataValueType> LegacyGraphDataValueTypeUpdate =
+            new Dictionary<LegacyGraphDataValueType, GraphDataValueType>();
+
+        /// <summary>The given value types without those that need the third dimension.</summary>
+        public static GraphDataValueType[] As2D(GraphDataValueType[] valueTypes)
+        {
+            return valueTypes.Where(item => !ThreeDimensionalOnly.Contains(item)).ToArray();
+        }
+
+        /// <summary>The unit text of the value type, e.g. "[mm]".</summary>
+        public static string GetValueQuantityDescription(this GraphDataValueType valueType)
+        {
+            return ValueTypeToCategorizedUnit[valueType].Unit.GetDescription();
+        }
+
+        private static Dictionary<GraphDataValueType, CategorizedGraphPhysicalUnit> CreateUnitTable()
+        {
+            var table = new Dictionary<GraphDataValueType, CategorizedGraphPhysicalUnit>();
+            Action<IEnumerable<GraphDataValueType>, GraphPhysicalUnit, GraphDataCategoryType> add =
+                (types, unit, category) => types.ForEach(item => table.Add(item, new CategorizedGraphPhysicalUnit(unit, category)));
+            const GraphDataCategoryType none = GraphDataCategoryType.None;
+            const GraphDataCategoryType absolute = GraphDataCategoryType.Absolute;
+            const GraphDataCategoryType relative = GraphDataCategoryType.Relative;
+            const GraphDataCategoryType strain = GraphDataCategoryType.Strain;
+
+            add(new[] { GraphDataValueType.Undefined, GraphDataValueType.None }, GraphPhysicalUnit.NonDimensional, none);
+
+            add(new[] { GraphDataValueType.PositionX, GraphDataValueType.PositionY, GraphDataValueType.PositionZ, GraphDataValueType.PositionRho }, GraphPhysicalUnit.Millimeter, absolute);
+            add(new[] { GraphDataValueType.PositionPhiRadians }, GraphPhysicalUnit.Radian, absolute);
+            add(new[] { GraphDataValueType.PositionPhiDegrees }, GraphPhysicalUnit.Degree, absolute);
+
+            add(new[] { GraphDataValueType.DisplacementInX, GraphDataValueType.DisplacementInY, GraphDataValueType.DisplacementInZ, GraphDataValueType.DisplacementEuclidean, GraphDataValueType.DisplacementInRho }, GraphPhysicalUnit.Millimeter, relative);
+            add(new[] { GraphDataValueType.DisplacementInPhiRadians }, GraphPhysicalUnit.Radian, relative);
+            add(new[] { GraphDataValueType.DisplacementInPhiDegrees }, GraphPhysicalUnit.Degree, relative);
+
+            add(Lengths.Concat(Widths).ConcatOne(GraphDataValueType.LengthInRho).ConcatOne(GraphDataValueType.WidthInRho), GraphPhysicalUnit.Millimeter, absolute);
+            add(new[] { GraphDataValueType.LengthInPhiRadians, GraphDataValueType.WidthInPhiRadians }, GraphPhysicalUnit.Radian, absolute);
+            add(new[] { GraphDataValueType.LengthInPhiDegrees, GraphDataValueType.WidthInPhiDegrees }, GraphPhysicalUnit.Degree, absolute);
+
+            add(LengthAxisAlignedAbsoluteChanges.Concat(new[] { GraphDataValueType.LengthChangeInRho, GraphDataValueType.LengthExtensionMm, GraphDataValueType.WidthExtensionMm }), GraphPhysicalUnit.Millimeter, relative);
+            add(new[] { GraphDataValueType.LengthChangeInPhiRadians }, GraphPhysicalUnit.Radian, relative);
+            add(new[] { GraphDataValueType.LengthChangeInPhiDegrees }, GraphPhysicalUnit.Degree, relative);
+            add(new[] { GraphDataValueType.LengthExtensionPercentage, GraphDataValueType.WidthExtensionPercentage, GraphDataValueType.TrueStrain }, GraphPhysicalUnit.Percentage, strain);
+
+            add(Velocities.ConcatOne(GraphDataValueType.VelocityRho), GraphPhysicalUnit.MillimeterPerSecond, none);
+            add(new[] { GraphDataValueType.VelocityPhiRadians, GraphDataValueType.InPlaneAngularVelocityRadPerS }, GraphPhysicalUnit.RadianPerSecond, none);
+            add(new[] { GraphDataValueType.VelocityPhiDegrees, GraphDataValueType.InPlaneAngularVelocityDegPerS }, GraphPhysicalUnit.DegreePerSecond, none);
+            add(Accelerations.ConcatOne(GraphDataValueType.AccelerationRho), GraphPhysicalUnit.MillimeterPerSecondSquared, none);
+            add(new[] { GraphDataValueType.AccelerationPhiRadians, GraphDataValueType.InPlaneAngularAccelerationRadPerS2 }, GraphPhysicalUnit.RadianPerSecondSquared, none);
+            add(new[] { GraphDataValueType.AccelerationPhiDegrees, GraphDataValueType.InPlaneAngularAccelerationDegPerS2 }, GraphPhysicalUnit.DegreePerSecondSquared, none);
+
+            add(new[] { GraphDataValueType.AngleToXAxisRadians, GraphDataValueType.CurvatureRadians }, GraphPhysicalUnit.Radian, absolute);
+            add(new[] { GraphDataValueType.AngleToXAxisDegrees, GraphDataValueType.CurvatureDegrees }, GraphPhysicalUnit.Degree, absolute);
+            add(new[] { GraphDataValueType.AngleChangeRadians, GraphDataValueType.CurvatureChangeRadians }, GraphPhysicalUnit.Radian, relative);
+            add(new[] { GraphDataValueType.AngleChangeDegrees, GraphDataValueType.CurvatureChangeDegrees }, GraphPhysicalUnit.Degree, relative);
+
+            add(new[] { GraphDataValueType.MaximumDeflection, GraphDataValueType.DistanceFromStartPoint, GraphDataValueType.DistanceFromEndPoint }, GraphPhysicalUnit.Millimeter, absolute);
+
+            add(Strains, GraphPhysicalUnit.Percentage, strain);
+            add(new[] { GraphDataValueType.PoissonRatio, GraphDataValueType.PoissonRatioXY, GraphDataValueType.PoissonRatioYX, GraphDataValueType.PoissonRatioZX, GraphDataValueType.PoissonRatioZY, GraphDataValueType.PlasticStrainRatio }, GraphPhysicalUnit.NonDimensional, none);
+
+            add(new[] { GraphDataValueType.Force }, GraphPhysicalUnit.Newton, none);
+            add(AllStresses.Concat(new[] { GraphDataValueType.Stress, GraphDataValueType.TrueStress }), GraphPhysicalUnit.MegaPascal, none);
+            return table;
+        }
+    }
+}
