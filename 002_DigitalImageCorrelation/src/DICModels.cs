@@ -76,6 +76,11 @@ namespace DigitalImageCorrelation
         [Browsable(false)]
         Translation = Translate,
         Rotation = 0x100,
+        /// <summary>
+        /// Translation | Rotation under a name of its own, so that settings holding it (005's
+        /// width correlation) can be written as XML.
+        /// </summary>
+        TranslateAndRotate = Translate | Rotation,
     }
 
     public interface ISaveable

@@ -113,7 +113,7 @@ namespace EvraRen.Domain.DataTypes
         {
             var cc = new LineDetectorOptions();
             cc.Center = new Point2<float>(Center.X, Center.Y);
-            cc.Orientation = Direction;
+            cc.Orientation = (PatternFinding.Orientation)Direction;
             // The casts to uint do no range check, so negative values wrap around.
             cc.Count = (uint)Count;
             cc.MaxLineLength = (uint)MaxLineLength;
@@ -131,7 +131,7 @@ namespace EvraRen.Domain.DataTypes
             // This sets only the base fields; the millimetre lengths are left for the caller to
             // set.
             Center = new PointF(options.Center.X, options.Center.Y);
-            Direction = options.Orientation;
+            Direction = (LocalizedOrientation)options.Orientation;
             Count = (int)options.Count;
             MaxLineLength = (int)options.MaxLineLength;
             MinLineLength = (int)options.MinLineLength;

@@ -121,6 +121,16 @@ namespace EvraRen.Utilities
                 return copy;
             }
 
+            // An object with a Clone() of its own type (e.g. the correlation options, or a wrapper
+            // of native memory, which a field copy would share) copies itself.
+            var cloneMethod = type.GetMethod("Clone", BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
+            if (cloneMethod != null && cloneMethod.ReturnType == type && !(source is MemberwiseEqualityAndClonableObject))
+            {
+                copy = cloneMethod.Invoke(source, null);
+                copies[source] = copy;
+                return copy;
+            }
+
             copy = MemberwiseCloneMethod.Invoke(source, null);
             copies[source] = copy;
             for (var t = type; t != null && t != typeof(object); t = t.BaseType)

@@ -80,6 +80,23 @@ namespace SpectrumAnalysis
         }
 
         /// <summary>
+        /// Settings are equal when all their values are, so that settings holding them (005's
+        /// vibrography parameters) compare by value.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            var other = obj as SpectrumAnalyzerSettings;
+            return other != null && other.Method == Method && other.WindowType == WindowType &&
+                   other.DataStart == DataStart && other.DataLength == DataLength && other.DataStep == DataStep &&
+                   other.WindowSize == WindowSize && other.TimeStep.Equals(TimeStep);
+        }
+
+        public override int GetHashCode()
+        {
+            return (((int)Method * 397 ^ (int)WindowType) * 397 ^ WindowSize) * 397 ^ DataStep;
+        }
+
+        /// <summary>
         /// The settings hold no unmanaged memory, so there is nothing to release.
         /// </summary>
         public void Dispose()

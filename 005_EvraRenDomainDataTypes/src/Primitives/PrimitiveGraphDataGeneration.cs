@@ -122,7 +122,7 @@ namespace EvraRen.Domain.DataTypes.Primitives
         /// Builds the length units: the vector components, the axis-aligned change, the extension
         /// in mm and percent, and the true strain.
         /// </summary>
-        internal static ICollection<PrimitiveGraphDataUnit> GetLineGraphDataUnits(DoublePoint lineVector, DoublePoint referenceLineVector,
+        internal static ICollection<PrimitiveGraphDataUnit> GetLineGraphDataUnits(this DoublePoint lineVector, DoublePoint referenceLineVector,
                                                                                         ReferencePrimitiveBase
                                                                                             sourcePrimitive, DoubleLine
                                                                                         sourceLinePx,

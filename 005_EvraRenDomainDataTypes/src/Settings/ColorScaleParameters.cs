@@ -50,7 +50,7 @@ namespace EvraRen.Domain.DataTypes.Settings
                 // Zero and negatives are rejected, so the level count is always at least 1 when
                 // set through the property.
                 if (value <= 0)
-                    throw new ArgumentOutOfRangeException(Settings.levelCount, Settings.valueLargerThanZeroMsg);
+                    throw new ArgumentOutOfRangeException(Properties.Settings.levelCount, Properties.Settings.valueLargerThanZeroMsg);
                 _levelCount = value;
             }
         }
@@ -68,7 +68,7 @@ namespace EvraRen.Domain.DataTypes.Settings
             {
                 // Both limits are inclusive, so 0 and 360 are accepted.
                 if (value < 0 || value > 360)
-                    throw new ArgumentOutOfRangeException(Settings.hueRange, string.Format(Settings.valueInRangeMsg, 0, 360));
+                    throw new ArgumentOutOfRangeException(Properties.Settings.hueRange, string.Format(Properties.Settings.valueInRangeMsg, 0, 360));
                 _hueRange = value;
             }
         }

@@ -86,7 +86,7 @@ namespace EvraRen.Domain.DataTypes.Settings
                 AfterCenterCount = AfterCenterCount,
                 BeforeCenterCount = BeforeCenterCount,
                 Center = new Point2<float>(Center.X, Center.Y),
-                Direction = Direction,
+                Direction = (PatternFinding.Orientation)Direction,
                 MaxDistanceFromCenter = MaxDistanceFromCenter
             };
 
@@ -98,7 +98,7 @@ namespace EvraRen.Domain.DataTypes.Settings
             AfterCenterCount = options.AfterCenterCount;
             BeforeCenterCount = options.BeforeCenterCount;
             Center = new PointF(options.Center.X, options.Center.Y);
-            Direction = options.Direction;
+            Direction = (LocalizedOrientation)options.Direction;
             MaxDistanceFromCenter = options.MaxDistanceFromCenter;
         }
 

@@ -75,7 +75,7 @@ namespace EvraRen.Domain.DataTypes.TrackedData.Modifiers
 		public void ToggleGraphDataSelectorType(PrimitiveType type, GraphDataSelectorType selectorType)
 		{
 			// XOR flips only the given flag bits; passing a combined value flips each of them.
-			GetPrimitive<IGraphDataSelectorTypes>(type).GraphDataSelectorTypes ^= selectorType;
+			GetPrimitive<IGraphDataSelectorTypes>(type, -1).GraphDataSelectorTypes ^= selectorType;
 			ReferenceData.RaiseDataChanged(new ReferenceTrackedDataChangedEventArgs(DataChangeReason.GraphDataSelectorTypesChanged));
 		}
 

@@ -40,7 +40,7 @@ namespace EvraRen.Domain.DataTypes.TrackedData.Modifiers
 			var detIds = markerIds.ToList();
 			int result = 0;
 
-			if (detSettings.AutoPair != AutoPairingType.None)
+			if (detSettings.AutoPair != AutoPairingType.Off)
 			{
 				var rnd = new Random();
 				// Takes the first remaining point and a partner each round until fewer than two
@@ -174,7 +174,7 @@ namespace EvraRen.Domain.DataTypes.TrackedData.Modifiers
 		public bool GroupProbesToArea(PrimitiveType areaType)
 		{
 			ReferencePointProbe[] points = ReferenceData.AllPrimitives.OfType<ReferencePointProbe>().ToArray();
-			var areaPrimitive = ReferenceData.FindPrimitiveByTypeIndex(areaType) as ReferencePolygonalArea;
+			var areaPrimitive = ReferenceData.FindPrimitiveByTypeIndex(areaType, -1) as ReferencePolygonalArea;
 
 			// Fewer than three probes are allowed only when adding to an existing user-defined
 			// grid area.
@@ -207,7 +207,7 @@ namespace EvraRen.Domain.DataTypes.TrackedData.Modifiers
 			// with user points.
 			if(areaPrimitive != null && !areaPrimitive.UserDefinedGridPoints)
 			{
-				ReferenceData.RemovePrimitive(areaType);
+				ReferenceData.RemovePrimitive(areaType, -1);
 				areaPrimitive = null;
 			}
 
@@ -290,7 +290,7 @@ namespace EvraRen.Domain.DataTypes.TrackedData.Modifiers
 					// Extra vertices beyond four are removed from index 0 until a rectangle
 					// remains.
 					while (prim.Vertices.Count > 4)
-						_polygonalAreaModifier.RemoveVertex(areaType, 0);
+						_polygonalAreaModifier.RemoveVertex(areaType, 0, 0);
 				}
 
 				var newPoints = points.Select(item => item.Estimates.Single()).ToArray();
