@@ -45,6 +45,14 @@ namespace EvraRen.Domain.Cameras
             CameraLinkParameters = new CameraLinkParameters();
         }
 
+        /// <summary>
+        /// The enabled brands, as the camera library reads them.
+        /// </summary>
+        internal ActiveCameraDeviceBrandType EnabledBrands
+        {
+            get { return _types; }
+        }
+
         #region Conventional sensitivity devices
 
         [LocalizedDisplayName("avtprosilicaDevices")]

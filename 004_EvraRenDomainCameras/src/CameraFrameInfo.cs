@@ -16,7 +16,7 @@ namespace EvraRen.Domain.Cameras
     [ImmutableObject(true)]
     public class CameraFrameInfo : ICsvExportable
     {
-        public CameraFrameInfo(int frameId, DateTime dateTime, double computerClockTimeSeconds, double? cameraInternalTimeSeconds)
+        public CameraFrameInfo(int frameId, DateTime dateTime, double computerClockTimeSeconds, double? cameraInternalTimeSeconds = null)
         {
             FrameId = frameId;
             DateTime = dateTime;

@@ -64,5 +64,12 @@ namespace EvraRen.Domain.Cameras
         [LocalizedDisplayName("cameraFrameInputBufferSize")]
         [LocalizedDescription("cameraFrameInputBufferSizeDesc")]
         public int CameraFrameInputBufferSize { get; set; }
+
+        /// <summary>
+        /// The folder whose numbered images the fake cameras replay; empty means no fake camera.
+        /// </summary>
+        [DisplayName("Fake camera image folder")]
+        [Description("Folder of numbered images (000001.tif, 000002.tif, ...) that fake cameras replay. Each sub-folder holding images is one camera. Empty means none.")]
+        public string FakeCameraImageFolder { get; set; }
     }
 }

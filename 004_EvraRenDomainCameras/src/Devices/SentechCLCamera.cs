@@ -267,7 +267,7 @@ namespace EvraRen.Domain.Cameras.Devices
 			// again.
 			shut &= 0xF7;// Ext trigger
 			// Bit 5 of register 0x12 clear routes Trigger1; set routes the other input.
-			if (extPars.CameraLinkSignalInput == CameraLinkSignalInputType.Trigger1) inp &= 0xDF;
+			if (extPars.CameraLinkSignalInput == ClInputConnectorType.CameraLink) inp &= 0xDF;
 			else inp |= 0x20;
 
 			SendWriteCommand(TriggerModeAddress, new[] { data });
@@ -310,7 +310,7 @@ namespace EvraRen.Domain.Cameras.Devices
 			// acknowledges with a single data byte of 0x01.
 			var command = new byte[] { 0x02, 0x02, commandCode, (byte)dataBytes.Length }
 				.Concat(dataBytes)
-				.ConcatOne(0x03)
+				.ConcatOne((byte)0x03)
 				.ToArray();
 			_receiverState = ReceiverState.AwaitingSof;
 			_comPort.SendMessage(command, command.Length);

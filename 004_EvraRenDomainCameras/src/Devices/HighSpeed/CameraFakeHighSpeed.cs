@@ -81,12 +81,10 @@ namespace EvraRen.Domain.Cameras.Devices.HighSpeed
             {
                 return new DeviceCameraInfo
                 (
-                    deviceBrandType: ActiveCameraDeviceBrandType.HighspeedFake,
-                    deviceInfoStr: "CameraFakeHighSpeed " + _camId,
-                    isAcquireAvailable: true,
-                    deviceModelName: "CameraFake - HighSpeed " + _camId,
-                    isMonochrome: false,
-                    defaultShutterMs: 0.0M
+                    brandType: ActiveCameraDeviceBrandType.HighspeedFake,
+                    id: "CameraFakeHighSpeed " + _camId,
+                    available: true,
+                    name: "CameraFake - HighSpeed " + _camId
                 );
             }
         }
