@@ -63,7 +63,7 @@ namespace EvraRen.Domain.Cameras.Devices.HighSpeed
         #endregion fields
 
         public EvercamCameraGrabber(IPEndPoint cameraEndPoint) :
-            base("EvercamCameraGrabber", isSimpleMethodPollingRepeated: false)
+            base("EvercamCameraGrabber")
         {
             _cameraEndPoint = cameraEndPoint;
             _frameRefreshStopwatch.Start();

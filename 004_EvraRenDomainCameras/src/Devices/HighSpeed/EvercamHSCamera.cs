@@ -187,12 +187,10 @@ namespace EvraRen.Domain.Cameras.Devices.HighSpeed
                 string deviceModelName = $"Evercam [{_cameraInfo.InstalledMemoryGB}GB]";
                 string deviceInfoStr = deviceModelName + " " + _cameraInfo.CameraId;
                 return new DeviceCameraInfo(
-                    deviceBrandType: ActiveCameraDeviceBrandType.Evercam,
-                    deviceInfoStr: deviceInfoStr,
-                    isAcquireAvailable: true,
-                    deviceModelName: deviceModelName,
-                    isMonochrome: false,
-                    defaultShutterMs: 0);
+                    brandType: ActiveCameraDeviceBrandType.Evercam,
+                    id: deviceInfoStr,
+                    available: true,
+                    name: deviceModelName);
             }
         }
 
@@ -425,8 +423,8 @@ namespace EvraRen.Domain.Cameras.Devices.HighSpeed
             if (!IsRunning)
                 return;
 
-            var frameInfo = new CameraFrameInfo(id: _frameCount, time: acquireTime,
-                perfClockTimestamp: acquireTimestamp, hwClockTime: null);
+            var frameInfo = new CameraFrameInfo(frameId: _frameCount, dateTime: acquireTime,
+                computerClockTimeSeconds: acquireTimestamp, cameraInternalTimeSeconds: null);
 
             byte[] data = _grabber.CurrentFrameData;
 
