@@ -4,8 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Drawing;
-using EvraRen.Domain.Cameras.Roles;
-using EvraRen.Domain.ImageAnalysis;
 using EvraRen.Utilities;
 using EvraRen.Utilities.DomainTools;
 
