@@ -8,7 +8,16 @@ using log4net;
 using EvraRen.Domain.Cameras.Devices;
 using EvraRen.Domain.Cameras.Devices.HighSpeed;
 using EvraRen.Utilities;
+using AlliedVisionTech.UniControlNet;
+using Basler.Pylon;
+using DALSA.SaperaLT.SapClassBasic;
+using FlyCapture2Managed;
 using ManagedCameraLib;
+using mv.impact.acquire;
+using SpinnakerNET;
+using uEye.Defines;
+using uEye.Types;
+using xiApi.NET;
 
 namespace EvraRen.Domain.Cameras
 {
@@ -27,8 +36,16 @@ namespace EvraRen.Domain.Cameras
         private const double FakeCameraFps = 10;
 
         private readonly List<CameraBase> _cameras = new List<CameraBase>();
+        private readonly ActiveCameraDevices _activeDevices;
         private readonly CameraParameters _cameraParameters;
         private readonly DeferredErrorLogger _encounteredErrors;
+
+        /// <summary>
+        /// Camera Link cameras found so far, waiting for a frame grabber to deliver their frames.
+        /// </summary>
+        private readonly List<ICameraLinkCamera> _cameraLinkCameras = new List<ICameraLinkCamera>();
+
+        private ManagedSystem _spinnakerSystem;
 
         public CameraLibrary(ActiveCameraDevices activeDevices, CameraParameters cameraParameters, DeferredErrorLogger encounteredErrors)
         {
@@ -36,18 +53,39 @@ namespace EvraRen.Domain.Cameras
             if (cameraParameters == null) throw new ArgumentNullException("cameraParameters");
             if (encounteredErrors == null) throw new ArgumentNullException("encounteredErrors");
 
+            _activeDevices = activeDevices;
             _cameraParameters = cameraParameters;
             _encounteredErrors = encounteredErrors;
 
-            var finders = new Dictionary<ActiveCameraDeviceBrandType, Action>
+            // The order matters only for Camera Link: its frame grabbers take the Camera Link
+            // cameras that the Basler search has found before them.
+            var finders = new[]
             {
-                { ActiveCameraDeviceBrandType.Null, AddNullCamera },
-                { ActiveCameraDeviceBrandType.DirectShow, AddDirectShowCameras },
-                { ActiveCameraDeviceBrandType.RegularFake, () => AddFakeCameras(false) },
-                { ActiveCameraDeviceBrandType.HighspeedFake, () => AddFakeCameras(true) },
+                new KeyValuePair<ActiveCameraDeviceBrandType, Action>(ActiveCameraDeviceBrandType.Null, AddNullCamera),
+                new KeyValuePair<ActiveCameraDeviceBrandType, Action>(ActiveCameraDeviceBrandType.AvtProsilica, AddAvtCameras),
+                new KeyValuePair<ActiveCameraDeviceBrandType, Action>(ActiveCameraDeviceBrandType.DirectShow, AddDirectShowCameras),
+                new KeyValuePair<ActiveCameraDeviceBrandType, Action>(ActiveCameraDeviceBrandType.NorraTorFlyCapture2, AddFlyCapture2Cameras),
+                new KeyValuePair<ActiveCameraDeviceBrandType, Action>(ActiveCameraDeviceBrandType.NorraTorSpinnaker, AddSpinnakerCameras),
+                new KeyValuePair<ActiveCameraDeviceBrandType, Action>(ActiveCameraDeviceBrandType.Basler, AddBaslerCameras),
+                new KeyValuePair<ActiveCameraDeviceBrandType, Action>(ActiveCameraDeviceBrandType.IDS, AddIdsCameras),
+                new KeyValuePair<ActiveCameraDeviceBrandType, Action>(ActiveCameraDeviceBrandType.PTP, AddPtpCameras),
+                new KeyValuePair<ActiveCameraDeviceBrandType, Action>(ActiveCameraDeviceBrandType.Evercam, AddEvercamCameras),
+                new KeyValuePair<ActiveCameraDeviceBrandType, Action>(ActiveCameraDeviceBrandType.MatrixVision, AddMatrixVisionCameras),
+                new KeyValuePair<ActiveCameraDeviceBrandType, Action>(ActiveCameraDeviceBrandType.Sapera, AddSaperaCameras),
+                new KeyValuePair<ActiveCameraDeviceBrandType, Action>(ActiveCameraDeviceBrandType.Xenics, AddXenicsCameras),
+                new KeyValuePair<ActiveCameraDeviceBrandType, Action>(ActiveCameraDeviceBrandType.Photron, AddPhotronCameras),
+                new KeyValuePair<ActiveCameraDeviceBrandType, Action>(ActiveCameraDeviceBrandType.Ximea, AddXimeaCameras),
+                new KeyValuePair<ActiveCameraDeviceBrandType, Action>(ActiveCameraDeviceBrandType.CameraLink, AddCameraLinkCameras),
+                new KeyValuePair<ActiveCameraDeviceBrandType, Action>(ActiveCameraDeviceBrandType.RegularFake, () => AddFakeCameras(false)),
+                new KeyValuePair<ActiveCameraDeviceBrandType, Action>(ActiveCameraDeviceBrandType.HighspeedFake, () => AddFakeCameras(true)),
             };
 
-            foreach (var finder in finders.Where(item => activeDevices.EnabledBrands.HasFlag(item.Key)))
+            // The Camera Link cameras come through frame grabbers, which their brands enable.
+            var enabled = activeDevices.EnabledBrands;
+            if (activeDevices.AvtCameraLinkDevices || activeDevices.SentechDevices)
+                enabled |= ActiveCameraDeviceBrandType.CameraLink;
+
+            foreach (var finder in finders.Where(item => enabled.HasFlag(item.Key)))
             {
                 TryAdd(finder.Key, finder.Value);
             }
@@ -79,6 +117,11 @@ namespace EvraRen.Domain.Cameras
         /// </summary>
         public void AdjustOpenedAvtCamerasBusLoadIfAny()
         {
+            var openedAvtCameras = _cameras.OfType<AvtCamera>().Where(cam => cam.IsOpen && !cam.IsRunning).ToList();
+            foreach (var camera in openedAvtCameras)
+            {
+                camera.SetMaxRequestedBusLoad((uint)(1000 / openedAvtCameras.Count));
+            }
         }
 
         /// <summary>
@@ -87,7 +130,16 @@ namespace EvraRen.Domain.Cameras
         public static bool IdentifyCameraException(Exception ex)
         {
             return ex is MultiCameraException
-                || ex is CameraException;
+                || ex is BaslerCameraException
+                || ex is IDSCameraException
+                || ex is PhotronCameraException
+                || ex is CameraException
+                || ex is PylonException
+                || ex is UniControlException
+                || ex is FC2Exception
+                || ex is SpinnakerException
+                || ex is xiExc
+                || ex is ImpactAcquireException;
         }
 
         public void Dispose()
@@ -104,6 +156,12 @@ namespace EvraRen.Domain.Cameras
                 }
             }
             _cameras.Clear();
+
+            if (_spinnakerSystem != null)
+            {
+                _spinnakerSystem.Dispose();
+                _spinnakerSystem = null;
+            }
         }
 
         private void TryAdd(ActiveCameraDeviceBrandType brand, Action add)
@@ -117,6 +175,183 @@ namespace EvraRen.Domain.Cameras
                 var message = brand.GetDescription() + ": " + e.Message;
                 _encounteredErrors.Add(message);
                 _log.Error(message, e);
+            }
+        }
+
+        private void AddAvtCameras()
+        {
+            foreach (var camera in UniCamera.GetCameras())
+            {
+                _cameras.Add(new AvtCamera(camera, _cameraParameters.EthernetCameraParameters));
+            }
+        }
+
+        private void AddFlyCapture2Cameras()
+        {
+            using (var busManager = new ManagedBusManager())
+            {
+                for (uint index = 0; index < busManager.GetNumOfCameras(); index++)
+                {
+                    var guid = busManager.GetCameraFromIndex(index);
+                    CameraInfo info;
+                    using (var camera = new FlyCapture2Managed.ManagedCamera())
+                    {
+                        camera.Connect(guid);
+                        info = camera.GetCameraInfo();
+                        camera.Disconnect();
+                    }
+                    _cameras.Add(new MELREMEXFlyCap2Camera(guid, info, busManager.GetInterfaceTypeFromGuid(guid)));
+                }
+            }
+        }
+
+        private void AddSpinnakerCameras()
+        {
+            _spinnakerSystem = new ManagedSystem();
+            foreach (var camera in _spinnakerSystem.GetInterfaces().SelectMany(item => item.GetCameras()))
+            {
+                _cameras.Add(new MELREMEXSpinnakerCamera(camera));
+            }
+        }
+
+        /// <summary>
+        /// Basler's Camera Link cameras wait for a frame grabber; the others deliver frames themselves.
+        /// </summary>
+        private void AddBaslerCameras()
+        {
+            foreach (var info in CameraFinder.Enumerate())
+            {
+                if (info[CameraInfoKey.DeviceType] == "BaslerCameraLink")
+                    _cameraLinkCameras.Add(new BaslerCLCamera(info));
+                else
+                    _cameras.Add(new BaslerCamera(info));
+            }
+        }
+
+        private void AddIdsCameras()
+        {
+            CameraInformation[] cameraList;
+            var status = uEye.Info.Camera.GetCameraList(out cameraList);
+            if (status != Status.Success)
+                throw new IDSCameraException("IDSCamera: GetCameraList() failed!", status);
+
+            foreach (var info in cameraList)
+            {
+                _cameras.Add(new IDSCamera(info, _cameraParameters.IDSCameraParameters));
+            }
+        }
+
+        private void AddPtpCameras()
+        {
+            using (var library = new ManagedPTPCameraLib())
+            {
+                foreach (var camera in library.GetCameras())
+                {
+                    _cameras.Add(new PTPCamera(camera));
+                }
+            }
+        }
+
+        private void AddEvercamCameras()
+        {
+            foreach (var info in Evercam.FindCameras())
+            {
+                _cameras.Add(new EvercamHSCamera(info));
+            }
+        }
+
+        private void AddMatrixVisionCameras()
+        {
+            for (var index = 0; index < DeviceManager.deviceCount; index++)
+            {
+                _cameras.Add(new MVCamera(DeviceManager.getDevice(index)));
+            }
+        }
+
+        /// <summary>
+        /// Sapera's own cameras (acquisition devices); its frame grabbers are Camera Link's.
+        /// </summary>
+        private void AddSaperaCameras()
+        {
+            foreach (var server in FindSaperaResources(SapManager.ResourceType.AcqDevice).Select(resource => resource.Key).Distinct())
+            {
+                _cameras.Add(new SapCamera(server));
+            }
+        }
+
+        private void AddXenicsCameras()
+        {
+            foreach (var name in XenicsCamera.EnumerateCameras())
+            {
+                _cameras.Add(new XenicsCamera(name));
+            }
+        }
+
+        private void AddPhotronCameras()
+        {
+            foreach (var info in PhotronCamera.InitializeAndDetectCameras())
+            {
+                _cameras.Add(new PhotronCamera(info));
+            }
+        }
+
+        private void AddXimeaCameras()
+        {
+            var count = new xiCam().GetNumberDevices();
+            for (var index = 0; index < count; index++)
+            {
+                _cameras.Add(new XimeaCamera(index));
+            }
+        }
+
+        /// <summary>
+        /// Each Sapera frame grabber delivers the frames of the Camera Link camera on its serial
+        /// port: the cameras on the configured ports (AVT, Sentech) and Basler's. A grabber with
+        /// no camera is left out.
+        /// </summary>
+        private void AddCameraLinkCameras()
+        {
+            var configFile = _activeDevices.CameraLinkParameters.CameraConfigFile;
+            var grabbers = FindSaperaResources(SapManager.ResourceType.Acq)
+                .Select(resource => new SapFrameGrabber(resource.Key, resource.Value, configFile)).ToList();
+            if (grabbers.Count == 0) return;
+
+            foreach (var comParameters in _activeDevices.CameraLinkParameters.CLComParameters)
+            {
+                var parameters = comParameters;
+                if (_activeDevices.AvtCameraLinkDevices)
+                    TryAdd(ActiveCameraDeviceBrandType.AvtCameraLink, () => _cameraLinkCameras.Add(new AvtCLCamera(parameters)));
+                if (_activeDevices.SentechDevices)
+                    TryAdd(ActiveCameraDeviceBrandType.Sentech, () => _cameraLinkCameras.Add(new SentechCLCamera(parameters)));
+            }
+
+            foreach (var grabber in grabbers)
+            {
+                var camera = _cameraLinkCameras.FirstOrDefault(grabber.TryAssociateCamera);
+                if (camera != null)
+                {
+                    _cameraLinkCameras.Remove(camera);
+                    _cameras.Add(grabber);
+                }
+                else
+                {
+                    grabber.Dispose();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The Sapera resources of the type, as server name and resource index.
+        /// </summary>
+        private static IEnumerable<KeyValuePair<string, int>> FindSaperaResources(SapManager.ResourceType type)
+        {
+            for (var serverIndex = 0; serverIndex < SapManager.GetServerCount(); serverIndex++)
+            {
+                var server = SapManager.GetServerName(serverIndex);
+                for (var index = 0; index < SapManager.GetResourceCount(server, type); index++)
+                {
+                    yield return new KeyValuePair<string, int>(server, index);
+                }
             }
         }
 

@@ -237,3 +237,30 @@ namespace ManagedCameraLib
         }
     }
 }
+
+namespace ManagedCameraLib
+{
+    public unsafe partial class ManagedPTPCamera
+    {
+        internal ManagedPTPCamera(NativeCameraLib.PTPCameraInterface* camera)
+        {
+            m_cam = camera;
+        }
+    }
+
+    public unsafe partial class ManagedPTPCameraLib
+    {
+        /// <summary>
+        /// The PTP cameras the library has found.
+        /// </summary>
+        public ManagedPTPCamera[] GetCameras()
+        {
+            var cameras = new ManagedPTPCamera[Module1.PTPCameraLibGetCameraCount(_nativeLib)];
+            for (int i = 0; i < cameras.Length; i++)
+            {
+                cameras[i] = new ManagedPTPCamera(Module1.PTPCameraLibGetCamera(_nativeLib, i));
+            }
+            return cameras;
+        }
+    }
+}

@@ -364,7 +364,7 @@ namespace ManagedCameraLib
         }
     }
 
-    public unsafe class ManagedPTPCameraLib : IDisposable
+    public unsafe partial class ManagedPTPCameraLib : IDisposable
     {
         private NativeCameraLib.PTPCameraLib* _nativeLib;
 

@@ -82,6 +82,18 @@ public static unsafe class Module1
         return lib;
     }
 
+    /// <summary>PTPCameraLib::GetCameraCount: the library lists no camera.</summary>
+    public static int PTPCameraLibGetCameraCount(NativeCameraLib.PTPCameraLib* lib)
+    {
+        return 0;
+    }
+
+    /// <summary>PTPCameraLib::GetCamera: there is no camera at any index.</summary>
+    public static NativeCameraLib.PTPCameraInterface* PTPCameraLibGetCamera(NativeCameraLib.PTPCameraLib* lib, int index)
+    {
+        throw NoCamera();
+    }
+
     /// <summary>PTPCameraLib::~PTPCameraLib</summary>
     public static void avv(NativeCameraLib.PTPCameraLib* lib)
     {

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Concurrent;
+using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using EvraRen.Domain.Cameras;
 using EvraRen.Domain.Cameras.Devices;
 using EvraRen.Utilities;
+using ManagedIO;
 using NUnit.Framework;
 
 namespace EvraRen.Tests.Cameras
@@ -15,6 +18,56 @@ namespace EvraRen.Tests.Cameras
     [TestFixture]
     public class CameraLibraryTests
     {
+        private const int Width = 8, Height = 6, FileCount = 3;
+
+        private string _root;
+
+        [SetUp]
+        public void MakeRoot()
+        {
+            _root = Path.Combine(Path.GetTempPath(), "evraren-fakes-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(_root);
+        }
+
+        [TearDown]
+        public void RemoveRoot()
+        {
+            Directory.Delete(_root, true);
+        }
+
+        /// <summary>Pixel i of file f (1-based) of camera c: every file and camera differs.</summary>
+        private static byte Pixel(int camera, int file, int i)
+        {
+            return (byte)(camera * 100 + file * 20 + i % 13);
+        }
+
+        /// <summary>Writes numbered 8-bit grey images 000001.png ... into the folder.</summary>
+        private static void MakeImages(string folder, int camera, int count)
+        {
+            Directory.CreateDirectory(folder);
+            for (var file = 1; file <= count; file++)
+            {
+                var data = Enumerable.Range(0, Width * Height).Select(i => Pixel(camera, file, i)).ToArray();
+                GrayScaleImageLoader.ImageToFile(Path.Combine(folder, file.ToString("000000") + ".png"), Width, Height, data, Width);
+            }
+        }
+
+        private CameraLibrary FakeLibrary(DeferredErrorLogger errors)
+        {
+            var parameters = new CameraParameters { FakeCameraImageFolder = _root };
+            return new CameraLibrary(DevicesOf(ActiveCameraDeviceBrandType.RegularFake), parameters, errors);
+        }
+
+        /// <summary>Keeps a copy of a joined frame: its info and each camera's pixels.</summary>
+        private static CameraMultiFrameEventArgs Copy(CameraMultiFrameEventArgs e)
+        {
+            return new CameraMultiFrameEventArgs(e.Info, e.MultiData.Select(d =>
+            {
+                var copy = CameraFrameData.CreateCountedRef(d.Value.Width, d.Value.Height, false);
+                Array.Copy(d.Value.Data, copy.Value.Data, d.Value.Data.Length);
+                return copy;
+            }).ToArray());
+        }
         private static ActiveCameraDevices DevicesOf(params ActiveCameraDeviceBrandType[] brands)
         {
             return new ActiveCameraDevices(brands.Select(brand => new DeviceCameraIdAndType(brand, brand.ToString())));
@@ -57,6 +110,97 @@ namespace EvraRen.Tests.Cameras
                     var ids = frames.Select(f => f.Info.FrameId).ToArray();
                     Assert.IsTrue(ids.Zip(ids.Skip(1), (a, b) => b > a).All(up => up), string.Join(",", ids));
                 }
+            }
+        }
+
+        [Test]
+        public void EverySdkFlagFindsNoCameraAndRaisesNothing()
+        {
+            var sdkBrands = Enum.GetValues(typeof(ActiveCameraDeviceBrandType)).Cast<ActiveCameraDeviceBrandType>()
+                .Except(new[] { ActiveCameraDeviceBrandType.Null, ActiveCameraDeviceBrandType.RegularFake, ActiveCameraDeviceBrandType.HighspeedFake })
+                .ToArray();
+            var errors = new DeferredErrorLogger();
+            using (var library = new CameraLibrary(DevicesOf(sdkBrands), new CameraParameters(), errors))
+            {
+                CollectionAssert.IsEmpty(library.Cameras);
+                CollectionAssert.IsEmpty(errors.GetErrors());
+                CollectionAssert.IsEmpty(library.GetConnectedCamerasInfo());
+            }
+        }
+
+        [Test]
+        public void FakeStereoPairRunsInStepWithThePixelsOfItsFiles()
+        {
+            MakeImages(Path.Combine(_root, "left"), 0, FileCount);
+            MakeImages(Path.Combine(_root, "right"), 1, FileCount);
+            var errors = new DeferredErrorLogger();
+            using (var library = FakeLibrary(errors))
+            {
+                CollectionAssert.IsEmpty(errors.GetErrors());
+                Assert.AreEqual(2, library.Cameras.OfType<CameraFake>().Count());
+
+                using (var set = OpenedCameraSet.CreateForAllCameras(library, new CameraParameters()))
+                {
+                    Assert.IsNotNull(set);
+                    var frames = Record(set, 5, Copy);
+
+                    Assert.IsFalse(set.IsRunning);
+                    Assert.IsTrue(library.Cameras.All(cam => cam.IsOpen && !cam.IsRunning));
+                    foreach (var frame in frames)
+                    {
+                        // Both cameras' frames of one set come from the same file number.
+                        var file = frame.Info.FrameId % FileCount + 1;
+                        for (var camera = 0; camera < 2; camera++)
+                        {
+                            var expected = Enumerable.Range(0, Width * Height).Select(i => Pixel(camera, file, i)).ToArray();
+                            CollectionAssert.AreEqual(expected, frame.MultiData[camera].Value.Data, "camera " + camera + ", frame " + frame.Info.FrameId);
+                        }
+                    }
+                    var ids = frames.Select(f => f.Info.FrameId).ToArray();
+                    Assert.IsTrue(ids.Zip(ids.Skip(1), (a, b) => b > a).All(up => up), string.Join(",", ids));
+
+                    var received = 0;
+                    set.MultiCamera.NewFrame += (sender, e) => Interlocked.Increment(ref received);
+                    Thread.Sleep(300);
+                    Assert.AreEqual(0, received, "frames after StopAll");
+                }
+            }
+        }
+
+        [Test]
+        public void AoiOnAFakeCropsItsFrames()
+        {
+            MakeImages(_root, 0, FileCount);
+            var errors = new DeferredErrorLogger();
+            using (var library = FakeLibrary(errors))
+            {
+                var info = library.GetConnectedCamerasInfo().Single();
+                var aoi = new Rectangle(2, 1, 4, 3);
+                info.AOI = aoi;
+                using (var set = OpenedCameraSet.CreateForSpecifiedCameras(library, new[] { new[] { info } }, 1, false))
+                {
+                    var frame = Record(set, 2, Copy).Last();
+                    var data = frame.MultiData[0].Value;
+                    Assert.AreEqual(aoi.Width, data.Width);
+                    Assert.AreEqual(aoi.Height, data.Height);
+                    var file = frame.Info.FrameId % FileCount + 1;
+                    var expected = (from y in Enumerable.Range(aoi.Y, aoi.Height)
+                                    from x in Enumerable.Range(aoi.X, aoi.Width)
+                                    select Pixel(0, file, y * Width + x)).ToArray();
+                    CollectionAssert.AreEqual(expected, data.Data);
+                }
+            }
+        }
+
+        [Test]
+        public void FolderWithOneImageIsRefusedWithTheFakesMessage()
+        {
+            MakeImages(_root, 0, 1);
+            var errors = new DeferredErrorLogger();
+            using (var library = FakeLibrary(errors))
+            {
+                CollectionAssert.IsEmpty(library.Cameras);
+                StringAssert.EndsWith("Need at least 2 files with the png extension.", errors.GetErrors().Single());
             }
         }
     }
