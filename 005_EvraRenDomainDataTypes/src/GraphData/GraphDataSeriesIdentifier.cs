@@ -67,7 +67,7 @@ namespace EvraRen.Domain.DataTypes.GraphData
         public override bool Equals(object obj)
         {
             var other = obj as GraphDataSeriesIdentifier;
-            return other != null && other.GetType() == GetType() && other.PhysicalUnit == PhysicalUnit && other.Key == Key;
+            return !ReferenceEquals(other, null) && other.GetType() == GetType() && other.PhysicalUnit == PhysicalUnit && other.Key == Key;
         }
 
         public override int GetHashCode()

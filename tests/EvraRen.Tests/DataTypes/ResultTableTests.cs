@@ -31,13 +31,11 @@ namespace EvraRen.Tests.DataTypes
             RegistrationManager.DisposeInstance();
         }
 
-        [Test]
-        public void AreaResultsSaveToTheirBinaryFormatAndLoadBack()
+        /// <summary>A square grid area drawn as the user draws it: a polygon, then its corners placed.</summary>
+        private static ReferenceTrackedData SquareGridArea()
         {
             SettingsLocator.Instance.RegisterSettings(new ComputationSettings());
             SettingsLocator.Instance.RegisterSettings(new PresentationSettings());
-
-            // A square grid area drawn as the user draws it: a polygon, then its corners placed.
             var reference = new ReferenceTrackedData();
             reference.Initialize(null, null, null, null);
             var areas = reference.PolygonalAreaModifier;
@@ -45,7 +43,13 @@ namespace EvraRen.Tests.DataTypes
             areas.AddVertex(PrimitiveType.GridArea, 0, new DoublePoint(0, 0));
             areas.AddVertex(PrimitiveType.GridArea, 0, new DoublePoint(0, 0));
             areas.MoveVertices(PrimitiveType.GridArea, 0, new[] { new DoublePoint(0, 0), new DoublePoint(100, 0), new DoublePoint(100, 100), new DoublePoint(0, 100) });
+            return reference;
+        }
 
+        [Test]
+        public void AreaResultsSaveToTheirBinaryFormatAndLoadBack()
+        {
+            var reference = SquareGridArea();
             var computed = new RealTrackedData(reference, DeformedPrimitiveCategory.CopiedImagePrimitive);
             var area = computed.GetGridArea();
             var count = area.GridPoints.Length;
@@ -65,6 +69,43 @@ namespace EvraRen.Tests.DataTypes
             Assert.AreEqual(area.Values.Get(GraphDataValueType.StrainE1), loadedArea.Values.Get(GraphDataValueType.StrainE1));
             Assert.AreEqual(area.Vectors.Get(GraphDataValueType.DisplacementInX), loadedArea.Vectors.Get(GraphDataValueType.DisplacementInX));
             Assert.AreEqual(stream.Length, stream.Position);
+        }
+
+        /// <summary>
+        /// The graph data of a frame: the area's selected value types with their selected
+        /// statistics, found by primitive, by series name (an alias once the user gives one) and
+        /// by index among the enabled series; measured quantities the reference frame lacks stay
+        /// hidden.
+        /// </summary>
+        [Test]
+        public void AFramesGraphDataGivesTheAreaSeries()
+        {
+            var reference = SquareGridArea();
+            reference.DataTypeModifier.ToggleGraphDataSelectorType(PrimitiveType.GridArea, GraphDataSelectorType.Maximum);
+            var referenceFrame = new RealTrackedData(reference, DeformedPrimitiveCategory.CopiedImagePrimitive);
+            var frame = new RealTrackedData(reference, DeformedPrimitiveCategory.CopiedImagePrimitive);
+            var area = frame.GetGridArea();
+            area.Values.Add(GraphDataValueType.StrainE1, area.GridPoints.Select((p, i) => (double?)i).ToArray());
+            area.Averages.Add(GraphDataValueType.StrainE1, 1.5);
+
+            var graphData = new GraphFrameData(reference, referenceFrame, frame);
+            graphData.Merge(EvraRen.Domain.DataTypes.MeasuredData.GetEmptyGraphData());
+
+            var name = reference.GetGridArea().Name;
+            var strains = graphData.GetPrimitiveGraphDataUnits(name, GraphDataValueType.StrainE1);
+            Assert.AreEqual(new[] { 1.5, area.GridPoints.Length - 1.0 }, strains.Select(unit => unit.DataValue).ToArray());
+            var maximum = strains[1];
+            Assert.AreEqual(name + " Maximum True Strain 1 [%]", maximum.SeriesName);
+            // The area's other default type, StrainE2, has no values yet; the measured quantities are hidden.
+            Assert.AreEqual(4, graphData.GetAllEnabledGraphDataUnits().Length);
+            Assert.AreSame(maximum, graphData.GetEnabledGraphDataUnit(maximum.SeriesIdentifier));
+            Assert.AreEqual(1, graphData.GetGraphDataIndex(true, maximum.SeriesName));
+
+            SettingsLocator.Instance.GetSettings<PresentationSettings>().AliasStorage.GraphDataAliases[maximum.SeriesIdentifier] = "Peak strain";
+            Assert.AreEqual("Peak strain", maximum.SeriesName);
+            Assert.AreSame(maximum, graphData.Clone().GetEnabledGraphDataUnit("Peak strain"));
+            Assert.IsNull(graphData.GetEnabledGraphDataUnit(name + " Maximum True Strain 1 [%]"));
+            Assert.AreEqual(new[] { maximum, null }, graphData.GetGraphDataUnitsByIndices(new[] { 1, 4 }));
         }
     }
 }
