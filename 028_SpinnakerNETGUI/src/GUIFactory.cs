@@ -517,6 +517,14 @@ namespace SpinnakerNET.GUI
 		}
 
 		/// <summary>
+		/// Closing the appender drops its handlers.
+		/// </summary>
+		public void Close()
+		{
+			UnregisterLoggingEvent();
+		}
+
+		/// <summary>
 		/// Reports the filter level using the same mapping as ToSpinnakerLoggingLevel.
 		/// </summary>
 		public ManagedLoggingLevel GetLoggingEventPriority()

@@ -4,7 +4,8 @@
 // the node map a test fills (its features) and its transport-layer device node map (model name,
 // serial number); the typed feature properties look their node up by its feature name once the
 // camera is initialised. While the camera acquires, an image a test hands to DeliverImage goes to
-// every registered image listener (a copy each); a stopped camera sends none.
+// every registered image listener (a copy each), or, with none, to GetNextImage; a stopped camera
+// sends none.
 using System;
 using System.Collections.Generic;
 using SpinnakerNET.GenApi;
@@ -25,16 +26,26 @@ namespace SpinnakerNET
 		public StringNode DeviceSerialNumber { get { return _nodeMap.GetNode<StringNode>("DeviceSerialNumber"); } }
 	}
 
-	public interface IManagedCamera : IDisposable
+	public interface IManagedCameraBase : IDisposable
 	{
+		INodeMap GetNodeMap();
+		string GetGuiXml();
+	}
+
+	public interface IManagedCamera : IManagedCameraBase
+	{
+		INodeMap GetTLDeviceNodeMap();
+		INodeMap GetTLStreamNodeMap();
+		IManagedImage GetNextImage();
+		IManagedImage GetNextImage(ulong timeoutMs);
 		void Init();
 		void DeInit();
 		bool IsInitialized();
+		bool IsStreaming();
 		void BeginAcquisition();
 		void EndAcquisition();
 		void RegisterEvent(ManagedImageEvent imageEvent);
 		void UnregisterEvent(ManagedImageEvent imageEvent);
-		INodeMap GetNodeMap();
 		TransportLayerDevice TLDevice { get; }
 
 		IInteger Width { get; }
@@ -71,15 +82,60 @@ namespace SpinnakerNET
 	{
 		private readonly NodeMap _nodeMap;
 		private readonly NodeMap _tlDeviceNodeMap;
+		private readonly NodeMap _tlStreamNodeMap;
 		private readonly List<ManagedImageEvent> _imageEvents = new List<ManagedImageEvent>();
+		private readonly Queue<ManagedImage> _images = new Queue<ManagedImage>();
 		private bool _initialized;
 		private bool _acquiring;
 
-		/// <summary>A simulated camera with the given features and transport-layer device features.</summary>
-		public ManagedCamera(NodeMap nodeMap, NodeMap tlDeviceNodeMap)
+		/// <summary>
+		/// A simulated camera with the given features and transport-layer device (and stream)
+		/// features.
+		/// </summary>
+		public ManagedCamera(NodeMap nodeMap, NodeMap tlDeviceNodeMap, NodeMap tlStreamNodeMap = null)
 		{
 			_nodeMap = nodeMap;
 			_tlDeviceNodeMap = tlDeviceNodeMap;
+			_tlStreamNodeMap = tlStreamNodeMap ?? new NodeMap();
+			AccessMode = AccessMode.RW;
+		}
+
+		/// <summary>How this application may open the device (RW when no one else holds it).</summary>
+		public AccessMode AccessMode { get; set; }
+
+		public AccessMode GetAccessMode()
+		{
+			return AccessMode;
+		}
+
+		public INodeMap GetTLDeviceNodeMap()
+		{
+			return _tlDeviceNodeMap;
+		}
+
+		public INodeMap GetTLStreamNodeMap()
+		{
+			return _tlStreamNodeMap;
+		}
+
+		public IManagedImage GetNextImage()
+		{
+			return GetNextImage(ulong.MaxValue);
+		}
+
+		/// <summary>The next image the camera sent, waiting at most timeoutMs for one.</summary>
+		public IManagedImage GetNextImage(ulong timeoutMs)
+		{
+			if (!_acquiring)
+				throw new SpinnakerException("Camera is not acquiring.");
+			lock (_images)
+			{
+				if (_images.Count == 0)
+					System.Threading.Monitor.Wait(_images, timeoutMs > int.MaxValue ? System.Threading.Timeout.Infinite : (int)timeoutMs);
+				if (_images.Count == 0)
+					throw new SpinnakerException("No image within " + timeoutMs + " ms.", Error.SPINNAKER_ERR_TIMEOUT);
+				return _images.Dequeue();
+			}
 		}
 
 		public void Init()
@@ -96,6 +152,11 @@ namespace SpinnakerNET
 		public bool IsInitialized()
 		{
 			return _initialized;
+		}
+
+		public bool IsStreaming()
+		{
+			return _acquiring;
 		}
 
 		public void BeginAcquisition()
@@ -135,16 +196,32 @@ namespace SpinnakerNET
 			return _nodeMap;
 		}
 
+		/// <summary>The GUI layout the camera carries; a simulated camera carries none.</summary>
+		public string GetGuiXml()
+		{
+			return string.Empty;
+		}
+
 		public TransportLayerDevice TLDevice { get { return new TransportLayerDevice(_tlDeviceNodeMap); } }
 
 		/// <summary>
 		/// The camera sends an image: while acquiring, each registered listener gets its own copy
-		/// (which it releases); the image itself is released.
+		/// (which it releases) and the image itself is released; with no listener, the image waits
+		/// for GetNextImage.
 		/// </summary>
 		public void DeliverImage(ManagedImage image)
 		{
 			ManagedImageEvent[] listeners;
 			lock (_imageEvents) listeners = _imageEvents.ToArray();
+			if (_acquiring && listeners.Length == 0)
+			{
+				lock (_images)
+				{
+					_images.Enqueue(image);
+					System.Threading.Monitor.PulseAll(_images);
+				}
+				return;
+			}
 			if (_acquiring)
 			{
 				foreach (ManagedImageEvent listener in listeners)

@@ -4,27 +4,68 @@
 // (SimulatedInterfaces.Add, with the simulated cameras on that interface).
 using System;
 using System.Collections.Generic;
+using SpinnakerNET.GenApi;
 
 namespace SpinnakerNET
 {
-	public interface IManagedInterface
+	public interface IManagedInterface : IDisposable
 	{
 		List<IManagedCamera> GetCameras();
+		INodeMap GetTLNodeMap();
+		void RegisterEvent(ManagedInterfaceEvent interfaceEvent);
+		void UnregisterEvent(ManagedInterfaceEvent interfaceEvent);
 	}
 
-	/// <summary>A simulated interface (a network adapter or a USB host) with its cameras.</summary>
+	/// <summary>The base of a device arrival and removal listener on an interface.</summary>
+	public abstract class ManagedInterfaceEvent
+	{
+		protected internal virtual void OnDeviceArrival(ulong serialNumber)
+		{
+		}
+
+		protected internal virtual void OnDeviceRemoval(ulong serialNumber)
+		{
+		}
+	}
+
+	/// <summary>
+	/// A simulated interface (a network adapter or a USB host) with its transport-layer node map
+	/// and its cameras.
+	/// </summary>
 	public class ManagedInterface : IManagedInterface
 	{
 		private readonly List<IManagedCamera> _cameras;
+		private readonly INodeMap _tlNodeMap;
+		private readonly List<ManagedInterfaceEvent> _events = new List<ManagedInterfaceEvent>();
 
-		public ManagedInterface(params IManagedCamera[] cameras)
+		public ManagedInterface(INodeMap tlNodeMap, params IManagedCamera[] cameras)
 		{
+			_tlNodeMap = tlNodeMap;
 			_cameras = new List<IManagedCamera>(cameras);
 		}
 
 		public List<IManagedCamera> GetCameras()
 		{
-			return new List<IManagedCamera>(_cameras);
+			lock (_cameras) return new List<IManagedCamera>(_cameras);
+		}
+
+		public INodeMap GetTLNodeMap()
+		{
+			return _tlNodeMap;
+		}
+
+		public void RegisterEvent(ManagedInterfaceEvent interfaceEvent)
+		{
+			lock (_events) _events.Add(interfaceEvent);
+		}
+
+		public void UnregisterEvent(ManagedInterfaceEvent interfaceEvent)
+		{
+			lock (_events) _events.Remove(interfaceEvent);
+		}
+
+		public void Dispose()
+		{
 		}
 	}
 
@@ -40,7 +81,12 @@ namespace SpinnakerNET
 		internal static List<IManagedInterface> List() { lock (_interfaces) return new List<IManagedInterface>(_interfaces); }
 	}
 
-	public class ManagedSystem : IDisposable
+	public interface IManagedSystem : IDisposable
+	{
+		List<IManagedInterface> GetInterfaces();
+	}
+
+	public class ManagedSystem : IManagedSystem
 	{
 		public List<IManagedInterface> GetInterfaces()
 		{

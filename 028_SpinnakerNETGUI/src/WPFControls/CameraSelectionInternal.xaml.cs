@@ -35,6 +35,7 @@ using System.Runtime.ExceptionServices;
 using log4net.Core;
 using System.Diagnostics;
 using System.IO;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {

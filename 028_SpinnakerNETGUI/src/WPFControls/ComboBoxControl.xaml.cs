@@ -16,6 +16,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using SpinnakerNET.GenApi;
 using System.Collections.ObjectModel;
+using Visibility = System.Windows.Visibility;
 
 #endregion
 
@@ -569,7 +570,7 @@ namespace SpinnakerNET.GUI.WPFControls
 
             // Reads the node's state on the worker thread. Only this NodeStatus snapshot is handed
             // to the completion handler through e.Result.
-            NodeStatus status = new NodeStatus(node, null, NodeStatus.NodeType.AllNodes);
+            NodeStatus status = new NodeStatus(node, null, NodeStatus.StatusType.AllNodes);
 
             string message = string.Format("Spinnaker Callback: Feature=\"{0}\"", status.NodeName);
             message += string.Format(", Value=\"{0}\"", status.CurrentStringValue);

@@ -33,6 +33,7 @@ using System.Windows.Forms.Integration;
 using Label = System.Windows.Controls.Label;
 using Window = System.Windows.Window;
 using log4net.Core;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {

@@ -10,6 +10,7 @@ using System.Windows.Shapes;
 using System.ComponentModel;
 using System.Threading;
 using log4net;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {

@@ -7,6 +7,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Visibility = System.Windows.Visibility;
 
 
 namespace SpinnakerNET.GUI.WPFControls

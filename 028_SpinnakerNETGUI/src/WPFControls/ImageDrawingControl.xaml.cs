@@ -9,6 +9,7 @@ using System.Windows.Threading;
 using SpinnakerNET.GenApi;
 using System.Threading;
 using System.Xml.Linq;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {

@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Threading;
 using System.ComponentModel;
 using Timer = System.Windows.Forms.Timer;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 
 using SpinnakerNET;
 using SpinnakerNET.GenApi;
-using SpinnakerNET.GUI.Models;
 
 using log4net;
 

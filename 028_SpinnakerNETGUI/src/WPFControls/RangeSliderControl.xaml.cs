@@ -8,6 +8,7 @@ using Timer = System.Windows.Forms.Timer;
 using log4net;
 using System.Windows;
 using System.Windows.Controls;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {

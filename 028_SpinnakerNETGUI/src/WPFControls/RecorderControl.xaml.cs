@@ -13,7 +13,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using SpinnakerNET;
 using SpinnakerNET.Video;
-using SpinnakerNET.GUI.StringConverters;
 using SpinnakerNET.GUI.Display;
 using System.Runtime.ExceptionServices;
 

@@ -6,6 +6,7 @@ using System.Windows.Controls;
 
 using SpinnakerNET;
 using SpinnakerNET.GenApi;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {

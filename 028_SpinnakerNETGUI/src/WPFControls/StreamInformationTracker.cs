@@ -4,8 +4,6 @@ using System.Windows;
 using SpinnakerNET;
 using SpinnakerNET.GenApi;
 using SpinnakerNET.GUI;
-using SpinnakerNET.GUI.ImageProcessing;
-using SpinnakerNET.GUI.Utilities;
 using System.Runtime.ExceptionServices;
 
 namespace SpinnakerNET.GUI.WPFControls

@@ -10,6 +10,7 @@ using System.Windows.Media;
 using log4net;
 using System.Threading;
 using System.ComponentModel;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {

@@ -2,8 +2,10 @@
 // registry serves: only the members the callers use. A node holds its value, its range and its
 // access mode, as a camera's feature would; reading a node that is not readable, writing one that
 // is not writable, or writing a value outside the node's range, increment or entries throws
-// SpinnakerException, as the SDK does. There is no camera behind the nodes: a test builds them and
-// adds them to a NodeMap (and may change a node's AccessMode, as a camera does with its state).
+// SpinnakerException, as the SDK does, and a write tells the node's Updated handlers. There is no
+// camera behind the nodes: a test builds them and adds them to a NodeMap (and may change a node's
+// AccessMode, as a camera does with its state). The nodes hold no cached values, so there is
+// nothing for a node map to invalidate or poll.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,73 +22,165 @@ namespace SpinnakerNET.GenApi
 		RW
 	}
 
+	/// <summary>The GenICam visibility levels: who a feature is shown to.</summary>
+	public enum Visibility
+	{
+		Beginner,
+		Expert,
+		Guru,
+		Invisible
+	}
+
+	/// <summary>How a number is meant to be shown.</summary>
+	public enum Representation
+	{
+		PureNumber,
+		HexNumber
+	}
+
+	public delegate void NodeEventHandler(INode node);
+
 	public interface INode
 	{
 		string Name { get; }
+		string DisplayName { get; }
+		string ToolTip { get; }
+		string Description { get; }
+		Visibility Visibility { get; }
+		bool IsImplemented { get; }
+		bool IsAvailable { get; }
 		bool IsReadable { get; }
 		bool IsWritable { get; }
+		event NodeEventHandler Updated;
 	}
 
-	public interface IFloat : INode
+	public interface IValue : INode
+	{
+	}
+
+	/// <summary>A node that selects which instance other features address (e.g. GainSelector).</summary>
+	public interface ISelector : INode
+	{
+		bool IsSelector { get; }
+		FeatureList SelectedFeatures { get; }
+	}
+
+	public class FeatureList : List<IValue>
+	{
+	}
+
+	public interface IFloat : IValue
 	{
 		double Value { get; set; }
 		double Min { get; }
 		double Max { get; }
+		string Unit { get; }
+		Representation Representation { get; }
+		INode Alias { get; }
 	}
 
-	public interface IInteger : INode
+	public interface IInteger : IValue
 	{
 		long Value { get; set; }
 		long Min { get; }
 		long Max { get; }
 		long Increment { get; }
+		Representation Representation { get; }
 	}
 
-	public interface IBool : INode
+	public interface IBool : IValue
 	{
 		bool Value { get; set; }
 	}
 
-	public interface IString : INode
+	public interface IString : IValue
 	{
 		string Value { get; set; }
 	}
 
-	public interface IEnumEntry : INode
+	public interface ICommand : IValue
 	{
-		string Symbolic { get; }
-		bool IsAvailable { get; }
+		void Execute();
 	}
 
-	public interface IEnum : INode
+	public interface ICategory : IValue
+	{
+		FeatureList Features { get; }
+	}
+
+	public interface IEnumEntry : IValue
+	{
+		string Symbolic { get; }
+		long Value { get; }
+	}
+
+	public interface IEnum : IValue
 	{
 		EnumValue Value { get; set; }
 		EnumEntry[] Entries { get; }
+		string[] Symbolics { get; }
 	}
 
 	public interface INodeMap
 	{
 		/// <summary>The node of that name if it exists and is a T, else null.</summary>
 		T GetNode<T>(string name) where T : class, INode;
+
+		/// <summary>The node of that name, or null.</summary>
+		INode this[string name] { get; }
+
+		void InvalidateNodes();
+
+		void Poll(long elapsedTimeMs);
 	}
 
-	/// <summary>What every node shares: its name and its access mode.</summary>
-	public abstract class Node : INode
+	/// <summary>What every node shares: its names and texts, its access mode and its Updated event.</summary>
+	public abstract class Node : IValue, ISelector
 	{
+		private string _displayName;
+
 		protected Node(string name, AccessMode accessMode)
 		{
 			Name = name;
 			AccessMode = accessMode;
+			ToolTip = string.Empty;
+			Description = string.Empty;
+			SelectedFeatures = new FeatureList();
 		}
 
 		public string Name { get; private set; }
 
+		public string DisplayName
+		{
+			get { return _displayName ?? Name; }
+			set { _displayName = value; }
+		}
+
+		public string ToolTip { get; set; }
+		public string Description { get; set; }
+		public Visibility Visibility { get; set; }
+
 		/// <summary>The node's current access; a camera changes it with its state.</summary>
 		public AccessMode AccessMode { get; set; }
 
+		public bool IsImplemented { get { return AccessMode != AccessMode.NI; } }
 		public bool IsAvailable { get { return AccessMode != AccessMode.NI && AccessMode != AccessMode.NA; } }
 		public bool IsReadable { get { return AccessMode == AccessMode.RO || AccessMode == AccessMode.RW; } }
 		public bool IsWritable { get { return AccessMode == AccessMode.WO || AccessMode == AccessMode.RW; } }
+
+		/// <summary>The features whose instance this node selects; a selector has at least one.</summary>
+		public FeatureList SelectedFeatures { get; private set; }
+
+		public bool IsSelector { get { return SelectedFeatures.Count > 0; } }
+
+		public event NodeEventHandler Updated;
+
+		protected void OnUpdated()
+		{
+			NodeEventHandler handler = Updated;
+			if (handler != null)
+				handler(this);
+		}
 
 		protected void CheckReadable()
 		{
@@ -115,10 +209,16 @@ namespace SpinnakerNET.GenApi
 			_value = value;
 			Min = min;
 			Max = max;
+			Unit = string.Empty;
 		}
 
 		public double Min { get; private set; }
 		public double Max { get; private set; }
+		public string Unit { get; set; }
+		public Representation Representation { get; set; }
+
+		/// <summary>An integer node holding the same feature in raw steps, if the camera has one.</summary>
+		public INode Alias { get; set; }
 
 		public double Value
 		{
@@ -129,7 +229,13 @@ namespace SpinnakerNET.GenApi
 				if (value < Min || value > Max)
 					throw OutOfRange(value);
 				_value = value;
+				OnUpdated();
 			}
+		}
+
+		public override string ToString()
+		{
+			return Value.ToString();
 		}
 	}
 
@@ -148,6 +254,7 @@ namespace SpinnakerNET.GenApi
 		public long Min { get; private set; }
 		public long Max { get; private set; }
 		public long Increment { get; private set; }
+		public Representation Representation { get; set; }
 
 		public long Value
 		{
@@ -158,7 +265,21 @@ namespace SpinnakerNET.GenApi
 				if (value < Min || value > Max || (value - Min) % Increment != 0)
 					throw OutOfRange(value);
 				_value = value;
+				OnUpdated();
 			}
+		}
+
+		public override string ToString()
+		{
+			return Value.ToString();
+		}
+	}
+
+	/// <summary>An integer feature read from and written to a device register.</summary>
+	public class IntReg : Integer
+	{
+		public IntReg(string name, long value, long min, long max, AccessMode accessMode = AccessMode.RW) : base(name, value, min, max, 1, accessMode)
+		{
 		}
 	}
 
@@ -174,7 +295,12 @@ namespace SpinnakerNET.GenApi
 		public bool Value
 		{
 			get { CheckReadable(); return _value; }
-			set { CheckWritable(); _value = value; }
+			set { CheckWritable(); _value = value; OnUpdated(); }
+		}
+
+		public override string ToString()
+		{
+			return Value.ToString();
 		}
 	}
 
@@ -190,13 +316,85 @@ namespace SpinnakerNET.GenApi
 		public string Value
 		{
 			get { CheckReadable(); return _value; }
-			set { CheckWritable(); _value = value; }
+			set { CheckWritable(); _value = value; OnUpdated(); }
 		}
 
-		public static explicit operator string(StringNode node)
+		public override string ToString()
+		{
+			return Value;
+		}
+
+		public static implicit operator string(StringNode node)
 		{
 			return node.Value;
 		}
+	}
+
+	/// <summary>A string feature held in a device register.</summary>
+	public class StringReg : StringNode
+	{
+		public StringReg(string name, string value, AccessMode accessMode = AccessMode.RO) : base(name, value, accessMode)
+		{
+		}
+	}
+
+	/// <summary>A block of device memory (e.g. a file access buffer).</summary>
+	public class Register : Node
+	{
+		private byte[] _data;
+
+		public Register(string name, int length, AccessMode accessMode = AccessMode.RW) : base(name, accessMode)
+		{
+			_data = new byte[length];
+		}
+
+		public long Length { get { return _data.Length; } }
+
+		public void Read(out byte[] buffer)
+		{
+			CheckReadable();
+			buffer = (byte[])_data.Clone();
+		}
+
+		public void Write(byte[] buffer)
+		{
+			CheckWritable();
+			if (buffer.Length > _data.Length)
+				throw OutOfRange(buffer.Length + " bytes");
+			Array.Copy(buffer, _data, buffer.Length);
+			OnUpdated();
+		}
+	}
+
+	/// <summary>A command feature: executing it runs what the (simulated) device does for it.</summary>
+	public class Command : Node, ICommand
+	{
+		private readonly Action _action;
+
+		public Command(string name, Action action, AccessMode accessMode = AccessMode.WO) : base(name, accessMode)
+		{
+			_action = action;
+		}
+
+		public void Execute()
+		{
+			CheckWritable();
+			if (_action != null)
+				_action();
+			OnUpdated();
+		}
+	}
+
+	/// <summary>A group of features, as the camera's feature tree shows them.</summary>
+	public class Category : Node, ICategory
+	{
+		public Category(string name, params IValue[] features) : base(name, AccessMode.RO)
+		{
+			Features = new FeatureList();
+			Features.AddRange(features);
+		}
+
+		public FeatureList Features { get; private set; }
 	}
 
 	/// <summary>One entry of an enumeration node: its symbolic name and its integer value.</summary>
@@ -211,25 +409,55 @@ namespace SpinnakerNET.GenApi
 		public string Symbolic { get; private set; }
 		public long Value { get; private set; }
 
-		public static explicit operator string(EnumEntry entry)
+		public override string ToString()
+		{
+			return Symbolic;
+		}
+
+		public static implicit operator string(EnumEntry entry)
 		{
 			return entry.Symbolic;
 		}
 	}
 
-	/// <summary>The value of an enumeration node, given by its symbolic name.</summary>
+	/// <summary>The value of an enumeration node, by symbolic name or by integer value.</summary>
 	public class EnumValue
 	{
-		public EnumValue(string symbolic)
+		private readonly long? _int;
+
+		public EnumValue(string symbolic, long? value)
 		{
 			String = symbolic;
+			_int = value;
 		}
 
 		public string String { get; private set; }
 
+		public long Int
+		{
+			get
+			{
+				if (_int == null)
+					throw new SpinnakerException("The value " + String + " has no integer value.");
+				return _int.Value;
+			}
+		}
+
+		internal bool HasInt { get { return _int != null; } }
+
 		public static implicit operator EnumValue(string symbolic)
 		{
-			return new EnumValue(symbolic);
+			return new EnumValue(symbolic, null);
+		}
+
+		public static implicit operator EnumValue(long value)
+		{
+			return new EnumValue(null, value);
+		}
+
+		public static implicit operator string(EnumValue value)
+		{
+			return value.String;
 		}
 
 		public override string ToString()
@@ -254,17 +482,29 @@ namespace SpinnakerNET.GenApi
 
 		public EnumEntry[] Entries { get; private set; }
 
+		/// <summary>The symbolic names of the entries that can be chosen now.</summary>
+		public string[] Symbolics
+		{
+			get { return Entries.Where(e => e.IsAvailable).Select(e => e.Symbolic).ToArray(); }
+		}
+
 		public EnumValue Value
 		{
-			get { CheckReadable(); return new EnumValue(_current.Symbolic); }
+			get { CheckReadable(); return new EnumValue(_current.Symbolic, _current.Value); }
 			set
 			{
 				CheckWritable();
-				EnumEntry entry = Entries.FirstOrDefault(e => e.Symbolic == value.String && e.IsAvailable);
+				EnumEntry entry = Entries.FirstOrDefault(e => e.IsAvailable && (value.HasInt ? e.Value == value.Int : e.Symbolic == value.String));
 				if (entry == null)
-					throw OutOfRange(value.String);
+					throw OutOfRange(value.HasInt ? value.Int.ToString() : value.String);
 				_current = entry;
+				OnUpdated();
 			}
+		}
+
+		public override string ToString()
+		{
+			return Value.String;
 		}
 	}
 
@@ -280,8 +520,24 @@ namespace SpinnakerNET.GenApi
 
 		public T GetNode<T>(string name) where T : class, INode
 		{
-			INode node;
-			return _nodes.TryGetValue(name, out node) ? node as T : null;
+			return this[name] as T;
+		}
+
+		public INode this[string name]
+		{
+			get
+			{
+				INode node;
+				return name != null && _nodes.TryGetValue(name, out node) ? node : null;
+			}
+		}
+
+		public void InvalidateNodes()
+		{
+		}
+
+		public void Poll(long elapsedTimeMs)
+		{
 		}
 	}
 }
