@@ -453,9 +453,11 @@ namespace SpinnakerNET
 			throw new SpinnakerException("JPEG 2000 cannot be written here.");
 		}
 
+		/// <summary>As 24-bit colour: libgdiplus writes no 8-bit indexed TIFF.</summary>
 		public void Save(string fileName, TiffOption option)
 		{
-			SaveBitmap(WithExtension(fileName, ".tiff"), ImageFormat.Tiff, null);
+			using (ManagedImage bgr = (ManagedImage)Convert(PixelFormatEnums.BGR8))
+				bgr.SaveBitmap(WithExtension(fileName, ".tiff"), ImageFormat.Tiff, null);
 		}
 
 		public void Save(string fileName, PngOption option)
