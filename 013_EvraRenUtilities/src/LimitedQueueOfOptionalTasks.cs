@@ -14,6 +14,7 @@ namespace EvraRen.Utilities
         private readonly Queue<Action> _tasks = new Queue<Action>();
         private readonly object _lock = new object();
         private bool _workerRunning;
+        private volatile bool _previousTaskSucceeded = true;
 
         public LimitedQueueOfOptionalTasks(int maximumSize)
         {
@@ -53,6 +54,15 @@ namespace EvraRen.Utilities
                 }
                 return true;
             }
+        }
+
+        /// <summary>
+        /// As above, for a task told whether the task run before it finished without throwing.
+        /// </summary>
+        public bool TryCreateAndScheduleTask(Action<bool> task, bool forceScheduling)
+        {
+            if (task == null) throw new ArgumentNullException("task");
+            return TryCreateAndScheduleTask(() => task(_previousTaskSucceeded), forceScheduling);
         }
 
         /// <summary>
@@ -97,9 +107,11 @@ namespace EvraRen.Utilities
                 try
                 {
                     task();
+                    _previousTaskSucceeded = true;
                 }
                 catch (Exception ex)
                 {
+                    _previousTaskSucceeded = false;
                     TaskFailedAsync.SafeInvoke(this, new FailedEventArgs(ex));
                 }
 

@@ -31,10 +31,10 @@ namespace EvraRen.Domain.Calibrations
 					case CalibrationGridType.Chessboard:
 						gridFinder = new ChessboardFinder(unitDistanceMm) { GridSize = pars.GridSize };
 						break;
-					case CalibrationGridType.RegularCircle:
+					case CalibrationGridType.CircleGrid:
 						gridFinder = new RegularCircleGridFinder(unitDistanceMm) { GridSize = pars.GridSize, TryHarder = pars.TryHarder };
 						break;
-					case CalibrationGridType.Marked:
+					case CalibrationGridType.EnhancedCircleGrid:
 						gridFinder = new MarkedGridFinder(unitDistanceMm) { TryHarder = pars.TryHarder };
 						break;
 					default:
@@ -44,12 +44,12 @@ namespace EvraRen.Domain.Calibrations
 				// The annulus variants map to the same finding method as their plain counterparts.
 				switch(pars.DetectionMethod)
 				{
-					case CalibrationGridDetectionMethod.ContrastAnnulus:
-					case CalibrationGridDetectionMethod.Contrast:
+					case CalibrationGridDetectionMethod.AccurateComplex:
+					case CalibrationGridDetectionMethod.AccurateSimple:
 						gridFinder.Method = GridFindingMethod.Contrast;
 						break;
-					case CalibrationGridDetectionMethod.Binarisation:
-					case CalibrationGridDetectionMethod.BinarisationAnnulus:
+					case CalibrationGridDetectionMethod.FastSimple:
+					case CalibrationGridDetectionMethod.FastComplex:
 						gridFinder.Method = GridFindingMethod.Binarisation;
 						break;
 					default:

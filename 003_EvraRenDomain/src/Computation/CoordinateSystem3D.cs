@@ -502,7 +502,7 @@ namespace EvraRen.Domain.Computation
                 }
                 else
                 {
-                    _stereoCorrelator.Correlate(leftFrame, rightFrame);
+                    _stereoCorrelator.Correlate(new[] { leftFrame, rightFrame });
                 }
 
                 // updateXforms is false, so tracking never overwrites the transforms cached from

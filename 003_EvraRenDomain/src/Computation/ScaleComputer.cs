@@ -28,7 +28,7 @@ namespace EvraRen.Domain.Computation
         public static RangeF GetAreaMinScaleLengthMono (IPxToMmPointConverter pcs, Size frameSize, GraphDataValueType selectedDataType)
         {
             // Unknown data type yields an empty range rather than an exception.
-            if (selectedDataType == GraphDataValueType.Unknown)
+            if (selectedDataType == GraphDataValueType.Undefined)
             {
                 return new RangeF();
             }
@@ -64,7 +64,7 @@ namespace EvraRen.Domain.Computation
         {
             // Stereo data is already in spatial units, so no converter or frame size is needed and
             // the 3D millimetre setting is used directly.
-            if (selectedDataType == GraphDataValueType.Unknown)
+            if (selectedDataType == GraphDataValueType.Undefined)
             {
                 return new RangeF();
             }

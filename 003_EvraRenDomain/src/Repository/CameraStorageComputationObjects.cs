@@ -11,6 +11,7 @@ namespace EvraRen.Domain.Repository
 		None = 0,
 		MarkerDetector = 1 << 0,
 		NeckTrackerInitializer = 1 << 1,
-		PatternQualityEvaluator = 1 << 2
+		PatternQualityEvaluator = 1 << 2,
+		AllObjects = MarkerDetector | NeckTrackerInitializer | PatternQualityEvaluator
 	}
 }

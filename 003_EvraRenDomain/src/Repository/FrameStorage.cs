@@ -540,7 +540,7 @@ namespace EvraRen.Domain.Repository
                 _cachedFrameData = cameraFrameData.Copy();
 
                 // Lets save backup data that has index one less (it is latest saved one).
-                _indexOfCachedFrameData = liveTestParams.RunMode == LiveTestRunMode.Trial && !forceSaving
+                _indexOfCachedFrameData = liveTestParams.RunMode == LiveTestRunMode.RunWithoutRecording && !forceSaving
                     ? _data.Count - 1
                     : _data.Count;
             }
@@ -578,7 +578,7 @@ namespace EvraRen.Domain.Repository
                 // In trial mode without forced saving, index 1 is overwritten once there are at
                 // least two entries, so the list stops growing past two. This replacement happens
                 // under the data lock only.
-                if (_data.Count > 1 && liveTestParams.RunMode == LiveTestRunMode.Trial && !forceSaving)
+                if (_data.Count > 1 && liveTestParams.RunMode == LiveTestRunMode.RunWithoutRecording && !forceSaving)
                 {
                     _data[1] = filteredDataPacket;
                 }
@@ -852,7 +852,7 @@ namespace EvraRen.Domain.Repository
 
         private void SystemSettings_PropertyChanged(object sender, SystemSettingPropertyName args)
         {
-            if (args == SystemSettingPropertyName.System_ComputerTimestampCorrectionEnabled && this.CameraSet != null)
+            if (args == SystemSettingPropertyName.CameraParameters && this.CameraSet != null)
             {
                 var systemSettings = SettingsLocator.Instance.GetSettings<SystemSettings>();
                 this.CameraSet.SetComputerTimestampCorrectionEnabled(systemSettings.CameraParameters.SystemTimestampCorrectionEnabled);

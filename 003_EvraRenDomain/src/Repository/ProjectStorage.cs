@@ -226,7 +226,7 @@ namespace EvraRen.Domain.Repository
 	  var testerParams = SettingsLocator.Instance.GetSettings<ComputationSettings>().LiveTestParameters;
       // In a running live test, results after the first frame are discarded once the event has
       // gone out. This keeps stored data from growing during the test. Frame 0 is kept.
-      if (isLive && testerParams.RunMode == LiveTestRunMode.Running && index > 0) { ClearLastData(); }
+      if (isLive && testerParams.RunMode == LiveTestRunMode.RunAndNotAppend && index > 0) { ClearLastData(); }
     }
 
     public void SetSceneComputedData(int index, IReadOnlyList<RealTrackedData> data)
@@ -394,7 +394,7 @@ namespace EvraRen.Domain.Repository
       // During a running live test, new slots are allocated only while fewer than two frames
       // exist. After that, every frame reuses the last slot, which ClearLastData empties after
       // each result. Saving or running outside a live test allocates one slot per added frame.
-      if (oldFrameDataCount < 2 || testerParams.RunMode != LiveTestRunMode.Running || saveOnly)
+      if (oldFrameDataCount < 2 || testerParams.RunMode != LiveTestRunMode.RunAndNotAppend || saveOnly)
       {
         foreach (var sceneStorage in _sceneStorages)
         {
@@ -413,7 +413,7 @@ namespace EvraRen.Domain.Repository
 
       if (saveOnly) { return; }
 
-      if (testerParams.RunMode == LiveTestRunMode.Running) { NumberOfDiscardedFrames++; }
+      if (testerParams.RunMode == LiveTestRunMode.RunAndNotAppend) { NumberOfDiscardedFrames++; }
 
       if (testerParams.DataComputed)
       {
@@ -522,7 +522,7 @@ namespace EvraRen.Domain.Repository
 
       CameraParameters camParams = SettingsLocator.Instance.GetSettings<SystemSettings>().CameraParameters;
 
-      bool isMasterCamOutMode = camSyncParams.Mode == CameraSyncMode.MasterCameraOut;
+      bool isMasterCamOutMode = camSyncParams.Mode == CameraSyncMode.MasterSlave;
 
       foreach (var propCamSet in CameraSet.PropertyCameras)
       {
@@ -610,7 +610,7 @@ namespace EvraRen.Domain.Repository
 
       switch (pointFilteringParams.FilterType)
       {
-        case FilterType.None:
+        case FilterType.Disabled:
           return new PointIdentityFilter();
         case FilterType.Averaging:
           return new RollingPointFilter(
@@ -626,19 +626,19 @@ namespace EvraRen.Domain.Repository
             RollingPointFilter.TargetTimeSource.WindowCenter);
         case FilterType.BatchesAveraging:
           return new BatchesAveragingFilter(pointFilteringParams.FilterOnlyValidSamples);
-        case FilterType.LinearFit:
+        case FilterType.LinearPolynomialFit:
           return new RollingPointFilter(
             pointFilteringParams.FilteredTimeWindowSize,
             pointFilteringParams.FilterOnlyValidSamples,
             new PolynomFittingValueFilter(1),
             RollingPointFilter.TargetTimeSource.LastMeasuredTime);
-        case FilterType.QuadraticFit:
+        case FilterType.QuadraticPolynomialFit:
           return new RollingPointFilter(
             pointFilteringParams.FilteredTimeWindowSize,
             pointFilteringParams.FilterOnlyValidSamples,
             new PolynomFittingValueFilter(2),
             RollingPointFilter.TargetTimeSource.LastMeasuredTime);
-        case FilterType.CubicFit:
+        case FilterType.CubicPolynomialFit:
           return new RollingPointFilter(
             pointFilteringParams.FilteredTimeWindowSize,
             pointFilteringParams.FilterOnlyValidSamples,
@@ -722,7 +722,7 @@ namespace EvraRen.Domain.Repository
 
     private void SceneStorage_ReferencePrimitiveRemoved(object sender, ReferenceTrackedDataChangedEventArgs e)
     {
-      if (e.Reason == DataChangeReason.DataRemoved)
+      if (e.Reason == DataChangeReason.Removed)
       {
         // When the last primitive of a removed type is gone, its id counter is reset, so new ids
         // for that type start over.
@@ -732,13 +732,13 @@ namespace EvraRen.Domain.Repository
           UniqueIdService.Instance.ProjectIdProvider.ResetUniqueIdTypeCounter(uniqueIdType);
         }
       }
-      else if (e.Reason == DataChangeReason.DataCleared)
+      else if (e.Reason == DataChangeReason.RemovedEverything)
       {
         var primitives = GetReferencePrimitives();
         foreach (PrimitiveType type in Enum.GetValues(typeof(PrimitiveType)))
         {
           // AOI primitives are skipped, so their counter is never reset here.
-          if (type != PrimitiveType.Aoi && primitives.All(item => item.Type != type))
+          if (type != PrimitiveType.None && primitives.All(item => item.Type != type))
           {
             var uniqueIdType = ReferencePrimitiveBase.PrimitiveToUniqueIdTypeMap[type];
             UniqueIdService.Instance.ProjectIdProvider.ResetUniqueIdTypeCounter(uniqueIdType);
@@ -802,7 +802,7 @@ namespace EvraRen.Domain.Repository
                 deviceInfo.RequestedFPS = propSet.FPS.Value;
               }
 
-              if (propSet.SupportedFeaturesWhenOpen.HasFlag(CameraSupportedFeature.Shutter))
+              if (propSet.SupportedFeaturesWhenOpen.HasFlag(CameraSupportedFeature.ShutterMs))
               {
                 deviceInfo.ShutterMs = propSet.ShutterMs.Value;
               }
@@ -812,7 +812,7 @@ namespace EvraRen.Domain.Repository
                 deviceInfo.GainIso = propSet.GainISO.Value;
               }
 
-              if (propSet.SupportedFeaturesWhenOpen.HasFlag(CameraSupportedFeature.AOI))
+              if (propSet.SupportedFeaturesWhenOpen.HasFlag(CameraSupportedFeature.AoiSize))
               {
                 deviceInfo.AOI = propSet.Cameras[commonIndex].AOI;
               }

@@ -87,7 +87,7 @@ namespace EvraRen.Domain.Repository
         {
             // Index -1 and no positions mark a change not tied to any primitive.
             DataChanged.SafeInvoke(this,
-                new ReferenceTrackedDataChangedEventArgs(DataChangeReason.MiscDataChanged, PrimitiveType.Unknown, -1, -1, null));
+                new ReferenceTrackedDataChangedEventArgs(DataChangeReason.Other, PrimitiveType.None, -1, -1, null));
         }
 
         //---------------------------------------------------------
@@ -130,11 +130,11 @@ namespace EvraRen.Domain.Repository
 
             switch (e.Reason)
             {
-                case DataChangeReason.PrimitiveAdded:
+                case DataChangeReason.Added:
                     AddPrimitiveToTarget(left, right, e.PrimitiveType, e.EndpointOrPointInGroupOrVertexIndex);
                     break;
 
-                case DataChangeReason.PrimitiveDeleted:
+                case DataChangeReason.Removed:
                     // A negative point index means the whole primitive was deleted; otherwise only
                     // one point is removed from a point group.
                     if (e.EndpointOrPointInGroupOrVertexIndex < 0)
@@ -147,7 +147,7 @@ namespace EvraRen.Domain.Repository
                     }
                     break;
 
-                case DataChangeReason.PrimitivePositionUpdated:
+                case DataChangeReason.Moved:
                     // An index of -1 while the sender is entering a hole is not forwarded; any
                     // other index, or no hole entry, is synced.
                     if (e.PrimitiveOrPolygonIndex != -1 ||
@@ -158,7 +158,7 @@ namespace EvraRen.Domain.Repository
                     }
                     break;
 
-                case DataChangeReason.PolygonUpdated:
+                case DataChangeReason.AddedPolygonComponent:
                     if (e.PrimitiveOrPolygonIndex != -1 ||
                         !left.IsHoleEntryActive)
                     {
@@ -173,15 +173,15 @@ namespace EvraRen.Domain.Repository
                     }
                     break;
 
-                case DataChangeReason.EverythingChanged:
+                case DataChangeReason.RemovedEverything:
                     right.ForEach(receiver => receiver.RemoveEverything());
                     break;
 
-                case DataChangeReason.StrainGaugeChanged:
+                case DataChangeReason.StrainGaugeParameterChanged:
                     right.ForEach(receiver => receiver.StrainGaugeModifier.Refresh(e.PrimitiveOrPolygonIndex));
                     break;
 
-                case DataChangeReason.GridPropertiesChanged:
+                case DataChangeReason.GridPointsChanged:
                     right.ForEach(receiver => receiver.PolygonalAreaModifier.RefreshGridIfAny(e.PrimitiveType));
                     break;
             }

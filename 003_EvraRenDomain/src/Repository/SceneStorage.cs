@@ -144,7 +144,7 @@ namespace EvraRen.Domain.Repository
             if (_placeholderGraphData == null)
             {
                 var referenceData = CameraStorages[0].ReferenceData;
-                var realData = new RealTrackedData(referenceData, DeformedPrimitiveCategory.Orphaned);
+                var realData = new RealTrackedData(referenceData, DeformedPrimitiveCategory.Normal);
                 StressComputer.UpdateReference(referenceData, realData);
                 _placeholderGraphData = new GraphFrameData(referenceData, realData);
             }
@@ -498,7 +498,7 @@ namespace EvraRen.Domain.Repository
         /// </summary>
         protected void ReferenceData_DataChanged(object sender, ReferenceTrackedDataChangedEventArgs e)
         {
-            if (e.Reason == DataChangeReason.MaterialAssigned)
+            if (e.Reason == DataChangeReason.Added)
             {
                 // Optimalization - only copy material if needed
                 var stressable = _cameraStorages[0].ReferenceData.FindPrimitiveByTypeIndex(e.PrimitiveType, e.PrimitiveOrPolygonIndex) as IStressableLine;
@@ -512,7 +512,7 @@ namespace EvraRen.Domain.Repository
                     }
                 }
             }
-            else if (e.Reason == DataChangeReason.ItemsInOneListRemovedMany || e.Reason == DataChangeReason.ItemRemoved)
+            else if (e.Reason == DataChangeReason.RemovedEverything || e.Reason == DataChangeReason.Removed)
             {
                 ReferencePrimitiveRemoved.SafeInvoke(sender, e);
             }

@@ -23,7 +23,7 @@ namespace EvraRen.Domain.Workflow
         private IReadOnlyList<IReadOnlyList<int>> _frameRanges;
 
         public HighSpeedDownloader(ProjectStorage projectStorage, IHighSpeedCameraGroup cameraGroup)
-            : base("HighSpeedDownloader", initiallyPaused: true)
+            : base("HighSpeedDownloader")
         {
             if (projectStorage == null)
                 throw new ArgumentNullException("projectStorage");
@@ -82,11 +82,11 @@ namespace EvraRen.Domain.Workflow
                     // skipped rather than stored misaligned.
                     if (frames.All(a => a != null))
                     {
-                        var data = new MeasuredData(camerasData, frameID: 0, sensorData: null, sbData: null);
+                        var data = new MeasuredData(camerasData, batchId: 0, testRigSensorData: null, syncBoxData: null);
 
                         // The last frame is flagged so that storage can finalize its data.
                         bool isLastFrame = frameId == nrFrames - 1;
-                        _projectStorage.TryAddFrameStorageData(data, frames.ToArray(), isLastFrame);
+                        _projectStorage.TryAddFrameStorageData(data, frames.ToArray(), isLastFrame, false);
                     }
                     else
                     {

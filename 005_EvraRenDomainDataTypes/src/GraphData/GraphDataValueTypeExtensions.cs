@@ -95,6 +95,23 @@ namespace EvraRen.Domain.DataTypes.GraphData
             GraphDataValueType.VonMisesStress, GraphDataValueType.TrescaStress
         };
 
+        /// <summary>The Cartesian velocities and accelerations (DerivativesComputer).</summary>
+        public static readonly GraphDataValueType[] TimeDerivatives = Velocities.Concat(Accelerations).ToArray();
+
+        /// <summary>The polar velocities and accelerations (PolarDerivativesComputer).</summary>
+        public static readonly GraphDataValueType[] PolarTimeDerivatives = PolarVelocities.Concat(PolarAccelerations).ToArray();
+
+        /// <summary>The area stresses computed from the strains of each grid point.</summary>
+        public static readonly GraphDataValueType[] Stresses =
+        {
+            GraphDataValueType.StressX, GraphDataValueType.StressY, GraphDataValueType.StressXY,
+            GraphDataValueType.EsigmaPValues, GraphDataValueType.TauMaxValues
+        };
+
+        /// <summary>The area stresses computed from the other stresses, so after them.</summary>
+        public static readonly GraphDataValueType[] SpecialStresses =
+            { GraphDataValueType.EsigmaYMinus0Values, GraphDataValueType.VonMisesStress };
+
         /// <summary>Value types that need the third dimension; a 2D measurement leaves them out.</summary>
         private static readonly HashSet<GraphDataValueType> ThreeDimensionalOnly = new HashSet<GraphDataValueType>
         {
@@ -117,6 +134,13 @@ namespace EvraRen.Domain.DataTypes.GraphData
         public static GraphDataValueType[] As2D(GraphDataValueType[] valueTypes)
         {
             return valueTypes.Where(item => !ThreeDimensionalOnly.Contains(item)).ToArray();
+        }
+
+        /// <summary>Whether the value type is given in percent (strains are stored times 100).</summary>
+        public static bool IsPercentual(this GraphDataValueType valueType)
+        {
+            CategorizedGraphPhysicalUnit unit;
+            return ValueTypeToCategorizedUnit.TryGetValue(valueType, out unit) && unit.Unit == GraphPhysicalUnit.Percentage;
         }
 
         /// <summary>The unit text of the value type, e.g. "[mm]".</summary>
@@ -170,6 +194,19 @@ namespace EvraRen.Domain.DataTypes.GraphData
 
             add(Strains, GraphPhysicalUnit.Percentage, strain);
             add(new[] { GraphDataValueType.PoissonRatio, GraphDataValueType.PoissonRatioXY, GraphDataValueType.PoissonRatioYX, GraphDataValueType.PoissonRatioZX, GraphDataValueType.PoissonRatioZY, GraphDataValueType.PlasticStrainRatio }, GraphPhysicalUnit.NonDimensional, none);
+
+            add(new[]
+            {
+                GraphDataValueType.CauchySmallStrainVectors, GraphDataValueType.CauchySmallStrainVectorsVecX, GraphDataValueType.CauchySmallStrainVectorsVecY,
+                GraphDataValueType.CauchyVec, GraphDataValueType.CauchyVeciX, GraphDataValueType.CauchyVeciY,
+                GraphDataValueType.GreenVec, GraphDataValueType.GreenVeciX, GraphDataValueType.GreenVeciY,
+                GraphDataValueType.Ecsi, GraphDataValueType.Eyxij,
+                GraphDataValueType.StrainXXSurface, GraphDataValueType.StrainXYSurface, GraphDataValueType.StrainYYSurface
+            }, GraphPhysicalUnit.Percentage, strain);
+            add(new[] { GraphDataValueType.StrainMaxDirection }, GraphPhysicalUnit.Radian, absolute);
+            add(new[] { GraphDataValueType.StrainMaxDirectionDeg }, GraphPhysicalUnit.Degree, absolute);
+            add(new[] { GraphDataValueType.StrainRateMaxDirectionRadPerS }, GraphPhysicalUnit.RadianPerSecond, none);
+            add(new[] { GraphDataValueType.EsigmaPValues, GraphDataValueType.TauMaxValues, GraphDataValueType.EsigmaYMinus0Values }, GraphPhysicalUnit.MegaPascal, none);
 
             add(new[] { GraphDataValueType.Force }, GraphPhysicalUnit.Newton, none);
             add(AllStresses.Concat(new[] { GraphDataValueType.Stress, GraphDataValueType.TrueStress }), GraphPhysicalUnit.MegaPascal, none);

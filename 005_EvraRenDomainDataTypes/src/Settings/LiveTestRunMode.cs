@@ -16,5 +16,8 @@ namespace EvraRen.Domain.DataTypes.Settings
         RunWithTimer,
         [EnumMember]
         RunWithoutRecording,
+        /// <summary>Frames are kept only while the run lasts (003's FramesRecorder drops them at its end).</summary>
+        [EnumMember]
+        IndefinitelyCircularBuffer,
     }
 }

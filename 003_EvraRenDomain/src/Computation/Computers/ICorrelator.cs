@@ -6,7 +6,7 @@ using EvraRen.Utilities;
 
 namespace EvraRen.Domain.Computation.Computers
 {
-	internal interface ICorrelator
+	internal interface ICorrelator : System.IDisposable
 	{
 		/// <summary>
 		/// Image points per camera, computed by the last Correlate call.

@@ -1,4 +1,5 @@
 using System;
+using JetBrains.Annotations;
 using System.Collections.Generic;
 using System.Linq;
 using EvraRen.Domain.Cameras;
@@ -76,7 +77,7 @@ namespace EvraRen.Domain.Computation.Computers
 
 			_referenceInfo = refInfo;
 
-			_computedImageData = new ImageTrackedData(refInfo, DeformedPrimitiveCategory.FullComputation);
+			_computedImageData = new ImageTrackedData(refInfo, DeformedPrimitiveCategory.Normal);
 
 			// Motion removal needs both the rigid correlator and the remover; Compute only uses
 			// them when both exist.
@@ -179,7 +180,7 @@ namespace EvraRen.Domain.Computation.Computers
 
 			// Each frame starts from fresh deformation-only data, so results from the previous
 			// frame never leak into a failed or skipped frame.
-			_computedImageData = new ImageTrackedData(_referenceInfo, DeformedPrimitiveCategory.DeformationOnly);
+			_computedImageData = new ImageTrackedData(_referenceInfo, DeformedPrimitiveCategory.Normal);
 			var timeStamp = measuredData.ComputationTimestampSeconds;
 
 			// A missing frame invalidates the scene without touching the correlators.
@@ -202,7 +203,7 @@ namespace EvraRen.Domain.Computation.Computers
 					if (_pivCorrelatorPx != null)
 						_pivCorrelatorPx.ChangeReferenceFrame(defFrameData);
 
-					_computedImageData = new ImageTrackedData(_referenceInfo, DeformedPrimitiveCategory.DeformationOnly);
+					_computedImageData = new ImageTrackedData(_referenceInfo, DeformedPrimitiveCategory.Normal);
 					_computedImageData.MotionRemovalMatrix = new PerspectiveTransformMatrix();
 
 					InvalidateSceneData();

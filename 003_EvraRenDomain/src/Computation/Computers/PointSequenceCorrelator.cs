@@ -45,7 +45,7 @@ namespace EvraRen.Domain.Computation.Computers
             if (refPoints.Length == 0)
                 return;
 
-            var c = DomainTools.SettingsLocator.Instance.GetSettings<ComputationSettings>();
+            var c = EvraRen.Utilities.DomainTools.SettingsLocator.Instance.GetSettings<ComputationSettings>();
 
             _params = c.CorrelationParameters.CorrelationOptions2D;
 

@@ -30,7 +30,7 @@ namespace EvraRen.Domain.Computation.Computers
 			: base(referencePrimitiveDataMm.GridPoints, primitiveInfo.Triangles, computedGraphDataTypes, measuredData, isStereo, primitiveInfo is ReferencePivField)
 		{
 			// Make sure the Displayed graph type given to the primitive is (or will be) computed.
-			if (primitiveInfo.DisplayedDataType == GraphDataValueType.Invalid || !computedGraphDataTypes.Contains(primitiveInfo.DisplayedDataType))
+			if (primitiveInfo.DisplayedDataType == GraphDataValueType.Undefined || !computedGraphDataTypes.Contains(primitiveInfo.DisplayedDataType))
 			{
 				// With no selected value types, FirstOrDefault yields the enum's default value.
 				primitiveInfo.DisplayedDataType = primitiveInfo.SelectedValueTypes.FirstOrDefault();
@@ -87,9 +87,9 @@ namespace EvraRen.Domain.Computation.Computers
 			if (!stressAndSpecialArray.Any()) return;
 
 			// Other computation
-			var exxi = values.Get(GraphDataValueType.ExxiValues);
-			var eyyj = values.Get(GraphDataValueType.EyyjValues);
-			var exyij = values.Get(GraphDataValueType.Exyij);
+			var exxi = values.Get(GraphDataValueType.StrainEXX);
+			var eyyj = values.Get(GraphDataValueType.StrainEYY);
+			var exyij = values.Get(GraphDataValueType.StrainEXY);
 			var eyxij = values.Get(GraphDataValueType.Eyxij);
 			var ecsi = values.Get(GraphDataValueType.Ecsi);
 			// The tensor type decides whether real stresses are produced or only null
@@ -109,7 +109,7 @@ namespace EvraRen.Domain.Computation.Computers
 				double?[] stressArray;
 				switch (type)
 				{
-					case GraphDataValueType.EsigmaXXValues:
+					case GraphDataValueType.StressX:
 						stressArray = exxi.Zip(eyyj, (s1, s2) =>
 							{
 								var intermediaryValue = s1 + _poissonRatio * s2;
@@ -119,7 +119,7 @@ namespace EvraRen.Domain.Computation.Computers
 							}).ToArray();
 						break;
 
-					case GraphDataValueType.EsigmaYYValues:
+					case GraphDataValueType.StressY:
 						stressArray = eyyj.Zip(exxi, (s1, s2) =>
 							{
 								var intermediaryValue = s1 + _poissonRatio * s2;
@@ -127,7 +127,7 @@ namespace EvraRen.Domain.Computation.Computers
 							}).ToArray();
 						break;
 
-					case GraphDataValueType.EsigmaXYValues:
+					case GraphDataValueType.StressXY:
 						stressArray = exyij.Zip(eyxij, (sX, sY) =>
 							{
 								var intermediaryValue = sX + _poissonRatio * sY;
@@ -150,8 +150,8 @@ namespace EvraRen.Domain.Computation.Computers
 					case GraphDataValueType.EsigmaYMinus0Values:
 						// This reads EsigmaXX and EsigmaYY already added in this loop. It relies
 						// on Stresses being concatenated before SpecialStresses.
-						var exxis= values.Get(GraphDataValueType.EsigmaXXValues);
-						var eyyjs = values.Get(GraphDataValueType.EsigmaYYValues);
+						var exxis= values.Get(GraphDataValueType.StressX);
+						var eyyjs = values.Get(GraphDataValueType.StressY);
 						stressArray = exxis.Zip(eyyjs, (s1, s2) =>
 						{
 							// Only the compressive part of σyy is removed, and a missing σyy
@@ -161,9 +161,9 @@ namespace EvraRen.Domain.Computation.Computers
 						}).ToArray();
 						break;
 
-					case GraphDataValueType.EsigmaVmValues:
-						var exxis2 = values.Get(GraphDataValueType.EsigmaXXValues);
-						var eyyjs2 = values.Get(GraphDataValueType.EsigmaYYValues);
+					case GraphDataValueType.VonMisesStress:
+						var exxis2 = values.Get(GraphDataValueType.StressX);
+						var eyyjs2 = values.Get(GraphDataValueType.StressY);
 						stressArray = exxis2.Zip(eyyjs2, (s1, s2) =>
 						{
 							// This is the plane-stress von Mises form sqrt(σx²-σxσy+σy²). It is

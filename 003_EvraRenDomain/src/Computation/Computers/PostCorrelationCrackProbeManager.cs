@@ -37,10 +37,8 @@ namespace EvraRen.Domain.Computation.Computers
 
             }
 
-            _lastRecomputedValues = new TableOfAverages
-            {
-             {GraphDataValueType.CrackProbeInPlaneLengthMm, _preventShortening ? _analyzer.MaxLength() : trackedLength},
-             };
+            _lastRecomputedValues = new TableOfAverages();
+            _lastRecomputedValues.Add(GraphDataValueType.LengthEuclidean, _preventShortening ? _analyzer.MaxLength() : trackedLength);
 
             //ComputeAngles
             var angleRad = _analyzer.GetAngle();
@@ -54,8 +52,8 @@ namespace EvraRen.Domain.Computation.Computers
             {
                 angleRad += 2 * Math.PI;
             }
-            _lastRecomputedValues.Add(GraphDataValueType.InPlaneAngleRad, angleRad);
-            _lastRecomputedValues.Add(GraphDataValueType.InPlaneAngleDeg, angleRad * 180 / Math.PI);
+            _lastRecomputedValues.Add(GraphDataValueType.AngleChangeRadians, angleRad);
+            _lastRecomputedValues.Add(GraphDataValueType.AngleChangeDegrees, angleRad * 180 / Math.PI);
         }
 
         public void UpdateReferenceInfo(ReferencePrimitiveBase referenceInfo)

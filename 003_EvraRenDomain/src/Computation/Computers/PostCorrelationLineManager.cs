@@ -49,10 +49,10 @@ namespace EvraRen.Domain.Computation.Computers
 			var angleRad = new double?[] { primitive.Line.AngleRadTo(_referencePrimitiveDataMm.Line) };
 			// A null angle stays null through the degree conversion.
 			var angleDeg = new double?[] { angleRad[0] * 180 / System.Math.PI };
-			values.Add(GraphDataValueType.InPlaneAngleRad, angleRad);
-			averages.Add(GraphDataValueType.InPlaneAngleRad, angleRad[0]);
-            values.Add(GraphDataValueType.InPlaneAngleDeg, angleDeg);
-            averages.Add(GraphDataValueType.InPlaneAngleDeg, angleDeg[0]);
+			values.Add(GraphDataValueType.AngleChangeRadians, angleRad);
+			averages.Add(GraphDataValueType.AngleChangeRadians, angleRad[0]);
+            values.Add(GraphDataValueType.AngleChangeDegrees, angleDeg);
+            averages.Add(GraphDataValueType.AngleChangeDegrees, angleDeg[0]);
 			// Radians and degrees use separate computers, so each keeps its own history of values
 			// and timestamps.
 			_angleDerivativesComputerRad.RecomputeDerivatives(angleRad, measuredData.ComputationTimestampSeconds, values, averages);

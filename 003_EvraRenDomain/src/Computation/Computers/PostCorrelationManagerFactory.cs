@@ -251,19 +251,19 @@ namespace EvraRen.Domain.Computation.Computers
                 var deformationParams = measurementSettings.FullfieldDeformationComputationParams;
                 // Stereo PlanarXy computes displacements in the surface but builds the tensor in
                 // global XYZ axes; BestFitPlanar keeps the tensor in the surface's own frame.
-                if (IsStereo && measurementSettings.Tensor3DComputationMethod == Tensor3DComputationMethod.PlanarXy)
+                if (IsStereo && measurementSettings.Tensor3DComputationMethod == Tensor3DComputationMethod.FullUsingConstantVolume)
                 {
                     var displacementsXyz = DeformationComputer.ComputeInSurface(refPoints, currPoints, deformationParams);
                     var t = TensorComputation.ComputeInXYZ(displacementsXyz, tensorType);
                     tensor = new TensorXYZ(t);
                 }
-                else if (IsStereo && measurementSettings.Tensor3DComputationMethod == Tensor3DComputationMethod.BestFitPlanar)
+                else if (IsStereo && measurementSettings.Tensor3DComputationMethod == Tensor3DComputationMethod.LocalSurface)
                 {
                     var displacementsXyz = DeformationComputer.ComputeInSurface(refPoints, currPoints, deformationParams);
                     var t = TensorComputation.Compute(displacementsXyz, tensorType);
                     tensor = new TensorSurface(t);
                 }
-                else if (!IsStereo || measurementSettings.Tensor3DComputationMethod == Tensor3DComputationMethod.Direct2D)
+                else if (!IsStereo || measurementSettings.Tensor3DComputationMethod == Tensor3DComputationMethod.XYPlane)
                 {
                     var displacements2D = DeformationComputer.ComputeInXY(refPoints, currPoints, deformationParams);
                     var t = TensorComputation.Compute(displacements2D, tensorType);
@@ -291,7 +291,7 @@ namespace EvraRen.Domain.Computation.Computers
 
                 // Only principal strains have a direction; for them the principal vector is
                 // stored, or Invalid when no tensor exists.
-                if (tensorType1 == GraphDataValueType.PrincipalStrain1 || tensorType1 == GraphDataValueType.PrincipalStrain2 || tensorType1 == GraphDataValueType.PrincipalStrain3)
+                if (tensorType1 == GraphDataValueType.StrainE1 || tensorType1 == GraphDataValueType.StrainE2 || tensorType1 == GraphDataValueType.StrainE3)
                 {
                     DoublePoint value1 = DoublePoint.Invalid;
                     if (tensor != null)

@@ -106,14 +106,14 @@ namespace EvraRen.Domain.Computation.Computers
 			double costValue;
 			switch (selectionMode)
 			{
-				case SectionSelectionMode.Proportional:
+				case SectionSelectionMode.RelativeChange:
 					// A relative change; a 9 mm line against a 10 mm reference costs -0.1.
 					costValue = ((trackedLength / referenceLength) - 1);
 					break;
-				case SectionSelectionMode.Absolute:
+				case SectionSelectionMode.AbsoluteChange:
 					costValue = (trackedLength - referenceLength);
 					break;
-				case SectionSelectionMode.RawLength:
+				case SectionSelectionMode.AbsoluteLength:
 					costValue = trackedLength;
 					break;
 				default:

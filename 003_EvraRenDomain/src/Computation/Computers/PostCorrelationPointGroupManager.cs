@@ -63,10 +63,10 @@ namespace EvraRen.Domain.Computation.Computers
 			// Degrees come from the unwrapped radians, so they also exceed 360 after several
 			// turns.
 			var angleDeg = new double?[] { primitive.AngleRadians * 180 / Math.PI };
-			values.Add(GraphDataValueType.InPlaneAngleRad, angleRad);
-			averages.Add(GraphDataValueType.InPlaneAngleRad, angleRad[0]);
-			values.Add(GraphDataValueType.InPlaneAngleDeg, angleDeg);
-			averages.Add(GraphDataValueType.InPlaneAngleDeg, angleDeg[0]);
+			values.Add(GraphDataValueType.AngleChangeRadians, angleRad);
+			averages.Add(GraphDataValueType.AngleChangeRadians, angleRad[0]);
+			values.Add(GraphDataValueType.AngleChangeDegrees, angleDeg);
+			averages.Add(GraphDataValueType.AngleChangeDegrees, angleDeg[0]);
 			_angleDerivativesComputerRad.RecomputeDerivatives(angleRad, measuredData.ComputationTimestampSeconds, values, averages);
 			_angleDerivativesComputerDeg.RecomputeDerivatives(angleDeg, measuredData.ComputationTimestampSeconds, values, averages);
 		}

@@ -315,9 +315,9 @@ namespace EvraRen.Domain.Computation.Computers {
                 this._averages.Add(graphType, values.Average());
             }
 
-            if (this.ComputedGraphDataTypes.Contains(GraphDataValueType.Displacements))
+            if (this.ComputedGraphDataTypes.Contains(GraphDataValueType.DisplacementEuclidean))
             {
-                this._vectors.Add(GraphDataValueType.Displacements, displacementVectors);
+                this._vectors.Add(GraphDataValueType.DisplacementEuclidean, displacementVectors);
             }
         }
 
@@ -363,15 +363,15 @@ namespace EvraRen.Domain.Computation.Computers {
             List<ITensor> resultsTensors;
             // In stereo mode the configured origin picks the method; mono always uses the in-plane
             // XY computation.
-            if (this._isStereo && parameters.Tensor3DComputationMethod == Tensor3DComputationMethod.ComputeXYZOrigin)
+            if (this._isStereo && parameters.Tensor3DComputationMethod == Tensor3DComputationMethod.FullUsingConstantVolume)
             {
                 resultsTensors = TensorsComputer.ComputeXYZ(_deformationRecomputer, currentPositions, type);
             }
-            else if (this._isStereo && parameters.Tensor3DComputationMethod == Tensor3DComputationMethod.ComputeSurfaceBasedOrigin)
+            else if (this._isStereo && parameters.Tensor3DComputationMethod == Tensor3DComputationMethod.LocalSurface)
             {
                 resultsTensors = TensorsComputer.ComputeSurface(_deformationRecomputer, currentPositions, type);
             }
-            else if (!this._isStereo || parameters.Tensor3DComputationMethod == Tensor3DComputationMethod.ComputeALLBasedOrigin)
+            else if (!this._isStereo || parameters.Tensor3DComputationMethod == Tensor3DComputationMethod.XYPlane)
             {
                 resultsTensors = TensorsComputer.ComputeXY(_deformationRecomputer, currentPositions, type);
             }

@@ -75,17 +75,17 @@ namespace EvraRen.Domain.Computation.Computers
 		/// </summary>
 		internal static readonly IDictionary<GraphDataValueType, double> ReferenceValuesByGraphDataType = new Dictionary<GraphDataValueType, double>
 		{
-			{GraphDataValueType.StrainXX,0},
-			{GraphDataValueType.StrainXY,0},
-			{GraphDataValueType.StrainYY,0},
+			{GraphDataValueType.StrainEXX,0},
+			{GraphDataValueType.StrainEXY,0},
+			{GraphDataValueType.StrainEYY,0},
 
 			{GraphDataValueType.StrainXXSurface,0},
 			{GraphDataValueType.StrainXYSurface,0},
 			{GraphDataValueType.StrainYYSurface,0},
 
-			{GraphDataValueType.StrainMax,0},
+			{GraphDataValueType.StrainE1,0},
 			{GraphDataValueType.StrainMaxDirection,0},
-			{GraphDataValueType.StrainMin,0},
+			{GraphDataValueType.StrainE2,0},
 			{GraphDataValueType.StrainMaxDirectionDeg,0},
 			{GraphDataValueType.StrainRateMax,0},
 			{GraphDataValueType.StrainRateMin,0},
@@ -96,14 +96,14 @@ namespace EvraRen.Domain.Computation.Computers
 			{GraphDataValueType.StrainRateMaxDirectionRadPerS,0 },
 			{GraphDataValueType.StrainRateEquivalent,0 },
 			{GraphDataValueType.StrainRateRatio,0 },
-			{GraphDataValueType.InPlaneAngleRad,0 },
-			{GraphDataValueType.InPlaneAngleDeg,0 }
+			{GraphDataValueType.AngleChangeRadians,0 },
+			{GraphDataValueType.AngleChangeDegrees,0 }
 		};
 
 		/// <summary>
 		/// Value types that carry a vector besides their scalar value.
 		/// </summary>
-		internal static readonly GraphDataValueType[] GraphDataTypesWithVectors = { GraphDataValueType.Displacement, GraphDataValueType.Velocity, GraphDataValueType.StrainMax, GraphDataValueType.StrainRateXX, GraphDataValueType.StrainRateYY, GraphDataValueType.StrainRateXY };
+		internal static readonly GraphDataValueType[] GraphDataTypesWithVectors = { GraphDataValueType.DisplacementEuclidean, GraphDataValueType.Velocity, GraphDataValueType.StrainE1, GraphDataValueType.StrainRateXX, GraphDataValueType.StrainRateYY, GraphDataValueType.StrainRateXY };
 
 		/// <summary>
 		/// Maps each derived value to the values it is computed from, so requesting one also

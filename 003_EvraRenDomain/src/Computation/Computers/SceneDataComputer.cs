@@ -89,13 +89,13 @@ namespace EvraRen.Domain.Computation.Computers
             // previous results; a post-correlation computer built earlier still holds the old
             // object until UpdateComputedPostCorrelationData or RecomputePostCorrelationData
             // passes the new one.
-            ComputedSceneData = new RealTrackedData(_referenceInfo, DeformedPrimitiveCategory.Undeformed);
+            ComputedSceneData = new RealTrackedData(_referenceInfo, DeformedPrimitiveCategory.Normal);
             ComputedSceneData.UpdateAllPoints(filteredPositions);
         }
 
         protected void InvalidateSceneData()
         {
-            ComputedSceneData = new RealTrackedData(_referenceInfo, DeformedPrimitiveCategory.Undeformed);
+            ComputedSceneData = new RealTrackedData(_referenceInfo, DeformedPrimitiveCategory.Normal);
         }
     }
 }

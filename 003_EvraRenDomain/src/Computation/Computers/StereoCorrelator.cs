@@ -62,13 +62,13 @@ namespace EvraRen.Domain.Computation.Computers
                 return;
 
             var leftPointsD = leftRefPoints.Select(item => item.ToPointD()).ToArray();
-            var rightTransforms = rightRefEstimates.Select(item => item.ToDicTransformation()).ToArray();
+            var rightTransforms = rightRefEstimates.Select(item => item.ToDicTransformation(false)).ToArray();
 
             Transformation[] desiredTransforms;
             // The settings are disposed once the correlator is built, so SequenceCorrelator3D must
             // not keep them past its constructor.
             using (CorrelationOptions3D parameters =
-                DomainTools.SettingsLocator.Instance.GetSettings<ComputationSettings>().CorrelationParameters.
+                EvraRen.Utilities.DomainTools.SettingsLocator.Instance.GetSettings<ComputationSettings>().CorrelationParameters.
                     CorrelationOptions3D)
             {
                 _correlator =

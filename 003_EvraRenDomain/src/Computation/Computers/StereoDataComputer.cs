@@ -48,8 +48,8 @@ namespace EvraRen.Domain.Computation.Computers
 			m_leftReferenceData = leftReferenceData;
 			m_rightReferenceData = rightReferenceData;
 
-			m_leftComputedData = new ImageTrackedData(leftReferenceData);
-			m_rightComputedData = new ImageTrackedData(rightReferenceData);
+			m_leftComputedData = new ImageTrackedData(leftReferenceData, DeformedPrimitiveCategory.CopiedImagePrimitive);
+			m_rightComputedData = new ImageTrackedData(rightReferenceData, DeformedPrimitiveCategory.CopiedImagePrimitive);
 
 			var usedCoordinateSystem = m_coordSystem3D.Value;
 			var disposeCoordinateSystem = false;
@@ -57,7 +57,7 @@ namespace EvraRen.Domain.Computation.Computers
 			{
 				// With motion removal, the reference frames are correlated as the first frame. The
 				// returned system is a separate object that this constructor disposes.
-				usedCoordinateSystem = m_coordSystem3D.Value.CorrelatePointsInTime(isFirstFrame: true, leftFrameData: leftRefFrame, rightFrameData: rightRefFrame);
+				usedCoordinateSystem = m_coordSystem3D.Value.CorrelatePointsInTime(initialCorrelation: true, leftFrame: leftRefFrame, rightFrame: rightRefFrame);
 				disposeCoordinateSystem = true;
 
 				//update tracked data to save the correlated motion removal system
@@ -141,8 +141,8 @@ namespace EvraRen.Domain.Computation.Computers
 		/// </summary>
 		DoublePoint[] GetPointsMmFromImageData(CoordinateSystem3D usedCoordinateSystem)
 		{
-			var leftPoints = m_leftComputedData.GetAllPoints(includeRemovedMovingAxesPoints: false);
-			var rightPoints = m_rightComputedData.GetAllPoints(includeRemovedMovingAxesPoints: false);
+			var leftPoints = m_leftComputedData.GetAllPoints(false);
+			var rightPoints = m_rightComputedData.GetAllPoints(false);
 
 			var cameraCoordinateSystem = m_stereoTriangulatorMm.Triangulate(leftPoints, rightPoints);
 
@@ -161,8 +161,8 @@ namespace EvraRen.Domain.Computation.Computers
 
 			// Starts from the reference data each frame, so results from the previous frame never
 			// carry over.
-			m_leftComputedData = new ImageTrackedData(m_leftReferenceData);
-			m_rightComputedData = new ImageTrackedData(m_rightReferenceData);
+			m_leftComputedData = new ImageTrackedData(m_leftReferenceData, DeformedPrimitiveCategory.CopiedImagePrimitive);
+			m_rightComputedData = new ImageTrackedData(m_rightReferenceData, DeformedPrimitiveCategory.CopiedImagePrimitive);
 
 			if(defFrameData[0] == null || defFrameData[1] == null || m_stereoCorrelator == null)
 			{
@@ -174,7 +174,7 @@ namespace EvraRen.Domain.Computation.Computers
 			var disposeCoordinateSystem = false;
 			if(m_coordSystem3D.Value.IsMotionRemovalActive)
 			{
-				usedCoordinateSystem = m_coordSystem3D.Value.CorrelatePointsInTime(isFirstFrame: false, leftFrameData: defFrameData[0], rightFrameData: defFrameData[1]);
+				usedCoordinateSystem = m_coordSystem3D.Value.CorrelatePointsInTime(initialCorrelation: false, leftFrame: defFrameData[0], rightFrame: defFrameData[1]);
 				disposeCoordinateSystem = true;
 
 				//update tracked data to save the correlated motion removal system
@@ -201,8 +201,8 @@ namespace EvraRen.Domain.Computation.Computers
 			// Left and right stay aligned.
 			m_tensileTrackers.ForEach(
 				(item, id) => item.Compute(defFrameData: defFrameData,
-					leftTrackedPoints: out leftTensileTrackedPts[id],
-					rightTrackedPoints: out rightTensileTrackedPts[id]));
+					leftImagePtsPx: out leftTensileTrackedPts[id],
+					rightImagePtsPx: out rightTensileTrackedPts[id]));
 
 			m_leftComputedData.UpdateTensileTrackedPoints(leftTensileTrackedPts.SelectMany(item => item).ToArray());
 			m_rightComputedData.UpdateTensileTrackedPoints(rightTensileTrackedPts.SelectMany(item => item).ToArray());

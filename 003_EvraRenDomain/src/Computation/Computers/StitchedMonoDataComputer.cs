@@ -188,7 +188,7 @@ namespace EvraRen.Domain.Computation.Computers
             for (int i = 0; i < _computedImageData.Length; i++)
             {
                 var imagePoints = _coordinateSystems[i].Value.ConvertMmToPx(worldPoints);
-                _computedImageData[i] = new ImageTrackedData(_referenceInfos[i], DeformedPrimitiveCategory.Aggregate);
+                _computedImageData[i] = new ImageTrackedData(_referenceInfos[i], DeformedPrimitiveCategory.Normal);
                 _computedImageData[i].UpdateCorrelablePoints(imagePoints);
             }
         }

@@ -24,9 +24,9 @@ namespace EvraRen.Domain.Computation.Computers
 
 			switch (type)
 			{
-				case GraphDataValueType.E1:
+				case GraphDataValueType.StrainE1:
 					return _dicTensor.E1;
-				case GraphDataValueType.E2:
+				case GraphDataValueType.StrainE2:
 					return _dicTensor.E2;
 				default:
 					return null;
@@ -40,9 +40,9 @@ namespace EvraRen.Domain.Computation.Computers
 
 			switch (type)
 			{
-				case GraphDataValueType.E1:
+				case GraphDataValueType.StrainE1:
 					return new DoublePoint(_dicTensor.DirectionE1);
-				case GraphDataValueType.E2:
+				case GraphDataValueType.StrainE2:
 					return new DoublePoint(_dicTensor.DirectionE2);
 				default:
 					return DoublePoint.Invalid;

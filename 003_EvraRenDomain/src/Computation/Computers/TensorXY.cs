@@ -25,15 +25,15 @@ namespace EvraRen.Domain.Computation.Computers
 
 			switch (type)
 			{
-				case GraphDataValueType.E1:
+				case GraphDataValueType.StrainE1:
 					return _dicTensor.E1;
-				case GraphDataValueType.E2:
+				case GraphDataValueType.StrainE2:
 					return _dicTensor.E2;
-				case GraphDataValueType.Exx:
+				case GraphDataValueType.StrainEXX:
 					return _dicTensor.Exx;
-				case GraphDataValueType.Eyy:
+				case GraphDataValueType.StrainEYY:
 					return _dicTensor.Eyy;
-				case GraphDataValueType.Exy:
+				case GraphDataValueType.StrainEXY:
 					return _dicTensor.Exy;
 				// Types this tensor does not hold, such as out-of-plane components, return null
 				// rather than throwing.
@@ -49,9 +49,9 @@ namespace EvraRen.Domain.Computation.Computers
 
 			switch (type)
 			{
-				case GraphDataValueType.E1:
+				case GraphDataValueType.StrainE1:
 					return new DoublePoint(_dicTensor.DirectionE1);
-				case GraphDataValueType.E2:
+				case GraphDataValueType.StrainE2:
 					return new DoublePoint(_dicTensor.DirectionE2);
 				default:
 					return DoublePoint.Invalid;

@@ -24,23 +24,23 @@ namespace EvraRen.Domain.Computation.Computers
 
 			switch (type)
 			{
-				case GraphDataValueType.E1:
+				case GraphDataValueType.StrainE1:
 					return _dicTensor.E1;
-				case GraphDataValueType.E2:
+				case GraphDataValueType.StrainE2:
 					return _dicTensor.E2;
-				case GraphDataValueType.E3:
+				case GraphDataValueType.StrainE3:
 					return _dicTensor.E3;
-				case GraphDataValueType.Exx:
+				case GraphDataValueType.StrainEXX:
 					return _dicTensor.Exx;
-				case GraphDataValueType.Eyy:
+				case GraphDataValueType.StrainEYY:
 					return _dicTensor.Eyy;
-				case GraphDataValueType.Ezz:
+				case GraphDataValueType.StrainEZZ:
 					return _dicTensor.Ezz;
-				case GraphDataValueType.Exy:
+				case GraphDataValueType.StrainEXY:
 					return _dicTensor.Exy;
-				case GraphDataValueType.Exz:
+				case GraphDataValueType.StrainEXZ:
 					return _dicTensor.Exz;
-				case GraphDataValueType.Eyz:
+				case GraphDataValueType.StrainEYZ:
 					return _dicTensor.Eyz;
 				default:
 					return null;
@@ -56,11 +56,11 @@ namespace EvraRen.Domain.Computation.Computers
 
 			switch (type)
 			{
-				case GraphDataValueType.E1:
+				case GraphDataValueType.StrainE1:
 					return new DoublePoint(_dicTensor.DirectionE1);
-				case GraphDataValueType.E2:
+				case GraphDataValueType.StrainE2:
 					return new DoublePoint(_dicTensor.DirectionE2);
-				case GraphDataValueType.E3:
+				case GraphDataValueType.StrainE3:
 					return new DoublePoint(_dicTensor.DirectionE3);
 				default:
 					return DoublePoint.Invalid;

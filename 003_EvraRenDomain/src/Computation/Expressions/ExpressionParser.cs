@@ -193,14 +193,14 @@ namespace EvraRen.Domain.Computation.Expressions
 					if (parameters.Length > tokenInd)
 					{
 						string selectorType = parameters[tokenInd++].Trim();
-						units = units.Where(item1 => item1.SeriesIdentifier.SelectorType.ToString() == selectorType).ToArray();
+						units = units.Where(item1 => ((PrimitiveGraphDataSeriesIdentifier)item1.SeriesIdentifier).SelectorType.ToString() == selectorType).ToArray();
 					}
 
 					// optional selector descriptor
 					if (parameters.Length > tokenInd)
 					{
 						string selectorDescriptor = parameters[tokenInd].Trim();
-						units = units.Where(item1 => item1.SeriesIdentifier.SelectorDescriptor == selectorDescriptor).ToArray();
+						units = units.Where(item1 => ((PrimitiveGraphDataSeriesIdentifier)item1.SeriesIdentifier).SelectorDescriptor == selectorDescriptor).ToArray();
 					}
 
 					if (units.Length == 0)

@@ -200,7 +200,7 @@ namespace EvraRen.Domain.Computation.Expressions
       //Cache commands should be issued in a higher level
       var singleData = (
         _projectStorage.IsEmpty ? _projectStorage.GetReferenceGraphData(typeof(ExpressionsLifetimeManager)) : _projectStorage.GetGraphData(frameIndex, typeof(ExpressionsLifetimeManager))
-      ).GetGraphDataUnitByIndex(graphDataIndex);
+      ).GetGraphDataUnitsByIndices(new[] { graphDataIndex })[0];
 
       return ReturnValueOrError(singleData.DataValue);
     }

@@ -104,7 +104,7 @@ namespace EvraRen.Domain.Computation.Expressions
 		{
 			// some data may have older versions with unspecified category
 			if (Convert.ToInt32(Category) == 0)
-				Category = GraphDataCategoryType.General;
+				Category = GraphDataCategoryType.None;
 		}
 
 		/// <returns>Name</returns>

@@ -108,7 +108,7 @@ namespace EvraRen.Domain.Computation.Filtering
       {
         return projectStorage.GetReferenceGraphData(typeof(ValueFilteringManager))
           .GetGraphDataUnitsByIndices(SeriesIndices)
-          .Select(item => new FilteredGraphDataUnit(Function == GraphDataSelectorType.SquareDeviation ? 0 : item.DataValue, item, Name))
+          .Select(item => new FilteredGraphDataUnit(Function == GraphDataSelectorType.StandardDeviation ? 0 : item.DataValue, item, Name))
           .ToArray();
       }
 
@@ -173,7 +173,7 @@ namespace EvraRen.Domain.Computation.Filtering
               value = resultValues.OrderBy(item => item).ElementAt(resultValues.Length / 2);
               break;
 
-            case GraphDataSelectorType.SquareDeviation:
+            case GraphDataSelectorType.StandardDeviation:
 
               var average = resultValues.Average();
               if (average != null)

@@ -45,6 +45,15 @@ namespace EvraRen.Domain.Computation.RANSAC
     {
         protected abstract int MinimumSubsetSize { get; }
 
+        /// <summary>
+        /// Minimal subsets, 100 iterations (a majority of inliers is then found almost surely),
+        /// and the whole data fitted when no subset gathers the required inliers.
+        /// </summary>
+        public TModel Compute(TDataPoint[] data, int requiredInliers)
+        {
+            return Compute(data, requiredInliers, MinimumSubsetSize, 100, true);
+        }
+
         public TModel Compute(TDataPoint[] data, int requiredInliers, int randomSubsetSize, int iterations, bool fallbackToWholeData)
         {
             bool[] dummy;

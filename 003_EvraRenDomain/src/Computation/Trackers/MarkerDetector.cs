@@ -49,24 +49,24 @@ namespace EvraRen.Domain.Computation.Trackers
 
                 switch (mdp.Type)
                 {
-                    case MarkerDetectorType.Circles:
+                    case MarkerDetectorType.CircleMarker:
                         using (var circlesFinder = new CircleMarkerFinder())
                         {
                             detectedPoints = circlesFinder.Find(mtx)
                                 .Select(p => new DoublePoint(p)).ToArray();
                         }
                         break;
-                    case MarkerDetectorType.QR:
+                    case MarkerDetectorType.QrCode:
                         var qrCodes = new QrReader().Read(mtx);
                         detectedPoints = qrCodes.Select(code => code.Location).Select(p => new DoublePoint(p)).ToArray();
                         // Custom QR codes are named "QR_" followed by their integer data, others
                         // by their string content, in the same order as the points.
                         suggestedNames = qrCodes.Select(code => code.IsCustom ? "QR_" + code.IntData : code.StringData).ToArray();
                         break;
-                    case MarkerDetectorType.Crosses:
+                    case MarkerDetectorType.Cross:
                         detectedPoints = new CrossFinder().Find(mtx).Select(p => new DoublePoint(p)).ToArray();
                         break;
-                    case MarkerDetectorType.Dots:
+                    case MarkerDetectorType.Dot:
                         detectedPoints = new DotsFinder().Find(mtx).Select(p => new DoublePoint(p)).ToArray();
                         break;
                     case MarkerDetectorType.Line:
@@ -90,10 +90,10 @@ namespace EvraRen.Domain.Computation.Trackers
                         // A null result from the line detector becomes an empty array.
                         detectedPoints = lineStarts == null ? new DoublePoint[0] : lineStarts.Select(p => new DoublePoint(p)).ToArray();
                         break;
-                    case MarkerDetectorType.Edges:
+                    case MarkerDetectorType.Edge:
                         detectedPoints = new SimpleEdgeDetector().Detect(mtx, mdp.EdgeOptions.GetBaseOptions()).Select(p => new DoublePoint(p)).ToArray();
                         break;
-                    case MarkerDetectorType.DrawnLine:
+                    case MarkerDetectorType.MarkedLine:
                         detectedPoints = new MarkedLineFinder().Find(mtx).Select(p => new DoublePoint(p)).ToArray();
                         break;
 

@@ -186,7 +186,7 @@ namespace EvraRen.Domain.Repository.Export
                 var refArea = (ICsvAreaHeaderExportable)allRefAreas[refAreaIndex];
 
                 // Export all frames requested
-                var columnHeaders = _projectStorage.FrameStorage.GetMeasuredData(frameIndex: 0).ExtractCsvHeaders().Concat(refArea.ExtractCsvHeaders()).ToArray();
+                var columnHeaders = _projectStorage.FrameStorage.GetMeasuredData(index: 0).ExtractCsvHeaders().Concat(refArea.ExtractCsvHeaders()).ToArray();
 
                 // Export either to a single CSV or as many CSVs as there are slices
                 // Regardless of settings export to a single CSV when a single range is examined

@@ -77,9 +77,9 @@ namespace EvraRen.Domain.Repository.ProjectAggregation
             foreach (var sceneStorage in projectStorage.SceneStorages)
             {
                 var gridArea = sceneStorage.CameraStorages[0].ReferenceData.GetGridArea();
-                // A scene contributes only when both E1Max and E2Min were selected on its grid and
+                // A scene contributes only when both E1 and E2 were selected on its grid and
                 // data exists for the marked time slice.
-                if (gridArea != null && gridArea.SelectedValueTypes.Contains(GraphDataValueType.E2Min) && gridArea.SelectedValueTypes.Contains(GraphDataValueType.E1Max) && sceneStorage.ComputedData[selectedTimeSlice] != null)
+                if (gridArea != null && gridArea.SelectedValueTypes.Contains(GraphDataValueType.StrainE2) && gridArea.SelectedValueTypes.Contains(GraphDataValueType.StrainE1) && sceneStorage.ComputedData[selectedTimeSlice] != null)
                 {
                     var projectName = projectStorage.FilePaths.ProjectFileName;
                     if (gridArea.SelectedPaths != null)
@@ -100,9 +100,9 @@ namespace EvraRen.Domain.Repository.ProjectAggregation
 
         private void ExtractFlcData(RealTrackedData computedData, string projectName, IGridInfo gridInfo)
         {
-            var e1Values = computedData.ExtractFlcData(GraphDataValueType.E1Max);
+            var e1Values = computedData.ExtractFlcData(GraphDataValueType.StrainE1);
 
-            var e2Values = computedData.ExtractFlcData(GraphDataValueType.E2Min);
+            var e2Values = computedData.ExtractFlcData(GraphDataValueType.StrainE2);
             if (e1Values != null && e2Values != null)
             {
                 var description = new FlcDataDescription(projectName, gridInfo.Name);

@@ -215,7 +215,7 @@ namespace EvraRen.Domain.Repository.Scenes
 
         protected override RealTrackedData ComputeReferenceData()
         {
-            var refData = new RealTrackedData(CameraStorages[0].ReferenceData);
+            var refData = new RealTrackedData(CameraStorages[0].ReferenceData, DataTypes.Primitives.DeformedPrimitiveCategory.CopiedImagePrimitive);
             var pointsPx = refData.GetAllPoints();
             var coordinateSystem = CoordinateSystem.Value;
 

@@ -302,13 +302,13 @@ namespace EvraRen.Domain.Repository.Scenes
       var receiver = receivers[0];
 
       switch (primitiveType) {
-        case PrimitiveType.CirclePoint:
-        case PrimitiveType.HolePoint:
+        case PrimitiveType.PointProbe:
+        case PrimitiveType.CalibrationProbe:
           AddPointPrimitive(sender, receiver, primitiveType);
           break;
-        case PrimitiveType.ChainPath:
-        case PrimitiveType.ProbeLine:
-        case PrimitiveType.FixturePoint:
+        case PrimitiveType.PolylineProbe:
+        case PrimitiveType.LineProbe:
+        case PrimitiveType.ForceGauge:
           AddLinePrimitive(sender, receiver, primitiveType);
           break;
         case PrimitiveType.ChainProbe:
@@ -494,13 +494,13 @@ namespace EvraRen.Domain.Repository.Scenes
       var manipulatedInLeftCamera = sender == LeftReferenceData;
 
       switch (primitiveType) {
-        case PrimitiveType.CirclePoint:
-        case PrimitiveType.HolePoint:
+        case PrimitiveType.PointProbe:
+        case PrimitiveType.CalibrationProbe:
           ChangePointPrimitive(manipulatedInLeftCamera, primitiveType, primitiveOrPolygonIndex);
           break;
-        case PrimitiveType.ChainPath:
-        case PrimitiveType.ProbeLine:
-        case PrimitiveType.FixturePoint:
+        case PrimitiveType.PolylineProbe:
+        case PrimitiveType.LineProbe:
+        case PrimitiveType.ForceGauge:
           ChangeLinePrimitive(manipulatedInLeftCamera, primitiveType, primitiveOrPolygonIndex, endpointOrPointInGroupOrVertexIndex);
           break;
         case PrimitiveType.ChainProbe:

@@ -259,7 +259,7 @@ namespace EvraRen.Domain.Repository.Scenes
 
         protected override RealTrackedData ComputeReferenceData()
         {
-            return new RealTrackedData(CameraStorages[0].ReferenceData, DeformedPrimitiveCategory.Transformed);
+            return new RealTrackedData(CameraStorages[0].ReferenceData, DeformedPrimitiveCategory.CopiedImagePrimitive);
         }
 
         protected override void PostInitReferenceData()
@@ -355,14 +355,14 @@ namespace EvraRen.Domain.Repository.Scenes
                 leftdata.SetComplexOperationInProgress(true);
                 for (int i = 0; i < cp.Names.Length; ++i)
                 {
-                    var p = ReferencePrimitiveBase.Create(PrimitiveType.Rewrite, cp.LeftPointsPx[i], new DoublePoint());
+                    var p = ReferencePrimitiveBase.Create(PrimitiveType.PointProbe, cp.LeftPointsPx[i], new DoublePoint());
                     p.Name = cp.Names[i];
                     leftdata.AddPrimitive(p);
                     // The right probe is looked up by the index the left primitive received by
                     // name, so the two cameras stay paired. This assumes that Names, LeftPointsPx
                     // and RightPointsPx have the same length.
-                    int index = leftdata.GetPrimitiveIndexFromName(PrimitiveType.Rewrite, p.Name);
-                    rightdata.ChangeProbe(PrimitiveType.Rewrite, index, cp.RightPointsPx[i]);
+                    int index = leftdata.GetPrimitiveIndexFromName(PrimitiveType.PointProbe, p.Name);
+                    rightdata.ChangeProbe(PrimitiveType.PointProbe, index, cp.RightPointsPx[i]);
                 }
                 leftdata.SetComplexOperationInProgress(false);
                 cs.ClearCustomPoints();

@@ -204,9 +204,9 @@ namespace EvraRen.Domain.Repository.Scenes
         protected override RealTrackedData ComputeReferenceData()
         {
             // Add center to have well defined origin.
-            RealTrackedData composedData = new RealTrackedData(CameraStorages[0].ReferenceData, DeformedPrimitiveCategory.Shape);
+            RealTrackedData composedData = new RealTrackedData(CameraStorages[0].ReferenceData, DeformedPrimitiveCategory.Normal);
 
-            DoublePoint[] pts = StitchedMonoDataComputer.GetWorldPointsFromImagePoints(CameraStorages.Select(item => new RealTrackedData(item.ReferenceData, DeformedPrimitiveCategory.Dot)).ToArray().Select(item => item.GetAllPoints(false)).ToArray(),
+            DoublePoint[] pts = StitchedMonoDataComputer.GetWorldPointsFromImagePoints(CameraStorages.Select(item => new RealTrackedData(item.ReferenceData, DeformedPrimitiveCategory.CopiedImagePrimitive)).ToArray().Select(item => item.GetAllPoints(false)).ToArray(),
                                                                                                           this.CoordinateSystems.GetValues(),
                                                                                                           CameraStorages.Select(item => item.FrameResolution).ToArray());
 
@@ -226,7 +226,7 @@ namespace EvraRen.Domain.Repository.Scenes
         {
             // Only camera 0 is initialized with all computation objects; the others compute real
             // data only. This matches ComputeReferenceData, which takes its shape from camera 0.
-            this._cameraStorages.ForEach((item, id) => item.Initialize(this.CoordinateSystems[id].Value, id == 0 ? CameraStorageComputationObjects.AllObjects : CameraStorageComputationObjects.RealData));
+            this._cameraStorages.ForEach((item, id) => item.Initialize(this.CoordinateSystems[id].Value, id == 0 ? CameraStorageComputationObjects.AllObjects : CameraStorageComputationObjects.None));
 
             ReferenceTrackedData[] sceneTrackedDatas = this._cameraStorages.Select(item => item.ReferenceData).ToArray();
             // The aggregator watches every camera's reference data and raises

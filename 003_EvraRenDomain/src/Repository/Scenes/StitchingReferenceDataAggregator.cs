@@ -30,14 +30,14 @@ namespace EvraRen.Domain.Repository.Scenes
         {
             switch (primitiveType)
             {
-                case PrimitiveType.AbsoluteSurfaceProbe:
-                case PrimitiveType.RelativeSurfaceProbe:
+                case PrimitiveType.PointProbe:
+                case PrimitiveType.CalibrationProbe:
                 {
-                    IPoint addedPoint = (IPoint)sender.FindPrimitiveByTypeIndex(primitiveType);
+                    IPoint addedPoint = (IPoint)sender.FindPrimitiveByTypeIndex(primitiveType, -1);
                     DoublePoint position = sender.PointConverter.ConvertPxToMm(addedPoint.Position);
                     foreach (var target in receivers)
                     {
-                        var pointClone = ReferencePrimitiveBase.CreatePrimitiveAsDecorator(addedPoint);
+                        var pointClone = ReferencePrimitiveBase.CreatePrimitiveAsDecorator((ReferencePrimitiveBase)addedPoint);
                         var newPosition = target.PointConverter.ConvertMmToPx(position);
 
                         target.AddPrimitive(pointClone);
@@ -47,16 +47,16 @@ namespace EvraRen.Domain.Repository.Scenes
                     }
                     break;
                 }
-                case PrimitiveType.HorizontalLineProbe:
-                case PrimitiveType.VerticalLineProbe:
-                case PrimitiveType.HorizontalDividedSurfaceProbe:
-                case PrimitiveType.VerticalDividedSurfaceProbe:
+                case PrimitiveType.LineProbe:
+                case PrimitiveType.PolylineProbe:
+                case PrimitiveType.ForceGauge:
+                case PrimitiveType.NeckGauge:
                 {
-                    ILine addedLine = (ILine)sender.FindPrimitiveByTypeIndex(primitiveType);
+                    ILine addedLine = (ILine)sender.FindPrimitiveByTypeIndex(primitiveType, -1);
                     var positions = sender.PointConverter.ConvertPxToMm(new[] { addedLine.Line.StartPoint, addedLine.Line.EndPoint });
                     foreach (var target in receivers)
                     {
-                        var lineClone = ReferencePrimitiveBase.CreatePrimitiveAsDecorator(addedLine);
+                        var lineClone = ReferencePrimitiveBase.CreatePrimitiveAsDecorator((ReferencePrimitiveBase)addedLine);
                         var newPositions = target.PointConverter.ConvertMmToPx(positions);
 
                         target.AddPrimitive(lineClone);
@@ -64,7 +64,7 @@ namespace EvraRen.Domain.Repository.Scenes
                     }
                     break;
                 }
-                case PrimitiveType.HorizontalOrVerticalSurfaceGroup:
+                case PrimitiveType.PointGroup:
                 {
                     var group = sender.GetPointGroups().Last();
                     // A negative index means a whole new group was created, so it is cloned with
@@ -116,7 +116,7 @@ namespace EvraRen.Domain.Repository.Scenes
                     }
                     break;
                 }
-                case PrimitiveType.AreaGrid:
+                case PrimitiveType.GridArea:
                 {
                     // Grid areas may only come from the first reference; from any other view this
                     // throws.
@@ -149,8 +149,8 @@ namespace EvraRen.Domain.Repository.Scenes
         {
             switch (primitiveType)
             {
-                case PrimitiveType.AbsoluteSurfaceProbe:
-                case PrimitiveType.RelativeSurfaceProbe:
+                case PrimitiveType.PointProbe:
+                case PrimitiveType.CalibrationProbe:
                 {
                     IPoint pointPrimitive = (IPoint)sender.FindPrimitiveByTypeIndex(primitiveType, primitiveOrPolygonIndex);
                     var position = sender.PointConverter.ConvertPxToMm(pointPrimitive.Position);
@@ -161,10 +161,10 @@ namespace EvraRen.Domain.Repository.Scenes
                     }
                     break;
                 }
-                case PrimitiveType.HorizontalLineProbe:
-                case PrimitiveType.VerticalLineProbe:
-                case PrimitiveType.HorizontalDividedSurfaceProbe:
-                case PrimitiveType.VerticalDividedSurfaceProbe:
+                case PrimitiveType.LineProbe:
+                case PrimitiveType.PolylineProbe:
+                case PrimitiveType.ForceGauge:
+                case PrimitiveType.NeckGauge:
                 {
                     ILine linePrimitive = (ILine)sender.FindPrimitiveByTypeIndex(primitiveType, primitiveOrPolygonIndex);
                     IDividedLine dividedLinePrimitive = linePrimitive as IDividedLine;
@@ -241,7 +241,7 @@ namespace EvraRen.Domain.Repository.Scenes
                     }
                     break;
                 }
-                case PrimitiveType.HorizontalOrVerticalSurfaceGroup:
+                case PrimitiveType.PointGroup:
                 {
                     var changingGroup = (ReferencePointGroup)sender.FindPrimitiveByTypeIndex(primitiveType, primitiveOrPolygonIndex);
                     // A negative index moves the whole group by its Position; otherwise only that
@@ -269,7 +269,7 @@ namespace EvraRen.Domain.Repository.Scenes
                     }
                     break;
                 }
-                case PrimitiveType.AreaGrid:
+                case PrimitiveType.GridArea:
                 {
                     PolygonComponent polygon = sender.PolygonalAreaModifier.GetOrNull(primitiveType, primitiveOrPolygonIndex);
 
@@ -321,7 +321,7 @@ namespace EvraRen.Domain.Repository.Scenes
 
             switch (name)
             {
-                case ReferenceTrackedDataPropertyName.IsProbePairingActive:
+                case ReferenceTrackedDataPropertyName.ProbePairingActive:
                     receivers.ForEach(item => item.IsProbePairingActive = sender.IsProbePairingActive);
                     break;
                 case ReferenceTrackedDataPropertyName.FirstProbeIndexToPair:
@@ -330,8 +330,8 @@ namespace EvraRen.Domain.Repository.Scenes
                 case ReferenceTrackedDataPropertyName.ActivePrimitiveType:
                     // Area entry is limited to the first view, so the other views drop back to
                     // Unspecified instead of also entering areas.
-                    if (sender.ActivePrimitiveType == PrimitiveType.AreaGrid)
-                        receivers.ForEach(item => item.ActivePrimitiveType = PrimitiveType.Unspecified);
+                    if (sender.ActivePrimitiveType == PrimitiveType.GridArea)
+                        receivers.ForEach(item => item.ActivePrimitiveType = PrimitiveType.None);
                     else
                         receivers.ForEach(item => item.ActivePrimitiveType = sender.ActivePrimitiveType);
                     break;

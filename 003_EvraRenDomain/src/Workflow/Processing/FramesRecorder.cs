@@ -134,7 +134,7 @@ namespace EvraRen.Domain.Workflow.Processing
             {
                 // In circular-buffer mode the stored frames are dropped once the run ends; scene
                 // storages are rebuilt too.
-                _projectStorage.ReInitialize(keepSceneStorages: false);
+                _projectStorage.ReInitialize(liveTestRunning: false);
             }
         }
 

@@ -215,7 +215,7 @@ namespace EvraRen.Domain.Workflow.Processing
             {
                 // Removes all computed data but keeps analyzed objects, then rebuilds it frame by
                 // frame.
-                _projectStorage.ClearAllData(keepAnalyzedObjects: true, keepReferencePatternRecomputableData: false);
+                _projectStorage.ClearAllData(recomputationRunning: true, referenceChanged: true);
                 _offlineDataComputer.RequestReset();
                 _recomputationFrameProvider.RequestStart();
             }
