@@ -14,18 +14,12 @@ namespace EvraRen.Domain.Computation.UnitTests
         /// UnificationResamplerTests_Case reads them.
         /// </summary>
         private static readonly string[] paths = {
-            TestContext.CurrentContext.TestDirectory + @"\..\..\..\Computation\UnitTests\Data\TestData\" +
-            @"UnificationResamplerTestsDataInput00.xml",
-            TestContext.CurrentContext.TestDirectory +  @"\..\..\..\Computation\UnitTests\Data\TestData\" +
-            @"UnificationResamplerTestsDataOutput00.xml",
-            TestContext.CurrentContext.TestDirectory +  @"\..\..\..\Computation\UnitTests\Data\TestData\" +
-            @"UnificationResamplerTestsDataInput01.xml",
-            TestContext.CurrentContext.TestDirectory +  @"\..\..\..\Computation\UnitTests\Data\TestData\" +
-            @"UnificationResamplerTestsDataOutput01.xml",
-            TestContext.CurrentContext.TestDirectory +  @"\..\..\..\Computation\UnitTests\Data\TestData\" +
-            @"UnificationResamplerTestsDataInput02.xml",
-            TestContext.CurrentContext.TestDirectory +  @"\..\..\..\Computation\UnitTests\Data\TestData\" +
-            @"UnificationResamplerTestsDataOutput02.xml"
+            System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "Domain", "Data", "UnificationResamplerTestsDataInput00.xml"),
+            System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "Domain", "Data", "UnificationResamplerTestsDataOutput00.xml"),
+            System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "Domain", "Data", "UnificationResamplerTestsDataInput01.xml"),
+            System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "Domain", "Data", "UnificationResamplerTestsDataOutput01.xml"),
+            System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "Domain", "Data", "UnificationResamplerTestsDataInput02.xml"),
+            System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "Domain", "Data", "UnificationResamplerTestsDataOutput02.xml")
         };
 
         /// <summary>

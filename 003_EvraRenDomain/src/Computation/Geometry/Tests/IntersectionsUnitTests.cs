@@ -14,12 +14,12 @@ namespace EvraRen.Domain.Computation.Geometry.Tests
         /// </summary>
         static readonly string[] paths =
             {
-                TestContext.CurrentContext.TestDirectory + @"\..\..\..\Computation\Geometry\Tests\Data\LineAndDatasetIntersectionInput.xml",
-                TestContext.CurrentContext.TestDirectory + @"\..\..\..\Computation\Geometry\Tests\Data\LineAndDatasetIntersectionOutput.xml",
-                TestContext.CurrentContext.TestDirectory + @"\..\..\..\Computation\Geometry\Tests\Data\LineAndDatasetIntersectionInput01.xml",
-                TestContext.CurrentContext.TestDirectory + @"\..\..\..\Computation\Geometry\Tests\Data\LineAndDatasetIntersectionOutput01.xml",
-                TestContext.CurrentContext.TestDirectory + @"\..\..\..\Computation\Geometry\Tests\Data\LineAndDatasetIntersectionInput02.xml",
-                TestContext.CurrentContext.TestDirectory + @"\..\..\..\Computation\Geometry\Tests\Data\LineAndDatasetIntersectionOutput02.xml",
+                System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "Domain", "Data", "LineAndDatasetIntersectionInput.xml"),
+                System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "Domain", "Data", "LineAndDatasetIntersectionOutput.xml"),
+                System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "Domain", "Data", "LineAndDatasetIntersectionInput01.xml"),
+                System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "Domain", "Data", "LineAndDatasetIntersectionOutput01.xml"),
+                System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "Domain", "Data", "LineAndDatasetIntersectionInput02.xml"),
+                System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "Domain", "Data", "LineAndDatasetIntersectionOutput02.xml"),
             };
 
         private void LineAndDatasetIntersection_Case(int icase)
