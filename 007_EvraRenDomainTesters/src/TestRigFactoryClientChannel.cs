@@ -21,12 +21,10 @@ namespace EvraRen.Domain.Testers
     {
         private static readonly ILog _log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
-        private readonly ITestRigFactory _testRigFactory;
+        // Made at the first call, so that a channel Mono cannot make fails in that call.
+        private readonly Lazy<ITestRigFactory> _testRigFactoryChannel = new Lazy<ITestRigFactory>(CreateTestRigFactoryChannel);
 
-        public TestRigFactoryClientChannel()
-        {
-            _testRigFactory = CreateTestRigFactoryChannel();
-        }
+        private ITestRigFactory _testRigFactory => _testRigFactoryChannel.Value;
 
         public void Dispose()
         {
@@ -42,7 +40,16 @@ namespace EvraRen.Domain.Testers
             // Security is None, so the helper's endpoints must use the same binding settings.
             var channelFactory = new ChannelFactory<ITestRigFactory>(new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), address);
 
-            return channelFactory.CreateChannel();
+            try
+            {
+                return channelFactory.CreateChannel();
+            }
+            catch (InvalidOperationException ex)
+            {
+                // Mono 6.8 makes no net.pipe client channel (README, "Left out"): the callers meet
+                // it as the communication failure it is.
+                throw new CommunicationException(ex.Message, ex);
+            }
         }
 
         /// <summary>

@@ -164,6 +164,13 @@ namespace EvraRen.Domain.Testers
                 }
             }
 
+            // Only on Windows does the job end the process (013's Job); where it did not exit on
+            // Shutdown, it is ended here.
+            if (_testers32bProcessOrNull != null && !_testers32bProcessOrNull.HasExited)
+            {
+                _testers32bProcessOrNull.Kill();
+            }
+
             if (_testers32bProcessJobOrNull != null)
             {
                 _testers32bProcessJobOrNull.Dispose();

@@ -11,7 +11,7 @@ namespace EvraRen.Utilities.InputOutputHelper
     ///     A wrapper Class for a RS 232 Port.
     /// </summary>
     /// <seealso cref="IConnection" />
-    public abstract class ComPortWrapper : IConnection
+    public abstract partial class ComPortWrapper : IConnection
     {
         /// <summary>
         ///     The class logger.
@@ -111,6 +111,7 @@ namespace EvraRen.Utilities.InputOutputHelper
                 // raises OnDataReceived.
                 _port.DataReceived += Port_DataReceived;
                 _port.Open();
+                StartDataPollingIfNoEvents(_port);
             }
             catch (Exception)
             {
