@@ -111,7 +111,7 @@ namespace EvraRen.Utilities.InputOutputHelper
                 // raises OnDataReceived.
                 _port.DataReceived += Port_DataReceived;
                 _port.Open();
-                StartDataPollingIfNoEvents(_port);
+                WatchForDataUnderMono(_port);
             }
             catch (Exception)
             {

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Automation.BDaq;
 using EvraRen.Domain.Testers;
 using EvraRen.Domain.Testers.Properties;
+using EvraRen.Tests.HwDevices;
 using EvraRen.Utilities.InputOutputHelper;
 using log4net;
 using log4net.Appender;
@@ -76,8 +77,8 @@ namespace EvraRen.Tests.Testers
 		[Test]
 		public void DigiGaugeReportsEachDeviceErrorOnceAndDoesNotThrow()
 		{
-			using (var pair = new PseudoTerminalPair())
-			using (var gauge = pair.OpenPeer())
+			using (var pair = new PtyPair())
+			using (var gauge = pair.OpenPeer(5000))
 			using (var log = new LoggerCapture(typeof(DigiGaugeOutput)))
 			{
 				// The gauge answers the ID request ('i') the output sends on opening.
@@ -86,7 +87,7 @@ namespace EvraRen.Tests.Testers
 					Assert.AreEqual("i", gauge.ReadLine());
 					gauge.Write("IDigiGauge\n");
 				});
-				var output = new DigiGaugeOutput(new ComDataParameters { PortName = pair.PortName });
+				var output = new DigiGaugeOutput(new ComDataParameters { PortName = pair.DevicePortName });
 				identified.Wait();
 
 				// Each sample: 's', the channel from 1, the time (8 bytes), the value (2), '\n'; the

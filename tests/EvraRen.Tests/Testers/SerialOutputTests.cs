@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using EvraRen.Domain.Testers;
+using EvraRen.Tests.HwDevices;
 using EvraRen.Utilities.InputOutputHelper;
 using NUnit.Framework;
 
@@ -15,15 +16,15 @@ namespace EvraRen.Tests.Testers
 		[Test]
 		public void RtssNgAnswersThePeersCommandsAndRaisesStartAndStop()
 		{
-			using (var pair = new PseudoTerminalPair())
+			using (var pair = new PtyPair())
 			using (var rtss = new RtssNg())
-			using (var peer = pair.OpenPeer())
+			using (var peer = pair.OpenPeer(5000))
 			{
 				int starts = 0, stops = 0, messages = 0;
 				rtss.StartRequested += (s, e) => Interlocked.Increment(ref starts);
 				rtss.StopRequested += (s, e) => Interlocked.Increment(ref stops);
 				rtss.MessageReceived += (s, e) => Interlocked.Increment(ref messages);
-				rtss.Open(new ComDataParameters { PortName = pair.PortName });
+				rtss.Open(new ComDataParameters { PortName = pair.DevicePortName });
 				rtss.LastValueL = 127.15481;
 				rtss.LastValueQ = -14.48;
 				rtss.LastValueB = 15000;
@@ -46,11 +47,11 @@ namespace EvraRen.Tests.Testers
 		[Test]
 		public void DoliSerialOutputWritesUpToFourValuesAsOneMessage()
 		{
-			using (var pair = new PseudoTerminalPair())
+			using (var pair = new PtyPair())
 			using (var port = new ComPortBinaryWrapper())
-			using (var peer = pair.OpenPeer())
+			using (var peer = pair.OpenPeer(5000))
 			{
-				port.Open(new ComDataParameters { PortName = pair.PortName });
+				port.Open(new ComDataParameters { PortName = pair.DevicePortName });
 				var output = new DoliSerialOutput(port);
 
 				// Value 1 is missing and a fifth is not sent; -2002.5 and 32.5 round to even.
