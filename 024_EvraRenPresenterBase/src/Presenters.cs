@@ -310,22 +310,25 @@ namespace EvraRen.Presenter.Base {
     /// </summary>
     protected virtual void OnTestStateChanged(object sender, TestStateEventArgs e) {
       switch(e.TestState) {
-        case DomainTestState.Off:
-        case DomainTestState.Starting:
+        case DomainTestState.TestResuming:
+        case DomainTestState.TestStarting:
+        case DomainTestState.RecomputeStarting:
           // The view is reached through the view factory's UI thread, because test state events
           // may come from another thread.
           _appUiServices.ViewFactory.RunOnUIThread(() => {
             _masterView.Cursor = System.Windows.Forms.Cursors.AppStarting;
           });
           break;
-        case DomainTestState.Paused:
-        case DomainTestState.Running:
+        case DomainTestState.TestPaused:
+        case DomainTestState.TestStopped:
+        case DomainTestState.RecomputeStopped:
           _appUiServices.ViewFactory.RunOnUIThread(() => {
             _masterView.Cursor = System.Windows.Forms.Cursors.Default;
           });
           break;
         // Stopping leaves the cursor unchanged.
-        case DomainTestState.Stopping:
+        case DomainTestState.TestStopping:
+        case DomainTestState.RecomputeStopping:
           break;
       }
     }
@@ -499,19 +502,22 @@ namespace EvraRen.Presenter.Base {
 
     protected virtual void OnTestStateChanged(object sender, TestStateEventArgs e) {
       switch(e.TestState) {
-        case DomainTestState.Off:
-        case DomainTestState.Starting:
+        case DomainTestState.TestResuming:
+        case DomainTestState.TestStarting:
+        case DomainTestState.RecomputeStarting:
           _appUiServices.ViewFactory.RunOnUIThread(() => {
             _views.ForEach(view => view.Cursor = System.Windows.Forms.Cursors.AppStarting);
           });
           break;
-        case DomainTestState.Paused:
-        case DomainTestState.Running:
+        case DomainTestState.TestPaused:
+        case DomainTestState.TestStopped:
+        case DomainTestState.RecomputeStopped:
           _appUiServices.ViewFactory.RunOnUIThread(() => {
             _views.ForEach(view => view.Cursor = System.Windows.Forms.Cursors.Default);
           });
           break;
-        case DomainTestState.Stopping:
+        case DomainTestState.TestStopping:
+        case DomainTestState.RecomputeStopping:
           break;
       }
     }

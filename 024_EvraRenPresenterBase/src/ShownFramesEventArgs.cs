@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using EvraRen.Domain.Cameras;
+using EvraRen.Presenter.Base.Services;
 using EvraRen.Utilities;
 
 namespace EvraRen.Presenter.Base

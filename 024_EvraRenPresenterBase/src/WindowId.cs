@@ -23,7 +23,7 @@ namespace EvraRen.Presenter.Base
         {
             // Camera slot and scene group both get NoSceneGroupId, so all default ids of one view
             // type are equal to each other.
-            return new WindowId( typeof(ViewT), NoSceneGroupId, 0, SceneGroupConfigType.Auto, NoSceneGroupId );
+            return new WindowId( typeof(ViewT), NoSceneGroupId, 0, SceneGroupConfigType.Null, NoSceneGroupId );
         }
 
         public WindowId( Type viewType, int camStorageIndex, int cameraCount, SceneGroupConfigType sceneType, int sceneIndex )

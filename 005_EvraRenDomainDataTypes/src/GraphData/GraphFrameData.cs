@@ -48,6 +48,23 @@ namespace EvraRen.Domain.DataTypes.GraphData
             _units.AddRange(units);
         }
 
+        /// <summary>
+        /// Takes the units of the other frame that hold a value: each replaces this frame's unit of
+        /// the same series, or is added. Units without a value in the other frame keep the last
+        /// known one here.
+        /// </summary>
+        public void Update(GraphFrameData other)
+        {
+            foreach (var unit in other._units.Where(item => item.DataValue.HasValue))
+            {
+                var index = _units.FindIndex(item => item.SeriesIdentifier == unit.SeriesIdentifier);
+                if (index >= 0)
+                    _units[index] = unit;
+                else
+                    _units.Add(unit);
+            }
+        }
+
         /// <summary>A copy whose list of units can change apart from this one (the units are shared).</summary>
         public GraphFrameData Clone()
         {

@@ -136,7 +136,7 @@ namespace EvraRen.Presenter.Base.Panels {
 				_masterView.SetCoordinateSystem2D(index, coordinateSystem, false, true);
 				_masterView.IsCoordinateSystemBtnChecked = coordinateSystem.Shown;
 				return;
-			case PerspCoordSystemPropertyName.Rotation:
+			case PerspCoordSystemPropertyName.PointCoordinates:
 				bool isReferenceLocked = ProjectStorageOrNull.ReferenceDataLocked;
 				_masterView.SetCoordinateSystem2D(index, _coordinateSystems[index].Value, true, isReferenceLocked);
 				// With the reference locked, the reference data is not redrawn after a rotation.
@@ -145,7 +145,7 @@ namespace EvraRen.Presenter.Base.Panels {
 				}
 				ShowReferenceDataWithTemplatesAndRefreshCanvasOnUiThread();
 				return;
-			case PerspCoordSystemPropertyName.XOffset:
+			case PerspCoordSystemPropertyName.AOI:
 				if (0 == index) {
 					_masterView.SetCoordinateSystem2D(index, coordinateSystem, false, true);
 				}
@@ -155,7 +155,7 @@ namespace EvraRen.Presenter.Base.Panels {
 
 		protected override void PresentationSettings_PropertyChanged(object sender, PresentationSettingPropertyName name) {
 			switch (name) {
-			case PresentationSettingPropertyName.CameraImages:
+			case PresentationSettingPropertyName.MetrologyToolParameters:
 				using (DisposableIList<CountedRef<CameraFrameData>> shownFrames = ShownFramesManagerOrNull.GetShownFrames(_masterView.Id.SceneGroupIndex)) {
 					// Frames are pushed to the view only when every camera image is present.
 					if (shownFrames.All(item => {

@@ -154,7 +154,7 @@ namespace EvraRen.Presenter.Base.Services
             {
                 // Only the first camera of each scene holds the reference data that is reset here.
                 ReferenceTrackedData referenceData = sceneStorage.CameraStorages[0].ReferenceData;
-                referenceData.ActivePrimitiveType = PrimitiveType.Unspecified;
+                referenceData.ActivePrimitiveType = PrimitiveType.None;
                 referenceData.IsProbePairingActive = false;
             }
         }
@@ -436,19 +436,20 @@ namespace EvraRen.Presenter.Base.Services
             IReadOnlyList<CameraDataFlowInfo> flowInfos = CameraSetOrNull.GetTotalEstimatedDataFlowInfos();
             switch (testParams.RunMode)
             {
-                case LiveTestRunMode.ContinuousRun:
+                case LiveTestRunMode.RunAndNotAppend:
+                case LiveTestRunMode.IndefinitelyCircularBuffer:
                     return flowInfos.Sum(info => info.GetDataFlowMBperS());
 
                 // For batch runs the rate depends on the timer interval and batch size rather than
                 // on the continuous camera rate.
-                case LiveTestRunMode.TimerBatchesRun:
+                case LiveTestRunMode.RunWithTimer:
                     return flowInfos.Sum(info => info.GetDataFlowMBperSForBatches(
                         testParams.TimerIntervalMinutes, testParams.BatchSizeFrames));
 
-                case LiveTestRunMode.SingleBatchRun:
+                case LiveTestRunMode.RunInSnapMode:
                     return null;
 
-                case LiveTestRunMode.DefaultSettingsCheck:
+                case LiveTestRunMode.RunWithoutRecording:
                     return 0.0;
 
                 // A run mode added to the enum without a case here throws instead of returning a
@@ -539,7 +540,7 @@ namespace EvraRen.Presenter.Base.Services
             LiveTestParameters testParams = SettingsLocator.Instance.GetSettings<ComputationSettings>().LiveTestParameters;
             // In timer batch mode the test is not started here directly; the timer service drives
             // the runs from the test manager it is given.
-            if (testParams.RunMode != LiveTestRunMode.TimerBatchesRun)
+            if (testParams.RunMode != LiveTestRunMode.RunWithTimer)
             {
                 TestManager.StartLiveTest(startTestRig, silentReport);
             }
@@ -556,7 +557,7 @@ namespace EvraRen.Presenter.Base.Services
             errorsList = PresenterBaseStrings.testStartedInfo + " (";
             // The default settings check records no data, so the frames-saved setting is not
             // mentioned for it.
-            if (testParams.RunMode != LiveTestRunMode.DefaultSettingsCheck)
+            if (testParams.RunMode != LiveTestRunMode.RunWithoutRecording)
             {
                 errorsList += testParams.FramesSaved
                     ? PresenterBaseStrings.framesSavedInfo
@@ -602,7 +603,7 @@ namespace EvraRen.Presenter.Base.Services
             LiveTestParameters testParams = SettingsLocator.Instance.GetSettings<ComputationSettings>().LiveTestParameters;
             // The run mode is read again from current settings, so changing it while a test runs
             // makes stop take the other branch than start did.
-            if (testParams.RunMode != LiveTestRunMode.TimerBatchesRun)
+            if (testParams.RunMode != LiveTestRunMode.RunWithTimer)
             {
                 // first notify
                 _messageReporter.ReportInfoSilent(PresenterBaseStrings.stoppingTestInfo, true);
@@ -737,7 +738,7 @@ namespace EvraRen.Presenter.Base.Services
             // ignoring the lock; the first image is not reloaded.
             if (ProjectStorage.ReferenceDataLocked)
             {
-                ProjectStorage.ClearAllData(loadFirstImage: false, regardReferenceDataLocked: false);
+                ProjectStorage.ClearAllData(recomputationRunning: false, referenceChanged: false);
             }
 
             for (int iScene = 0; iScene < ProjectStorage.SceneStorages.Count; iScene++)
@@ -779,7 +780,7 @@ namespace EvraRen.Presenter.Base.Services
         {
             if (ProjectStorage.ReferenceDataLocked)
             {
-                ProjectStorage.ClearAllData(loadFirstImage: false, regardReferenceDataLocked: false);
+                ProjectStorage.ClearAllData(recomputationRunning: false, referenceChanged: false);
             }
 
             for (int iScene = 0; iScene < ProjectStorage.SceneStorages.Count; iScene++)

@@ -99,7 +99,7 @@ namespace EvraRen.Presenter.Base.Services.IO
                     // Frame-relative seconds converted to microseconds, e.g. 1.5 s gives 1500000;
                     // a negative time would wrap when cast to ulong.
                     var outputTimeUs = (ulong)(ProjectStorageOrNull.FrameStorage.GetMeasuredData(e.Index).FrameRelativeTimeSeconds * 1e6);
-                    bool isPercentual = graphDataSource.PhysicalUnit == GraphPhysicalUnit.Percent;
+                    bool isPercentual = graphDataSource.PhysicalUnit == GraphPhysicalUnit.Percentage;
                     if (!SendData(analogOutputValue, graphDataSource.DataValue.Value, isPercentual, outputTimeUs))
                     {
                         // A failed send has already disposed the device, so the remaining channels
@@ -116,10 +116,10 @@ namespace EvraRen.Presenter.Base.Services.IO
             {
                 // Output is prepared when a test starts and finalized when it finishes; devices
                 // that are not IPreparableAndFinalizableOutput pass null and are ignored.
-                case DomainTestState.RunTestStarting:
+                case DomainTestState.TestStarting:
                     PrepareOutput(_analogOutput as IPreparableAndFinalizableOutput);
                     break;
-                case DomainTestState.RunTestFinished:
+                case DomainTestState.TestStopped:
                     FinalizeOutput(_analogOutput as IPreparableAndFinalizableOutput);
                     break;
             }

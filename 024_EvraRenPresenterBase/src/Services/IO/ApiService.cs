@@ -613,8 +613,8 @@ namespace EvraRen.Presenter.Base.Services.IO
             
             switch (e.TestState)
             {
-                case DomainTestState.LiveTestStopped:
-                case DomainTestState.RecomputationStopped:
+                case DomainTestState.TestStopped:
+                case DomainTestState.RecomputeStopped:
                     _lastComputedData         = null;
                     _lastKnownData            = null;
                     _automaticFeedbackEnabled = false;
@@ -626,8 +626,8 @@ namespace EvraRen.Presenter.Base.Services.IO
                     }
 
                     break;
-                case DomainTestState.LiveTestStopping:
-                case DomainTestState.RecomputationStopping:
+                case DomainTestState.TestStopping:
+                case DomainTestState.RecomputeStopping:
                     _testOrRecomputeStopping = true;
                     break;
             }

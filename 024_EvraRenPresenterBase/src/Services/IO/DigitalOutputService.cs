@@ -54,7 +54,7 @@ namespace EvraRen.Presenter.Base.Services.IO
             }
             if (params1 is ComDataParameters)
             {
-                _communicationChannel = new ComPortAsciiWrapper();
+                _communicationChannel = new ComPortAsciiWrapper(false);
                 return;
             }
 
@@ -168,7 +168,7 @@ namespace EvraRen.Presenter.Base.Services.IO
                 return;
 
             var formatter = new OutputDataFormatter(ConcreteServiceParameters.OutputFormat);
-            string stringData = formatter.Format(computedValues);
+            string stringData = formatter.Format(computedValues, true);
             SendMessage(stringData);
         }
 

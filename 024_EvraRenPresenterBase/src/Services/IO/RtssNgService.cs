@@ -8,7 +8,7 @@ using EvraRen.Domain.DataTypes.Settings;
 using EvraRen.Domain.Repository;
 using EvraRen.Domain.Testers;
 using EvraRen.Domain.Workflow;
-using UiTestManager;
+using static EvraRen.Presenter.Base.Services.UiTestManager;
 using EvraRen.Utilities.DomainTools;
 using EvraRen.Presenter.Base.Properties;
 
@@ -177,7 +177,7 @@ namespace EvraRen.Presenter.Base.Services.IO
         private void RtssNg_StartRequested(object sender, EventArgs e)
         {
             _log.Info("IXVEVO Video Service: Start requested.");
-            if (!TestManagerOrNull.StartLiveTest(true))
+            if (!TestManagerOrNull.StartLiveTest(true, true))
             {
                 _log.Warn("IXVEVO Video Service: Start test failed!");
             }
@@ -186,7 +186,7 @@ namespace EvraRen.Presenter.Base.Services.IO
         private void RtssNg_StopRequested(object sender, EventArgs e)
         {
             _log.Info("IXVEVO Video Service: Stop requested.");
-            if (!TestManagerOrNull.StopLiveTest(true))
+            if (!TestManagerOrNull.StopLiveTest(true, true))
             {
                 _log.Warn("IXVEVO Video Service: Stop test failed!");
             }

@@ -7,7 +7,7 @@ using EvraRen.Domain.DataTypes.Settings;
 using EvraRen.Domain.Repository;
 using EvraRen.Domain.Testers;
 using EvraRen.Domain.Workflow;
-using UiTestManager;
+using static EvraRen.Presenter.Base.Services.UiTestManager;
 using EvraRen.Utilities.DomainTools;
 using System.Reflection;
 using System.ServiceModel;

@@ -130,9 +130,9 @@ namespace EvraRen.Presenter.Base.Services.UiStates
                 LiveTestRunMode runMode = computationSettings.LiveTestParameters.RunMode;
                 // Batch averaging filtering is allowed only with the median or average result run
                 // modes.
-                if (runMode != LiveTestRunMode.ShowMedianResults &&
-                    runMode != LiveTestRunMode.ShowAverageResults &&
-                    computationSettings.PointFilteringParameters.FilterType == FilterType.BatchesAverage)
+                if (runMode != LiveTestRunMode.RunInSnapMode &&
+                    runMode != LiveTestRunMode.RunWithTimer &&
+                    computationSettings.PointFilteringParameters.FilterType == FilterType.BatchesAveraging)
                 {
                     return PresenterBaseStrings.runWithBatchesAveragingWarning;
                 }
@@ -247,7 +247,7 @@ namespace EvraRen.Presenter.Base.Services.UiStates
                 }
 
                 if (SettingsLocator.Instance.GetSettings<ComputationSettings>().PointFilteringParameters.FilterType ==
-                    FilterType.BatchesAverage
+                    FilterType.BatchesAveraging
                     && ProjectStorage.FrameStorage.BatchCount < 2)
                 {
                     return PresenterBaseStrings.recomputeNoBatchesWarning;

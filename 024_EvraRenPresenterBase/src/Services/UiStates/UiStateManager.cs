@@ -108,21 +108,21 @@ namespace EvraRen.Presenter.Base.Services.UiStates
             // Unlisted test states leave the current state unchanged.
             switch (testState)
             {
-                case DomainTestState.Started:
-                case DomainTestState.Running:
+                case DomainTestState.TestStarting:
+                case DomainTestState.TestResuming:
                     CurrentState = _testStartingOrRunning;
                     break;
 
-                case DomainTestState.Paused:
+                case DomainTestState.TestPaused:
                     CurrentState = _testPaused;
                     break;
 
-                case DomainTestState.RecomputeStarted:
+                case DomainTestState.RecomputeStarting:
                     CurrentState = _recomputeStartingOrRunning;
                     break;
 
-                case DomainTestState.TestStopNormal:
-                case DomainTestState.RecomputeStopNormal:
+                case DomainTestState.TestStopped:
+                case DomainTestState.RecomputeStopped:
                     CurrentState = _dataProcessingReady;
                     break;
             }
