@@ -1,14 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 
 // In the global namespace: the callers import EvraRen.Utilities or OpenGLCanvasBase, and both
 // must find it.
 
 /// <summary>
 /// A counted reference to a shared value. Every copy is a handle of its own that must be
-/// disposed; the value itself is disposed (when it is IDisposable) with the last handle.
+/// disposed; the value itself is disposed (when it is IDisposable) with the last handle. As a
+/// data member (e.g. a scene's coordinate system in the project file) it stores its value, and
+/// is read back as the first handle to it.
 /// </summary>
+[DataContract]
 public sealed class CountedRef<T> : IDisposable where T : class
 {
     private sealed class Counter
@@ -17,8 +21,15 @@ public sealed class CountedRef<T> : IDisposable where T : class
         public int Count;
     }
 
-    private readonly Counter _counter;
+    private Counter _counter;
     private bool _disposed;
+
+    [DataMember(Name = "Value")]
+    private T SerializedValue
+    {
+        get { return Value; }
+        set { _counter = new Counter { Value = value, Count = 1 }; }
+    }
 
     public CountedRef(T value)
         : this(new Counter { Value = value, Count = 1 })

@@ -17,9 +17,11 @@ namespace EvraRen.Utilities
             {
                 if (LiveInstance.IsAlive)
                 {
-                    // The earlier instance may only wait for collection.
+                    // The earlier instance may only wait for collection; what finalizers
+                    // released is collected by the second pass.
                     GC.Collect();
                     GC.WaitForPendingFinalizers();
+                    GC.Collect();
                     if (LiveInstance.IsAlive)
                         throw new InvalidOperationException("Only one instance of " + typeof(T).Name + " may exist at a time.");
                 }

@@ -34,10 +34,14 @@ namespace ManagedIO
 		/// </summary>
 		public static void ImageFromFile(string file, ref byte[] buffer, out int width, out int height)
 		{
+			// The file is opened here rather than by GDI+, so that the path is read as the
+			// program's file calls read it (MONO_IOMAP maps its backslashes under Mono).
+			using (var stream = File.OpenRead(file))
+			{
 			Bitmap bitmap;
 			try
 			{
-				bitmap = new Bitmap(file);
+				bitmap = new Bitmap(stream);
 			}
 			catch (OutOfMemoryException e)
 			{
@@ -71,6 +75,7 @@ namespace ManagedIO
 					bitmap.UnlockBits(locked);
 				}
 			}
+			}
 		}
 
 		/// <summary>
@@ -92,13 +97,22 @@ namespace ManagedIO
 						{
 							graphics.DrawImageUnscaled(bitmap, 0, 0);
 						}
-						rgb.Save(file, format);
+						Save(rgb, file, format);
 					}
 				}
 				else
 				{
-					bitmap.Save(file, format);
+					Save(bitmap, file, format);
 				}
+			}
+		}
+
+		/// <summary>Saves through a file stream of the program's own, as ImageFromFile reads.</summary>
+		private static void Save(Image image, string file, ImageFormat format)
+		{
+			using (var stream = new FileStream(file, FileMode.Create, FileAccess.Write))
+			{
+				image.Save(stream, format);
 			}
 		}
 
