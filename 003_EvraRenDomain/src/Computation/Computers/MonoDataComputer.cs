@@ -77,7 +77,8 @@ namespace EvraRen.Domain.Computation.Computers
 
 			_referenceInfo = refInfo;
 
-			_computedImageData = new ImageTrackedData(refInfo, DeformedPrimitiveCategory.Normal);
+			// The reference frame's image data starts as a copy of the reference geometry.
+			_computedImageData = new ImageTrackedData(refInfo, DeformedPrimitiveCategory.CopiedImagePrimitive);
 
 			// Motion removal needs both the rigid correlator and the remover; Compute only uses
 			// them when both exist.
