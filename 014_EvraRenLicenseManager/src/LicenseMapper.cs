@@ -35,9 +35,10 @@ namespace EvraRen.LicenseManager
         const AppLicenseType Evaluate = Projects | AppLicenseType.Viewer;
 
         /// <summary>
-        /// Limit of a count feature that has no limit.
+        /// Limit of a count feature that has no limit: the callers compare counts against the limit
+        /// (count &gt;= limit refuses one more, limit &gt; 0 shows the tool).
         /// </summary>
-        const int Unlimited = -1;
+        const int Unlimited = int.MaxValue;
 
         /// <summary>
         /// The one table of licensed features. A feature is enabled by a row when the license type
@@ -138,7 +139,7 @@ namespace EvraRen.LicenseManager
         }
 
         /// <summary>
-        /// The limit of an enabled count feature, negative for no limit; 0 when it is not enabled.
+        /// The limit of an enabled count feature (int.MaxValue for no limit); 0 when it is not enabled.
         /// </summary>
         public int GetFeatureInt(LicensedIntFeature licensedIntFeature)
         {
@@ -149,7 +150,7 @@ namespace EvraRen.LicenseManager
                 return 0;
             }
 
-            return limits.Any(limit => limit < 0) ? Unlimited : limits.Max();
+            return limits.Max();
         }
 
         private struct Row

@@ -121,7 +121,7 @@ namespace EvraRen.Tests.Licensing
 
 			Assert.IsTrue(mapper.GetFeatureBool(LicensedBoolFeature.MainForm_NewProject));
 			Assert.IsTrue(mapper.GetFeatureBool(LicensedBoolFeature.MainForm_RunTest));
-			Assert.AreEqual(-1, mapper.GetFeatureInt(LicensedIntFeature.SceneForm_PointProbeMaxCount));
+			Assert.AreEqual(int.MaxValue, mapper.GetFeatureInt(LicensedIntFeature.SceneForm_PointProbeMaxCount));
 		}
 
 		[Test]
