@@ -87,11 +87,30 @@ namespace EvraRen.Tests.Domain
             return paths;
         }
 
-        /// <summary>A smooth random-looking speckle: sums of sines of incommensurate frequencies.</summary>
+        /// <summary>Blob centres of the speckle, at random (fixed seed) over -40..360 x -40..360.</summary>
+        private static readonly double[][] Blobs = MakeBlobs();
+
+        private static double[][] MakeBlobs()
+        {
+            var random = new Random(7);
+            return Enumerable.Range(0, 2400).Select(i => new[] { random.NextDouble() * 400 - 40, random.NextDouble() * 400 - 40 }).ToArray();
+        }
+
+        /// <summary>
+        /// A speckle pattern as painted on a specimen: dark Gaussian dots (radius about 2 px) on a
+        /// light ground, defined at every real point so that it can be drawn moved or stretched.
+        /// </summary>
         public static double Speckle(double x, double y)
         {
-            var v = Math.Sin(x * 0.9 + 0.3 * y) + Math.Sin(y * 1.3 - 0.5 * x) + Math.Sin((x + y) * 0.47) + Math.Sin(x * 0.21 - y * 0.67);
-            return 128 + 30 * v;
+            var v = 0.0;
+            foreach (var blob in Blobs)
+            {
+                double dx = x - blob[0], dy = y - blob[1];
+                if (dx > 8 || dx < -8 || dy > 8 || dy < -8)
+                    continue;
+                v += Math.Exp(-(dx * dx + dy * dy) / 8.0);
+            }
+            return 220 - 160 * Math.Min(1.0, v);
         }
 
         public void Dispose()
