@@ -1,11 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using EvraRen.Domain.Cameras;
 using EvraRen.Domain.DataTypes.Settings;
 using EvraRen.Domain.Workflow;
-using EvraRen.LicenseManager;
 using EvraRen.Utilities;
 using EvraRen.Utilities.DomainTools;
 using ManagedIO;
@@ -14,58 +11,37 @@ using NUnit.Framework;
 namespace EvraRen.Tests.Domain
 {
     /// <summary>
-    /// What the program has in place before 003's services start, for the live, recompute, tracker
-    /// and vibrography tests: a licence built in memory (CONVENTIONS.md "Licence"), the three
-    /// settings groups registered, a temporary folder, and 003's ApplicationDomainServices as
-    /// 024's ApplicationUiServices builds it.
+    /// DomainEnvironment (licence, settings, folder) with the computation and presentation settings
+    /// at hand, 003's ApplicationDomainServices as 024's ApplicationUiServices builds it, and made
+    /// images of a speckle pattern drawn moved or stretched: for the live, recompute, tracker and
+    /// vibrography tests.
     /// </summary>
     internal sealed class DomainJobEnvironment : IDisposable
     {
+        private readonly DomainEnvironment _environment = new DomainEnvironment();
+
         public DomainJobEnvironment()
         {
-            Folder = Path.Combine(Path.GetTempPath(), "evraren-jobs-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Folder);
-
-            RegistrationManager.CreateInstance(new Version(1, 0));
-            var license = new LicenseInfo
-            {
-                AppLicenseType = AppLicenseType.Full,
-                ModuleLicenseTypes = (ModuleLicenseType)Enum.GetValues(typeof(ModuleLicenseType)).Cast<int>().Aggregate(0, (a, b) => a | b),
-                LicenseDesignation = LicenseDesignation.Commercial,
-                AppVersion = new Version(1, 0),
-                ExpirationDate = DateTime.MaxValue,
-            };
-            typeof(RegistrationManager).GetProperty("CurrentLicense", BindingFlags.Instance | BindingFlags.Public)
-                .SetValue(RegistrationManager.Instance, license);
-
-            SystemSettings = new SystemSettings();
-            ComputationSettings = new ComputationSettings();
-            PresentationSettings = new PresentationSettings();
-            SettingsLocator.Instance.RegisterSettings(SystemSettings);
             SettingsLocator.Instance.RegisterSettings(ComputationSettings);
             SettingsLocator.Instance.RegisterSettings(PresentationSettings);
         }
 
-        public string Folder { get; }
+        public string Folder => _environment.Folder;
 
-        public SystemSettings SystemSettings { get; }
+        public ComputationSettings ComputationSettings { get; } = new ComputationSettings();
 
-        public ComputationSettings ComputationSettings { get; }
+        public PresentationSettings PresentationSettings { get; } = new PresentationSettings();
 
-        public PresentationSettings PresentationSettings { get; }
-
-        /// <summary>Fake cameras (004) play the numbered images of the folder (or its sub-folders).</summary>
         public void UseFakeCameras(string imageFolder)
         {
-            SystemSettings.ActiveCameraDevices = new ActiveCameraDevices(new[] { new DeviceCameraIdAndType(ActiveCameraDeviceBrandType.RegularFake, "RegularFake") });
-            SystemSettings.CameraParameters.FakeCameraImageFolder = imageFolder;
+            _environment.UseFakeCameras(imageFolder);
         }
 
         /// <summary>ApplicationDomainServices with no test rig, as the program starts it.</summary>
         public ApplicationDomainServices StartServices()
         {
             var errors = new DeferredErrorLogger();
-            var app = new ApplicationDomainServices(null, errors, SystemSettings);
+            var app = new ApplicationDomainServices(null, errors, _environment.SystemSettings);
             CollectionAssert.IsEmpty(errors.GetErrors());
             return app;
         }
@@ -115,8 +91,7 @@ namespace EvraRen.Tests.Domain
 
         public void Dispose()
         {
-            RegistrationManager.DisposeInstance();
-            if (Environment.GetEnvironmentVariable("KEEP_JOB_DIRS") == null) try { Directory.Delete(Folder, true); } catch (IOException) { }
+            _environment.Dispose();
         }
     }
 }
