@@ -12,6 +12,7 @@ namespace EvraRen.Domain.Computation
 		Shown,
 		CameraCalibration,
 		PointCoordinates,
-		AOI
+		AOI,
+		OffsetMm
 	}
 }

@@ -15,6 +15,7 @@ namespace EvraRen.Domain.DataTypes.GraphData
     [KnownType(typeof(MeasuredGraphDataSeriesIdentifier))]
     [KnownType(typeof(ExpressionGraphDataSeriesIdentifier))]
     [KnownType(typeof(FilteredGraphDataSeriesIdentifier))]
+    [System.ComponentModel.TypeConverter(typeof(SeriesIdentifierTypeConverter))]
     public class GraphDataSeriesIdentifier : ICloneable
     {
         public GraphDataSeriesIdentifier()
@@ -28,6 +29,12 @@ namespace EvraRen.Domain.DataTypes.GraphData
 
         [DataMember]
         public GraphPhysicalUnit PhysicalUnit { get; set; }
+
+        /// <summary>A plain instance names no series: in a graph it stands for every series of the axis.</summary>
+        public bool IsWildcard
+        {
+            get { return GetType() == typeof(GraphDataSeriesIdentifier); }
+        }
 
         /// <summary>The name of the series before any alias.</summary>
         public virtual string OriginalName

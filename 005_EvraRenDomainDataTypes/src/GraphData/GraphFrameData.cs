@@ -78,6 +78,21 @@ namespace EvraRen.Domain.DataTypes.GraphData
             return _units.Where(item => item.Enabled).ToArray();
         }
 
+        /// <summary>The enabled units of a physical unit whose category is among the given ones.</summary>
+        public GraphDataUnitBase[] GetEnabledGraphDataUnits(GraphPhysicalUnit unit, GraphDataCategoryType category)
+        {
+            return _units.Where(item => item.Enabled && item.PhysicalUnit == unit && (item.Category & category) != 0).ToArray();
+        }
+
+        /// <summary>The (compressed) indices of <see cref="GetEnabledGraphDataUnits(GraphPhysicalUnit, GraphDataCategoryType)"/>.</summary>
+        public int[] GetEnabledGraphDataIndices(GraphPhysicalUnit unit, GraphDataCategoryType category)
+        {
+            return GetAllEnabledGraphDataUnits()
+                .Select((item, index) => item.PhysicalUnit == unit && (item.Category & category) != 0 ? index : -1)
+                .Where(index => index >= 0)
+                .ToArray();
+        }
+
         /// <returns>The enabled unit of the series, or null.</returns>
         public GraphDataUnitBase GetEnabledGraphDataUnit(GraphDataSeriesIdentifier seriesIdentifier)
         {

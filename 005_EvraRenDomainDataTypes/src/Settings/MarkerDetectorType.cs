@@ -24,6 +24,8 @@ namespace EvraRen.Domain.DataTypes.Settings
         [EnumMember, LocalizedDescription(ResourceType.Settings, "detectorTypeEdgeDesc")]
         Edge,
         [EnumMember, LocalizedDescription(ResourceType.Settings, "detectorTypeMarkedLineDesc")]
-        MarkedLine
+        MarkedLine,
+        [EnumMember]
+        NoDetection
     }
 }

@@ -11,6 +11,8 @@ namespace EvraRen.Domain.DataTypes.Settings
         ReportGenerationParameters,
         DebuggingParameters,
         ExamplesParameters,
-        ApplicationParameters
+        ApplicationParameters,
+        CustomSettings,
+        AlgorithmParameters
     }
 }

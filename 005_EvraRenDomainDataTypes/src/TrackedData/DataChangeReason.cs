@@ -8,6 +8,6 @@ namespace EvraRen.Domain.DataTypes.TrackedData
         Added, AddedPolygonComponent, Removed, RemovedEverything, Moved, GridPointsChanged, GraphDataValueTypesChanged,
         GraphDataSelectorTypesChanged, ChainProbeSegmentsChanged, StrainGaugeParameterChanged, NeckGaugeSectionsChanged,
         PointGroupIndependenceChanged, SelectedGridPointsChanged, SelectedPathsChanged, Renamed, ComplexOperationFinished,
-        Other
+        Other, ExpressionList, PostProcessingOrVideoFrameMove
     }
 }

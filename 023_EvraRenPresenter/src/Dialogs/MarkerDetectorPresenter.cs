@@ -38,10 +38,10 @@ namespace EvraRen.Presenter.Dialogs
       // The view is filled with both line and edge options, whatever the current marker type.
       View.MarkerType = _computationSettings.MarkerDetectionParameters.Type;
       View.AutoPair = _computationSettings.MarkerDetectionParameters.AutoPair;
-      View.LineDirection = _computationSettings.MarkerDetectionParameters.LineOptions.Direction;
+      View.LineDirection = (Direction)_computationSettings.MarkerDetectionParameters.LineOptions.Direction;
       View.LineCount = _computationSettings.MarkerDetectionParameters.LineOptions.Count;
 
-      View.EdgeDirection = _computationSettings.MarkerDetectionParameters.EdgeOptions.Direction;
+      View.EdgeDirection = (Direction)_computationSettings.MarkerDetectionParameters.EdgeOptions.Direction;
       // The counts are stored as uint but shown as int.
       View.EdgeBeforeCount = (int)_computationSettings.MarkerDetectionParameters.EdgeOptions.BeforeCenterCount;
       View.EdgeAfterCount = (int)_computationSettings.MarkerDetectionParameters.EdgeOptions.AfterCenterCount;
@@ -58,12 +58,12 @@ namespace EvraRen.Presenter.Dialogs
       // the values it had in the clone.
       if (modalData.Type == MarkerDetectorType.Line)
       {
-        modalData.LineOptions.Direction = View.LineDirection;
+        modalData.LineOptions.Direction = (LocalizedOrientation)View.LineDirection;
         modalData.LineOptions.Count = View.LineCount;
       }
       else if (modalData.Type == MarkerDetectorType.Edge)
       {
-        modalData.EdgeOptions.Direction = View.EdgeDirection;
+        modalData.EdgeOptions.Direction = (LocalizedOrientation)View.EdgeDirection;
         // A negative count from the view would wrap to a large uint in this cast.
         modalData.EdgeOptions.BeforeCenterCount = (uint)View.EdgeBeforeCount;
         modalData.EdgeOptions.AfterCenterCount = (uint)View.EdgeAfterCount;

@@ -63,7 +63,7 @@ namespace EvraRen.Presenter.Panels
         private void SceneStorage_ReferenceDataChanged(object sender, ReferenceTrackedDataChangedEventArgs e)
         {
             // Only grid changes redraw the graph; other reference data changes leave it as it is.
-            if (e.Reason == DataChangeReason.ReferenceGridChanged)
+            if (e.Reason == DataChangeReason.GridPointsChanged)
             {
                 ShowCrossSectionDataInGraph(ShownFramesManagerOrNull.FrameIndexOrNegative);
             }
@@ -73,7 +73,7 @@ namespace EvraRen.Presenter.Panels
         {
             switch (e.EventType)
             {
-            case ShownFramesEventType.FrameChanged:
+            case ShownFramesEventType.SeekPerformed:
                 ShowCrossSectionDataInGraph(e.FrameIndexOrNegative);
                 break;
             }
@@ -170,13 +170,13 @@ namespace EvraRen.Presenter.Panels
 
             // The forming-limit analysis needs both Exx and Exy along the path; without either,
             // only the plain strain series are shown.
-            if (!usedStrains.ContainsKey(GraphDataValueType.Exx) || !usedStrains.ContainsKey(GraphDataValueType.Exy))
+            if (!usedStrains.ContainsKey(GraphDataValueType.StrainE1) || !usedStrains.ContainsKey(GraphDataValueType.StrainE2))
             {
                 return;
             }
 
-            double?[] exxVals = usedStrains[GraphDataValueType.Exx];
-            double?[] exyVals = usedStrains[GraphDataValueType.Exy];
+            double?[] exxVals = usedStrains[GraphDataValueType.StrainE1];
+            double?[] exyVals = usedStrains[GraphDataValueType.StrainE2];
             // Gaps in the path positions are filled in, so the first and last entries give the X
             // span for the curves.
             List<double> xInterpolated = FlcCrossSectionData.InterpolateMissingPositions(positions);
@@ -212,7 +212,7 @@ namespace EvraRen.Presenter.Panels
 
             // On any analysis failure the strain series already added stay in the graph, only the
             // fitted curves are left out.
-            if (flcAnalysisResult != FlcAnalysisResult.Ok)
+            if (flcAnalysisResult != FlcAnalysisResult.OK)
             {
                 return; //Error in the analysis. Skip this.
             }

@@ -76,13 +76,13 @@ namespace EvraRen.Presenter.Panels
             base.OnTestStateChanged(sender, e);
             switch (e.TestState)
             {
-            case DomainTestState.LiveComputeRunning:
-            case DomainTestState.RecomputationRunning:
+            case DomainTestState.TestStarting:
+            case DomainTestState.RecomputeStarting:
                 _isTestRunning = true;
                 break;
 
-            case DomainTestState.LiveStarted:
-            case DomainTestState.Stopped:
+            case DomainTestState.TestStopped:
+            case DomainTestState.RecomputeStopped:
                 _isTestRunning = false;
                 break;
             }
@@ -97,14 +97,14 @@ namespace EvraRen.Presenter.Panels
             switch (state)
             {
             // Starting a test or recomputation stops the cameras first, then locks the panel.
-            case UiTestManager.WorkflowState.Testing:
-            case UiTestManager.WorkflowState.Recomputing:
+            case UiTestManager.WorkflowState.PlayerStarting:
+            case UiTestManager.WorkflowState.SaveVideoStarting:
                 StopCamera();
                 View.EnableUi(false);
                 break;
 
-            case UiTestManager.WorkflowState.Idle:
-            case UiTestManager.WorkflowState.Viewing:
+            case UiTestManager.WorkflowState.PlayerStopped:
+            case UiTestManager.WorkflowState.SaveVideoStopped:
                 View.EnableUi(SceneCameraOrNull != null);
                 break;
             }
@@ -120,9 +120,9 @@ namespace EvraRen.Presenter.Panels
 
             return new CameraPropertiesDTO
             {
-                ShutterMs = features.HasFlag(CameraSupportedFeature.Shutter) ? SceneCameraOrNull.ShutterMs : new DecimalValueAndRange(),
-                GainISO = features.HasFlag(CameraSupportedFeature.Gain) ? SceneCameraOrNull.GainISO : new DecimalValueAndRange(),
-                FPS = features.HasFlag(CameraSupportedFeature.Fps) ? SceneCameraOrNull.FPS : new DecimalValueAndRange(),
+                ShutterMs = features.HasFlag(CameraSupportedFeature.ShutterMs) ? SceneCameraOrNull.ShutterMs : new DecimalValueAndRange(),
+                GainISO = features.HasFlag(CameraSupportedFeature.GainISO) ? SceneCameraOrNull.GainISO : new DecimalValueAndRange(),
+                FPS = features.HasFlag(CameraSupportedFeature.FPS) ? SceneCameraOrNull.FPS : new DecimalValueAndRange(),
                 HighSNR = features.HasFlag(CameraSupportedFeature.HighSNR) ? SceneCameraOrNull.HighSNR : new DecimalValueAndRangeItems(),
                 AOI = SceneCameraOrNull.AOI,
                 MaxSize = SceneCameraOrNull.MaxFrameSize,
@@ -163,11 +163,11 @@ namespace EvraRen.Presenter.Panels
 
             // A running camera may omit fps from its running features. Fps is added back when the
             // open camera supports it.
-            if (SceneCameraOrNull.IsRunning && SceneCameraOrNull.SupportedFeaturesWhenOpen.HasFlag(CameraSupportedFeature.Fps))
-                supportedFeatures |= CameraSupportedFeature.Fps;
+            if (SceneCameraOrNull.IsRunning && SceneCameraOrNull.SupportedFeaturesWhenOpen.HasFlag(CameraSupportedFeature.FPS))
+                supportedFeatures |= CameraSupportedFeature.FPS;
 
-            bool enableCameraConfigButton = !_isTestRunning && SceneCameraOrNull.SupportedFeaturesWhenOpen.HasFlag(CameraSupportedFeature.ConfigDialog);
-            bool enableCameraSettingsButton = !_isTestRunning && SceneCameraOrNull.SupportedFeaturesWhenOpen.HasFlag(CameraSupportedFeature.CameraSettings);
+            bool aoiSizeSupported = !_isTestRunning && SceneCameraOrNull.SupportedFeaturesWhenOpen.HasFlag(CameraSupportedFeature.AoiSize);
+            bool aoiPositionSupported = !_isTestRunning && SceneCameraOrNull.SupportedFeaturesWhenOpen.HasFlag(CameraSupportedFeature.AoiPosition);
 
             View.RunCameraButtonChecked = SceneCameraOrNull.IsRunning;
             View.EnableDisableCameraControls(
@@ -175,8 +175,8 @@ namespace EvraRen.Presenter.Panels
                 SceneCameraOrNull.IsRunning, 
                 _isTestRunning, 
                 AutoShutterEnabled,
-                enableCameraConfigButton,
-                enableCameraSettingsButton);
+                aoiSizeSupported,
+                aoiPositionSupported);
         }
 
         public decimal ShutterMs
@@ -274,11 +274,11 @@ namespace EvraRen.Presenter.Panels
         {
             switch (e.EventType)
             {
-            case ShownFramesEventType.LiveComputed:
+            case ShownFramesEventType.CameraFramesArrived:
                 UpdateAutoExposure(e.InfoOrNull, e.Frames);
                 break;
 
-            case ShownFramesEventType.RecomputedData:
+            case ShownFramesEventType.FrameDataComputed:
                 // For recomputed frames, the frame time comes from stored measured data, not from
                 // the event.
                 var shownData = ProjectStorage.FrameStorage.GetMeasuredData(e.FrameIndexOrNegative);

@@ -93,10 +93,10 @@ namespace EvraRen.Presenter.Panels
             base.OnTestStateChanged(sender, e);
             switch (e.TestState)
             {
-                case DomainTestState.LiveRunning:
+                case DomainTestState.TestStarting:
                     _masterView.EnableUi(false);
                     break;
-                case DomainTestState.Loaded:
+                case DomainTestState.TestStopped:
                     _masterView.EnableUi(true);
                     UpdateUiControls();
                     break;
@@ -114,7 +114,7 @@ namespace EvraRen.Presenter.Panels
         /// </summary>
         private void SystemSettings_PropertyChanged(object sender, SystemSettingPropertyName args)
         {
-            if (args == SystemSettingPropertyName.CameraSyncMode)
+            if (args == SystemSettingPropertyName.CameraParameters)
             {
                 if (IsProjectOpen && ProjectStorageOrNull.CameraSet != null)
                     if (ProjectStorageOrNull.CameraSet.SyncedCameras.IsSyncActive)

@@ -40,14 +40,16 @@ namespace EvraRen.Presenter.Panels
             base.OnTestStateChanged(sender, e);
             switch (e.TestState)
             {
-                case DomainTestState.NotLoaded:
-                case DomainTestState.LiveRunning:
+                case DomainTestState.RecomputeStarting:
+                case DomainTestState.TestStarting:
+                case DomainTestState.TestResuming:
                     View.EnableUi(false);
                     break;
-                case DomainTestState.LivePaused:
+                case DomainTestState.TestPaused:
                     RefreshFrameSeeker();
                     break;
-                case DomainTestState.Loaded:
+                case DomainTestState.TestStopped:
+                case DomainTestState.RecomputeStopped:
                     RefreshFrameSeeker();
                     break;
             }
@@ -59,7 +61,7 @@ namespace EvraRen.Presenter.Panels
             base.OnApplicationStateChanging(state);
             // Recomputation can change the stored frame set, so the slider length is reloaded when
             // it finishes.
-            if (state == UiTestManager.WorkflowState.RecomputationFinished)
+            if (state == UiTestManager.WorkflowState.HighSpeedDownloadCompleted)
                 RefreshFrameSeeker();
         }
 
@@ -69,14 +71,14 @@ namespace EvraRen.Presenter.Panels
             // frame without files leaves them running.
             if (ProjectStorage.FrameStorage.CameraFrameFilesExist(frameIndex))
                 TestManager.StopAllCameras();
-            ShownFramesManager.SeekToFrame(frameIndex);
+            ShownFramesManager.SeekToFrame(frameIndex, false);
         }
 
         private void ShownFramesManager_ShownFrames(object sender, ShownFramesEventArgs e)
         {
             // Only full-frame events with a valid index move the slider; a negative index means no
             // frame and is ignored.
-            if (e.EventType == ShownFramesEventType.FullFrame && e.FrameIndexOrNegative >= 0)
+            if (e.EventType == ShownFramesEventType.FrameDataComputed && e.FrameIndexOrNegative >= 0)
                 View.SetFrameSeekerPosition(e.FrameIndexOrNegative);
         }
 

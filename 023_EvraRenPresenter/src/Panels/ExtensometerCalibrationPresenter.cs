@@ -36,7 +36,7 @@ namespace EvraRen.Presenter.Panels
 
             switch (e.TestState)
             {
-                case DomainTestState.Seeking:
+                case DomainTestState.TestPaused:
                     if (ProjectStorageOrNull.IsCalibrationProject)
                     {
                         TestManagerOrNull.WaitForLiveData();
@@ -48,8 +48,8 @@ namespace EvraRen.Presenter.Panels
 
                     break;
 
-                case DomainTestState.Loading:
-                case DomainTestState.Recomputing:
+                case DomainTestState.TestStopped:
+                case DomainTestState.RecomputeStopped:
                     if (ProjectStorageOrNull.IsCalibrationProject)
                     {
                         List<double?> extensometerCalibrationDisplacements =
@@ -188,7 +188,7 @@ namespace EvraRen.Presenter.Panels
                 }
             }
 
-            ShownFramesManagerOrNull.SeekToFrame(frameIndex);
+            ShownFramesManagerOrNull.SeekToFrame(frameIndex, false);
         }
 
         public void SaveCalibrationToFile(string filePath)
@@ -316,7 +316,7 @@ namespace EvraRen.Presenter.Panels
         {
             switch (e.EventType)
             {
-                case ShownFramesEventType.Seeked:
+                case ShownFramesEventType.SeekPerformed:
                     // A seek in a project outside calibration mode, or in a scene without
                     // displacement data, selects no row.
                     if (!ProjectStorageOrNull.IsCalibrationProject ||
@@ -380,7 +380,7 @@ namespace EvraRen.Presenter.Panels
             _masterView.ResetAxisComboBox(scene is StereoSceneStorage,
                 scene.ExtensometerCalibration != null
                     ? (int)scene.ExtensometerCalibration.CalibratedAxis
-                    : (int)MeasurementCalibrationAxis.DeltaX);
+                    : (int)MeasurementCalibrationAxis.X);
         }
 
         private void RefreshCalibrationDataInUi()
@@ -452,14 +452,14 @@ namespace EvraRen.Presenter.Panels
             // The graph value type follows the axis currently shown in the view, not the axis
             // stored in the calibration. Changing the combo box therefore changes which stroke
             // position is averaged.
-            GraphDataValueType valueType = GraphDataValueType.StrokePosition;
-            if (_masterView.CalibrationAxis == MeasurementCalibrationAxis.DeltaY)
+            GraphDataValueType valueType = GraphDataValueType.DisplacementInX;
+            if (_masterView.CalibrationAxis == MeasurementCalibrationAxis.Y)
             {
-                valueType = GraphDataValueType.StrokePosition1;
+                valueType = GraphDataValueType.DisplacementInY;
             }
-            else if (_masterView.CalibrationAxis == MeasurementCalibrationAxis.DeltaZ)
+            else if (_masterView.CalibrationAxis == MeasurementCalibrationAxis.Z)
             {
-                valueType = GraphDataValueType.StrokePosition2;
+                valueType = GraphDataValueType.DisplacementInZ;
             }
 
             for (int frameIndex = 0; frameIndex < frameStorage.Count; frameIndex++)

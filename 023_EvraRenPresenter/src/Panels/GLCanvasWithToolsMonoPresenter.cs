@@ -24,7 +24,7 @@ namespace EvraRen.Presenter.Panels
 
         #region construction, deconstruction
 
-        protected GLCanvasWithToolsMonoPresenter(ApplicationUiServices appServices, IGLCanvasWithToolsView view) : base(appServices, view)
+        protected GLCanvasWithToolsMonoPresenter(ApplicationUiServices appServices, IGLCanvasWithToolsView view) : base(appServices, new[] { view })
         {
         }
 
@@ -197,7 +197,7 @@ namespace EvraRen.Presenter.Panels
                     View.IsCoordinateSystemBtnChecked = _coordinateSystem2D.Value.Shown;
                     break;
 
-                case Domain.Computation.PerspCoordSystemPropertyName.ReferenceDataLocked:
+                case Domain.Computation.PerspCoordSystemPropertyName.PointCoordinates:
                     {
                         var referenceDataLocked = ProjectStorage.ReferenceDataLocked;
                         View.SetCoordinateSystem2D(_coordinateSystem2D.Value, referenceDataLocked);
@@ -252,15 +252,12 @@ namespace EvraRen.Presenter.Panels
                     View.SetCoordinateSystem2D(_coordinateSystem2D.Value, false);
                     break;
 
-                case Domain.Computation.PerspCoordSystemPropertyName.TranslationX:
-                case Domain.Computation.PerspCoordSystemPropertyName.TranslationY:
+                case Domain.Computation.PerspCoordSystemPropertyName.AOI:
+                case Domain.Computation.PerspCoordSystemPropertyName.FreeEditingEnabled:
                     View.SetCoordinateSystem2D(_coordinateSystem2D.Value, true);
                     break;
 
-                case Domain.Computation.PerspCoordSystemPropertyName.RotationDeg:
-                    break;
-
-                case Domain.Computation.PerspCoordSystemPropertyName.DefaultPositionFactors:
+                case Domain.Computation.PerspCoordSystemPropertyName.CameraCalibration:
                     View.SetCoordinateSystem2D(_coordinateSystem2D.Value, false);
                     break;
 
@@ -276,7 +273,7 @@ namespace EvraRen.Presenter.Panels
         {
             switch (name)
             {
-                case Domain.DataTypes.Settings.PresentationSettingPropertyName.BackgroundSaturation:
+                case Domain.DataTypes.Settings.PresentationSettingPropertyName.MetrologyToolParameters:
                     // The scene image is redrawn with the new saturation only when a frame is
                     // shown; otherwise the metrology tool is switched off since it needs a frame.
                     using (var shownFrame = ShownFramesManager.GetShownFrame(View.Id.SceneGroupIndex, View.Id.CamStorageIndex))

@@ -409,7 +409,7 @@ namespace EvraRen.Presenter.Panels {
             switch (name) {
                 case ReferenceTrackedDataPropertyName.ActivePrimitiveType:
                     // Primitives count as being added for any active type other than Probe.
-                    _views[cameraStorageIndex].ArePrimitivesAdded = refDataPx.ActivePrimitiveType != PrimitiveType.Probe;
+                    _views[cameraStorageIndex].ArePrimitivesAdded = refDataPx.ActivePrimitiveType != PrimitiveType.None;
                     break;
                 case ReferenceTrackedDataPropertyName.EnteringPrimitive:
                     // Probe is finalized here, if the check for it being complete was previously postponed.
@@ -435,22 +435,22 @@ namespace EvraRen.Presenter.Panels {
             int momentIndex = ShownFramesManager.FrameIndexOrNegative;
 
             switch (e.Reason) {
-                case DataChangeReason.PrimitiveAdded:
+                case DataChangeReason.Added:
                     // Resetting the recorded type after an add, remove or clear makes the next
                     // PrimitiveChanged event for any non-probe primitive report again, even if it
                     // has the same index as before.
-                    _lastChangedPrimitiveType = PrimitiveType.Probe;
+                    _lastChangedPrimitiveType = PrimitiveType.None;
                     MessageReporter.ReportInfoSilent(string.Format(PresenterStrings.primitiveAddedInfo, e.PrimitiveType.GetDescription(), _views[0].Id.SceneGroupIndex), true);
                     break;
-                case DataChangeReason.PrimitiveRemoved:
-                    _lastChangedPrimitiveType = PrimitiveType.Probe;
+                case DataChangeReason.Removed:
+                    _lastChangedPrimitiveType = PrimitiveType.None;
                     MessageReporter.ReportInfoSilent(string.Format(PresenterStrings.primitiveRemovedInfo, e.PrimitiveType.GetDescription(), _views[0].Id.SceneGroupIndex), true);
                     break;
-                case DataChangeReason.PrimitiveRemovalsCleared:
-                    _lastChangedPrimitiveType = PrimitiveType.Probe;
+                case DataChangeReason.RemovedEverything:
+                    _lastChangedPrimitiveType = PrimitiveType.None;
                     MessageReporter.ReportInfoSilent(string.Format(PresenterStrings.allPrimitivesClearedInfo, _views[0].Id.SceneGroupIndex), true);
                     break;
-                case DataChangeReason.PrimitiveChanged:
+                case DataChangeReason.Moved:
                     // A PrimitiveChanged event is reported only when it concerns a different
                     // primitive than the last reported one. This keeps a run of edits to the same
                     // primitive from flooding the info log.
@@ -463,7 +463,7 @@ namespace EvraRen.Presenter.Panels {
                 default:
                     // Any other reason also resets the record, so a later change is reported
                     // afresh.
-                    _lastChangedPrimitiveType = PrimitiveType.Probe;
+                    _lastChangedPrimitiveType = PrimitiveType.None;
                     break;
             }
 
@@ -588,16 +588,16 @@ namespace EvraRen.Presenter.Panels {
             base.OnTestStateChanged(sender, e);
 
             switch (e.TestState) { // depending on the new state
-                case DomainTestState.Live:
-                case DomainTestState.Playing:
+                case DomainTestState.TestStarting:
+                case DomainTestState.TestResuming:
                     foreach (IGLCanvasWithToolsView view in _views) {
                         view.SetImageToolsEnabled(false);
                         view.SetVideoSavingEnabled(false);
                         view.OverlayInteractivityEnabled = false;
                     }
                     break;
-                case DomainTestState.Stopped:
-                case DomainTestState.Recomputing:
+                case DomainTestState.TestStopped:
+                case DomainTestState.RecomputeStopped:
                     foreach (IGLCanvasWithToolsView view in _views) {
                         view.SetImageToolsEnabled(true);
                         view.SetVideoSavingEnabled(true);
@@ -614,7 +614,7 @@ namespace EvraRen.Presenter.Panels {
             base.OnApplicationStateChanging(state);
 
             switch (state) {
-                case UiTestManager.WorkflowState.Idle:
+                case UiTestManager.WorkflowState.PlayerStarting:
                     // The stop-video button is toggled only in the capture states, and video
                     // saving only in the idle or enabled states. Other states leave both
                     // untouched.
@@ -622,17 +622,17 @@ namespace EvraRen.Presenter.Panels {
                         view.SetVideoSavingEnabled(false);
                     });
                     break;
-                case UiTestManager.WorkflowState.Enabled:
+                case UiTestManager.WorkflowState.PlayerStopped:
                     _views.ForEach(view => {
                         view.SetVideoSavingEnabled(true);
                     });
                     break;
-                case UiTestManager.WorkflowState.Capturing:
+                case UiTestManager.WorkflowState.SaveVideoStarting:
                     _views.ForEach(view => {
                         view.SetStopVideoVisible(true);
                     });
                     break;
-                case UiTestManager.WorkflowState.WaitingToBeginCapture:
+                case UiTestManager.WorkflowState.SaveVideoStopped:
                     _views.ForEach(view => {
                         view.SetStopVideoVisible(false);
                     });
@@ -642,17 +642,17 @@ namespace EvraRen.Presenter.Panels {
 
         private void ShownFramesManager_ShownFrames(object sender, ShownFramesEventArgs e) {
             switch (e.EventType) {
-                case ShownFramesEventType.CameraFramesUpdated:
+                case ShownFramesEventType.CameraFramesArrived:
                     DisplayCameraFramesWithoutData(e.Frames);
                     // Every update path repaints all canvases after new frames are set.
                     RefreshAllCanvases();
                     break;
-                case ShownFramesEventType.FramesAndComputedDataUpdated:
-                case ShownFramesEventType.FramesAndComputedDataReset:
+                case ShownFramesEventType.FrameDataComputed:
+                case ShownFramesEventType.SeekPerformed:
                     DisplayFramesAndComputedData(e.FrameIndexOrNegative, e.Frames);
                     RefreshAllCanvases();
                     break;
-                case ShownFramesEventType.FrameIndexChanged:
+                case ShownFramesEventType.None:
                     break; // nothing to do here
                 default:
                     // Unknown event types fail loudly rather than being silently skipped.

@@ -81,7 +81,7 @@ namespace EvraRen.Presenter.Panels
       ProjectStorage.DataCleared += ProjectStorage_DataCleared;
       _sceneStorage.ReferenceDataChanged += SceneStorage_ReferenceDataChanged;
 
-      View.SetVectorMultiplier(_presentationSettings.PostProcessingParameters.VectorMultiplier);
+      View.SetVectorMultiplier(_presentationSettings.PostProcessingParameters.VectorMultiplier, false);
 
       if (_stereoSceneStorage != null)
       {
@@ -134,14 +134,14 @@ namespace EvraRen.Presenter.Panels
 
       switch (e.TestState)
       {
-        case Domain.Workflow.DomainTestState.Closed:
-        case Domain.Workflow.DomainTestState.Preview:
+        case Domain.Workflow.DomainTestState.TestStarting:
+        case Domain.Workflow.DomainTestState.TestResuming:
           View.SetVideoSavingEnabled(false);
           break;
 
-        case Domain.Workflow.DomainTestState.Measuring:
-        case Domain.Workflow.DomainTestState.PostMeasuring:
-        case Domain.Workflow.DomainTestState.Simulating:
+        case Domain.Workflow.DomainTestState.TestStopped:
+        case Domain.Workflow.DomainTestState.RecomputeStopped:
+        case Domain.Workflow.DomainTestState.TestPaused:
           View.SetVideoSavingEnabled(true);
           break;
       }
@@ -154,26 +154,26 @@ namespace EvraRen.Presenter.Panels
 
       switch (state)
       {
-        case UiTestManager.WorkflowState.Closed:
+        case UiTestManager.WorkflowState.PlayerStarting:
           View.SetVideoSavingEnabled(false);
           break;
 
-        case UiTestManager.WorkflowState.Idle:
+        case UiTestManager.WorkflowState.PlayerStopped:
           View.SetVideoSavingEnabled(true);
           break;
 
-        case UiTestManager.WorkflowState.VideoRecord:
+        case UiTestManager.WorkflowState.SaveVideoStarting:
           View.SetStopVideoVisible(true);
           break;
 
-        case UiTestManager.WorkflowState.VideoSave:
+        case UiTestManager.WorkflowState.SaveVideoStopped:
           View.SetStopVideoVisible(false);
           break;
       }
     }
 
 
-    private void UpdateData(int dataIndex, System.Collections.Generic.IReadOnlyList<Utilities.CountedRef<Domain.Cameras.CameraFrameData>> frames, bool updateTextureData)
+    private void UpdateData(int dataIndex, System.Collections.Generic.IReadOnlyList<CountedRef<Domain.Cameras.CameraFrameData>> frames, bool updateTextureData)
     {
       // A frame that has not been computed yet leaves the view unchanged.
       RealTrackedData computedData = _sceneStorage.ComputedData[dataIndex];
@@ -216,7 +216,7 @@ namespace EvraRen.Presenter.Panels
     {
       using (ISaveVideoDialogView view = _viewFactory.CreateWindow<ISaveVideoDialogView>(View.Id))
       {
-        if (view.ShowModal() == EnhancedDialogResult.Ok)
+        if (view.ShowModal() == EnhancedDialogResult.OK)
         {
           TestManager.SaveVideoSequence((SaveVideoInfo)view.ModalData, View);
         }
@@ -232,13 +232,13 @@ namespace EvraRen.Presenter.Panels
 
     public void ChangeAreaColorScale(Domain.DataTypes.GraphData.DataRangeType rangeType, RangeF range)
     {
-      _stereoSceneStorage.CameraStorages[0].ReferenceData.ResultingGridModifier.ChangeColorScale(PrimitiveType.Area, rangeType, range);
+      _stereoSceneStorage.CameraStorages[0].ReferenceData.ResultingGridModifier.ChangeColorScale(PrimitiveType.GridArea, rangeType, range);
     }
 
 
     public void ChangeAreaSelectedData(GraphDataValueType valueType)
     {
-      _stereoSceneStorage.CameraStorages[0].ReferenceData.ResultingGridModifier.ChangeDisplayedDataType(PrimitiveType.Area, valueType);
+      _stereoSceneStorage.CameraStorages[0].ReferenceData.ResultingGridModifier.ChangeDisplayedDataType(PrimitiveType.GridArea, valueType);
     }
 
 
@@ -300,8 +300,8 @@ namespace EvraRen.Presenter.Panels
     {
       switch (e.EventType)
       {
-        case ShownFramesEventType.MovedToIntervalStart:
-        case ShownFramesEventType.NormalIntervalCheck:
+        case ShownFramesEventType.SeekPerformed:
+        case ShownFramesEventType.FrameDataComputed:
           if (ProjectStorage.IsEmpty)
           {
             _initContextMenuItems = false;

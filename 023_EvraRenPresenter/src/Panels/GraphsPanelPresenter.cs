@@ -87,8 +87,8 @@ namespace EvraRen.Presenter.Panels
 
 			switch (e.TestState)
 			{
-				case DomainTestState.Setup: // When new measurement starts (but project isn't created yet)
-				case DomainTestState.LiveWPVerification: // The new project and storage were created so they can accept a new data 
+				case DomainTestState.TestStarting: // When new measurement starts (but project isn't created yet)
+				case DomainTestState.RecomputeStarting: // The new project and storage were created so they can accept a new data 
 					_masterView.InteractivityEnabled = false;
 					_masterView.PrepareGraphsForNewData();
 
@@ -96,8 +96,9 @@ namespace EvraRen.Presenter.Panels
 					// filtering while frames are replayed.
 					_chartHistoryVisibilityFlags = _resultsDisplayView.GetVisibilityFlags();
 					break;
-				case DomainTestState.Paused:
-				case DomainTestState.Completed: // The data were loaded in the new storage
+				case DomainTestState.TestPaused:
+				case DomainTestState.TestStopped:
+				case DomainTestState.RecomputeStopped: // The data were loaded in the new storage
 					ShowRecordedData();
 					_masterView.InteractivityEnabled = true;
 
@@ -114,15 +115,15 @@ namespace EvraRen.Presenter.Panels
 
 			switch (state)
 			{
-				case UiTestManager.WorkflowState.GlobalLoading:
-				case UiTestManager.WorkflowState.Computation:
+				case UiTestManager.WorkflowState.PlayerStarting:
+				case UiTestManager.WorkflowState.SaveVideoStarting:
 					_masterView.InteractivityEnabled = false;
 					break;
-				case UiTestManager.WorkflowState.Viewing:
-				case UiTestManager.WorkflowState.Configuration:
+				case UiTestManager.WorkflowState.PlayerStopped:
+				case UiTestManager.WorkflowState.SaveVideoStopped:
 					_masterView.InteractivityEnabled = true;
 					break;
-				case UiTestManager.WorkflowState.DataOpened:
+				case UiTestManager.WorkflowState.DataImported:
 					UpdateResultsDisplay();
 					ShowGraphsForData();
 
@@ -404,13 +405,13 @@ namespace EvraRen.Presenter.Panels
 		{
 			switch (e.EventType)
 			{
-				case ShownFramesEventType.SeekInStart:
+				case ShownFramesEventType.SeekPerformed:
 					HightlightGraphPoints(e.FrameIndexOrNegative);
 					_masterView.RenderGraphs();
 					break;
 				// Only the frames completed in a seek loop are appended to the chart history, and
 				// no re-render happens here.
-				case ShownFramesEventType.SeekInLoopFinished:
+				case ShownFramesEventType.FrameDataComputed:
 					var graphsData = GetDataForGraphs(e.FrameIndexOrNegative, true);
 
 					foreach (var graphData in graphsData)
@@ -506,7 +507,7 @@ namespace EvraRen.Presenter.Panels
 				}
 			}
 
-			if (e.Reason == DataChangeReason.CrossSection)
+			if (e.Reason == DataChangeReason.SelectedPathsChanged)
 			{
 				ShowCrossSectionGraphIfDataAvailable();
 			}

@@ -94,15 +94,15 @@ namespace EvraRen.Presenter.Panels
       foreach (var item in validCoordinateData)
       {
         // Each name was filtered against existing point probes, so a valid index is expected here.
-        int index = _cameraStorage.ReferenceData.GetPrimitiveIndexFromName(PrimitiveType.Point, item.Name);
-        _cameraStorage.ReferenceData.RemovePrimitive(PrimitiveType.Point, index);
+        int index = _cameraStorage.ReferenceData.GetPrimitiveIndexFromName(PrimitiveType.PointProbe, item.Name);
+        _cameraStorage.ReferenceData.RemovePrimitive(PrimitiveType.PointProbe, index);
       }
     }
 
     //Event handler methods and helper methods of the class
     private void RefDataPx_PropertyChanged(object sender, ReferenceTrackedDataPropertyName name)
     {
-      if (name == ReferenceTrackedDataPropertyName.IsProbePairingActive)
+      if (name == ReferenceTrackedDataPropertyName.ProbePairingActive)
       {
         View.SetPairingActiveInUI(_refDataPx.IsProbePairingActive);
       }
@@ -124,7 +124,7 @@ namespace EvraRen.Presenter.Panels
 
     public bool LineProbeLicenseLimitExceed()
     {
-      bool exceedingLineProbeLimit = _refDataPx.WillAddingAPrimitiveExceedLicensingLimits(PrimitiveType.Line);
+      bool exceedingLineProbeLimit = _refDataPx.WillAddingAPrimitiveExceedLicensingLimits(PrimitiveType.LineProbe);
       if (exceedingLineProbeLimit)
       {
         MessageReporter.ReportWarning(PresenterStrings.licensePolicyWarning, false);
@@ -188,7 +188,7 @@ namespace EvraRen.Presenter.Panels
     {
       using (IMarkerDetectorView view = _viewFactory.CreateWindow<IMarkerDetectorView>(View.Id))
       {
-        if (view.ShowModal() == EnhancedDialogResult.Ok)
+        if (view.ShowModal() == EnhancedDialogResult.OK)
         {
           _computationSettings.MarkerDetectionParameters = view.ModalData;
           // The commit persists the dialog result; assigning the property alone is not enough.
@@ -229,7 +229,7 @@ namespace EvraRen.Presenter.Panels
         string[] probeNames = pointProbes.Select(p => p.Name).ToArray();
         view.AddPointProbes(probeNames);
 
-        if (view.ShowModal() == EnhancedDialogResult.Ok)
+        if (view.ShowModal() == EnhancedDialogResult.OK)
         {
           //- view returns a name-coordinate dictionary, which also contains invalid and non-needed data
           NameCoordinatesPair[] validCoordinateData = view.GetCoordinateData().Where(

@@ -123,10 +123,10 @@ namespace EvraRen.Presenter.Panels
                 ? InfraCamera.SupportedFeaturesWhenRunning
                 : InfraCamera.SupportedFeaturesWhenOpen;
             View.EnableControls(
-                supportedFeatures.HasFlag(CameraSupportedFeature.ReferenceTemperature),
-                supportedFeatures.HasFlag(CameraSupportedFeature.CalibrationMerge),
-                supportedFeatures.HasFlag(CameraSupportedFeature.MeasurementTemperature),
-                supportedFeatures.HasFlag(CameraSupportedFeature.AtmosphereTransmittance));
+                supportedFeatures.HasFlag(CameraSupportedFeature.ShownTemperatures),
+                supportedFeatures.HasFlag(CameraSupportedFeature.LoadThermalCalibration),
+                supportedFeatures.HasFlag(CameraSupportedFeature.Emissivity),
+                supportedFeatures.HasFlag(CameraSupportedFeature.Transmittance));
         }
     }
 }

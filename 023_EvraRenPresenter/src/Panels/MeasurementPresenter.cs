@@ -88,17 +88,17 @@ namespace EvraRen.Presenter.Panels
 
         public bool StartRecomputation()
         {
-            return TestManagerOrNull.StartRecomputation();
+            return TestManagerOrNull.StartRecomputation(false);
         }
 
         public bool StartPostProcessing()
         {
-            return TestManagerOrNull.StartPostProcessing();
+            return TestManagerOrNull.StartPostProcessing(false);
         }
 
         public void StopRecomputation()
         {
-            TestManagerOrNull.StopRecomputation();
+            TestManagerOrNull.StopRecomputation(false);
         }
 
 

@@ -64,13 +64,13 @@ namespace EvraRen.Presenter.Panels
             {
             // While computing, parameters are read-only. The remaining flags follow the reference
             // lock and whether the reference frame is shown.
-            case Domain.Workflow.DomainTestState.LiveComputeRunning:
-            case Domain.Workflow.DomainTestState.RecomputationRunning:
+            case Domain.Workflow.DomainTestState.TestStarting:
+            case Domain.Workflow.DomainTestState.RecomputeStarting:
                 View.SetControlsEnabled(false, ProjectStorage.ReferenceDataLocked, ReferenceShown);
                 break;
 
-            case Domain.Workflow.DomainTestState.LiveStarted:
-            case Domain.Workflow.DomainTestState.Stopped:
+            case Domain.Workflow.DomainTestState.TestStopped:
+            case Domain.Workflow.DomainTestState.RecomputeStopped:
                 // Outside computation everything is editable, whatever the reference lock or shown
                 // frame.
                 View.SetControlsEnabled(true, true, false);
@@ -275,7 +275,7 @@ namespace EvraRen.Presenter.Panels
                 if (shownFrame == null)
                     return;
 
-                int? result = CorrelationTools.FindOptimalTemplateSide(referenceData, shownFrame.Value, correlationOptions);
+                int? result = EvraRen.Domain.Misc.CorrelationTools.FindOptimalTemplateSide(referenceData, shownFrame.Value, correlationOptions);
 
                 if (result.HasValue)
                 {
@@ -325,7 +325,7 @@ namespace EvraRen.Presenter.Panels
         {
             // Only a reference change can alter ReferenceShown and the lock, so other frame events
             // are ignored.
-            if (e.EventType == ShownFramesEventType.ReferenceChanged)
+            if (e.EventType == ShownFramesEventType.SeekPerformed)
             {
                 View.SetControlsEnabled(false, ProjectStorage.ReferenceDataLocked, ReferenceShown);
             }

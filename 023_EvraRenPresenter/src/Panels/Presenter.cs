@@ -41,8 +41,8 @@ namespace EvraRen.Presenter.Panels
         {
             switch (name)
             {
-                case CoordSystem3DPropertyName.Visible:
-                case CoordSystem3DPropertyName.Enabled:
+                case CoordSystem3DPropertyName.IsShown:
+                case CoordSystem3DPropertyName.IsEnabled:
                     this._leftView.SetCoordinateSystem3D(this._coordinateSystem3D.Value, true);
                     this._leftView.IsCoordinateSystemBtnEnabled = this._coordinateSystem3D.Value.IsEnabled;
                     this._leftView.IsCoordinateSystemBtnChecked = this._coordinateSystem3D.Value.IsShown;
@@ -51,15 +51,15 @@ namespace EvraRen.Presenter.Panels
                     this._rightView.IsCoordinateSystemBtnChecked = this._coordinateSystem3D.Value.IsShown;
                     break;
 
-                case CoordSystem3DPropertyName.ShowBack:
-                case CoordSystem3DPropertyName.ShowReference:
+                case CoordSystem3DPropertyName.IsFixed:
+                case CoordSystem3DPropertyName.IsMotionRemovalActive:
                     this._leftView.UpdateCoordinateSystem3DVisibilityAndInteractivity();
                     this._leftView.IsCoordinateSystemBtnChecked = this._coordinateSystem3D.Value.IsShown;
                     this._rightView.UpdateCoordinateSystem3DVisibilityAndInteractivity();
                     this._rightView.IsCoordinateSystemBtnChecked = this._coordinateSystem3D.Value.IsShown;
                     break;
 
-                case CoordSystem3DPropertyName.Transformation:
+                case CoordSystem3DPropertyName.PointCoordinates:
                     this._leftView.SetCoordinateSystem3D(this._coordinateSystem3D.Value, false);
                     this._rightView.SetCoordinateSystem3D(this._coordinateSystem3D.Value, false);
                     break;
@@ -232,7 +232,7 @@ namespace EvraRen.Presenter.Panels
                     view.IsCoordinateSystemBtnChecked = systems.Shown;
                     break;
                 }
-                case PerspCoordSystemPropertyName.ReferenceMotionMatrix:
+                case PerspCoordSystemPropertyName.PointCoordinates:
                 {
                     // When reference data is unlocked, moving the reference matrix also redraws
                     // the reference data on the canvas.
@@ -244,7 +244,7 @@ namespace EvraRen.Presenter.Panels
                     }
                     break;
                 }
-                case PerspCoordSystemPropertyName.ResultMotionMatrix:
+                case PerspCoordSystemPropertyName.AOI:
                     base._views[id].SetCoordinateSystem2D(systems, false);
                     break;
 
@@ -254,7 +254,7 @@ namespace EvraRen.Presenter.Panels
                     this.ShowOrHideDistortionsMap(id, System.Drawing.Size.Empty);
                     break;
 
-                case PerspCoordSystemPropertyName.MetrologyToolPositionAndOrientation:
+                case PerspCoordSystemPropertyName.MetrologyToolShown:
                     base._views[id].SetCoordinateSystem2D(systems, true);
                     break;
             }
@@ -406,7 +406,7 @@ namespace EvraRen.Presenter.Panels
 
         protected override void PresentationSettings_PropertyChanged(object sender, PresentationSettingPropertyName name)
         {
-            if (name == PresentationSettingPropertyName.ShowReferenceOverLive)
+            if (name == PresentationSettingPropertyName.MetrologyToolParameters)
             {
                 // Reference over live needs a frame for every view. If any frame is missing, the
                 // metrology tool is turned off instead of redrawing.

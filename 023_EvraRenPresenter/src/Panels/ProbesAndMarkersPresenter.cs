@@ -47,7 +47,7 @@ namespace EvraRen.Presenter.Panels
 
         private void RefDataPx_PropertyChanged(object sender, ReferenceTrackedDataPropertyName name)
         {
-            if (name == ReferenceTrackedDataPropertyName.ActivePrimitiveChanged)
+            if (name == ReferenceTrackedDataPropertyName.ActivePrimitiveType)
                 View.SetActivePrimitiveTypeInUI(_refDataPx.ActivePrimitiveType, _refDataPx.IsHoleEntryActive);
         }
     }

@@ -5,7 +5,7 @@ using EvraRen.Domain.DataTypes;
 using EvraRen.Domain.Workflow;
 using EvraRen.Presenter.Base;
 using EvraRen.Presenter.Base.Services;
-using EvraRen.Presenter.Base.Services.UiTestManager;
+using static EvraRen.Presenter.Base.Services.UiTestManager;
 using EvraRen.Presenter.Dialogs.Views;
 using EvraRen.Presenter.Panels.Views;
 using EvraRen.Presenter.Properties;
@@ -39,7 +39,7 @@ namespace EvraRen.Presenter.Panels
         {
             using (var dialog = _viewFactory.CreateWindow<ICopyProjectDialogView>(_masterView.Id))
             {
-                if (dialog.ShowModal() == EnhancedDialogResult.Success)
+                if (dialog.ShowModal() == EnhancedDialogResult.OK)
                 {
                     ProjectManager.CopyProject(dialog.ModalData);
                 }
@@ -84,17 +84,15 @@ namespace EvraRen.Presenter.Panels
             // Enable project management only if no test is running.
             switch (e.TestState)
             {
-                // NotStarted is grouped with the running state because a live test can start from
-                // it at any moment.
-                case DomainTestState.NotStarted:
-                case DomainTestState.LiveAnalysisRunning:
+                case DomainTestState.TestStarting:
+                case DomainTestState.RecomputeStarting:
                     // Disable Ui, whenever live test is likely to be started.
                     _masterView.EnableUi(false);
                     UpdateActiveProject();
                     break;
 
-                case DomainTestState.LiveAnalysisDone:
-                case DomainTestState.Canceled:
+                case DomainTestState.TestStopped:
+                case DomainTestState.RecomputeStopped:
                     // Enable Ui, whenever live test is canceled or done.
                     _masterView.EnableUi(true);
                     UpdateActiveProject();
@@ -108,19 +106,19 @@ namespace EvraRen.Presenter.Panels
 
             switch (state)
             {
-                case WorkflowState.LiveRunning:
-                case WorkflowState.RecomputationRunning:
+                case WorkflowState.PlayerStarting:
+                case WorkflowState.SaveVideoStarting:
                     // Disable Ui, whenever recomputation or live test is likely to be started.
                     _masterView.EnableUi(false);
                     break;
 
-                case WorkflowState.LiveDone:
-                case WorkflowState.RecomputationDone:
+                case WorkflowState.PlayerStopped:
+                case WorkflowState.SaveVideoStopped:
                     // Enable Ui, whenever live test or recomputation is canceled or done.
                     _masterView.EnableUi(true);
                     break;
 
-                case WorkflowState.Viewing:
+                case WorkflowState.DataImported:
                     // Enable Ui, whenever viewer state is shown.
                     _masterView.EnableUi(true);
                     UpdateActiveProject();
@@ -198,7 +196,7 @@ namespace EvraRen.Presenter.Panels
             if (saveCurrent)
                 ProjectManager.SaveCurrentTestIfOpen();
 
-            ProjectManager.LoadExistingProject(filePath);
+            ProjectManager.LoadExistingProject(filePath, false);
         }
 
         public void CloseCurrentProject()

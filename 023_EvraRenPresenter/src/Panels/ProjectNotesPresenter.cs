@@ -62,12 +62,14 @@ namespace EvraRen.Presenter.Panels
             base.OnTestStateChanged(sender, e);
             switch (e.TestState)
             {
-                case DomainTestState.NotLoaded:
-                case DomainTestState.LiveRunning:
+                case DomainTestState.RecomputeStarting:
+                case DomainTestState.TestStarting:
+                case DomainTestState.TestResuming:
                     _masterView.EnableUi(false);
                     break;
-                case DomainTestState.LivePaused:
-                case DomainTestState.Loaded:
+                case DomainTestState.TestPaused:
+                case DomainTestState.TestStopped:
+                case DomainTestState.RecomputeStopped:
                     _masterView.EnableUi(true);
                     break;
             }

@@ -106,20 +106,21 @@ namespace EvraRen.Presenter.Panels
         {
             base.OnTestStateChanged(sender, e);
 
-            // LiveTestRunning deliberately leaves the buttons in whatever state they already had.
+            // TestResuming deliberately leaves the buttons in whatever state they already had.
             switch (e.TestState)
             {
-                case DomainTestState.Idle:
-                case DomainTestState.InCalibration:
+                case DomainTestState.TestStarting:
+                case DomainTestState.RecomputeStarting:
                     _masterView.SetButtonsEnabled(false);
                     break;
 
-                case DomainTestState.LiveTestPaused:
-                case DomainTestState.Offline:
+                case DomainTestState.TestPaused:
+                case DomainTestState.TestStopped:
+                case DomainTestState.RecomputeStopped:
                     _masterView.SetButtonsEnabled(true);
                     break;
 
-                case DomainTestState.LiveTestRunning:
+                case DomainTestState.TestResuming:
                     break;
             }
         }
@@ -217,7 +218,7 @@ namespace EvraRen.Presenter.Panels
         {
             switch (name)
             {
-                case Domain.Computation.PerspCoordSystemPropertyName.ReferenceDataLocked:
+                case Domain.Computation.PerspCoordSystemPropertyName.PositionLocked:
                     // Only unlocking triggers a refresh: the reference data is shown again because
                     // it may now be edited.
                     if (!ProjectStorageOrNull.ReferenceDataLocked)
@@ -235,7 +236,7 @@ namespace EvraRen.Presenter.Panels
         {
             switch (e.EventType)
             {
-                case ShownFramesEventType.Default:
+                case ShownFramesEventType.SeekPerformed:
                 {
                     // && binds tighter than ||: reference data is shown when the reference frame
                     // is shown unlocked, or when no frame is shown (negative index).
@@ -256,7 +257,7 @@ namespace EvraRen.Presenter.Panels
 
                 // After computation the shown frame's own data is displayed even if it is the
                 // reference frame.
-                case ShownFramesEventType.ComputationEnded:
+                case ShownFramesEventType.FrameDataComputed:
                 {
                     _masterView.SetDisplayedData(
                         ProjectStorageOrNull.GetGraphData(e.FrameIndexOrNegative, null),
@@ -270,7 +271,7 @@ namespace EvraRen.Presenter.Panels
             object sender,
             ComputationSettingPropertyName name)
         {
-            if (name == ComputationSettingPropertyName.IOServiceOutputValuesStorage)
+            if (name == ComputationSettingPropertyName.IOServiceOutputValues)
             {
                 _masterView.RefreshAssociatedServices(ProjectStorageOrNull.GetReferenceGraphData(null));
             }

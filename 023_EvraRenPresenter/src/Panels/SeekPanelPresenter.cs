@@ -6,7 +6,7 @@ using EvraRen.Domain.Workflow;
 using EvraRen.Presenter.Base;
 using EvraRen.Presenter.Base.Properties;
 using EvraRen.Presenter.Base.Services;
-using EvraRen.Presenter.Base.Services.UiTestManager;
+using static EvraRen.Presenter.Base.Services.UiTestManager;
 using EvraRen.Presenter.Panels.Views;
 using EvraRen.Utilities;
 using EvraRen.Utilities.DomainTools;
@@ -67,8 +67,8 @@ namespace EvraRen.Presenter.Panels
 
             switch (e.TestState)
             {
-                case DomainTestState.LiveAnalysisDone:
-                case DomainTestState.Canceled:
+                case DomainTestState.TestStopped:
+                case DomainTestState.RecomputeStopped:
                     RefreshFrameSeeker();
                     break;
             }
@@ -78,7 +78,7 @@ namespace EvraRen.Presenter.Panels
         {
             base.OnApplicationStateChanging(state);
 
-            if (state == WorkflowState.Viewing)
+            if (state == WorkflowState.HighSpeedDownloadCompleted)
             {
                 RefreshFrameSeeker();
             }
@@ -315,7 +315,7 @@ namespace EvraRen.Presenter.Panels
         {
             // Only seek events with a valid index move the seeker; a negative index means no
             // frame.
-            if (e.EventType == ShownFramesEventType.SeekFrame && IsProjectOpen && e.FrameIndexOrNegative >= 0)
+            if (e.EventType == ShownFramesEventType.SeekPerformed && IsProjectOpen && e.FrameIndexOrNegative >= 0)
             {
                 bool isReferenceFrame = e.FrameIndexOrNegative
                     == ProjectStorageOrNull.ReferenceFrameIndexOrNegative;

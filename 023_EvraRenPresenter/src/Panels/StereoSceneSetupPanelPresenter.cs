@@ -193,7 +193,7 @@ namespace EvraRen.Presenter.Panels
 
         private void CoordinateSystem3D_PropertyChanged(object sender, CoordSystem3DPropertyName name)
         {
-            if (name == CoordSystem3DPropertyName.IsEnabled || name == CoordSystem3DPropertyName.MotionRemovalState)
+            if (name == CoordSystem3DPropertyName.IsEnabled || name == CoordSystem3DPropertyName.IsMotionRemovalActive)
             {
                 CoordinateSystem3D coordSys = _coordinateSystem3D.Value;
                 View.SetStateOfControls(coordSys.IsEnabled, coordSys.IsMotionRemovalActive,

@@ -92,7 +92,7 @@ namespace EvraRen.Presenter.Panels
         private void SystemSettings_PropertyChanged(object sender, SystemSettingPropertyName args)
         {
             switch (args) {
-                case SystemSettingPropertyName.SyncBoxConnectionParameters:
+                case SystemSettingPropertyName.SyncBoxParameters:
                     var parameters = _systemSettings.SyncBoxParameters.ConnectionParameters;
                     // Only a change of connection parameters touches the hardware; other sync box
                     // settings just refresh the snapshot below.
@@ -126,7 +126,7 @@ namespace EvraRen.Presenter.Panels
                 return;
             }
             switch (propertyName) {
-                case LiveCameraPropertyName.CurrentFps:
+                case LiveCameraPropertyName.FPS:
                     UpdateCameraFpsForSyncBox();
                     break;
             }

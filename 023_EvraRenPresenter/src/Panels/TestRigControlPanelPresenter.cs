@@ -61,7 +61,7 @@ namespace EvraRen.Presenter.Panels
             // The rig button only starts a live test; it does nothing while one is running or when
             // no test manager exists.
             if (TestManagerOrNull != null && !TestManagerOrNull.LiveTestRunning) {
-                TestManagerOrNull.StartLiveTest();
+                TestManagerOrNull.StartLiveTest(true, false);
             }
         }
 
@@ -115,15 +115,15 @@ namespace EvraRen.Presenter.Panels
 
         protected override void OnTestStateChanged(object sender, TestStateEventArgs e) {
             base.OnTestStateChanged(sender, e);
-            // Manual control is locked during a live test or an undefined state, and only freed
+            // Manual control is locked during a live test, and only freed
             // when free running or rewinding and the rig is connected.
             switch (e.TestState) {
-                case DomainTestState.Undefined:
-                case DomainTestState.Live:
+                case DomainTestState.TestStarting:
+                case DomainTestState.TestResuming:
                     _masterView.EnableUiControls(false);
                     break;
-                case DomainTestState.FreeRun:
-                case DomainTestState.Rewinding:
+                case DomainTestState.TestPaused:
+                case DomainTestState.TestStopped:
                     _masterView.EnableUiControls(IsConnected);
                     if (TensoampConnected) {
                         _masterView.EnableSettings();

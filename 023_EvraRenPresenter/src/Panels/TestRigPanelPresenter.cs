@@ -68,14 +68,14 @@ namespace EvraRen.Presenter.Panels
         protected override void OnTestStateChanged(object sender, TestStateEventArgs e) {
             base.OnTestStateChanged(sender, e);
             switch (e.TestState) {
-                // Sensor UI is locked during a live test or an undefined state; otherwise it
+                // Sensor UI is locked during a live test; otherwise it
                 // follows the connection.
-                case DomainTestState.Undefined: 
-                case DomainTestState.Live:
+                case DomainTestState.TestStarting: 
+                case DomainTestState.TestResuming:
                     _masterView.UIEnabled(false);
                     break;
-                case DomainTestState.FreeRun:
-                case DomainTestState.Rewinding:
+                case DomainTestState.TestPaused:
+                case DomainTestState.TestStopped:
                     _masterView.UIEnabled(IsConnected);
                     break;
             }

@@ -37,17 +37,18 @@ namespace EvraRen.Presenter.Panels
 
             switch (e.TestState)
             {
-                case DomainTestState.Idle:
-                case DomainTestState.InCalibration:
+                case DomainTestState.TestStarting:
+                case DomainTestState.RecomputeStarting:
                     _masterView.EnableUi(false);
                     break;
 
-                case DomainTestState.LiveTestPaused:
-                case DomainTestState.Offline:
+                case DomainTestState.TestPaused:
+                case DomainTestState.TestStopped:
+                case DomainTestState.RecomputeStopped:
                     _masterView.EnableUi(true);
                     break;
 
-                case DomainTestState.LiveTestRunning:
+                case DomainTestState.TestResuming:
                     break;
             }
         }

@@ -255,10 +255,10 @@ namespace EvraRen.Presenter.Services
 	    {
 		    Name				= "Default";
 			SeriesDefinitions	= new List<GraphSeriesDefinition>();
-		    AxisXUnit			= GraphPhysicalUnit.MilliMeter;
+		    AxisXUnit			= GraphPhysicalUnit.Millimeter;
 		    AxisYUnit			= GraphPhysicalUnit.Newton;
-		    AxisXCategory		= GraphDataCategoryType.Displacement;
-		    AxisYCategory		= GraphDataCategoryType.Displacement;
+		    AxisXCategory		= GraphDataCategoryType.Relative;
+		    AxisYCategory		= GraphDataCategoryType.Relative;
 			Properties			= new GraphProperties();
 		}
 
@@ -312,9 +312,9 @@ namespace EvraRen.Presenter.Services
 		{
 			// note: Older serialized Version might not have the properties.
 			if (SeriesDefinitions == null) SeriesDefinitions = new List<GraphSeriesDefinition>();
-			// An unset category deserializes as 0, which is replaced by Displacement.
-			if (Convert.ToInt32(AxisXCategory) == 0) AxisXCategory = GraphDataCategoryType.Displacement;
-			if (Convert.ToInt32(AxisYCategory) == 0) AxisYCategory = GraphDataCategoryType.Displacement;
+			// An unset category deserializes as 0, which is replaced by Relative.
+			if (Convert.ToInt32(AxisXCategory) == 0) AxisXCategory = GraphDataCategoryType.Relative;
+			if (Convert.ToInt32(AxisYCategory) == 0) AxisYCategory = GraphDataCategoryType.Relative;
 			if (Properties == null) Properties = new GraphProperties();
 		}
 

@@ -47,9 +47,9 @@ namespace EvraRen.Presenter.Services
                 if (detectedParams != null)
                 {
                     CalibrationParameters calibParams = SettingsLocator.Instance.GetSettings<ComputationSettings>().CalibrationParameters;
-                    // The grid type is set to CustomSpecified so that the width, height and
+                    // The grid type is set to CircleGrid (a grid of the given size) so that the width, height and
                     // spacing read from the QR code are the ones used.
-                    calibParams.GridType = CalibrationGridType.CustomSpecified;
+                    calibParams.GridType = CalibrationGridType.CircleGrid;
                     calibParams.GridWidth = detectedParams.GridSize.Width;
                     calibParams.GridHeight = detectedParams.GridSize.Height;
                     calibParams.GridNullableUnitDistanceMm = detectedParams.SpacingMm;

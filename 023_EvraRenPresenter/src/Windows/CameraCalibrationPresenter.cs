@@ -82,8 +82,8 @@ namespace EvraRen.Presenter.Windows
 			base.OnTestStateChanged(sender, e);
 			switch (e.TestState)
 			{
-				case Domain.Workflow.DomainTestState.Cancelling:
-				case Domain.Workflow.DomainTestState.Aborting:
+				case Domain.Workflow.DomainTestState.TestStopping:
+				case Domain.Workflow.DomainTestState.RecomputeStopping:
 					// Cancelling or aborting the test hides the window so no calibration continues
 					// on a stopped test.
 					View.HideUi();
@@ -138,7 +138,7 @@ namespace EvraRen.Presenter.Windows
 
 		public void RequestCameraCalibrationImage()
 		{
-			// StartAllCameras causes the cameras-restarted event, and the flag set here tells the
+			// StartAllCameras makes camera frames arrive, and the flag set here tells the
 			// handler to grab that frame set.
 			_captureRequested = true;
 			TestManager.StartAllCameras();
@@ -245,10 +245,10 @@ namespace EvraRen.Presenter.Windows
 
 		private void ShownFramesManager_ShownFrames(object sender, ShownFramesEventArgs e)
 		{
-			// A capture is taken only from the first cameras-restarted event after
+			// A capture is taken only from the first camera frames that arrive after
 			// RequestCameraCalibrationImage. The flag is cleared here so later restarts add
 			// nothing.
-			if (e.EventType != ShownFramesEventType.CamerasRestarted)
+			if (e.EventType != ShownFramesEventType.CameraFramesArrived)
 				return;
 			if (!_captureRequested)
 				return;
@@ -333,7 +333,7 @@ namespace EvraRen.Presenter.Windows
 
 		private void SceneCamera_PropertyChanged(object sender, LiveCameraPropertyName args)
 		{
-			if (args == LiveCameraPropertyName.ExposureTimeMs)
+			if (args == LiveCameraPropertyName.ShutterMs)
 				View.HideUi();
 		}
 
@@ -537,7 +537,7 @@ namespace EvraRen.Presenter.Windows
 			{
 				case SceneGroupConfigType.Mono:
 					return new MonoCalibrationStructureInfo(totalCameraCount);
-				case SceneGroupConfigType.MonoStitching:
+				case SceneGroupConfigType.StitchedMono:
 					return new StitchedMonoCalibrationStructureInfo(totalCameraCount);
 				case SceneGroupConfigType.Stereo:
 					return new StereoCalibrationStructureInfo(totalCameraCount);

@@ -139,7 +139,7 @@ namespace EvraRen.Presenter.Windows
             var state = e.TestState;
 
             // The editing UI is hidden when the test returns to initial or is interrupted.
-            if (state == DomainTestState.Initial || state == DomainTestState.TestInterrupted)
+            if (state == DomainTestState.TestStopped || state == DomainTestState.TestStopping)
                 View.HideUi();
         }
 
@@ -501,7 +501,7 @@ namespace EvraRen.Presenter.Windows
             // Keypoints are pushed to the view only after every camera succeeded. The array index
             // is the camera index.
             keypoints.ForEach((item, id) => View.SetKeypoints(id, item));
-            View.SetGridImagesFound(true);
+            View.SetGridImagesFound(true, -1);
             MessageReporter.ReportInfoSilent(PresenterStrings.calibrationGridDetectionSuccessInfo);
         }
 
@@ -579,7 +579,7 @@ namespace EvraRen.Presenter.Windows
                 // First() throws if a calibration project has no calibration probe. The probe is
                 // re-set at its own position so that it is placed again under the new mappings.
                 var probe = referenceData.GetCalibrationProbes().First();
-                referenceData.ChangeProbe(PrimitiveType.ReferenceCalibration, -1, probe.Position);
+                referenceData.ChangeProbe(PrimitiveType.CalibrationProbe, -1, probe.Position);
             }
 
             MessageReporter.ReportInfoSilent(
@@ -624,7 +624,7 @@ namespace EvraRen.Presenter.Windows
                 // The calibration probe is re-set at its own position so it follows the reset
                 // mappings.
                 var probe = referenceData.GetCalibrationProbes().First();
-                referenceData.ChangeProbe(PrimitiveType.ReferenceCalibration, -1, probe.Position);
+                referenceData.ChangeProbe(PrimitiveType.CalibrationProbe, -1, probe.Position);
             }
 
             return true;

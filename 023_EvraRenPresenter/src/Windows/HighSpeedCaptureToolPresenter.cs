@@ -12,6 +12,7 @@ using EvraRen.Presenter.Panels.Views;
 using EvraRen.Presenter.Windows.Views;
 using EvraRen.Utilities;
 using EvraRen.Utilities.DomainTools;
+using JetBrains.Annotations;
 using log4net;
 
 namespace EvraRen.Presenter.Windows

@@ -214,8 +214,8 @@ namespace EvraRen.Presenter.Windows
             switch (e.TestState)
             {
                 // states where we want to save the project
-                case DomainTestState.Computed:
-                case DomainTestState.Stopped:
+                case DomainTestState.TestPaused:
+                case DomainTestState.TestStopping:
                     // Calibration projects show their calibration panel again whenever a test
                     // ends. The save below still happens either way.
                     if (ProjectStorageOrNull.IsCalibrationProject)
@@ -225,14 +225,14 @@ namespace EvraRen.Presenter.Windows
                     ProjectManager.SaveCurrentTestIfOpen();
                     break;
 
-                case DomainTestState.Calibrated:
+                case DomainTestState.TestStopped:
                     MessageReporter.HideProgressBar();
                     // The computation settings are read again on each call because the run mode
                     // and DataComputed can change between tests.
                     var compSettings = SettingsLocator.Instance.GetSettings<ComputationSettings>();
-                    // In Repeated run mode the buffered frame saving and the empty-result cleanup
+                    // In circular-buffer run mode the buffered frame saving and the empty-result cleanup
                     // are skipped, and only the stopped info is reported.
-                    if (compSettings.LiveTestParameters.RunMode != LiveTestRunMode.Repeated)
+                    if (compSettings.LiveTestParameters.RunMode != LiveTestRunMode.IndefinitelyCircularBuffer)
                     {
                         TestManagerOrNull.SaveBufferedFramesIfAny();
 
@@ -269,7 +269,7 @@ namespace EvraRen.Presenter.Windows
                     break;
 
                 // save all after recomputation
-                case DomainTestState.Recomputed:
+                case DomainTestState.RecomputeStopped:
 
                     MessageReporter.HideProgressBar();
 
@@ -984,7 +984,7 @@ namespace EvraRen.Presenter.Windows
         {
             // Only regular and realtime calibration projects need a physical camera. Other project
             // types may be created with no cameras in the library.
-            if (projectType == NewProjectType.RegularProject || projectType == NewProjectType.RealtimeCalibration)
+            if (projectType == NewProjectType.RealtimeMeasurement || projectType == NewProjectType.RealtimeCalibration)
             {
                 if (_appUiServices.CameraLibrary.Cameras.Count == 0)
                 {
@@ -1018,7 +1018,7 @@ namespace EvraRen.Presenter.Windows
             CameraParameters cameraParams = SettingsLocator.Instance.GetSettings<SystemSettings>().CameraParameters;
             // Cameras are opened only for project types that use them, so the wizard receives null
             // for the other types.
-            if (projectType == NewProjectType.RegularProject || projectType == NewProjectType.RealtimeCalibration)
+            if (projectType == NewProjectType.RealtimeMeasurement || projectType == NewProjectType.RealtimeCalibration)
             {
                 opened = OpenedCameraSet.CreateForAllCameras(_appUiServices.CameraLibrary, cameraParams);
             }
@@ -1058,7 +1058,7 @@ namespace EvraRen.Presenter.Windows
 
             // create live configuration
             IPropertyCamera nullCameraItem = opened.PropertyCameras[0].Cameras.First(item => item.DeviceCameraInfo.IsNullCamera);
-            var config = new SceneGroupConfig(configType: SceneGroupConfigType.StereoScene);
+            var config = new SceneGroupConfig(configType: SceneGroupConfigType.Mono);
             DeviceCameraInfo info = nullCameraItem.DeviceCameraInfo;
             // The sampling rate in Hz of the test rig becomes the requested FPS, so the project
             // samples at the test rig rate.
@@ -1160,10 +1160,10 @@ namespace EvraRen.Presenter.Windows
         {
             // The paused live test resumes only if the key is the configured activation key, a
             // live (non-offline) project is open, the snap button is enabled, and the run mode is
-            // Once.
+            // snap mode.
             if (_systemSettings.RemotePresenterParameters.IsActivationKeyPressed(code) &&
                 IsProjectOpen && ProjectStorageOrNull.CameraSet != null && _uiStateManager.CurrentState.IsSnapButtonEnabled &&
-                SettingsLocator.Instance.GetSettings<ComputationSettings>().LiveTestParameters.RunMode == LiveTestRunMode.Once)
+                SettingsLocator.Instance.GetSettings<ComputationSettings>().LiveTestParameters.RunMode == LiveTestRunMode.RunInSnapMode)
             {
                 TestManagerOrNull.ResumePausedLiveTest();
             }
@@ -1310,7 +1310,7 @@ namespace EvraRen.Presenter.Windows
                     break;
 
                 case SystemSettingPropertyName.SyncBoxParameters:
-                    InputOutputHelper.ComDataParameters syncBoxConnection = _systemSettings.SyncBoxParameters.ConnectionParameters;
+                    Utilities.InputOutputHelper.ComDataParameters syncBoxConnection = _systemSettings.SyncBoxParameters.ConnectionParameters;
                     // The sync box is only touched when the connection really changed. An empty or
                     // blank port name means disconnect.
                     if (!syncBoxConnection.Equals(_lastSyncBoxConnectionParams))

@@ -88,13 +88,13 @@ namespace EvraRen.Presenter.Windows
             // States not listed leave reference-data entry unchanged.
             switch (e.TestState)
             {
-                case DomainTestState.None:
-                case DomainTestState.Live:
+                case DomainTestState.TestStarting:
+                case DomainTestState.RecomputeStarting:
                     View.ReferenceDataEntryEnabled = false;
                     break;
 
-                case DomainTestState.Completed:
-                case DomainTestState.Failed:
+                case DomainTestState.TestStopped:
+                case DomainTestState.RecomputeStopped:
                     View.SeekPanelAvailable  = !ProjectStorage.IsEmpty;
                     // After a test ends, entry is allowed only while the reference data is not
                     // locked.
@@ -109,29 +109,29 @@ namespace EvraRen.Presenter.Windows
 
             switch (state)
             {
-                case UiTestManager.WorkflowState.Optimize:
+                case UiTestManager.WorkflowState.HighSpeedDownloadCompleted:
                     View.SeekPanelAvailable = !ProjectStorage.IsEmpty;
                     break;
 
-                case UiTestManager.WorkflowState.PlayingBack:
+                case UiTestManager.WorkflowState.SaveVideoStarting:
                     _playbackInProgress = true;
 
                     break;
 
-                case UiTestManager.WorkflowState.OptimizedPlaybackPaused:
+                case UiTestManager.WorkflowState.SaveVideoStopped:
                     _playbackInProgress = false;
 
                     break;
 
                 // Resizing is blocked for the whole run and given back only on PlayingPaused.
-                case UiTestManager.WorkflowState.PlayingStarted:
+                case UiTestManager.WorkflowState.PlayerStarting:
                     _playbackInProgress = true;
 
                     View.SetResizeEnabledIncludingDockWindow(false);
 
                     break;
 
-                case UiTestManager.WorkflowState.PlayingPaused:
+                case UiTestManager.WorkflowState.PlayerStopped:
                     _playbackInProgress = false;
 
                     View.SetResizeEnabledIncludingDockWindow(true);
@@ -165,7 +165,7 @@ namespace EvraRen.Presenter.Windows
             {
                 // Only manual frame changes are handled here; other event types leave entry state
                 // and title untouched.
-                case ShownFramesEventType.Manually:
+                case ShownFramesEventType.SeekPerformed:
                     var isTestRunning = TestManager.LiveTestRunning ||
                                         TestManager.RecomputationRunning;
 

@@ -11,6 +11,7 @@ using EvraRen.Presenter.Properties;
 using EvraRen.Presenter.Windows.Views;
 using EvraRen.Utilities;
 using EvraRen.Utilities.DomainTools;
+using JetBrains.Annotations;
 
 namespace EvraRen.Presenter.Windows
 {

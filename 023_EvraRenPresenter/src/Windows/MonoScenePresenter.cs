@@ -81,8 +81,8 @@ namespace EvraRen.Presenter.Windows
             {
                 _monoSceneStorage.CoordinateSystem.Value.CameraCalibration = (MonoCameraCalibration)calibration;
                 // The calibration is written to the storage's own system, not the local copy, then
-                // saved with image width 0.
-                _monoSceneStorage.SaveCameraCalibrationIfAny(imageWidth: 0);
+                // saved.
+                _monoSceneStorage.SaveCameraCalibrationIfAny(cameraIndex: 0);
             }
         }
 
@@ -118,7 +118,7 @@ namespace EvraRen.Presenter.Windows
         {
             // Only the active flag updates the status; the calibration set by LoadCalibration is
             // on the storage's system and does not pass through this handler.
-            if (name == PerspCoordSystemPropertyName.CAMERA_CALIBRATION_ACTIVE)
+            if (name == PerspCoordSystemPropertyName.CameraCalibration)
             {
                 _monoSceneView.SetCameraCalibrationStatus(_coordinateSystem.Value.CameraCalibration != null, 
                                                           _coordinateSystem.Value.CameraCalibrationActive); 

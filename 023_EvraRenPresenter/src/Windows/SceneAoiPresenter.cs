@@ -14,6 +14,7 @@ using EvraRen.Utilities;
 using EvraRen.Utilities.DomainTools;
 using EvraRen.Presenter.Properties;
 using EvraRen.Presenter.Windows.Views;
+using JetBrains.Annotations;
 
 namespace EvraRen.Presenter.Windows
 {
@@ -70,7 +71,7 @@ namespace EvraRen.Presenter.Windows
         {
             base.OnTestStateChanged(sender, e);
 
-            if (e.TestState == DomainTestState.MeasurementStopped || e.TestState == DomainTestState.ReferenceStored)
+            if (e.TestState == DomainTestState.TestStopped || e.TestState == DomainTestState.TestStarting)
             {
                 // Stopping a measurement or storing a reference ends any open AOI selection by
                 // applying it.
@@ -219,7 +220,7 @@ namespace EvraRen.Presenter.Windows
                 // odd sizes.
                 var firstAoi = _AOIs.First();
                 var defaultProbeLocation = new DoublePoint(firstAoi.Width / 2, firstAoi.Height / 2);
-                RefDataPx.ChangeProbe(PrimitiveType.Primitive2V, -1, defaultProbeLocation);
+                RefDataPx.ChangeProbe(PrimitiveType.CalibrationProbe, -1, defaultProbeLocation);
             }
 
             _sceneStorage.SetAoi(_AOIs);

@@ -100,7 +100,7 @@ namespace EvraRen.Presenter.Windows
             storage.CameraCalibration = calibration;
             // The calibration is assigned to the storage before saving, so the saved file reflects
             // the new calibration.
-            var savedFile = storage.SaveCameraCalibrationIfAny();
+            var savedFile = storage.SaveCameraCalibrationIfAny(0);
             MessageReporter.ReportInfoSilent(string.Format(PresenterStrings.stereoCameraCalibrationFileSaved, savedFile), true);
         }
 

@@ -60,7 +60,7 @@ namespace EvraRen.Presenter.Windows
             if (calibration != null)
             {
                 _stereoSceneStorage.CameraCalibration = (StereoCameraCalibration)calibration;
-                _stereoSceneStorage.SaveCameraCalibrationIfAny(imageWidth: 0);
+                _stereoSceneStorage.SaveCameraCalibrationIfAny(cameraIndex: 0);
             }
         }
 
@@ -92,8 +92,8 @@ namespace EvraRen.Presenter.Windows
         /// </summary>
         private void StereoSceneStorage_CorrelationSuspended(object sender, CorrelationSuspendedEventArgs e)
         {
-            MessageReporter.ReportWarning(PresenterStrings.lrCorrelationSuspendedWarning + Environment.NewLine +
-                                          Environment.NewLine + e.Reason, showInUI: false);
+            MessageReporter.ReportInfoSilent(PresenterStrings.lrCorrelationSuspendedWarning + Environment.NewLine +
+                                          Environment.NewLine + e.Reason, logInfo: true);
         }
     }
 }

@@ -83,7 +83,7 @@ namespace EvraRen.Presenter.Windows
         
         void PrimaryCoordinateSystem_PropertyChanged(object sender, PerspCoordSystemPropertyName name)
         {
-            if (name == PerspCoordSystemPropertyName.CAMERA_CALIBRATION_ACTIVE)
+            if (name == PerspCoordSystemPropertyName.CameraCalibration)
             {
                 _stitchedMonoSceneView.SetCamerasCalibrated(
                     _coordinateSystems.All(item => item.Value.CameraCalibration != null));

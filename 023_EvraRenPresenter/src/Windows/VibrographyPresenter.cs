@@ -141,7 +141,7 @@ namespace EvraRen.Presenter.Windows
 				return;
 			}
 
-			double[] yDataUnified = UnificationResampler.Resample(dataPoints, UnificationResampler.Interpolation.Quadratic,
+			double[] yDataUnified = UnificationResampler.Resample(dataPoints, UnificationResampler.Interpolation.Cubic,
 					timeStep, tStart, tLast);
 
 			/***** PERFORM FFT *****/
@@ -270,7 +270,7 @@ namespace EvraRen.Presenter.Windows
 				}
 				if (primitiveDataUnit != null &&
 					primitiveDataUnit.SourcePrimitive is ReferencePolygonalArea &&
-					primitiveDataUnit.StatisticalSelectorType != GraphDataSelectorType.NotSpecified)
+					primitiveDataUnit.StatisticalSelectorType != GraphDataSelectorType.None)
 				{
 					// Area sources produce one FFT per grid point, wrapped into one combined
 					// result with zero index -1. Other sources produce exactly one result, and
@@ -344,7 +344,7 @@ namespace EvraRen.Presenter.Windows
 
 			if (primitiveDataUnit != null &&
 				primitiveDataUnit.SourcePrimitive is ReferencePolygonalArea &&
-				primitiveDataUnit.StatisticalSelectorType != GraphDataSelectorType.NotSpecified)
+				primitiveDataUnit.StatisticalSelectorType != GraphDataSelectorType.None)
 			{
 				var polygonalArea = ((ReferencePolygonalArea) primitiveDataUnit.SourcePrimitive);
 				int sceneStorageId = GetSceneStorageIdFromPrimitiveName(primitiveDataUnit.SourcePrimitive.Name);
@@ -397,7 +397,7 @@ namespace EvraRen.Presenter.Windows
 
 				if (primitiveDataUnit != null &&
 					primitiveDataUnit.SourcePrimitive is ReferencePolygonalArea &&
-					primitiveDataUnit.StatisticalSelectorType != GraphDataSelectorType.NotSpecified)
+					primitiveDataUnit.StatisticalSelectorType != GraphDataSelectorType.None)
 				{
 					// VIBROGRAPHY
 					if (_allFftResults == null)
@@ -580,7 +580,7 @@ namespace EvraRen.Presenter.Windows
 				switch (type)
 				{
 					case SpectrumType.SpectralDensity:
-						_masterView.AddVibrographyData(_vibroComputer.ComputeSpectralDensity());
+						_masterView.AddVibrographyData(_vibroComputer.ComputeSpectralDensity(), false);
 						break;
 					case SpectrumType.OctaveBandsSpectrum:
 						_masterView.AddVibrographyData(_vibroComputer.ComputeOctaveBandsSpectrum(), true);
@@ -781,18 +781,18 @@ namespace EvraRen.Presenter.Windows
 
 		private bool IsValueTypeOdsApplicable(GraphDataValueType type)
 		{
-			return type == GraphDataValueType.DisplacementLocalX
-				   || type == GraphDataValueType.DisplacementLocalY
-				   || type == GraphDataValueType.DisplacementLocalZ
-				   || type == GraphDataValueType.StrainPrincipalMaximum
-				   || type == GraphDataValueType.StrainPrincipalMinimum
-				   || type == GraphDataValueType.StrainShearMaximum
-				   || type == GraphDataValueType.StressPrincipalMaximum
-				   || type == GraphDataValueType.StressPrincipalMinimum
-				   || type == GraphDataValueType.StressShearMaximum
-				   || type == GraphDataValueType.DiagonalDistance
-				   || type == GraphDataValueType.HorizontalDistance
-				   || type == GraphDataValueType.VerticalDistance;
+			return type == GraphDataValueType.DisplacementInX
+				   || type == GraphDataValueType.DisplacementInY
+				   || type == GraphDataValueType.DisplacementInZ
+				   || type == GraphDataValueType.StrainE1
+				   || type == GraphDataValueType.StrainE2
+				   || type == GraphDataValueType.StrainEXY
+				   || type == GraphDataValueType.Stress1
+				   || type == GraphDataValueType.Stress2
+				   || type == GraphDataValueType.StressXY
+				   || type == GraphDataValueType.LengthEuclidean
+				   || type == GraphDataValueType.LengthInX
+				   || type == GraphDataValueType.LengthInY;
 		}
 	}
 }

@@ -27,6 +27,7 @@ namespace EvraRen.Domain.Computation.Computers
 		Y,
 		[EnumMember]
 		Z,
+		None,
 	}
 
 	/// <summary>

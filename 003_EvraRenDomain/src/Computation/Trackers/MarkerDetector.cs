@@ -16,7 +16,7 @@ namespace EvraRen.Domain.Computation.Trackers
     /// Detects markers on the latest frame set through SetFrame, using the detector type chosen in
     /// ComputationSettings.
     /// </summary>
-    public class MarkerDetector : IMarkerDetector
+    public class MarkerDetector : IMarkerDetector, System.IDisposable
     {
         readonly ThreadSafeFrameProvider _frameProvider = new ThreadSafeFrameProvider();
 
