@@ -15,7 +15,9 @@ namespace EvraRen.Domain.Computation
         {
             Nearest,
             Linear,
-            Cubic
+            Cubic,
+            /// <summary>The parabola through three points (023's vibrography resamples with it).</summary>
+            Quadratic
         }
 
         public static double[] Resample(
@@ -36,8 +38,8 @@ namespace EvraRen.Domain.Computation
 
             // set up
             var resampled = new List<double>();
-            // Cubic interpolation fits four points, while nearest and linear use two.
-            var interpolPts = new PointD[interpolation == Interpolation.Cubic ? 4 : 2];
+            // Cubic interpolation fits four points, quadratic three, while nearest and linear use two.
+            var interpolPts = new PointD[interpolation == Interpolation.Cubic ? 4 : interpolation == Interpolation.Quadratic ? 3 : 2];
 
             int i = 0;
             // Floating-point accumulation of x can drift, so the last step at exactly end may be
@@ -79,6 +81,7 @@ namespace EvraRen.Domain.Computation
                     }
                 case Interpolation.Linear:
                 case Interpolation.Cubic:
+                case Interpolation.Quadratic:
                     {
                         return InterpolatePoly(points, x);
                     }
