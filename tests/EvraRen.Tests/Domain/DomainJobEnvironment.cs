@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using EvraRen.Domain.DataTypes.Settings;
@@ -63,29 +64,47 @@ namespace EvraRen.Tests.Domain
             return paths;
         }
 
-        /// <summary>Blob centres of the speckle, at random (fixed seed) over -40..360 x -40..360.</summary>
-        private static readonly double[][] Blobs = MakeBlobs();
+        /// <summary>
+        /// Blob centres of the speckle, at random (fixed seed) over -40..360 x -40..360, filed by
+        /// the 8 px cell they lie in.
+        /// </summary>
+        private static readonly List<double[]>[,] Blobs = MakeBlobs();
 
-        private static double[][] MakeBlobs()
+        private static List<double[]>[,] MakeBlobs()
         {
             var random = new Random(7);
-            return Enumerable.Range(0, 2400).Select(i => new[] { random.NextDouble() * 400 - 40, random.NextDouble() * 400 - 40 }).ToArray();
+            var cells = new List<double[]>[50, 50];
+            for (var i = 0; i < 2400; i++)
+            {
+                var blob = new[] { random.NextDouble() * 400 - 40, random.NextDouble() * 400 - 40 };
+                var cell = cells[(int)(blob[0] + 40) / 8, (int)(blob[1] + 40) / 8];
+                if (cell == null)
+                    cells[(int)(blob[0] + 40) / 8, (int)(blob[1] + 40) / 8] = cell = new List<double[]>();
+                cell.Add(blob);
+            }
+            return cells;
         }
 
         /// <summary>
         /// A speckle pattern as painted on a specimen: dark Gaussian dots (radius about 2 px) on a
-        /// light ground, defined at every real point so that it can be drawn moved or stretched.
+        /// light ground, defined at every real point of -30..350 so that it can be drawn moved or
+        /// stretched.
         /// </summary>
         public static double Speckle(double x, double y)
         {
             var v = 0.0;
-            foreach (var blob in Blobs)
-            {
-                double dx = x - blob[0], dy = y - blob[1];
-                if (dx > 8 || dx < -8 || dy > 8 || dy < -8)
-                    continue;
-                v += Math.Exp(-(dx * dx + dy * dy) / 8.0);
-            }
+            int cx = (int)(x + 40) / 8, cy = (int)(y + 40) / 8;
+            for (var i = Math.Max(0, cx - 1); i <= Math.Min(49, cx + 1); i++)
+                for (var j = Math.Max(0, cy - 1); j <= Math.Min(49, cy + 1); j++)
+                {
+                    if (Blobs[i, j] == null)
+                        continue;
+                    foreach (var blob in Blobs[i, j])
+                    {
+                        double dx = x - blob[0], dy = y - blob[1];
+                        v += Math.Exp(-(dx * dx + dy * dy) / 8.0);
+                    }
+                }
             return 220 - 160 * Math.Min(1.0, v);
         }
 

@@ -46,13 +46,13 @@ namespace EvraRen.Tests.Domain
             return DomainJobEnvironment.Speckle(refX, y - ShiftY);
         }
 
-        internal static ApplicationDomainServices ImportProject(DomainJobEnvironment env, string name, string[] images)
+        internal static ApplicationDomainServices ImportProject(DomainJobEnvironment env, string name, string[] images, int fps = 10)
         {
             var app = env.StartServices();
             var group = new SceneGroupConfig(SceneGroupConfigType.Mono);
             group.AddImportedCamera(string.Join(Environment.NewLine, images));
             app.ProjectManager.CreateImportedProject(Path.Combine(env.Folder, name + ".dit"), env.PresentationSettings, env.ComputationSettings,
-                new SceneSetup(new[] { group }), new FpsTimestampProvider(10), false, false);
+                new SceneSetup(new[] { group }), new FpsTimestampProvider(fps), false, false);
             return app;
         }
 
