@@ -51,7 +51,7 @@ namespace EvraRen.Domain.Computation.Expressions
 
 		public ValueExpression AddExpression(string name)
 		{
-			var categorizedUnit = new CategorizedGraphPhysicalUnit(GraphPhysicalUnit.Millimeter, GraphDataCategoryType.None);
+			var categorizedUnit = new CategorizedGraphPhysicalUnit(GraphPhysicalUnit.Millimeter, GraphDataCategoryType.Relative);
 			return AddExpression(name, string.Empty, false, categorizedUnit, false);
 		}
 
