@@ -106,6 +106,66 @@ namespace EvraRen.Tests.Domain
         }
 
         /// <summary>
+        /// A stereo pair: the errors come back a pair at a time (left, right, left, right, ...),
+        /// the calibration is saved and loaded as a stereo one, and a stereo file is no mono
+        /// calibration; parameters without the grid's unit distance are refused.
+        /// </summary>
+        [Test]
+        public void CameraPairIsCalibratedWithItsErrorsPairByPair()
+        {
+            var left = new SyntheticCamera();
+            var right = new SyntheticCamera { Fx = 310, Fy = 310, Cx = 158, Cy = 122, K1 = -0.08, K2 = 0 };
+            // The right camera stands 60 mm to the right, turned 12 degrees towards the board.
+            var rightFromLeft = new SyntheticCamera.Pose(0, 12, -60 * Math.Cos(12 * Math.PI / 180), 0, 60 * Math.Sin(12 * Math.PI / 180));
+            var noise = new Random(3);
+            using (var calibrator = new GenericCameraCalibrator(true, Chessboard()))
+            {
+                for (var i = 0; i < 5; i++)
+                {
+                    var pose = Pose(Views[i][0], Views[i][1] + 6, 25, 0, 180);
+                    using (var l = Shoot(left, pose, "left" + i))
+                    using (var r = Shoot(right, Compose(rightFromLeft, pose), "right" + i))
+                    {
+                        // The right image of pair 2 is noisy: its corners are found less exactly.
+                        if (i == 2)
+                            for (var p = 0; p < r.Data.Length; p++)
+                                r.Data[p] = (byte)Math.Max(0, Math.Min(255, r.Data[p] + noise.Next(-60, 61)));
+                        Assert.IsTrue(calibrator.AddImages(new[] { l, r }), "grid found in pair " + i);
+                    }
+                }
+                using (var one = CameraFrameData.CreateCountedRef(left.Width, left.Height, new byte[left.Width * left.Height]))
+                    Assert.Throws<InvalidOperationException>(() => calibrator.AddImages(new[] { one.Value }), "a pair takes two frames");
+
+                var calibration = (StereoCameraCalibration)calibrator.Compute(null);
+
+                var errors = calibrator.ComputedErrors;
+                Assert.AreEqual(10, errors.Length);
+                Assert.AreEqual(2 * 2 + 1, Array.IndexOf(errors, errors.Max()), "pair 2, right image");
+                Assert.Less(calibration.ReprojectionError, 0.5);
+                var path = Path.Combine(_folder, "pair.xml");
+                calibration.Save(path);
+                Assert.AreEqual(calibration.ReprojectionError, new StereoCameraCalibration(path).ReprojectionError, 1e-12);
+                var ex = Assert.Throws<FileNotFoundException>(() => new MonoCameraCalibration(path));
+                Assert.AreEqual("Specified camera calibration file failed to load.", ex.Message);
+            }
+            var withoutDistance = Chessboard();
+            withoutDistance.GridNullableUnitDistanceMm = null;
+            Assert.Throws<ArgumentException>(() => new GenericCameraCalibrator(false, withoutDistance));
+        }
+
+        private static SyntheticCamera.Pose Compose(SyntheticCamera.Pose outer, SyntheticCamera.Pose inner)
+        {
+            var composed = new SyntheticCamera.Pose(0, 0, 0, 0, 0);
+            for (var i = 0; i < 3; i++)
+            {
+                for (var j = 0; j < 3; j++)
+                    composed.R[i, j] = outer.R[i, 0] * inner.R[0, j] + outer.R[i, 1] * inner.R[1, j] + outer.R[i, 2] * inner.R[2, j];
+                composed.T[i] = outer.R[i, 0] * inner.T[0] + outer.R[i, 1] * inner.T[1] + outer.R[i, 2] * inner.T[2] + outer.T[i];
+            }
+            return composed;
+        }
+
+        /// <summary>
         /// As 023's CoordinateSystemPresenter applies keypoints: the scene's coordinate system,
         /// given the camera's calibration, is set from grid corners seen in the image (px) and
         /// where they lie on the board (mm); then every board point seen maps to its mm.

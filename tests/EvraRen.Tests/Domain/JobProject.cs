@@ -1,67 +1,52 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
+using EvraRen.Domain.DataTypes;
 using EvraRen.Domain.DataTypes.Geometry;
 using EvraRen.Domain.DataTypes.Primitives;
-using EvraRen.Domain.DataTypes;
-using EvraRen.Domain.DataTypes.Settings;
 using EvraRen.Domain.Repository;
 using EvraRen.Domain.Repository.Import;
 using EvraRen.Domain.Workflow;
 using EvraRen.LicenseManager;
-using EvraRen.Utilities;
-using EvraRen.Utilities.DomainTools;
-using ManagedIO;
-using NUnit.Framework;
 
 namespace EvraRen.Tests.Domain
 {
     /// <summary>
-    /// A project imported from made images, opened by 003's ApplicationDomainServices as 024's
-    /// ApplicationUiServices starts it, behind a licence built in memory (CONVENTIONS.md
-    /// "Licence"), with the settings groups registered, in a temporary folder.
+    /// 003's ApplicationDomainServices in a DomainJobEnvironment, with the user's data folders the
+    /// program prepares at start, and a project imported from made images open in it.
     /// </summary>
     internal sealed class JobProject : IDisposable
     {
         public const int Width = 160, Height = 120;
 
+        private readonly DomainJobEnvironment _environment = new DomainJobEnvironment();
+
+        /// <summary>Opens a project of frameCount images of a speckle moved 1 px right per image (none: no project).</summary>
         public JobProject(int frameCount, double fps = 10)
         {
-            Folder = Path.Combine(Path.GetTempPath(), "evraren-job-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Folder);
-            RegistrationManager.CreateInstance(new Version(1, 0));
             // As 030's ProgramBase starts: the user's data folders (presets, expressions, ...).
             new AppFilePaths(RegistrationManager.Instance.CurrentMapper).PrepareFolders();
-            var license = new LicenseInfo
-            {
-                AppLicenseType = AppLicenseType.Full,
-                ModuleLicenseTypes = (ModuleLicenseType)Enum.GetValues(typeof(ModuleLicenseType)).Cast<int>().Aggregate(0, (a, b) => a | b),
-                LicenseDesignation = LicenseDesignation.Commercial,
-                AppVersion = new Version(1, 0),
-                ExpirationDate = DateTime.MaxValue,
-            };
-            typeof(RegistrationManager).GetProperty("CurrentLicense", BindingFlags.Instance | BindingFlags.Public).SetValue(RegistrationManager.Instance, license);
-            var systemSettings = new SystemSettings();
-            SettingsLocator.Instance.RegisterSettings(systemSettings);
-            SettingsLocator.Instance.RegisterSettings(new ComputationSettings());
-            SettingsLocator.Instance.RegisterSettings(new PresentationSettings());
-
-            var errors = new DeferredErrorLogger();
-            App = new ApplicationDomainServices(null, errors, systemSettings);
-            CollectionAssert.IsEmpty(errors.GetErrors());
+            App = _environment.StartServices();
             if (frameCount > 0)
                 Create("job", frameCount, fps, (n, x, y) => Speckle(x - n, y));
         }
+
+        public string Folder => _environment.Folder;
+
+        public string ProjectPath { get; private set; }
+
+        public ApplicationDomainServices App { get; }
+
+        public ProjectStorage Storage => App.ProjectManager.ProjectDomainServicesOrNull.ProjectStorage;
 
         /// <summary>
         /// Creates a project imported from count made images (pixel(n, x, y) of image n), with
         /// its images copied into the project, at fps frames a second.
         /// </summary>
-        public void Create(string name, int count, double fps, Func<int, double, double, byte> pixel)
+        public void Create(string name, int count, double fps, Func<int, int, int, double> pixel)
         {
-            Import(name, string.Join(Environment.NewLine, MakeImages(Path.Combine(Folder, name + "-images"), count, pixel)), fps, true);
+            var images = DomainJobEnvironment.MakeImages(Path.Combine(Folder, name + "-images"), count, Width, Height, pixel);
+            Import(name, string.Join(Environment.NewLine, images), fps, true);
         }
 
         /// <summary>
@@ -73,17 +58,9 @@ namespace EvraRen.Tests.Domain
             ProjectPath = Path.Combine(Folder, name + ".dit");
             var group = new SceneGroupConfig(SceneGroupConfigType.Mono);
             group.AddImportedCamera(source);
-            App.ProjectManager.CreateImportedProject(ProjectPath, new PresentationSettings(), new ComputationSettings(),
+            App.ProjectManager.CreateImportedProject(ProjectPath, _environment.PresentationSettings, _environment.ComputationSettings,
                 new SceneSetup(new[] { group }), new FpsTimestampProvider(fps), copyImageFiles, false);
         }
-
-        public string Folder { get; }
-
-        public string ProjectPath { get; private set; }
-
-        public ApplicationDomainServices App { get; }
-
-        public ProjectStorage Storage => App.ProjectManager.ProjectDomainServicesOrNull.ProjectStorage;
 
         /// <summary>
         /// Draws the polygon as the canvas overlay (011's AggregatedPolygonsOverlayBase) enters it:
@@ -103,38 +80,9 @@ namespace EvraRen.Tests.Domain
             areas.RemoveVertex(type, -1, -1);
         }
 
-        /// <summary>Recomputes the project as 024's UiTestManager starts it, and waits for the end.</summary>
         public void Recompute()
         {
-            var tests = App.ProjectManager.ProjectDomainServicesOrNull.TestManager;
-            Exception failure = null;
-            using (var stopped = new ManualResetEventSlim())
-            {
-                EventHandler<TestStateEventArgs> onState = (s, e) => { if (e.TestState == DomainTestState.RecomputeStopped) stopped.Set(); };
-                EventHandler<FailedEventArgs> onFailed = (s, e) => failure = e.Exception;
-                tests.TestStateChanged += onState;
-                tests.ComputationFailedAsync += onFailed;
-                tests.StartRecomputation(false, true);
-                Assert.IsTrue(stopped.Wait(60000), "recomputation ended");
-                tests.TestStateChanged -= onState;
-                tests.ComputationFailedAsync -= onFailed;
-            }
-            Assert.IsNull(failure);
-        }
-
-        /// <summary>Writes count grey images 000001.png, ... drawn by pixel(n, x, y) for image n.</summary>
-        public static string[] MakeImages(string folder, int count, Func<int, double, double, byte> pixel)
-        {
-            Directory.CreateDirectory(folder);
-            return Enumerable.Range(0, count).Select(n =>
-            {
-                var data = new byte[Width * Height];
-                for (var i = 0; i < data.Length; i++)
-                    data[i] = pixel(n, i % Width, i / Width);
-                var path = Path.Combine(folder, (n + 1).ToString("000000") + ".png");
-                GrayScaleImageLoader.ImageToFile(path, Width, Height, data, Width);
-                return path;
-            }).ToArray();
+            RecomputeTests.Recompute(App.ProjectManager.ProjectDomainServicesOrNull);
         }
 
         /// <summary>A smooth random-looking speckle: sums of sines of incommensurate frequencies.</summary>
@@ -146,8 +94,7 @@ namespace EvraRen.Tests.Domain
         public void Dispose()
         {
             App.Dispose();
-            RegistrationManager.DisposeInstance();
-            try { Directory.Delete(Folder, true); } catch (IOException) { }
+            _environment.Dispose();
         }
     }
 }
