@@ -205,6 +205,21 @@ namespace EvraRen.Tests.Domain
                 var back = system.ConvertMmToPx(new DoublePoint(38, 7));
                 Assert.AreEqual(seen(33, 7).X, back.X, 0.05);
                 Assert.Throws<InvalidOperationException>(() => system.SetSquare());
+
+                // As 023 applies a calibration: the scene saves it beside the project, and the
+                // reopened project's coordinate system has it (and its keypoints) again.
+                var scene = (MonoSceneStorage)project.Storage.SceneStorages[0];
+                var saved = scene.SaveCameraCalibrationIfAny(0);
+                Assert.IsTrue(File.Exists(saved), saved);
+                project.App.ProjectManager.SaveProjectIfAny();
+                project.App.ProjectManager.CloseProject();
+                project.App.ProjectManager.OpenProject(project.ProjectPath, project.App.CameraLibrary);
+                var reopened = ((MonoSceneStorage)project.Storage.SceneStorages[0]).CoordinateSystem.Value;
+                Assert.IsTrue(reopened.CameraCalibrationActive);
+                Assert.AreEqual(calibration.ReprojectionError, reopened.CameraCalibration.ReprojectionError, 1e-12);
+                var again = reopened.ConvertPxToMm(seen(33, 7));
+                Assert.AreEqual(38, again.X, 0.05);
+                Assert.AreEqual(7, again.Y, 0.05);
             }
         }
     }

@@ -59,6 +59,37 @@ namespace EvraRen.Tests.Domain
             Assert.That(values, Is.EqualTo(new double?[] { 1, 1.2, 1.4, 1.6 }).Within(1e-9));
         }
 
+        /// <summary>
+        /// A variable is reached as @name@, previous(v) is the formula's own value on the frame
+        /// before (v on the reference), and / divides in floating point.
+        /// </summary>
+        [Test]
+        public void FormulasUseVariablesTheirPreviousValueAndFloatingDivision()
+        {
+            var variable = _manager.AddExpression("h003c_k_" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                _manager.UpdateExpression(variable, variable.Name, "7/2", true,
+                    new CategorizedGraphPhysicalUnit(GraphPhysicalUnit.NonDimensional, GraphDataCategoryType.None));
+                Update("previous(0)+@" + variable.Name + "@*#FrameRelativeTimeSeconds#");
+                _expression.IsActive = true;
+                _manager.CompileActiveExpressions();
+                Assert.IsTrue(variable.IsActive, "a variable is active while an active formula uses it");
+                _project.Storage.InvalidateExternalGraphData();
+
+                var values = Enumerable.Range(0, 4).Select(i => _project.Storage.GetGraphData(i).GetExpressionGraphDataUnit(_expression.Name).DataValue).ToArray();
+
+                // 3.5 times the running sum of the times 0, 0.1, 0.2, 0.3.
+                Assert.That(values, Is.EqualTo(new double?[] { 0, 0.35, 1.05, 2.1 }).Within(1e-9));
+                var ex = Assert.Throws<ArgumentException>(() => Update("2*@NoSuchVariable@"));
+                StringAssert.Contains("NoSuchVariable", ex.Message);
+            }
+            finally
+            {
+                _manager.DeleteExpression(variable);
+            }
+        }
+
         [Test]
         public void MalformedFormulaGivesTheEvaluatorsError()
         {
