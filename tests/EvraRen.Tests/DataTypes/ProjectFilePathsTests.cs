@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using EvraRen.Domain.DataTypes;
 using NUnit.Framework;
@@ -14,7 +15,7 @@ namespace EvraRen.Tests.DataTypes
         [Test]
         public void DataFolderAndNotesLieBesideTheProjectFile()
         {
-            var dir = Path.Combine(Path.GetTempPath(), "EvraRenProjectPaths");
+            var dir = Path.Combine(Path.GetTempPath(), "EvraRenProjectPaths" + Guid.NewGuid().ToString("N"));
             var paths = new ProjectFilePaths(Path.Combine(dir, "Test." + ProjectFilePaths.ProjectFileExtension));
 
             Assert.AreEqual("Data_Test", paths.ProjectDataDirName);
