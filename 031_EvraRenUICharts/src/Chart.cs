@@ -187,12 +187,12 @@ namespace EvraRen.UI.Charts
 
         public void SetAxisXType(AxisType type)
         {
-            _xAxis.SetAxisType(type);
+            _xAxis.AssociatedAxis = SetAxisType(_xAxis.AssociatedAxis, type);
         }
 
         public void SetAxisYType(AxisType type)
         {
-            _yAxis.SetAxisType(type);
+            _yAxis.AssociatedAxis = SetAxisType(_yAxis.AssociatedAxis, type);
         }
 
         public void AddAxisXCustomLabels(string[] labels)

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using EvraRen.Presenter.Base.DataTypes;
 using EvraRen.UI.Charts.Common;
-using EvraRen.UI.Charts.Diagrams;
 using EvraRen.Utilities;
 using OxyPlot;
 using OxyPlot.Axes;

@@ -265,7 +265,7 @@ namespace EvraRen.UI.Charts
 		/// <param name="type">type of the line series</param>
 		private void SetSeriesType(LineSeries lineSeries, SeriesType type)
 		{
-			if (type == SeriesType.Scatter)
+			if (type == SeriesType.Point)
 			{
 				// Scatter draws neither line nor broken line, only square markers.
 				lineSeries.LineStyle = LineStyle.None;
@@ -277,8 +277,8 @@ namespace EvraRen.UI.Charts
 				lineSeries.LineStyle = LineStyle.Automatic;
 				SetDefaultBrokenLineStyle(lineSeries);
 			}
-			// Smoothing is on only for SeriesType.Smooth, and is reset for every other type.
-			lineSeries.Smooth = (type == SeriesType.Smooth);
+			// Smoothing is on only for SeriesType.Spline, and is reset for every other type.
+			lineSeries.InterpolationAlgorithm = type == SeriesType.Spline ? InterpolationAlgorithms.CanonicalSpline : null;
 		}
 
 		/// <summary>

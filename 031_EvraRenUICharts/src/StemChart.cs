@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using JetBrains.Annotations;
 using EvraRen.Presenter.Base;
 using EvraRen.UI.Charts.Common;
-using EvraRen.UI.Charts.Diagrams;
 using EvraRen.Utilities;
 using OxyPlot;
 using OxyPlot.Axes;

@@ -16,10 +16,10 @@ namespace EvraRen.UI.Charts.Annotations {
 
         public DataPointSeries AssociatedSeries { get; private set; }
 
-        public override void Render(IRenderContext rc, PlotModel model)
+        public override void Render(IRenderContext rc)
         {
             if (this.AssociatedSeries == null || this.AssociatedSeries.IsVisible) {
-                base.Render(rc, model);
+                base.Render(rc);
                 // Once set this flag stays true, so a later-hidden series keeps the hit test
                 // active.
                 this._rendered = true;

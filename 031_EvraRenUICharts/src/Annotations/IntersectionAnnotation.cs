@@ -47,7 +47,7 @@ namespace EvraRen.UI.Charts.Annotations {
             }
         }
 
-        public override void Render(IRenderContext rc, PlotModel model)
+        public override void Render(IRenderContext rc)
         {
             if (AssociatedSeries == null || AssociatedSeries.IsVisible) {
                 // The start is placed once, on first render, because screen transforms are only
@@ -66,7 +66,7 @@ namespace EvraRen.UI.Charts.Annotations {
                     }
                 }
 
-                base.Render(rc, model);
+                base.Render(rc);
             }
         }
 

@@ -33,6 +33,7 @@ namespace EvraRen.UI.Charts.Common
 			_plotModel = plotModel;
 			// The constructor adds the axis to the plot model itself.
 			_plotModel.Axes.Add(axis);
+			axis.AxisChanged += OnAxisChanged;
 		}
 
 		/// <summary>
@@ -43,7 +44,7 @@ namespace EvraRen.UI.Charts.Common
 		/// <summary>
 		/// Access to OxyPlot axis
 		/// </summary>
-		internal Axis AssociatedAxis { get; private set; }
+		internal Axis AssociatedAxis { get; set; }
 
 		/// <summary>
 		/// getter/setter of Title property
