@@ -250,7 +250,7 @@ namespace EvraRen.UI.Base {
 
                 // Create and run the selected user interface
                 WindowId id = WindowId.CreateDefaultByType<IWindowView>();
-                _mainForm = (Form)viewFact.CreateWindow<T>(id);
+                _mainForm = (Form)(object)viewFact.CreateWindow<T>(id);
                 // Reporting targets are set only once the main form exists, because the status
                 // label and progress bar belong to it.
                 messageReporter.SetReportingObjects(_mainForm, GetStatusLabelControl(), GetProgressBarControl());

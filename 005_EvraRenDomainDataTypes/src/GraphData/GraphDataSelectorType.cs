@@ -91,7 +91,41 @@ namespace EvraRen.Domain.DataTypes.GraphData
 
         [EnumMember]
         [LocalizedDescription(ResourceType.DataTypes, "standardDeviationInSector")]
-        StandardDeviationInSector = 1 << 18
+        StandardDeviationInSector = 1 << 18,
+
+        // 030's overlays and context menus: a primitive's own series, the total over a line and
+        // over its gauges, and the menu entries for the grid and probe value selections.
+        [EnumMember]
+        [Description("Primitive")]
+        Primitive = 1 << 19,
+
+        [EnumMember]
+        [Description("Total")]
+        Total = 1 << 20,
+
+        [EnumMember]
+        [Description("Total Gauge Value")]
+        TotalGaugeValue = 1 << 21,
+
+        [EnumMember]
+        [Description("Deviation")]
+        Deviation = 1 << 22,
+
+        [EnumMember]
+        [Description("Value")]
+        Value = 1 << 23,
+
+        [EnumMember]
+        [Description("Displacement")]
+        Displacement = 1 << 24,
+
+        [EnumMember]
+        [Description("Stress")]
+        Stress = 1 << 25,
+
+        [EnumMember]
+        [Description("Strain")]
+        Strain = 1 << 26
     }
 
     public static class GraphDataSelectorTypeExtensions

@@ -95,6 +95,16 @@ namespace EvraRen.Domain.DataTypes.GraphData
             GraphDataValueType.VonMisesStress, GraphDataValueType.TrescaStress
         };
 
+        /// <summary>
+        /// The principal values, whose vectors are directions without a sense: 030's grid
+        /// overlay draws them both ways.
+        /// </summary>
+        public static readonly GraphDataValueType[] ValueTypesWithBidirectionalVectors =
+        {
+            GraphDataValueType.StrainE1, GraphDataValueType.StrainE2, GraphDataValueType.StrainE3,
+            GraphDataValueType.Stress1, GraphDataValueType.Stress2
+        };
+
         /// <summary>The Cartesian velocities and accelerations (DerivativesComputer).</summary>
         public static readonly GraphDataValueType[] TimeDerivatives = Velocities.Concat(Accelerations).ToArray();
 

@@ -58,5 +58,8 @@ namespace EvraRen.Domain.DataTypes.Primitives
         CrackProbe,
         [EnumMember, LocalizedDescription(ResourceType.DataTypes, "crackDetectionConstraint")]
         CrackDetectionConstraint,
+        // Kinds that 030's line and single-probe overlays tell apart; no primitive is of them.
+        Circle,
+        GaugeLine,
     }
 }

@@ -160,24 +160,46 @@ namespace OpenGLCanvas2DLib
 		{
 		}
 
+		/// <summary>
+		/// Whether the overlay's parts follow the mouse while a button is held (dragging).
+		/// </summary>
+		public bool MovementEnabled { get; set; } = true;
+
+		/// <summary>
+		/// Whether the overlay takes mouse presses and clicks (selecting its parts).
+		/// </summary>
+		public bool SelectionEnabled { get; set; } = true;
+
 		internal void HandleMouseDown(object sender, CanvasMouseEventArgs e)
 		{
-			OnMouseDown(sender, ToOverlayEvent(e));
+			if (SelectionEnabled)
+			{
+				OnMouseDown(sender, ToOverlayEvent(e));
+			}
 		}
 
 		internal void HandleMouseUp(object sender, CanvasMouseEventArgs e)
 		{
-			OnMouseUp(sender, ToOverlayEvent(e));
+			if (SelectionEnabled)
+			{
+				OnMouseUp(sender, ToOverlayEvent(e));
+			}
 		}
 
 		internal void HandleMouseMove(object sender, CanvasMouseEventArgs e)
 		{
-			OnMouseMove(sender, ToOverlayEvent(e));
+			if (MovementEnabled || e.Button == MouseButtons.None)
+			{
+				OnMouseMove(sender, ToOverlayEvent(e));
+			}
 		}
 
 		internal void HandleMouseClick(object sender, CanvasMouseEventArgs e)
 		{
-			OnMouseClick(sender, ToOverlayEvent(e));
+			if (SelectionEnabled)
+			{
+				OnMouseClick(sender, ToOverlayEvent(e));
+			}
 		}
 
 		internal void HandleKeyDown(object sender, KeyEventArgs e)

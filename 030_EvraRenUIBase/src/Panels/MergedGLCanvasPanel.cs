@@ -69,7 +69,7 @@ namespace EvraRen.UI.Base.Panels
         {
             // Mono and StereoTopView scenes are shown as 2D. Only plain Stereo uses the stereo
             // path, hides the coordinate system and metrology buttons, and rejects the caliper.
-            _is2D = Id.SceneType == SceneGroupConfigType.Mono || Id.SceneType == SceneGroupConfigType.StereoTopView;
+            _is2D = Id.SceneType == SceneGroupConfigType.Mono || Id.SceneType == SceneGroupConfigType.StitchedMono;
             bool isWidthSupported = Id.SceneType == SceneGroupConfigType.Mono;
             // Conversions are off only for a Stereo scene whose CamStorageIndex is not 0.
             bool areConversionsSupported = (Id.SceneType != SceneGroupConfigType.Stereo || Id.CamStorageIndex == 0);
@@ -343,7 +343,7 @@ namespace EvraRen.UI.Base.Panels
                                      _showMetrologyTool.Checked = coordSystem.MetrologyToolShown;
                                      // The warning shows only for StereoTopView when the
                                      // coordinate system is not user defined.
-                                     _coordinateSystemWarningLabel.Visible = !coordSystem.UserDefined && Id.SceneType == SceneGroupConfigType.StereoTopView;
+                                     _coordinateSystemWarningLabel.Visible = !coordSystem.UserDefined && Id.SceneType == SceneGroupConfigType.StitchedMono;
                                  }
 
                                  if (mappingChanged)

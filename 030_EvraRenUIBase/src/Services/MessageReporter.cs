@@ -471,14 +471,14 @@ namespace EvraRen.UI.Base.Services
       bool yesToAll = false, bool never = false)
     {
       var msg = new MessageBoxInfo<EnhancedDialogResult>(message, UIBaseResources.messageBoxQuestion,
-        CustomIcon.MessageboxQuestion, GetDoNotShowAgainLocalizedString(displayDoNotShowAgain), false);
+        CustomIcon.Question, GetDoNotShowAgainLocalizedString(displayDoNotShowAgain), false);
       // Buttons are added in display order: Yes, optional Yes to all, No, optional Never.
-      msg.AddButton(UIBaseResources.messageBoxYes, EnhancedDialogResult.Yes, ActionButtonType.Positive);
+      msg.AddButton(UIBaseResources.messageBoxYes, EnhancedDialogResult.Yes, ActionButtonType.AcceptOnEnterDefault);
       if (yesToAll)
-        msg.AddButton(UIBaseResources.messageBoxYesToAll, EnhancedDialogResult.YesToAll, ActionButtonType.Neutral);
-      msg.AddButton(UIBaseResources.messageBoxNo, EnhancedDialogResult.No, ActionButtonType.Negative);
+        msg.AddButton(UIBaseResources.messageBoxYesToAll, EnhancedDialogResult.YesToAll, ActionButtonType.None);
+      msg.AddButton(UIBaseResources.messageBoxNo, EnhancedDialogResult.No, ActionButtonType.CancelOnEsc);
       if (never)
-        msg.AddButton(UIBaseResources.messageBoxNever, EnhancedDialogResult.Never, ActionButtonType.Neutral);
+        msg.AddButton(UIBaseResources.messageBoxNever, EnhancedDialogResult.Never, ActionButtonType.None);
 
       return msg;
     }
@@ -490,9 +490,9 @@ namespace EvraRen.UI.Base.Services
     public static MessageBoxInfo<EnhancedDialogResult> CreateOkCancelConfirmation(string message, bool displayDoNotShowAgain = false)
     {
       var msg = new MessageBoxInfo<EnhancedDialogResult>(message, UIBaseResources.messageBoxConfirmation, 
-        CustomIcon.MessageboxConfirmation, GetDoNotShowAgainLocalizedString(displayDoNotShowAgain), false);
-      msg.AddButton(UIBaseResources.messageBoxOk, EnhancedDialogResult.Ok, ActionButtonType.Positive);
-      msg.AddButton(UIBaseResources.messageBoxCancel, EnhancedDialogResult.Cancel, ActionButtonType.Negative);
+        CustomIcon.Question, GetDoNotShowAgainLocalizedString(displayDoNotShowAgain), false);
+      msg.AddButton(UIBaseResources.messageBoxOk, EnhancedDialogResult.OK, ActionButtonType.AcceptOnEnterDefault);
+      msg.AddButton(UIBaseResources.messageBoxCancel, EnhancedDialogResult.Cancel, ActionButtonType.CancelOnEsc);
 
       return msg;
     }

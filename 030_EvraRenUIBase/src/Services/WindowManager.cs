@@ -116,7 +116,7 @@ namespace EvraRen.UI.Base.Services {
 		public T GetWindow<T>(int index, int groupId) where T : class, IWindowView {
 			// Lookup relies on WindowId equality; camera count and scene type are filled with
 			// placeholders, so only type, index and group are expected to decide a match.
-			var link = GetWindowLinkById(new WindowId(typeof(T), index, 0, SceneGroupConfigType.Basic, groupId));
+			var link = GetWindowLinkById(new WindowId(typeof(T), index, 0, SceneGroupConfigType.Null, groupId));
 			if (link == null) {
 				return null;
 			}

@@ -185,9 +185,9 @@ namespace EvraRen.UI.Base.Wizards
         private System.Windows.Forms.TableLayoutPanel _tableLayoutPanel;
         private System.Windows.Forms.Label label3;
         private System.Windows.Forms.Label _chnlNumLbl;
-        private Controls.NumericUpDownEx _channelNumber;
+        private EvraRen.UI.Controls.NumericUpDownEx _channelNumber;
         private System.Windows.Forms.Label _valueLbl;
-        private Controls.AdjustableComboBox _analogCalibValue;
+        private EvraRen.UI.Controls.AdjustableComboBox _analogCalibValue;
         private System.Windows.Forms.Button _sendCalibValue;
     }
 }

@@ -68,6 +68,12 @@ namespace EvraRen.UI.Base.Controls.ContextMenus {
 
         [LocalizedDescription ( "angleMeasurementDistance" )]
         AngleMeasurementDistance = 262144,
+
+        // The width entries that need width tracking; no menu entry carries this flag.
+        Widths = 524288,
+
+        // Every value type: the set of value entries enabled while the shape may be edited.
+        All = ~None,
     }
 
     /// <summary>
@@ -89,11 +95,10 @@ namespace EvraRen.UI.Base.Controls.ContextMenus {
     }
 
     /// <summary>
-    /// Action flags are single bits from 1 to 2^30. One more bit would be the sign bit of the
-    /// underlying int.
+    /// Action flags are single bits from 1 to 2^37, so the underlying type is long.
     /// </summary>
     [System.Flags]
-    public enum ContextMenuActionType {
+    public enum ContextMenuActionType : long {
         /// <summary>
         /// None is 0, so HasFlag(None) is always true.
         /// </summary>
@@ -191,6 +196,25 @@ namespace EvraRen.UI.Base.Controls.ContextMenus {
 
         [LocalizedDescription ( "delete" )]
         Delete = 1073741824,
+
+        // Actions that the overlays name in their enabled and removed sets; no menu entry
+        // carries these flags.
+        ContextMenuValues = 1L << 31,
+
+        ConvertUnits = 1L << 32,
+
+        Deviation = 1L << 33,
+
+        DisplacementApproximation = 1L << 34,
+
+        DisplayDividerValues = 1L << 35,
+
+        RemoveMotion = 1L << 36,
+
+        SetAll = 1L << 37,
+
+        // Every action: the set enabled while the shape may be edited.
+        All = ~None,
     }
 
     /// <summary>

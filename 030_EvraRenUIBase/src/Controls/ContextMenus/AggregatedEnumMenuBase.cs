@@ -102,9 +102,9 @@ namespace EvraRen.UI.Base.Controls.ContextMenus
 
             switch (SettingsLocator.Instance.GetSettings<ComputationSettings>().FullFieldMeasurementParameters.Tensor3DComputationMethod)
             {
-                case Tensor3DComputationMethod.Full:
+                case Tensor3DComputationMethod.FullUsingConstantVolume:
                     return new GraphDataValueType[0];
-                case Tensor3DComputationMethod.Reduced:
+                case Tensor3DComputationMethod.XYPlane:
                     return new[]
                     {
                         GraphDataValueType.ForceX,
@@ -112,7 +112,7 @@ namespace EvraRen.UI.Base.Controls.ContextMenus
                         GraphDataValueType.Stretch,
                         GraphDataValueType.StrainX
                     };
-                case Tensor3DComputationMethod.Minimal:
+                case Tensor3DComputationMethod.LocalSurface:
                     return new[]
                     {
                         GraphDataValueType.ForceX,
@@ -163,17 +163,17 @@ namespace EvraRen.UI.Base.Controls.ContextMenus
           GraphDataValueType.PositionX,
           GraphDataValueType.PositionY,
           GraphDataValueType.PositionZ,
-          GraphDataValueType.DisplacementX,
-          GraphDataValueType.DisplacementY,
-          GraphDataValueType.DisplacementZ,
-          GraphDataValueType.DisplacementTotal
+          GraphDataValueType.DisplacementInX,
+          GraphDataValueType.DisplacementInY,
+          GraphDataValueType.DisplacementInZ,
+          GraphDataValueType.DisplacementEuclidean
         }},
         {ContextMenuGraphDataSubmenuType.PositionInPolarCoordinates,
         new[]
         {
           GraphDataValueType.PositionRho,
           GraphDataValueType.PositionTheta,
-          GraphDataValueType.PositionPhi,
+          GraphDataValueType.PositionPhiDegrees,
           GraphDataValueType.RelativePositionRho,
           GraphDataValueType.RelativePositionTheta,
           GraphDataValueType.RelativePositionPhi
@@ -181,10 +181,10 @@ namespace EvraRen.UI.Base.Controls.ContextMenus
         {ContextMenuGraphDataSubmenuType.LengthAndExtension,
        new[]
         {
-          GraphDataValueType.Length,
-          GraphDataValueType.LengthX,
-          GraphDataValueType.LengthY,
-          GraphDataValueType.LengthZ,
+          GraphDataValueType.LengthEuclidean,
+          GraphDataValueType.LengthInX,
+          GraphDataValueType.LengthInY,
+          GraphDataValueType.LengthInZ,
           GraphDataValueType.ExtensionX,
           GraphDataValueType.ExtensionY,
           GraphDataValueType.ExtensionZ,
@@ -194,9 +194,9 @@ namespace EvraRen.UI.Base.Controls.ContextMenus
         {ContextMenuGraphDataSubmenuType.LengthInPolarCoordinates,
         new[]
         {
-          GraphDataValueType.LengthRho,
+          GraphDataValueType.LengthInRho,
           GraphDataValueType.LengthTheta,
-          GraphDataValueType.LengthPhi,
+          GraphDataValueType.LengthInPhiDegrees,
           GraphDataValueType.RelativeLengthRho,
           GraphDataValueType.RelativeLengthTheta,
           GraphDataValueType.RelativeLengthPhi
@@ -205,17 +205,17 @@ namespace EvraRen.UI.Base.Controls.ContextMenus
        new[]
         {
           GraphDataValueType.WidthArea,
-          GraphDataValueType.WidthX,
-          GraphDataValueType.WidthY,
+          GraphDataValueType.WidthInX,
+          GraphDataValueType.WidthInY,
           GraphDataValueType.WidthZ,
           GraphDataValueType.AngleInPlaneRotation
         }},
         {ContextMenuGraphDataSubmenuType.WidthInPolarCoordinates,
         new[]
         {
-          GraphDataValueType.WidthRho,
+          GraphDataValueType.WidthInRho,
           GraphDataValueType.WidthTheta,
-          GraphDataValueType.WidthPhi
+          GraphDataValueType.WidthInPhiDegrees
         }},
         {ContextMenuGraphDataSubmenuType.StrainsAndDeformations,
         new[]

@@ -200,7 +200,7 @@ namespace EvraRen.UI.Base.Controls.ContextMenus
                         // menu, so the two stay mutually exclusive in the UI. GetMenuItemOrNull is
                         // assumed to return an item here, since it is dereferenced without a
                         // check.
-                        if (_primitiveType == PrimitiveType.Polyline)
+                        if (_primitiveType == PrimitiveType.PolylineProbe)
                         {
                             GetMenuItemOrNull(ContextMenuActionType.FreeEdit).Checked = false;
                         }
@@ -249,7 +249,7 @@ namespace EvraRen.UI.Base.Controls.ContextMenus
                         // One action serves two kinds of primitive: segments for polylines and
                         // width lines for neck gauges. For any other type only the check mark
                         // flips.
-                        if (_primitiveType == PrimitiveType.Polyline)
+                        if (_primitiveType == PrimitiveType.PolylineProbe)
                         {
                             _referenceDataPx.PolylineProbeModifier.ToggleSegmentsIndependent(_primitiveIndex);
                         }
@@ -489,7 +489,7 @@ namespace EvraRen.UI.Base.Controls.ContextMenus
                         if (value.HasValue && max.HasValue) // remember to check both values
                         {
                             var newScale = new RangeF((float) Math.Min(value.Value, max.Value), (float) max.Value);
-                            _referenceDataPx.ResultingGridModifier.ChangeColorScale(_primitiveType, DataRangeType.Manual, newScale);
+                            _referenceDataPx.ResultingGridModifier.ChangeColorScale(_primitiveType, DataRangeType.Custom, newScale);
                         }
                         break;
                     case ContextMenuValueType.ScaleMaximum:
@@ -499,7 +499,7 @@ namespace EvraRen.UI.Base.Controls.ContextMenus
                         if (min.HasValue && value.HasValue) // remember to check both values
                         {
                             var newScaleMax = new RangeF((float) min.Value, (float) Math.Max(min.Value, value.Value));
-                            _referenceDataPx.ResultingGridModifier.ChangeColorScale(_primitiveType, DataRangeType.Manual, newScaleMax);
+                            _referenceDataPx.ResultingGridModifier.ChangeColorScale(_primitiveType, DataRangeType.Custom, newScaleMax);
                         }
                         break;
                     case ContextMenuValueType.AnalyzedWidth:

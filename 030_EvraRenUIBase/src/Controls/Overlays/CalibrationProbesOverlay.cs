@@ -25,7 +25,7 @@ namespace EvraRen.UI.Base.Controls.Overlays
 		/// Creates an instance of this class with the specified attributes.
 		/// </summary>
 		/// <param name="glCanvas">A GL canvas for which to create this overlay.</param>
-		public CalibrationProbesOverlay(OpenGLCanvas2D glCanvas) : base(glCanvas, PrimitiveType.Calibration, Color.Orange) { }
+		public CalibrationProbesOverlay(OpenGLCanvas2D glCanvas) : base(glCanvas, PrimitiveType.CalibrationProbe, Color.Orange) { }
 
 		/// <inheritdoc />
 		protected override ContextMenuActionType ContextMenuActionTypes2D

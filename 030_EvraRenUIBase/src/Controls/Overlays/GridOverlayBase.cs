@@ -122,7 +122,7 @@ namespace EvraRen.UI.Base.Controls.Overlays
 			UpdateRenderables();
 		}
 
-		public void SetColorScale ( OpenGLCanvasBase.CountedRef<OpenGLCanvasBase.ManagedTexture> texture )
+		public void SetColorScale ( CountedRef<OpenGLCanvasBase.ManagedTexture> texture )
 		{
 			_overlay.ColorScaleTexture = texture;
 			_colorScaleHud.ColorScaleTexture = texture;
@@ -216,7 +216,7 @@ namespace EvraRen.UI.Base.Controls.Overlays
 			_colorScaleHud.TitleFirst = ( gridName + ":" );
 			_colorScaleHud.TitleSecond = dataDescription.ReplaceCanvasUnfriendlyCharacters();
 			_colorScaleHud.Visible = ( _overlay.Visible && _valuesPresent );
-			_colorScaleHud.RangeType = rangeType;
+			_colorScaleHud.RangeType = ( ScaleRangeType )rangeType;
 			// The global range is widened to at least the minimum scale length, so a near-constant
 			// field does not stretch the colors over a tiny span.
 			_colorScaleHud.GlobalMin = Math.Min( minResolution.Min, globalRange.Min );
@@ -265,11 +265,11 @@ namespace EvraRen.UI.Base.Controls.Overlays
 			// before any UpdatePolygon call.
 			switch ( _colorScaleHud.RangeType )
 			{
-			case ScaleRangeType.AbsoluteMinMax:
+			case ScaleRangeType.Global:
 				valuedPolygon.ScaleMin = _colorScaleHud.GlobalMin;
 				valuedPolygon.ScaleMax = _colorScaleHud.GlobalMax;
 				break;
-			case ScaleRangeType.RelativeMinMax:
+			case ScaleRangeType.Local:
 				valuedPolygon.ScaleMin = _colorScaleHud.LocalMin;
 				valuedPolygon.ScaleMax = _colorScaleHud.LocalMax;
 				break;
@@ -344,7 +344,7 @@ namespace EvraRen.UI.Base.Controls.Overlays
 		private void ColorScaleHud_ScaleChanged ( object sender, ScaleChangedEventArgs e )
 		{
 			RangeF range = new RangeF( e.MinValue, e.MaxValue );
-			_refDataPx.ResultingGridModifier.ChangeColorScale( _primitiveType, e.RangeType, range );
+			_refDataPx.ResultingGridModifier.ChangeColorScale( _primitiveType, ( DataRangeType )e.RangeType, range );
 		}
 
 		private void RemoveContextMenuIfAny ()

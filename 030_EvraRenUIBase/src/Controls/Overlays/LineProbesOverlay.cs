@@ -16,7 +16,7 @@ namespace EvraRen.UI.Base.Controls.Overlays {
     /// </summary>
     public sealed class LineProbesOverlay : LineProbesOverlayBase {
         public LineProbesOverlay(OpenGLCanvas2D glCanvas)
-            : base(glCanvas, PrimitiveType.Line, Color.BlueViolet, Color.LimeGreen) {
+            : base(glCanvas, PrimitiveType.LineProbe, Color.BlueViolet, Color.LimeGreen) {
         }
 
         protected override ContextMenuValueType ContextMenuValueTypes2D {
@@ -113,7 +113,7 @@ namespace EvraRen.UI.Base.Controls.Overlays {
                 // SingleOrDefault returns null when there is no length entry, and the field is
                 // then left empty. It throws if more than one entry matches the name and value
                 // type.
-                var lengthInMm = _graphDataMm.GetPrimitiveGraphDataUnits(refLineProbe.Name, GraphDataValueType.Length)
+                var lengthInMm = _graphDataMm.GetPrimitiveGraphDataUnits(refLineProbe.Name, GraphDataValueType.LengthEuclidean)
                     .SingleOrDefault();
                 // An entry whose DataValue has no value also gives an empty field rather than a
                 // number.
@@ -124,7 +124,7 @@ namespace EvraRen.UI.Base.Controls.Overlays {
                 // others are not.
                 var referenceWidthComboBox = contextMenu.GetComboBoxOrNull(ContextMenuValueType.Width);
                 if (referenceWidthComboBox != null) {
-                    var widthInMmOrNull = _graphDataMm.GetPrimitiveGraphDataUnits(refLineProbe.Name, GraphDataValueType.Width)
+                    var widthInMmOrNull = _graphDataMm.GetPrimitiveGraphDataUnits(refLineProbe.Name, GraphDataValueType.WidthEuclidean)
                         .SingleOrDefault();
                     referenceWidthComboBox.Text = widthInMmOrNull == null || !widthInMmOrNull.DataValue.HasValue ? string.Empty : widthInMmOrNull.DataValue.Value.ToStringInUI();
                 }
@@ -155,7 +155,7 @@ namespace EvraRen.UI.Base.Controls.Overlays {
     /// </summary>
     public sealed class ChainProbesOverlay : LineProbesOverlayBase {
         public ChainProbesOverlay(OpenGLCanvas2D glCanvas)
-            : base(glCanvas, PrimitiveType.Chain, Color.BlueViolet, Color.Gray) {
+            : base(glCanvas, PrimitiveType.ChainProbe, Color.BlueViolet, Color.Gray) {
         }
 
         protected override ContextMenuValueType ContextMenuValueTypes2D {
@@ -245,7 +245,7 @@ namespace EvraRen.UI.Base.Controls.Overlays {
     /// </summary>
     public sealed class PolylineProbesOverlay : LineProbesOverlayBase {
         public PolylineProbesOverlay(OpenGLCanvas2D glCanvas)
-            : base(glCanvas, PrimitiveType.Polyline, Color.BlueViolet, Color.LimeGreen) {
+            : base(glCanvas, PrimitiveType.PolylineProbe, Color.BlueViolet, Color.LimeGreen) {
         }
 
         protected override ContextMenuValueType ContextMenuValueTypes2D {
@@ -312,8 +312,8 @@ namespace EvraRen.UI.Base.Controls.Overlays {
                 // Only entries with a Primitive selector type are kept, so other length series
                 // under the same name do not make SingleOrDefault throw. If none remain, the field
                 // is left empty.
-                var lengthInMm = _graphDataMm.GetPrimitiveGraphDataUnits(refPolylineProbe.Name, GraphDataValueType.Length)
-                    .Where(item => item.SeriesIdentifier.SelectorType == GraphDataSelectorType.Primitive).SingleOrDefault();
+                var lengthInMm = _graphDataMm.GetPrimitiveGraphDataUnits(refPolylineProbe.Name, GraphDataValueType.LengthEuclidean)
+                    .Where(item => ((PrimitiveGraphDataSeriesIdentifier)item.SeriesIdentifier).SelectorType == GraphDataSelectorType.Primitive).SingleOrDefault();
                 contextMenu.GetComboBoxOrNull(ContextMenuValueType.Length).Text =
                     lengthInMm == null || !lengthInMm.DataValue.HasValue ? string.Empty : lengthInMm.DataValue.Value.ToStringInUI();
             }
@@ -398,7 +398,7 @@ namespace EvraRen.UI.Base.Controls.Overlays {
                 refForceGauge.SupportedGraphDataValueTypes3D);
 
             if (Is2D) {
-                var lengthInMm = _graphDataMm.GetPrimitiveGraphDataUnits(refForceGauge.Name, GraphDataValueType.Length)
+                var lengthInMm = _graphDataMm.GetPrimitiveGraphDataUnits(refForceGauge.Name, GraphDataValueType.LengthEuclidean)
                     .SingleOrDefault();
                 contextMenu.GetComboBoxOrNull(ContextMenuValueType.Length).Text = lengthInMm == null || !lengthInMm.DataValue.HasValue ?
                     string.Empty : lengthInMm.DataValue.Value.ToStringInUI();

@@ -363,7 +363,7 @@ namespace EvraRen.UI.Base.Controls.Overlays
                     // Extended gauges span twice the gauge span and are built only when the chain
                     // measures them.
                     DoubleLine[] extraGauges = primitiveChain != null && multiGaugeLine != null && primitiveChain.ExtendedGaugeMeasured ? multiGaugeLine.GetGauges(primitiveChain.GaugeSpan * 2) : null;
-                    var gaugeItems = graphDataLineItems.Where(item => item.SeriesIdentifier.SelectorType == GraphDataSelectorType.TotalGaugeValue).ToArray();
+                    var gaugeItems = graphDataLineItems.Where(item => ((PrimitiveGraphDataSeriesIdentifier)item.SeriesIdentifier).SelectorType == GraphDataSelectorType.TotalGaugeValue).ToArray();
                     
                     var dividers = dividedLine.Dividers;
 
@@ -476,7 +476,7 @@ namespace EvraRen.UI.Base.Controls.Overlays
                         {
                             // The Total series is preferred, with the first line item as fallback.
                             // SingleOrDefault throws if more than one Total item exists.
-                            var primitiveGraphDataUnit = graphDataLineItems.SingleOrDefault(item => item.SeriesIdentifier.SelectorType == GraphDataSelectorType.Total) ?? graphDataLineItems.FirstOrDefault();
+                            var primitiveGraphDataUnit = graphDataLineItems.SingleOrDefault(item => ((PrimitiveGraphDataSeriesIdentifier)item.SeriesIdentifier).SelectorType == GraphDataSelectorType.Total) ?? graphDataLineItems.FirstOrDefault();
                             double? primitiveValue = primitiveGraphDataUnit?.DataValue;
                             if (primitiveValue.HasValue)
                                 lineInfo2.EndMarker.Info = $"|{primitive.Name}|={primitiveValue.Value.ToStringInUI()} mm";

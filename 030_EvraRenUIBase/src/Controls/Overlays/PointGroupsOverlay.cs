@@ -25,7 +25,7 @@ namespace EvraRen.UI.Base.Controls.Overlays
         private static readonly Color _orphanedProbeColor = Color.DarkGray;
 
         public PointGroupsOverlay(OpenGLCanvas2D glCanvas)
-            : base(glCanvas, PrimitiveType.Points)
+            : base(glCanvas, PrimitiveType.PointGroup)
         {
             // Canvas mouse events drive interactive entry of a new group. Marker events drive
             // selecting, deleting and dragging of existing groups.
@@ -207,7 +207,7 @@ namespace EvraRen.UI.Base.Controls.Overlays
 
             var contextMenuActionTypesToHide = ContextMenuActionType.None;
             // Without manipulation rights only the preview actions and no value types are offered.
-            var contextMenuActionTypesToShow = ManipulationEnabled ? ContextMenuActionType.All : ContextMenuActionType.Preview;
+            var contextMenuActionTypesToShow = ManipulationEnabled ? ContextMenuActionType.All : ContextMenuActionType.PreviewMesh;
             var contextMenuValueTypesToShow = ManipulationEnabled ? ContextMenuValueType.All : ContextMenuValueType.None;
 
             // The option to make points independent is hidden once the group already has
@@ -284,8 +284,8 @@ namespace EvraRen.UI.Base.Controls.Overlays
                 if (ManipulationEnabled && Is2D)
                 {
                     // Retrieve graph data
-                    var xUnit = _graphDataMm.GetPrimitiveGraphDataUnits(pointGroup.Name, GraphDataValueType.X).FirstOrDefault();
-                    var yUnit = _graphDataMm.GetPrimitiveGraphDataUnits(pointGroup.Name, GraphDataValueType.Y).FirstOrDefault();
+                    var xUnit = _graphDataMm.GetPrimitiveGraphDataUnits(pointGroup.Name, GraphDataValueType.PositionX).FirstOrDefault();
+                    var yUnit = _graphDataMm.GetPrimitiveGraphDataUnits(pointGroup.Name, GraphDataValueType.PositionY).FirstOrDefault();
 
                     double? xValue = xUnit?.DataValue;
                     double? yValue = yUnit?.DataValue;

@@ -26,7 +26,7 @@ namespace EvraRen.UI.Base.Controls.Overlays
 		/// Creates an instance of this class with the specified attributes.
 		/// </summary>
 		/// <param name="glCanvas">A GL canvas for which to create this overlay.</param>
-		public PointProbesOverlay(OpenGLCanvas2D glCanvas) : base(glCanvas, PrimitiveType.Point, Color.LimeGreen) { }
+		public PointProbesOverlay(OpenGLCanvas2D glCanvas) : base(glCanvas, PrimitiveType.PointProbe, Color.LimeGreen) { }
 
 		/// <inheritdoc />
 		protected override ContextMenuValueType ContextMenuValueTypes2D

@@ -374,7 +374,7 @@ namespace EvraRen.UI.Base.Controls.Overlays
             if (!(_isMotionRemovalAndWidthSupported && RegistrationManager.Instance.IsWidthTrackingAvailable))
             {
                 supportedTypes = supportedTypes.Except(GraphDataValueTypeExtensions.AllWidthTypes).ToArray();
-                if (_primitiveType != PrimitiveType.Polyline)
+                if (_primitiveType != PrimitiveType.PolylineProbe)
                 {
                     supportedValueTypes &= ~ContextMenuValueType.Widths;
                 }
@@ -492,7 +492,7 @@ namespace EvraRen.UI.Base.Controls.Overlays
         /// </summary>
         private void RefDataPx_PropertyChanged(object sender, ReferenceTrackedDataPropertyName name)
         {
-            if (name == ReferenceTrackedDataPropertyName.IsProbePairingActive)
+            if (name == ReferenceTrackedDataPropertyName.ProbePairingActive)
             {
                 UpdateInteractivity();
             }
@@ -534,6 +534,11 @@ namespace EvraRen.UI.Base.Controls.Overlays
         /// <param name="glCanvas">GL canvas on which the overlay should be drawn.</param>
         /// <returns>Assigned overlay.</returns>
         protected abstract OverlayT CreateOverlay(OpenGLCanvas2D glCanvas);
+
+        /// <summary>
+        /// The overlay made by <see cref="CreateOverlay"/>, as its own type.
+        /// </summary>
+        protected OverlayT Overlay => (OverlayT)_overlay;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="PrimitivesOverlayBase"/> class.

@@ -32,7 +32,7 @@ namespace EvraRen.UI.Base.Controls.Overlays
         /// section lines; that overlay's first line is always the one the user drew.
         /// </summary>
         public ResultingAreaOverlay( OpenGLCanvas2D glCanvas )
-            : base( glCanvas, PrimitiveType.Area )
+            : base( glCanvas, PrimitiveType.GridArea )
         {
             _sectionsOverlay = new CustomOverlay( glCanvas, false );
             glCanvas.RegisterOverlay( _sectionsOverlay );
@@ -177,7 +177,7 @@ namespace EvraRen.UI.Base.Controls.Overlays
             // parallel to the drawn line.
             DoublePoint parallel = new DoublePoint( -normal.Y, normal.X );
 
-            PresentationSettings displaySettings = DomainTools.SettingsLocator.Instance.GetSettings<PresentationSettings>();
+            PresentationSettings displaySettings = SettingsLocator.Instance.GetSettings<PresentationSettings>();
             Int32 n = displaySettings.PostProcessingParameters.SectionCount;
             // SectionSpacing is a percentage of the drawn line's length: a 200 px line with a
             // spacing of 5 puts sections 10 px apart.
@@ -232,7 +232,7 @@ namespace EvraRen.UI.Base.Controls.Overlays
             {
                 // n segments give n + 1 evenly spaced samples per line, both end points included;
                 // n = 10 gives 11 points.
-                Int32 n = DomainTools.SettingsLocator.Instance.GetSettings<PresentationSettings>().PostProcessingParameters.SectionSegmentCount;
+                Int32 n = SettingsLocator.Instance.GetSettings<PresentationSettings>().PostProcessingParameters.SectionSegmentCount;
                 if ( n <= 0 )
                     return;
 

@@ -166,7 +166,7 @@ namespace EvraRen.UI.Base.Controls.Overlays
                     _refDataPx.RemovePrimitive(_primitiveType, e.MarkerId);
                 }
                 else if (_refDataPx.IsProbePairingActive
-                    && _primitiveType == PrimitiveType.Point)
+                    && _primitiveType == PrimitiveType.PointProbe)
                 {
                     // The first click in pairing stores the probe index; a second click on a
                     // different probe pairs them and resets the index to -1. Clicking the same
