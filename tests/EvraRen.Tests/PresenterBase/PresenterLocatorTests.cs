@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using EvraRen.Domain.DataTypes;
+using EvraRen.Domain.DataTypes.IO;
+using EvraRen.Presenter.Base;
+using EvraRen.Presenter.Base.Panels;
+using EvraRen.Presenter.Base.Panels.Views;
+using EvraRen.Utilities;
+using NUnit.Framework;
+
+namespace EvraRen.Tests.PresenterBase
+{
+    /// <summary>
+    /// PresenterLocator as 030's windows use it: views are registered, presenters created by type
+    /// and built through their one protected constructor, then initialized together.
+    /// </summary>
+    [TestFixture]
+    public class PresenterLocatorTests
+    {
+        public interface ICameraTestView : IView
+        {
+        }
+
+        private sealed class CameraTestView : TestView, ICameraTestView
+        {
+            public CameraTestView(int camStorageIndex)
+                : base(new WindowId(typeof(ICommonApplicationMainView), camStorageIndex, 2, SceneGroupConfigType.Mono, 0))
+            {
+            }
+        }
+
+        private sealed class ServicesPanelView : TestView, IOServicesPanelView
+        {
+            public readonly List<IReadOnlyList<IService>> ShownLists = new List<IReadOnlyList<IService>>();
+
+            public ServicesPanelView()
+                : base(WindowId.CreateDefaultByType<ICommonApplicationMainView>())
+            {
+            }
+
+            public void UpdateUIServiceList(IReadOnlyList<IService> services) { ShownLists.Add(services.ToArray()); }
+            public void InvalidateUIServiceList() { }
+            public void UpdateStartStopButton() { }
+        }
+
+        /// <summary>A presenter of one scene's camera views (024's SceneProjectPresenter).</summary>
+        public class CameraViewsPresenter : SceneProjectPresenter<ICameraTestView>
+        {
+            protected CameraViewsPresenter(ApplicationUiServices appServices, ICameraTestView[] views)
+                : base(appServices, views)
+            {
+            }
+
+            public IReadOnlyList<ICameraTestView> Views => _views;
+        }
+
+        public class TwoConstructorsPresenter : CameraViewsPresenter
+        {
+            protected TwoConstructorsPresenter(ApplicationUiServices appServices, ICameraTestView[] views)
+                : base(appServices, views)
+            {
+            }
+
+            protected TwoConstructorsPresenter(ApplicationUiServices appServices)
+                : base(appServices, null)
+            {
+            }
+        }
+
+        [Test]
+        public void PresentersAreBuiltWithTheirViewsByInterfaceAndTwoConstructorsAreRefused()
+        {
+            using (var env = new UiEnvironment())
+            {
+                env.ImportProject(2);
+                var container = new SingleObjectContainer<ApplicationUiServices>();
+                container.Register(env.Services);
+                var locator = new PresenterLocator(null, container);
+                var panel = new ServicesPanelView();
+                var camera1 = new CameraTestView(1);
+                var camera0 = new CameraTestView(0);
+                // Registered out of camera order.
+                locator.AddViews(new IView[] { camera1, panel, camera0 });
+
+                var servicesPresenter = locator.CreatePresenter<IOServicesPanelPresenter>();
+                var cameraPresenter = locator.CreatePresenter<CameraViewsPresenter>();
+                var refused = Assert.Throws<ArgumentException>(() => locator.CreatePresenter<TwoConstructorsPresenter>());
+                Assert.AreEqual("Presenter must have exactly one protected constructor: Presenter = TwoConstructorsPresenter", refused.Message);
+
+                locator.InitializePresentersIfNotInitialized();
+                CollectionAssert.AreEqual(new[] { camera0, camera1 }, cameraPresenter.Value.Views, "array ordered by camera index");
+                Assert.IsNotNull(servicesPresenter.Value);
+                Assert.AreEqual(1, panel.ShownLists.Count, "the panel presenter showed the service list on opening");
+                CollectionAssert.IsEmpty(panel.ShownLists[0]);
+
+                locator.ReleasePresentersIfInitialized();
+                Assert.IsFalse(((IInitializablePresenter)cameraPresenter.Value).Initialized);
+            }
+        }
+    }
+}
