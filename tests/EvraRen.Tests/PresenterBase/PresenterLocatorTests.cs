@@ -30,20 +30,6 @@ namespace EvraRen.Tests.PresenterBase
             }
         }
 
-        private sealed class ServicesPanelView : TestView, IOServicesPanelView
-        {
-            public readonly List<IReadOnlyList<IService>> ShownLists = new List<IReadOnlyList<IService>>();
-
-            public ServicesPanelView()
-                : base(WindowId.CreateDefaultByType<ICommonApplicationMainView>())
-            {
-            }
-
-            public void UpdateUIServiceList(IReadOnlyList<IService> services) { ShownLists.Add(services.ToArray()); }
-            public void InvalidateUIServiceList() { }
-            public void UpdateStartStopButton() { }
-        }
-
         /// <summary>A presenter of one scene's camera views (024's SceneProjectPresenter).</summary>
         public class CameraViewsPresenter : SceneProjectPresenter<ICameraTestView>
         {
@@ -74,14 +60,11 @@ namespace EvraRen.Tests.PresenterBase
             using (var env = new UiEnvironment())
             {
                 env.ImportProject(2);
-                var container = new SingleObjectContainer<ApplicationUiServices>();
-                container.Register(env.Services);
-                var locator = new PresenterLocator(null, container);
-                var panel = new ServicesPanelView();
+                var panel = new ServicesPanelTestView();
                 var camera1 = new CameraTestView(1);
                 var camera0 = new CameraTestView(0);
                 // Registered out of camera order.
-                locator.AddViews(new IView[] { camera1, panel, camera0 });
+                var locator = env.CreateLocator(camera1, panel, camera0);
 
                 var servicesPresenter = locator.CreatePresenter<IOServicesPanelPresenter>();
                 var cameraPresenter = locator.CreatePresenter<CameraViewsPresenter>();
@@ -92,7 +75,7 @@ namespace EvraRen.Tests.PresenterBase
                 CollectionAssert.AreEqual(new[] { camera0, camera1 }, cameraPresenter.Value.Views, "array ordered by camera index");
                 Assert.IsNotNull(servicesPresenter.Value);
                 Assert.AreEqual(1, panel.ShownLists.Count, "the panel presenter showed the service list on opening");
-                CollectionAssert.IsEmpty(panel.ShownLists[0]);
+                CollectionAssert.IsEmpty(panel.ShownLists.Single());
 
                 locator.ReleasePresentersIfInitialized();
                 Assert.IsFalse(((IInitializablePresenter)cameraPresenter.Value).Initialized);

@@ -115,18 +115,25 @@ namespace EvraRen.Tests.PresenterBase
         }
 
         /// <summary>
-        /// The merged canvas panel of scene 0, as 030's panel gets it: its presenter made by a
-        /// PresenterLocator and initialized.
+        /// A PresenterLocator over the application's services with the given views registered, as
+        /// 030's windows make one; it releases its presenters when the environment ends.
         /// </summary>
-        public CanvasTestView OpenMergedCanvas(out Lazy<MergedGLCanvasPresenter> presenter)
+        public PresenterLocator CreateLocator(params IView[] views)
         {
             var container = new SingleObjectContainer<ApplicationUiServices>();
             container.Register(Services);
             _locator = new PresenterLocator(null, container);
+            _locator.AddViews(views);
+            return _locator;
+        }
+
+        /// <summary>The merged canvas panel of scene 0 with its presenter, made and initialized as 030's panel gets it.</summary>
+        public CanvasTestView OpenMergedCanvas(out Lazy<MergedGLCanvasPresenter> presenter)
+        {
             var view = new CanvasTestView();
-            _locator.AddViews(new IView[] { view });
-            presenter = _locator.CreatePresenter<MergedGLCanvasMonoPresenter, MergedGLCanvasPresenter>();
-            _locator.InitializePresentersIfNotInitialized();
+            var locator = CreateLocator(view);
+            presenter = locator.CreatePresenter<MergedGLCanvasMonoPresenter, MergedGLCanvasPresenter>();
+            locator.InitializePresentersIfNotInitialized();
             return view;
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -5,6 +6,7 @@ using EvraRen.Domain.Cameras;
 using EvraRen.Domain.Computation;
 using EvraRen.Domain.DataTypes;
 using EvraRen.Domain.DataTypes.GraphData;
+using EvraRen.Domain.DataTypes.IO;
 using EvraRen.Domain.DataTypes.TrackedData;
 using EvraRen.Presenter.Base;
 using EvraRen.Presenter.Base.Panels.Views;
@@ -77,5 +79,21 @@ namespace EvraRen.Tests.PresenterBase
         public void ResetScaleRange() { }
         public void RefreshCanvas() { }
         public void SetTemplateSize(Size templateSize, Size widthTemplateSize) { }
+    }
+
+    /// <summary>The IO services panel as the test gives it to IOServicesPanelPresenter: it records what it is told.</summary>
+    internal sealed class ServicesPanelTestView : TestView, IOServicesPanelView
+    {
+        public readonly ConcurrentQueue<IReadOnlyList<IService>> ShownLists = new ConcurrentQueue<IReadOnlyList<IService>>();
+        public int Invalidations;
+
+        public ServicesPanelTestView()
+            : base(WindowId.CreateDefaultByType<ICommonApplicationMainView>())
+        {
+        }
+
+        public void UpdateUIServiceList(IReadOnlyList<IService> services) { ShownLists.Enqueue(services.ToArray()); }
+        public void InvalidateUIServiceList() { System.Threading.Interlocked.Increment(ref Invalidations); }
+        public void UpdateStartStopButton() { }
     }
 }
