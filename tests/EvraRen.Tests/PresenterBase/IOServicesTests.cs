@@ -25,6 +25,7 @@ namespace EvraRen.Tests.PresenterBase
     /// MCC and Advantech outputs, whose stand-ins find no board.
     /// </summary>
     [TestFixture]
+    [Apartment(ApartmentState.STA)]
     public class IOServicesTests
     {
         private static int FreePort()

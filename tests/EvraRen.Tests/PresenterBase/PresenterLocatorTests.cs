@@ -7,6 +7,7 @@ using EvraRen.Presenter.Base;
 using EvraRen.Presenter.Base.Panels;
 using EvraRen.Presenter.Base.Panels.Views;
 using EvraRen.Utilities;
+using System.Threading;
 using NUnit.Framework;
 
 namespace EvraRen.Tests.PresenterBase
@@ -16,6 +17,7 @@ namespace EvraRen.Tests.PresenterBase
     /// and built through their one protected constructor, then initialized together.
     /// </summary>
     [TestFixture]
+    [Apartment(ApartmentState.STA)]
     public class PresenterLocatorTests
     {
         public interface ICameraTestView : IView

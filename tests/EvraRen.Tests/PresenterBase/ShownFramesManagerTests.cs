@@ -8,6 +8,7 @@ using EvraRen.Presenter.Base.Panels;
 using EvraRen.Presenter.Base.Services;
 using EvraRen.Tests.Domain;
 using EvraRen.Utilities;
+using System.Threading;
 using NUnit.Framework;
 
 namespace EvraRen.Tests.PresenterBase
@@ -17,6 +18,7 @@ namespace EvraRen.Tests.PresenterBase
     /// the heart beat, where the merged canvas presenter puts the frame on its view.
     /// </summary>
     [TestFixture]
+    [Apartment(ApartmentState.STA)]
     public class ShownFramesManagerTests
     {
         private static byte FirstPixelOfImage(int n)

@@ -2,6 +2,7 @@ using System.Linq;
 using EvraRen.Domain.Workflow;
 using EvraRen.Presenter.Base.Properties;
 using EvraRen.Presenter.Base.Services.UiStates;
+using System.Threading;
 using NUnit.Framework;
 
 namespace EvraRen.Tests.PresenterBase
@@ -13,6 +14,7 @@ namespace EvraRen.Tests.PresenterBase
     /// run or recomputation is refused.
     /// </summary>
     [TestFixture]
+    [Apartment(ApartmentState.STA)]
     public class UiStateManagerTests
     {
         /// <summary>+ enabled/checked, - not: main menu, save, run, recompute, snap, seek, settings, run checked, recompute checked, veto close.</summary>

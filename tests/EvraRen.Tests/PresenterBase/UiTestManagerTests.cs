@@ -19,6 +19,7 @@ using EvraRen.Presenter.Base.Services;
 using EvraRen.Presenter.Base.Services.UiStates;
 using EvraRen.Utilities;
 using ManagedIO;
+using System.Threading;
 using NUnit.Framework;
 
 namespace EvraRen.Tests.PresenterBase
@@ -27,6 +28,7 @@ namespace EvraRen.Tests.PresenterBase
     /// The project's UiTestManager, as the main window's buttons and menus call it.
     /// </summary>
     [TestFixture]
+    [Apartment(ApartmentState.STA)]
     public class UiTestManagerTests
     {
         private static DomainTestState Next(BlockingCollection<DomainTestState> states)
