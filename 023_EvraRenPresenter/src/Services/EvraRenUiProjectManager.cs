@@ -10,6 +10,7 @@ using EvraRen.Domain.Repository.Import;
 using EvraRen.Domain.Repository.ProjectAggregation;
 using EvraRen.Domain.Workflow;
 using EvraRen.Presenter.Base;
+using EvraRen.Presenter.Base.Properties;
 using EvraRen.Presenter.Base.Services;
 using EvraRen.Presenter.Base.Services.UiStates;
 using EvraRen.Presenter.Dialogs.Views;
@@ -69,8 +70,10 @@ namespace EvraRen.Presenter.Services
             ComputationSettings computationSettings, SceneSetup selectedCameras, bool isCalibrationProject)
         {
             AbsoluteCloseProjectIfAny();
-            RunWithProgress(() => ProjectManager.CreateNewProject(projectFilePath, presentationSettings,
-                computationSettings, selectedCameras, isCalibrationProject));
+            RunReported(() => ProjectManager.CreateNewProject(projectFilePath, presentationSettings,
+                    computationSettings, selectedCameras, isCalibrationProject),
+                PresenterBaseStrings.newProjectCreatingInfo, PresenterBaseStrings.newProjectCreatedInfo,
+                ex => _messageReporter.ReportError(PresenterBaseStrings.failedToCreateProjectError, ex));
         }
 
         public override void ImportFilesOrVideo(string projectFilePath, PresentationSettings presentationSettings,
@@ -78,26 +81,25 @@ namespace EvraRen.Presenter.Services
             bool copyImageFiles, bool importSensorDataIfAvailable)
         {
             AbsoluteCloseProjectIfAny();
-            try
-            {
-                RunWithProgress(() => ProjectManager.CreateImportedProject(projectFilePath, presentationSettings,
-                    computationSettings, selectedCameras, timestampSource, copyImageFiles, importSensorDataIfAvailable));
-            }
-            catch (Exception ex)
-            {
-                _messageReporter.ReportError(PresenterStrings.ImportFilesOrVideo_UnableToImport, ex);
-            }
+            RunReported(() => ProjectManager.CreateImportedProject(projectFilePath, presentationSettings,
+                    computationSettings, selectedCameras, timestampSource, copyImageFiles, importSensorDataIfAvailable),
+                PresenterBaseStrings.newProjectCreatingInfo, PresenterBaseStrings.newProjectCreatedInfo,
+                ex => _messageReporter.ReportError(PresenterStrings.ImportFilesOrVideo_UnableToImport, ex));
         }
 
         public override void ExportProjectData(string exportedProjectPath, bool copyImages, string conversionExtension)
         {
-            RunWithProgress(() => ProjectManager.CopyProjectInExamplesFormat(exportedProjectPath, copyImages,
-                conversionExtension, CameraLibrary));
+            RunReported(() => ProjectManager.CopyProjectInExamplesFormat(exportedProjectPath, copyImages,
+                    conversionExtension, CameraLibrary),
+                null, PresenterBaseStrings.dataExportedInfo,
+                ex => _messageReporter.ReportError(PresenterBaseStrings.failedToExportError, ex));
         }
 
         public override void CopyProject(ICopyProjectInfo projectInfo)
         {
-            RunWithProgress(() => ProjectManager.CopyProject(projectInfo));
+            RunReported(() => ProjectManager.CopyProject(projectInfo),
+                PresenterBaseStrings.projectCopyingInfo, PresenterBaseStrings.projectCopiedInfo,
+                ex => _messageReporter.ReportError(PresenterBaseStrings.failedToCopyProjectError, ex));
         }
 
         /// <summary>
@@ -167,42 +169,40 @@ namespace EvraRen.Presenter.Services
         public override bool LoadExistingProject(string projectPath, bool reportSilent)
         {
             AbsoluteCloseProjectIfAny();
-            try
-            {
-                RunWithProgress(() => ProjectManager.OpenProject(projectPath, CameraLibrary));
-                return true;
-            }
-            catch (Exception ex)
-            {
-                // A project half opened by the failed load is closed again.
-                try
-                {
-                    AbsoluteCloseProjectIfAny();
-                }
-                catch (Exception closeEx)
-                {
-                    _log.Error("Closing the project that failed to load failed.", closeEx);
-                }
-                ReportNonFatalProjectLoadError(projectPath, ex, ex.Message, reportSilent);
-                return false;
-            }
+            return RunReported(() => ProjectManager.OpenProject(projectPath, CameraLibrary),
+                PresenterBaseStrings.projectLoadingInfo, PresenterBaseStrings.projectLoadedInfo,
+                ex => ReportNonFatalProjectLoadError(projectPath, ex, ex.Message, reportSilent));
         }
 
         /// <summary>
-        /// Runs a long domain operation on this thread, showing its progress.
+        /// Runs a long domain operation behind the reporter's wait window, showing its progress;
+        /// a failure goes to <paramref name="failed"/>. True when the operation succeeded.
         /// </summary>
-        private void RunWithProgress(Action operation)
+        private bool RunReported(Action operation, string runningInfo, string doneInfo, Action<Exception> failed)
         {
-            ProjectManager.LongOperationProgressed += UpdatePercentageProgress;
-            try
+            bool succeeded = false;
+            _messageReporter.RunBlockingWithReporting(() =>
             {
-                operation();
-            }
-            finally
-            {
-                ProjectManager.LongOperationProgressed -= UpdatePercentageProgress;
-                _messageReporter.HideProgressBar();
-            }
+                ProjectManager.LongOperationProgressed += UpdatePercentageProgress;
+                try
+                {
+                    operation();
+                    succeeded = true;
+                }
+                catch (Exception ex)
+                {
+                    _log.Error(ex.Message, ex);
+                    failed(ex);
+                }
+                finally
+                {
+                    ProjectManager.LongOperationProgressed -= UpdatePercentageProgress;
+                    _messageReporter.HideProgressBar();
+                }
+                if (succeeded)
+                    _messageReporter.ReportInfoSilent(doneInfo, true);
+            }, runningInfo);
+            return succeeded;
         }
     }
 }

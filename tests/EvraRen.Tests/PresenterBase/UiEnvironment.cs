@@ -34,7 +34,9 @@ namespace EvraRen.Tests.PresenterBase
     internal sealed class UiEnvironment : IDisposable
     {
         /// <param name="fakeCameraImages">How many images 004's fake camera plays (none: no camera).</param>
-        public UiEnvironment(int fakeCameraImages = 0)
+        /// <param name="viewFactory">The windows (none: the test's views are given directly).</param>
+        /// <param name="projectManagerFactory">The UI project manager (none: the test's own).</param>
+        public UiEnvironment(int fakeCameraImages = 0, IViewFactory viewFactory = null, IUiProjectManagerFactory projectManagerFactory = null)
         {
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
                 Assert.Ignore("The heart beat is a WinForms timer: run the tests under xvfb-run.");
@@ -46,7 +48,7 @@ namespace EvraRen.Tests.PresenterBase
                 Domain.UseFakeCameras(fakeFolder);
             }
             Reporter = new RecordingMessageReporter();
-            Services = new ApplicationUiServices(new InlineViewFactory(), Reporter, null, null, new TestUiProjectManager.Factory());
+            Services = new ApplicationUiServices(viewFactory ?? new InlineViewFactory(), Reporter, null, null, projectManagerFactory ?? new TestUiProjectManager.Factory());
             Services.ReportInitializationErrorsIfAny();
             CollectionAssert.IsEmpty(Reporter.Errors);
         }
