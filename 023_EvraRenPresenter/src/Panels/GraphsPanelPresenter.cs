@@ -246,7 +246,7 @@ namespace EvraRen.Presenter.Panels
 					}
 					else
 					{
-						int index = projectMeasurementData.GetGraphDataIndex(false, seriesDefinition.XValueIdentifier.ToString());
+						int index = projectMeasurementData.GetGraphDataIndex(true, seriesDefinition.XValueIdentifier.ToString());
 						// A name that is not found gives an empty index set, so that series
 						// contributes nothing.
 						seriesDefinition.XValueIndices = index >= 0 ? new[] { index } : new int[0];
@@ -258,7 +258,7 @@ namespace EvraRen.Presenter.Panels
 					}
 					else
 					{
-						int index = projectMeasurementData.GetGraphDataIndex(false, seriesDefinition.YValueIdentifier.ToString());
+						int index = projectMeasurementData.GetGraphDataIndex(true, seriesDefinition.YValueIdentifier.ToString());
 						seriesDefinition.YValueIndices = index >= 0 ? new[] { index } : new int[0];
 					}
 

@@ -8,6 +8,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using EvraRen.Domain.DataTypes;
 using EvraRen.Domain.DataTypes.Settings;
+using EvraRen.Domain.Repository.Import;
 using EvraRen.Domain.Workflow;
 using EvraRen.LicenseManager;
 using EvraRen.Presenter.Base;
@@ -61,6 +62,19 @@ namespace EvraRen.Tests.Presenter
             var main = (MainTestWindow)Windows.CreateWindow<IApplicationMainWindowView>(WindowId.CreateDefaultByType<IWindowView>());
             main.Open();
             return main.Presenter.Value;
+        }
+
+        /// <summary>
+        /// Imports the images as a mono project (the main window's Import), at fps frames a second,
+        /// copied into the project.
+        /// </summary>
+        public string ImportImages(MainPresenter main, string name, string[] images, double fps = 10)
+        {
+            var group = new SceneGroupConfig(SceneGroupConfigType.Mono);
+            group.AddImportedCamera(string.Join(Environment.NewLine, images));
+            var path = Path.Combine(Folder, name + ".mpr");
+            main.ImportFilesOrVideo(path, new PresentationSettings(), UiEnvironment.ComputationSettings, new SceneSetup(new[] { group }), new FpsTimestampProvider(fps), true, false);
+            return path;
         }
 
         /// <summary>

@@ -1,10 +1,18 @@
-using System.Windows.Forms;
+using System.Collections.Generic;
+using System.Linq;
+using EvraRen.Domain.Computation.Expressions;
+using EvraRen.Domain.DataTypes.GraphData;
 using EvraRen.Domain.DataTypes.ProjectInfo;
+using EvraRen.Domain.DataTypes.Settings;
 using EvraRen.Presenter.Base;
+using EvraRen.Presenter.Base.DataTypes;
 using EvraRen.Presenter.Dialogs;
 using EvraRen.Presenter.Dialogs.Views;
+using EvraRen.Presenter.Panels.Views;
+using EvraRen.Presenter.Services;
 using EvraRen.Presenter.Windows;
 using EvraRen.Presenter.Windows.Views;
+using EvraRen.Tests.PresenterBase;
 using EvraRen.Utilities;
 
 namespace EvraRen.Tests.Presenter
@@ -45,5 +53,76 @@ namespace EvraRen.Tests.Presenter
         public void DisableCalibration() { CalibrationDisabled = true; }
         public void DisableReuseFrames() { ReuseFramesDisabled = true; }
         public void DisableCopyNotes() { CopyNotesDisabled = true; }
+    }
+
+    /// <summary>The main window's graphs panel: the graphs made for the presets and their points.</summary>
+    internal sealed class GraphsPanelTestView : TestView, IGraphsPanelView
+    {
+        public GraphsPanelTestView()
+            : base(WindowId.CreateDefaultByType<IWindowView>())
+        {
+        }
+
+        public readonly List<string> Graphs = new List<string>();
+        public readonly Dictionary<string, List<double?[]>> Points = new Dictionary<string, List<double?[]>>();
+
+        public bool InteractivityEnabled { get; set; }
+        public void SetGraphParameters(GraphParameters parameters) { }
+        public void UnhighlightAllGraphPoints() { }
+        public void HighlightGraphPoints(string graphName, IReadOnlyList<GraphDataUnitBase> xVals, IReadOnlyList<GraphDataUnitBase> yVals) { }
+        public void AddPointsToChartHistory(string graphName, IReadOnlyList<GraphDataUnitBase> xValues, IReadOnlyList<GraphDataUnitBase> yValues) { }
+
+        public void AddPoints(string graphName, IReadOnlyList<GraphDataUnitBase> xVals, IReadOnlyList<GraphDataUnitBase> yVals)
+        {
+            if (!Points.ContainsKey(graphName))
+                Points[graphName] = new List<double?[]>();
+            Points[graphName].Add(xVals.Concat(yVals).Select(unit => unit?.DataValue).ToArray());
+        }
+
+        public void FinalizeGraphs(IReadOnlyList<GraphPreset> presets) { }
+        public void PrepareGraphsForNewData() { Points.Clear(); }
+        public void RenderGraphs() { }
+
+        public void CreatesGraphsForPresets(IReadOnlyList<GraphPreset> presets)
+        {
+            Graphs.Clear();
+            Graphs.AddRange(presets.Select(preset => preset.Name));
+        }
+
+        public void ShowGraphs(IReadOnlyList<GraphPreset> presets) { }
+        public IReadOnlyCollection<IDisplayedChartImageProvider> GetImageProviders(IReadOnlyList<GraphPreset> presets) { return new IDisplayedChartImageProvider[0]; }
+        public void HideAllGraphs() { }
+        public void SetAreaCrossSectionGraphVisibility(bool visible) { }
+        public void UpdateSeriesVisibility(Dictionary<string, bool> visibilityFlags, bool invalidateCharts) { }
+    }
+
+    /// <summary>The results list beside the graphs.</summary>
+    internal sealed class ResultsTestView : TestView, IScrollableResultsDisplayView
+    {
+        public ResultsTestView()
+            : base(WindowId.CreateDefaultByType<IWindowView>())
+        {
+        }
+
+        public Dictionary<string, bool> GetVisibilityFlags() { return new Dictionary<string, bool>(); }
+        public void SetDisplayedData(GraphFrameData graphDataMm, bool renamedOnly) { }
+        public void RefreshAssociatedServices(GraphFrameData graphFrameData) { }
+        public void SetButtonsEnabled(bool enabled) { }
+    }
+
+    internal sealed class GraphConfiguratorTestDialog : TestDialog<GraphConfiguratorPresenter>, IGraphConfiguratorView
+    {
+        public IReadOnlyList<GraphPreset> Presets { get; private set; }
+
+        public void InitializeComboboxes() { }
+        public void PopulateGraphPresetList(IReadOnlyList<GraphPreset> presets) { Presets = presets; }
+    }
+
+    internal sealed class CustomSeriesTestDialog : TestDialog<CustomSeriesPresenter>, ICustomSeriesView
+    {
+        public GraphDataUnitBase[] GraphData { get; private set; }
+
+        public void PopulateExpressionList(IList<ValueExpression> exprs) { }
+        public void PopulateGraphDataList(GraphDataUnitBase[] graphData) { GraphData = graphData; }
     }
 }
