@@ -4,6 +4,7 @@ using EvraRen.Domain.Computation.Expressions;
 using EvraRen.Domain.DataTypes.GraphData;
 using EvraRen.Domain.DataTypes.ProjectInfo;
 using EvraRen.Domain.DataTypes.Settings;
+using EvraRen.Domain.Repository.Import;
 using EvraRen.Presenter.Base;
 using EvraRen.Presenter.Base.DataTypes;
 using EvraRen.Presenter.Dialogs;
@@ -124,5 +125,20 @@ namespace EvraRen.Tests.Presenter
 
         public void PopulateExpressionList(IList<ValueExpression> exprs) { }
         public void PopulateGraphDataList(GraphDataUnitBase[] graphData) { GraphData = graphData; }
+    }
+
+    /// <summary>The measured data import tool: the series offered and the curves drawn.</summary>
+    internal sealed class MeasuredDataImportTestDialog : TestDialog<MeasuredDataImportToolPresenter>, IMeasuredDataImportToolView
+    {
+        public readonly Dictionary<string, double[][]> Curves = new Dictionary<string, double[][]>();
+
+        public MeasuredDataImportParams ModalData { get; set; }
+        public int ActiveSeriesIndex { get; set; }
+        public GraphDataSeriesIdentifier[] Series { get; private set; }
+
+        public void SetGraphParameters(GraphParameters parameters) { }
+        public void SetMeasuredGraphSeriesSelectorItems(GraphDataSeriesIdentifier[] outputValue) { Series = outputValue; }
+        public void AddMeasuredData(string seriesName, double[] xValues, double[] yValues) { Curves[seriesName] = new[] { xValues, yValues }; }
+        public void AddImportedData(string seriesName, double[] xValues, double[] yValues) { Curves["imported " + seriesName] = new[] { xValues, yValues }; }
     }
 }
