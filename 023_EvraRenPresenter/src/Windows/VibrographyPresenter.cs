@@ -141,7 +141,7 @@ namespace EvraRen.Presenter.Windows
 				return;
 			}
 
-			double[] yDataUnified = UnificationResampler.Resample(dataPoints, UnificationResampler.Interpolation.Cubic,
+			double[] yDataUnified = UnificationResampler.Resample(dataPoints, UnificationResampler.Interpolation.Quadratic,
 					timeStep, tStart, tLast);
 
 			/***** PERFORM FFT *****/

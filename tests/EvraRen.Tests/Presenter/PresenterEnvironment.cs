@@ -173,7 +173,7 @@ namespace EvraRen.Tests.Presenter
             var window = (T)_makers[typeof(T)]();
             window.Id = new WindowId(typeof(T), indexAndGroupId.CamStorageIndex, indexAndGroupId.CameraCount, indexAndGroupId.SceneType, indexAndGroupId.SceneGroupIndex);
             var locator = new PresenterLocator(null, _services);
-            locator.AddViews(new IView[] { window });
+            locator.AddViews((window as TestWindow)?.Views ?? new IView[] { window });
             window.Reinitialize(locator);
             _windows.Add(window);
             return window;
@@ -213,6 +213,12 @@ namespace EvraRen.Tests.Presenter
         }
 
         public PresenterLocator Locator { get; private set; }
+
+        /// <summary>The window and its panels, which its locator holds.</summary>
+        public virtual IEnumerable<IView> Views
+        {
+            get { yield return this; }
+        }
 
         public string Text { get; set; }
 

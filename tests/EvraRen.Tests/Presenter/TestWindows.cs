@@ -1,6 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
+using EvraRen.Domain.Cameras;
 using EvraRen.Domain.Computation.Expressions;
+using EvraRen.Domain.DataTypes.Geometry;
+using EvraRen.Domain.DataTypes.Primitives;
+using EvraRen.Domain.DataTypes.Vibrography;
 using EvraRen.Domain.DataTypes.GraphData;
 using EvraRen.Domain.DataTypes.ProjectInfo;
 using EvraRen.Domain.DataTypes.Settings;
@@ -140,5 +144,77 @@ namespace EvraRen.Tests.Presenter
         public void SetMeasuredGraphSeriesSelectorItems(GraphDataSeriesIdentifier[] outputValue) { Series = outputValue; }
         public void AddMeasuredData(string seriesName, double[] xValues, double[] yValues) { Curves[seriesName] = new[] { xValues, yValues }; }
         public void AddImportedData(string seriesName, double[] xValues, double[] yValues) { Curves["imported " + seriesName] = new[] { xValues, yValues }; }
+    }
+
+    /// <summary>The vibrography tool with its panels: the series offered and the spectra shown.</summary>
+    internal sealed class VibrographyTestDialog : TestDialog<VibrographyPresenter>, IVibrographyToolView
+    {
+        public readonly VibrographyPanelsTestView Panels = new VibrographyPanelsTestView();
+        public readonly List<FftResults> Spectra = new List<FftResults>();
+
+        public override IEnumerable<IView> Views
+        {
+            get { return new IView[] { this, Panels, Panels.Campbell, Panels.SignalInfo }; }
+        }
+
+        public GraphDataUnitBase[] Series { get; private set; }
+        public int SubsetSize => 32;
+
+        public void SetGraphParameters(GraphParameters parameters, double lowestDecibelValue) { }
+        public void AddGraphSeriesSelectorItems(GraphDataUnitBase[] dataUnits) { Series = dataUnits; }
+        public void AddVibrographyData(FftResults data) { Spectra.Add(data); }
+        public void AddVibrographyData(SpectralResults data, bool isOctaveBandsSpectrum) { }
+        public void UpdateVibrographyData(FftResults data) { }
+        public void RefreshSubsetSelection(int frameOrBatchCount, int subrangeStart) { }
+        public void DisplaySignalInfo(SignalInfoResults info, bool areAverages) { }
+        public void DisableSubsetAnalysis() { }
+    }
+
+    /// <summary>The vibrography tool's canvases, Campbell diagram and signal info graph.</summary>
+    internal sealed class VibrographyPanelsTestView : TestView, IVibrographyCanvasesPanelView
+    {
+        public VibrographyPanelsTestView()
+            : base(WindowId.CreateDefaultByType<IWindowView>())
+        {
+        }
+
+        public readonly CampbellTestView Campbell = new CampbellTestView();
+        public readonly SignalInfoTestView SignalInfo = new SignalInfoTestView();
+        public readonly List<string> Points = new List<string>();
+
+        public void DisplaySceneImage(CameraFrameData frame) { }
+        public void DisplayPoint(string name, DoublePoint point) { Points.Add(name); }
+        public void DisplayLine(string name, DoubleLine line) { }
+        public void DisplayGrid(ReferencePolygonalArea polygonalArea, bool[] validityFlags, uint[] indices) { }
+        public void UpdateValuesInVisiblePrimitives(double?[] amplitudes, double?[] phases, string physicalUnit) { }
+        public void SetColorScheme(uint[] colorScale, uint[] circularColorScale) { }
+
+        internal sealed class CampbellTestView : TestView, IVibrographyCampbellDiagramView
+        {
+            public CampbellTestView()
+                : base(WindowId.CreateDefaultByType<IWindowView>())
+            {
+            }
+
+            public int SweepSubsetOverlap => 0;
+            public int QuantizationBinCount { get; set; }
+            public void SetGraphParameters(GraphParameters graphParameters) { }
+            public void SetData(GraphDataUnitBase dataUnit, IReadOnlyList<FftResults> results, byte[] rgbaColorScale) { }
+            public void Clear() { }
+            public void AddAxisXCustomLabels(IReadOnlyList<double> yValues) { }
+            public void UpdateAxisTitles(bool yDataIsExFreq, GraphDataUnitBase dataUnit) { }
+        }
+
+        internal sealed class SignalInfoTestView : TestView, IVibrographySignalInfoGraphView
+        {
+            public SignalInfoTestView()
+                : base(WindowId.CreateDefaultByType<IWindowView>())
+            {
+            }
+
+            public void SetData(GraphDataUnitBase dataUnit, IReadOnlyList<SignalInfoResults> signalInfoResults, IReadOnlyList<double> xValues) { }
+            public void SetGraphParameters(GraphParameters graphParameters) { }
+            public void UpdateAxisTitles(bool hasExcFreq) { }
+        }
     }
 }
