@@ -434,7 +434,7 @@ namespace EvraRen.Presenter.Windows
 					lastSavedPath = TrySaveCameraCalibrationIfAny(i);
 				}
 				MessageReporter.ReportInfoSilent(items.Count == 1 ?
-					string.Format(PresenterStrings.cameraCalibrationFileSaved, lastSavedPath) :
+					string.Format(PresenterStrings.cameraCalibrationFileSaved, 0, lastSavedPath) :
 					PresenterStrings.cameraCalibrationFilesSaved);
 				return true;
 			}

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using EvraRen.Domain.Cameras;
 using EvraRen.Domain.Computation.Expressions;
+using EvraRen.Domain.DataTypes;
 using EvraRen.Domain.DataTypes.Geometry;
 using EvraRen.Domain.DataTypes.Primitives;
 using EvraRen.Domain.DataTypes.Vibrography;
@@ -216,5 +217,77 @@ namespace EvraRen.Tests.Presenter
             public void SetGraphParameters(GraphParameters graphParameters) { }
             public void UpdateAxisTitles(bool hasExcFreq) { }
         }
+    }
+
+    /// <summary>A mono scene's setup panel (scene 0, one camera).</summary>
+    internal sealed class MonoSetupPanelTestView : TestView, IMonoSceneSetupPanelView
+    {
+        public MonoSetupPanelTestView()
+            : base(new WindowId(typeof(IMonoSceneView), 0, 1, SceneGroupConfigType.Mono, 0))
+        {
+        }
+
+        public bool CameraCalibrated { get; private set; }
+
+        public void SetCameraCalibrationStatus(bool cameraCalibrated, bool active) { CameraCalibrated = cameraCalibrated; }
+        public bool DistortionsMapShown { set { } }
+        public void SetExtensometerCalibrationActive(bool calibrationProject, bool active) { }
+    }
+
+    /// <summary>
+    /// The calibration grid dialog, which 023's project manager drives (no presenter of its own):
+    /// the test edits the grid, may press the QR button, and confirms.
+    /// </summary>
+    internal sealed class CalibrationParametersTestDialog : TestWindow, ICalibrationParametersView
+    {
+        public CalibrationParameters ModalData { get; set; }
+        public System.Action<CalibrationParametersTestDialog> OnShow { get; set; }
+        public readonly List<bool> QrResults = new List<bool>();
+
+        public event System.EventHandler DetectQRButtonClicked;
+
+        protected override void CreatePresenters(IPresenterFactory factory) { }
+
+        public void PressDetectQr() { DetectQRButtonClicked?.Invoke(this, System.EventArgs.Empty); }
+        public void ReportQRDetectionResult(bool success) { QrResults.Add(success); }
+
+        public EnhancedDialogResult ShowModal()
+        {
+            OnShow(this);
+            return EnhancedDialogResult.OK;
+        }
+    }
+
+    /// <summary>The coordinate system window: the keypoints the presenter shows per camera.</summary>
+    internal sealed class CoordinateSystemTestWindow : TestWindow<CoordinateSystemPresenter>, ICoordinateSystemView
+    {
+        public readonly Dictionary<int, CoordinateSystemKeypoints> Keypoints = new Dictionary<int, CoordinateSystemKeypoints>();
+
+        public bool CloseNotHide { get; set; }
+        public void Show() { Open(); }
+        public void DisplayImage(CountedRef<CameraFrameData> frameData) { }
+        public void SetPlaneOffsetDisabled(bool disabled) { }
+        public void SetGridImagesFound(bool good, int badCameraIndex) { }
+        public void SetKeypoints(int cameraIndex, CoordinateSystemKeypoints keypoints) { Keypoints[cameraIndex] = keypoints; }
+    }
+
+    /// <summary>The camera calibration window: the images listed and the errors shown.</summary>
+    internal sealed class CameraCalibrationTestWindow : TestWindow<CameraCalibrationPresenter>, ICameraCalibrationView
+    {
+        public readonly List<CalibrationFrameDescriptionInfo> Images = new List<CalibrationFrameDescriptionInfo>();
+
+        public bool CloseNotHide { get; set; }
+        public double ReprojectionErrorPx { get; private set; }
+        public CameraCalibrationViewState State { get; private set; }
+
+        public void Show() { Open(); }
+        public void ReinitializeForNewSceneType(int calibrationCount) { }
+        public void SetUiState(CameraCalibrationViewState state) { State = state; }
+        public void UpdateCalibratedStates(int? currentIndex, bool[] calibrated) { }
+        public void ClearAllCalibrationData() { Images.Clear(); }
+        public void AppendCalibrationInfo(CalibrationFrameDescriptionInfo info) { Images.Add(info); }
+        public void UpdateReprojectionErrors(double averageErrorPx, double[] errorsPx) { ReprojectionErrorPx = averageErrorPx; }
+        public void SetGridImageFound(bool good) { }
+        public void SetCameraCalibrationLabel(EvraRen.Domain.Calibrations.CameraCalibrationBase calibration) { }
     }
 }
