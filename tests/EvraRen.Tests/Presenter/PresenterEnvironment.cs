@@ -29,10 +29,10 @@ namespace EvraRen.Tests.Presenter
     /// </summary>
     internal sealed class PresenterEnvironment : IDisposable
     {
-        public PresenterEnvironment(int fakeCameraImages = 0)
+        public PresenterEnvironment(int fakeCameraImages = 0, bool highSpeed = false)
         {
             Windows = new TestWindowFactory();
-            Ui = new UiEnvironment(fakeCameraImages, Windows, new EvraRenUiProjectManager.Factory());
+            Ui = new UiEnvironment(fakeCameraImages, Windows, new EvraRenUiProjectManager.Factory(), highSpeed);
             Windows.Register(Ui.Services);
             new AppFilePaths(RegistrationManager.Instance.CurrentMapper).PrepareFolders();
             // Nothing listens on the discard port: the program's version check finds no server.
@@ -77,6 +77,16 @@ namespace EvraRen.Tests.Presenter
             return path;
         }
 
+        /// <summary>Creates a live mono project on the fake camera (the main window's New Project).</summary>
+        public string CreateLiveProject(MainPresenter main, string name)
+        {
+            var group = new SceneGroupConfig(SceneGroupConfigType.Mono);
+            group.AddLiveCamera(Services.CameraLibrary.GetConnectedCamerasInfo().Single());
+            var path = Path.Combine(Folder, name + ".mpr");
+            main.CreateNewProject(path, new PresentationSettings(), UiEnvironment.ComputationSettings, new SceneSetup(new[] { group }), false);
+            return path;
+        }
+
         /// <summary>
         /// Creates a live project on the fake camera (main window's New Project) and records a
         /// live test of the given number of batches of batchSize frames, a batch at a time (the
@@ -88,10 +98,7 @@ namespace EvraRen.Tests.Presenter
             parameters.BatchSizeFrames = batchSize;
             parameters.FramesSaved = true;
             parameters.RunMode = LiveTestRunMode.RunInSnapMode;
-            var group = new SceneGroupConfig(SceneGroupConfigType.Mono);
-            group.AddLiveCamera(Services.CameraLibrary.GetConnectedCamerasInfo().Single());
-            var path = Path.Combine(Folder, name + ".mpr");
-            main.CreateNewProject(path, new PresentationSettings(), UiEnvironment.ComputationSettings, new SceneSetup(new[] { group }), false);
+            var path = CreateLiveProject(main, name);
 
             var states = new BlockingCollection<DomainTestState>();
             Project.TestManager.TestStateChanged += (s, e) => states.Add(e.TestState);

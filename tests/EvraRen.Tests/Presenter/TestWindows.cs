@@ -290,4 +290,48 @@ namespace EvraRen.Tests.Presenter
         public void SetGridImageFound(bool good) { }
         public void SetCameraCalibrationLabel(EvraRen.Domain.Calibrations.CameraCalibrationBase calibration) { }
     }
+
+    /// <summary>The camera synchronization panel of the main window.</summary>
+    internal sealed class CameraSyncTestView : TestView, ICameraSynchronizationView
+    {
+        public CameraSyncTestView()
+            : base(WindowId.CreateDefaultByType<IWindowView>())
+        {
+        }
+
+        public bool CameraSyncChecked { get; set; }
+        public CameraSyncParameters CameraSyncParameters { get; set; }
+        public void PopulateCameraIdsAndSyncFeatures(DeviceCameraInfo[] infos, CameraSyncMode syncModes) { }
+        public void HighSpeedEnabled(bool enabled) { }
+    }
+
+    /// <summary>The high-speed capture tool: the recordings finished and the frames shown.</summary>
+    internal sealed class HighSpeedCaptureTestDialog : TestDialog<EvraRen.Presenter.Windows.HighSpeedCaptureToolPresenter>, IHighSpeedCaptureToolView
+    {
+        public readonly List<int> Recorded = new List<int>();
+        public readonly List<byte> ShownFirstPixels = new List<byte>();
+
+        public DecimalValueAndRange Fps { get; set; }
+        public int MaxRecordedFrames { get; set; }
+        public int SequenceLengthInFrames { get; set; }
+        public int CameraCount { get; set; }
+        public SequenceLengthUnit SequenceLengthUnit { get; set; }
+        public PretriggerLengthPercentage PretriggerLengthPercentage { get; set; }
+        public void NotifyRecordingFinished(int recordedFramesCount) { Recorded.Add(recordedFramesCount); }
+        public void DisplayFrame(CameraFrameData frame) { ShownFirstPixels.Add(frame.Data[0]); }
+        public bool CanClose() { return true; }
+    }
+
+    /// <summary>The high-speed download dialog: the progress shown and whether it finished.</summary>
+    internal sealed class HighSpeedDownloadTestDialog : TestDialog<HighSpeedDownloadPresenter>, IHighSpeedDownloadView
+    {
+        public IReadOnlyList<RangeI> Ranges { get; private set; }
+        public volatile bool Finished;
+        public string Info { get; private set; }
+
+        public void InitParameters(IReadOnlyList<RangeI> frameNumbers) { Ranges = frameNumbers; }
+        public void ShowInfo(int cameraCount, int frameCount, double totalMbToDownload) { Info = cameraCount + " " + frameCount; }
+        public void UpdateProgress(int progressPercentage, int remainingTimeSeconds) { }
+        public void NotifyDownloadFinished() { Finished = true; }
+    }
 }

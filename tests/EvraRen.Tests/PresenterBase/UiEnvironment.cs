@@ -7,6 +7,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Windows.Forms;
 using EvraRen.Domain.Calibrations;
+using EvraRen.Domain.Cameras;
 using EvraRen.Domain.DataTypes;
 using EvraRen.Domain.DataTypes.ProjectInfo;
 using EvraRen.Domain.DataTypes.Settings;
@@ -36,7 +37,8 @@ namespace EvraRen.Tests.PresenterBase
         /// <param name="fakeCameraImages">How many images 004's fake camera plays (none: no camera).</param>
         /// <param name="viewFactory">The windows (none: the test's views are given directly).</param>
         /// <param name="projectManagerFactory">The UI project manager (none: the test's own).</param>
-        public UiEnvironment(int fakeCameraImages = 0, IViewFactory viewFactory = null, IUiProjectManagerFactory projectManagerFactory = null)
+        /// <param name="highSpeed">The fake camera is 004's high-speed one.</param>
+        public UiEnvironment(int fakeCameraImages = 0, IViewFactory viewFactory = null, IUiProjectManagerFactory projectManagerFactory = null, bool highSpeed = false)
         {
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
                 Assert.Ignore("The heart beat is a WinForms timer: run the tests under xvfb-run.");
@@ -46,6 +48,8 @@ namespace EvraRen.Tests.PresenterBase
                 var fakeFolder = Path.Combine(Domain.Folder, "fake");
                 DomainEnvironment.MakeImages(fakeFolder, fakeCameraImages, 1);
                 Domain.UseFakeCameras(fakeFolder);
+                if (highSpeed)
+                    Domain.SystemSettings.ActiveCameraDevices = new ActiveCameraDevices(new[] { new DeviceCameraIdAndType(ActiveCameraDeviceBrandType.HighspeedFake, "HighspeedFake") });
             }
             Reporter = new RecordingMessageReporter();
             Services = new ApplicationUiServices(viewFactory ?? new InlineViewFactory(), Reporter, null, null, projectManagerFactory ?? new TestUiProjectManager.Factory());
