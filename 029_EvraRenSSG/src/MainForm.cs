@@ -63,14 +63,14 @@ namespace EvraRen.SSG
 
             switch (hwSystemInfo.CameraLayout.Kind)
             {
-                case CameraLayout.LayoutKind.SingleMevixor:
+                case CameraLayout.LayoutKind.SingleCamera:
                     // Only the first camera is consulted: a combinable single camera counts as
                     // SingleMcrBfly, otherwise as Mevix.
                     return hwSystemInfo.CameraLayout.Cameras[0].Applicability.IsSystemCombinable ?
                         HwSystemType.SingleMcrBfly : HwSystemType.Mevix;
-                case CameraLayout.LayoutKind.CombinedMcrBfly:
-                case CameraLayout.LayoutKind.TripleMcr:
-                case CameraLayout.LayoutKind.QuadMcr:
+                case CameraLayout.LayoutKind.ExtendedFieldOfView:
+                case CameraLayout.LayoutKind.SmallDeformationsNonOverlapping:
+                case CameraLayout.LayoutKind.LargeDeformationsOverlapping:
                     return HwSystemType.CombinedMcrBfly;
                 default:
                     // Any layout kind not listed here throws, so a new kind must be mapped before

@@ -457,7 +457,10 @@ namespace EvraRen.SSG.Hw
 			// 
 			// _layoutImageList
 			// 
-			this._layoutImageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("_layoutImageList.ImageStream")));
+			this._layoutImageList.Images.Add((System.Drawing.Icon)(resources.GetObject("Layout00_SingleCamera.ico")));
+			this._layoutImageList.Images.Add((System.Drawing.Icon)(resources.GetObject("Layout01_ExtendedFieldOfView.ico")));
+			this._layoutImageList.Images.Add((System.Drawing.Icon)(resources.GetObject("Layout02_SmallDeformationsNonOverlapping.ico")));
+			this._layoutImageList.Images.Add((System.Drawing.Icon)(resources.GetObject("Layout03_LargeDeformationsOverlapping.ico")));
 			this._layoutImageList.TransparentColor = System.Drawing.Color.Transparent;
 			this._layoutImageList.Images.SetKeyName(0, "Layout00_SingleCamera.ico");
 			this._layoutImageList.Images.SetKeyName(1, "Layout01_ExtendedFieldOfView.ico");

@@ -306,7 +306,7 @@ namespace EvraRen.SSG.Hw
 			bool advancedMode = _advancedViewToggle.Checked;
 			bool experimental = _experimentalViewToggle.Checked;
 
-			var systems = _configurator.CreateConfigurations(experimental);
+			IEnumerable<SystemComplianceReport> systems = _configurator.CreateConfigurations(experimental);
 			_resolutionChart.Visible = advancedMode;
 			_log10Axes.Visible = advancedMode;	// currently for debugging purposes
 

@@ -157,7 +157,7 @@ namespace EvraRen.SSG.Sw {
 		}
 	
 
-		public void SetHwSystemType(Hw.HwSystemType type) {
+		public void SetHwSystemType(HwSystemType type) {
 			if (_flowLayoutForSelection.Controls.Count == 0) {
 				throw new InvalidOperationException("At least one control must be present.");
 			}
