@@ -84,7 +84,7 @@ namespace EvraRen.Domain.DataTypes
 
         public string GetSystemSelectionGuideExecutableFilePath(string executablePath)
         {
-            var path = Path.Combine(Path.GetDirectoryName(executablePath), @"SSG.exe");
+            var path = Path.Combine(Path.GetDirectoryName(executablePath), @"EvraRen.SSG.exe");
             return path;
         }
     }
