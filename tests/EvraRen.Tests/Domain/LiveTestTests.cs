@@ -47,7 +47,8 @@ namespace EvraRen.Tests.Domain
             var madePixels = Enumerable.Range(0, 4).Select(n => Enumerable.Range(0, Width * Height)
                 .Select(i => (byte)Math.Round(DomainJobEnvironment.Speckle(i % Width - n, i / Width))).ToArray()).ToArray();
             _env.UseFakeCameras(fakeFolder);
-            // Each batch of frames ends in a pause; frames are saved.
+            // Snap mode: each batch of frames ends in a pause; frames are saved.
+            _env.ComputationSettings.LiveTestParameters.RunMode = LiveTestRunMode.RunInSnapMode;
             _env.ComputationSettings.LiveTestParameters.BatchSizeFrames = Batch;
             _env.ComputationSettings.LiveTestParameters.FramesSaved = true;
             var projectPath = Path.Combine(_env.Folder, "live.dit");
@@ -82,6 +83,7 @@ namespace EvraRen.Tests.Domain
                 var storage = project.ProjectStorage.FrameStorage;
                 Assert.AreEqual(2 * Batch, storage.Count);
                 Assert.AreEqual(2, storage.BatchCount);
+                Assert.AreEqual(2 * Batch, project.ProjectStorage.SceneStorages.Single().ComputedData.Count, "a scene slot for each frame");
                 CollectionAssert.AreEqual(new[] { 0, 0, 0, 1, 1, 1 }, Enumerable.Range(0, storage.Count).Select(i => storage.GetMeasuredData(i).BatchId));
                 // Each frame's image is in the project's data folder and holds a frame the fake played.
                 for (var i = 0; i < storage.Count; i++)
