@@ -224,9 +224,9 @@ namespace EvraRen.Domain.Repository
 
       ComputedDataSet.SafeInvoke(this, new FramesEventArgs(index, frames));
 	  var testerParams = SettingsLocator.Instance.GetSettings<ComputationSettings>().LiveTestParameters;
-      // In a running live test, results after the first frame are discarded once the event has
-      // gone out. This keeps stored data from growing during the test. Frame 0 is kept.
-      if (isLive && testerParams.RunMode == LiveTestRunMode.RunAndNotAppend && index > 0) { ClearLastData(); }
+      // In a live test without recording, results after the first frame are discarded once the
+      // event has gone out, as the frame storage keeps only two frames. Frame 0 is kept.
+      if (isLive && testerParams.RunMode == LiveTestRunMode.RunWithoutRecording && index > 0) { ClearLastData(); }
     }
 
     public void SetSceneComputedData(int index, IReadOnlyList<RealTrackedData> data)
@@ -391,10 +391,10 @@ namespace EvraRen.Domain.Repository
       if (!wasAdded) { return; }
 
       var testerParams = SettingsLocator.Instance.GetSettings<ComputationSettings>().LiveTestParameters;
-      // During a running live test, new slots are allocated only while fewer than two frames
-      // exist. After that, every frame reuses the last slot, which ClearLastData empties after
+      // During a live test without recording, new slots are allocated only while fewer than two
+      // frames exist (the frame storage keeps two). After that, every frame reuses the last slot, which ClearLastData empties after
       // each result. Saving or running outside a live test allocates one slot per added frame.
-      if (oldFrameDataCount < 2 || testerParams.RunMode != LiveTestRunMode.RunAndNotAppend || saveOnly)
+      if (oldFrameDataCount < 2 || testerParams.RunMode != LiveTestRunMode.RunWithoutRecording || saveOnly)
       {
         foreach (var sceneStorage in _sceneStorages)
         {
@@ -413,7 +413,7 @@ namespace EvraRen.Domain.Repository
 
       if (saveOnly) { return; }
 
-      if (testerParams.RunMode == LiveTestRunMode.RunAndNotAppend) { NumberOfDiscardedFrames++; }
+      if (testerParams.RunMode == LiveTestRunMode.RunWithoutRecording) { NumberOfDiscardedFrames++; }
 
       if (testerParams.DataComputed)
       {
