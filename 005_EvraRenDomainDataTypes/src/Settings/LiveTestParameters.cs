@@ -19,9 +19,19 @@ namespace EvraRen.Domain.DataTypes.Settings
         [DataMember]
         public LiveTestRunMode RunMode { get; set; }
 
-        /// <summary>Frames recorded per batch.</summary>
-        [DataMember]
-        public int BatchSizeFrames { get; set; }
+        /// <summary>
+        /// Frames recorded per batch. Only the snap and timer modes record in batches (the live
+        /// test pauses after each); in the other modes it is -1, no limit, as 003's FramesRecorder
+        /// reads it (011's measurement panel shows the batch size only for those two modes).
+        /// </summary>
+        public int BatchSizeFrames
+        {
+            get { return RunMode == LiveTestRunMode.RunInSnapMode || RunMode == LiveTestRunMode.RunWithTimer ? _batchSizeFrames : -1; }
+            set { _batchSizeFrames = value; }
+        }
+
+        [DataMember(Name = "BatchSizeFrames")]
+        private int _batchSizeFrames;
 
         /// <summary>Time between batches when run with the timer.</summary>
         [DataMember]
