@@ -32,6 +32,35 @@ namespace EvraRen.Tests.Domain
             _env.Dispose();
         }
 
+        /// <summary>Fake camera playing four made images (each the speckle moved 1 px further).</summary>
+        private void UseFakeCamera()
+        {
+            var fakeFolder = Path.Combine(_env.Folder, "fake");
+            DomainJobEnvironment.MakeImages(fakeFolder, 4, Width, Height, (n, x, y) => DomainJobEnvironment.Speckle(x - n, y));
+            _env.UseFakeCameras(fakeFolder);
+        }
+
+        /// <summary>A live project on the fake camera, as the new-project wizard creates it; states collects its test states.</summary>
+        private ProjectDomainServices CreateLiveProject(ApplicationDomainServices app, BlockingCollection<DomainTestState> states)
+        {
+            var group = new SceneGroupConfig(SceneGroupConfigType.Mono);
+            group.AddLiveCamera(app.CameraLibrary.GetConnectedCamerasInfo().Single());
+            app.ProjectManager.CreateNewProject(Path.Combine(_env.Folder, "live.dit"), _env.PresentationSettings, _env.ComputationSettings, new SceneSetup(new[] { group }), false);
+            var project = app.ProjectManager.ProjectDomainServicesOrNull;
+            project.TestManager.TestStateChanged += (s, e) => states.Add(e.TestState);
+            return project;
+        }
+
+        private static void WaitUntil(Func<bool> condition, string what)
+        {
+            var until = DateTime.Now.AddSeconds(10);
+            while (!condition())
+            {
+                Assert.Less(DateTime.Now, until, what + " within 10 s");
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
         private static DomainTestState Next(BlockingCollection<DomainTestState> states)
         {
             DomainTestState state;
@@ -42,26 +71,19 @@ namespace EvraRen.Tests.Domain
         [Test]
         public void LiveTestStartsPausesResumesStopsAndRecordsEveryFrame()
         {
-            var fakeFolder = Path.Combine(_env.Folder, "fake");
-            DomainJobEnvironment.MakeImages(fakeFolder, 4, Width, Height, (n, x, y) => DomainJobEnvironment.Speckle(x - n, y));
+            UseFakeCamera();
             var madePixels = Enumerable.Range(0, 4).Select(n => Enumerable.Range(0, Width * Height)
                 .Select(i => (byte)Math.Round(DomainJobEnvironment.Speckle(i % Width - n, i / Width))).ToArray()).ToArray();
-            _env.UseFakeCameras(fakeFolder);
             // Snap mode: each batch of frames ends in a pause; frames are saved.
             _env.ComputationSettings.LiveTestParameters.RunMode = LiveTestRunMode.RunInSnapMode;
             _env.ComputationSettings.LiveTestParameters.BatchSizeFrames = Batch;
             _env.ComputationSettings.LiveTestParameters.FramesSaved = true;
-            var projectPath = Path.Combine(_env.Folder, "live.dit");
 
             using (var app = _env.StartServices())
             {
-                var group = new SceneGroupConfig(SceneGroupConfigType.Mono);
-                group.AddLiveCamera(app.CameraLibrary.GetConnectedCamerasInfo().Single());
-                app.ProjectManager.CreateNewProject(projectPath, _env.PresentationSettings, _env.ComputationSettings, new SceneSetup(new[] { group }), false);
-                var project = app.ProjectManager.ProjectDomainServicesOrNull;
-                var testManager = project.TestManager;
                 var states = new BlockingCollection<DomainTestState>();
-                testManager.TestStateChanged += (s, e) => states.Add(e.TestState);
+                var project = CreateLiveProject(app, states);
+                var testManager = project.TestManager;
 
                 testManager.StartLiveTest(false, true);
                 Assert.AreEqual(DomainTestState.TestStarting, Next(states));
@@ -101,6 +123,83 @@ namespace EvraRen.Tests.Domain
                     }
                 }
                 Assert.AreEqual(2 * Batch, Directory.GetFiles(Path.Combine(_env.Folder, "Data_live"), "*", SearchOption.AllDirectories).Length);
+            }
+        }
+
+        /// <summary>
+        /// The modes without batches: a continuous run records every frame until stopped (a scene
+        /// slot each) and then stops the cameras; a run without recording keeps only the reference
+        /// and the latest frame in both storages, counts the rest as discarded and leaves the
+        /// cameras running (live view).
+        /// </summary>
+        [Test]
+        public void RunModesWithoutBatchesRecordUntilStoppedOrKeepOnlyTheLatestFrame()
+        {
+            UseFakeCamera();
+            _env.ComputationSettings.LiveTestParameters.BatchSizeFrames = 2;
+            using (var app = _env.StartServices())
+            {
+                var states = new BlockingCollection<DomainTestState>();
+                var project = CreateLiveProject(app, states);
+                var storage = project.ProjectStorage;
+
+                _env.ComputationSettings.LiveTestParameters.RunMode = LiveTestRunMode.RunAndNotAppend;
+                project.TestManager.StartLiveTest(false, true);
+                WaitUntil(() => storage.FrameStorage.Count >= 6, "six frames");
+                project.TestManager.StopLiveTest(false, true);
+                WaitUntil(() => states.Contains(DomainTestState.TestStopped), "stop");
+                CollectionAssert.DoesNotContain(states, DomainTestState.TestPaused, "the batch size is for the snap and timer modes");
+                Assert.AreEqual(storage.FrameStorage.Count, storage.SceneStorages.Single().ComputedData.Count);
+                Assert.AreEqual(0, storage.NumberOfDiscardedFrames);
+                Assert.IsFalse(storage.CameraSet.IsRunning);
+
+                _env.ComputationSettings.LiveTestParameters.RunMode = LiveTestRunMode.RunWithoutRecording;
+                states = new BlockingCollection<DomainTestState>();
+                project.TestManager.TestStateChanged += (s, e) => states.Add(e.TestState);
+                project.TestManager.StartLiveTest(false, true);
+                WaitUntil(() => storage.NumberOfDiscardedFrames >= 6, "six frames");
+                project.TestManager.StopLiveTest(false, true);
+                WaitUntil(() => states.Contains(DomainTestState.TestStopped), "stop");
+                Assert.AreEqual(2, storage.FrameStorage.Count);
+                Assert.AreEqual(2, storage.SceneStorages.Single().ComputedData.Count);
+                Assert.IsTrue(storage.CameraSet.IsRunning);
+            }
+        }
+
+        /// <summary>
+        /// A request that does not fit the test's state changes nothing: a second start, a
+        /// recomputation or a resume while the test runs unpaused, a stop or resume when none runs.
+        /// </summary>
+        [Test]
+        public void RequestsOutOfStateAreIgnored()
+        {
+            UseFakeCamera();
+            _env.ComputationSettings.LiveTestParameters.RunMode = LiveTestRunMode.RunInSnapMode;
+            _env.ComputationSettings.LiveTestParameters.BatchSizeFrames = 2;
+            using (var app = _env.StartServices())
+            {
+                var states = new BlockingCollection<DomainTestState>();
+                var testManager = CreateLiveProject(app, states).TestManager;
+
+                testManager.StopLiveTest(false, true);
+                testManager.ResumePausedLiveTest();
+                testManager.StopRecomputation(true);
+                CollectionAssert.IsEmpty(states);
+
+                testManager.StartLiveTest(false, true);
+                Assert.AreEqual(DomainTestState.TestStarting, Next(states));
+                testManager.StartLiveTest(false, true);
+                testManager.StartRecomputation(false, true);
+                Assert.AreEqual(DomainTestState.TestPaused, Next(states));
+                Assert.IsFalse(testManager.RecomputationRunning);
+
+                testManager.StopLiveTest(false, true);
+                Assert.AreEqual(DomainTestState.TestStopping, Next(states));
+                Assert.AreEqual(DomainTestState.TestStopped, Next(states));
+                testManager.StopLiveTest(false, true);
+                testManager.ResumePausedLiveTest();
+                System.Threading.Thread.Sleep(200);
+                CollectionAssert.IsEmpty(states);
             }
         }
     }
