@@ -112,5 +112,33 @@ namespace EvraRen.Tests.Domain
                 Assert.AreEqual(0, Value(frame1, areaName, GraphDataValueType.StrainE2), 0.05);
             }
         }
+
+        /// <summary>
+        /// A probe whose pattern is gone from the second image (the specimen swapped for another)
+        /// is lost there: no displacement, the scene reports that nothing was computed, and the
+        /// recomputation still ends as usual.
+        /// </summary>
+        [Test]
+        public void ProbeWhosePatternIsGoneIsLostWithoutFailingTheRecomputation()
+        {
+            var images = DomainJobEnvironment.MakeImages(Path.Combine(_env.Folder, "images"), 2, Width, Height,
+                (n, x, y) => n == 0 ? DomainJobEnvironment.Speckle(x, y) : 120 + 40 * Math.Sin(x * 0.7) * Math.Cos(y * 0.9));
+            using (var app = ImportProject(_env, "lost", images))
+            {
+                var project = app.ProjectManager.ProjectDomainServicesOrNull;
+                var scene = project.ProjectStorage.SceneStorages.Single();
+                var refData = scene.CameraStorages[0].ReferenceData;
+                refData.AddPrimitive(ReferencePrimitiveBase.Create(PrimitiveType.PointProbe, new DoublePoint(100, 80)));
+                var failures = 0;
+                project.TestManager.ComputationFailedAsync += (s, e) => failures++;
+
+                Recompute(project);
+
+                Assert.AreEqual(0, failures);
+                Assert.IsFalse(scene.ComputationSucceeded);
+                Assert.IsFalse(scene.CameraStorages[0].ComputedImageData[1].GetPointProbes().Single().IsValid);
+                Assert.IsNull(scene.GetGraphData(1).GetPrimitiveGraphDataUnits(refData.GetPointProbes().Single().Name, GraphDataValueType.DisplacementInX).Single().DataValue);
+            }
+        }
     }
 }

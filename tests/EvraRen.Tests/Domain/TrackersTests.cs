@@ -135,5 +135,40 @@ namespace EvraRen.Tests.Domain
                 }
             }
         }
+
+        /// <summary>
+        /// Marker detection works on the frame last shown: before any is shown it finds nothing;
+        /// with pairing on, two markers become one line probe from marker to marker.
+        /// </summary>
+        [Test]
+        public void MarkersAreFoundOnlyOnAShownFrameAndPairedIntoALineProbe()
+        {
+            var images = DomainJobEnvironment.MakeImages(Path.Combine(_env.Folder, "markers"), 1, Width, Height, Markers);
+            _env.ComputationSettings.MarkerDetectionParameters.Type = MarkerDetectorType.CircleMarker;
+            _env.ComputationSettings.MarkerDetectionParameters.AutoPair = AutoPairingType.Shortest;
+            using (var app = RecomputeTests.ImportProject(_env, "pair", images))
+            {
+                var project = app.ProjectManager.ProjectDomainServicesOrNull;
+                var scene = project.ProjectStorage.SceneStorages.Single();
+                var refData = scene.CameraStorages[0].ReferenceData;
+
+                Assert.AreEqual(0, refData.GroupingModifier.DetectMarkers());
+                CollectionAssert.IsEmpty(refData.AllPrimitives);
+
+                using (var frame = project.ProjectStorage.FrameStorage.GetFrameData(0))
+                {
+                    scene.UpdateLastShownFrames(frame.ToArray());
+                }
+                Assert.AreEqual(2, refData.GroupingModifier.DetectMarkers());
+                CollectionAssert.IsEmpty(refData.GetPointProbes());
+                var line = refData.GetLineProbes().Single().Line;
+                var ends = new[] { line.StartPoint, line.EndPoint }.OrderBy(p => p.Y).ToArray();
+                for (var m = 0; m < 2; m++)
+                {
+                    Assert.AreEqual(Marker(m, 0).X, ends[m].X, 0.1, "marker " + m);
+                    Assert.AreEqual(Marker(m, 0).Y, ends[m].Y, 0.1, "marker " + m);
+                }
+            }
+        }
     }
 }

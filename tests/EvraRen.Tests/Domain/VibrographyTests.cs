@@ -5,6 +5,7 @@ using EvraRen.Domain.Computation;
 using EvraRen.Domain.DataTypes.Geometry;
 using EvraRen.Domain.DataTypes.GraphData;
 using EvraRen.Domain.DataTypes.Primitives;
+using EvraRen.Domain.DataTypes.Vibrography;
 using NUnit.Framework;
 using SharedCvTypes;
 
@@ -72,6 +73,32 @@ namespace EvraRen.Tests.Domain
                 Assert.AreEqual(FrequencyHz, spectrum.FrequencySequence[peak], spectrum.FrequencyStep / 2);
                 Assert.AreEqual(AmplitudePx, spectrum.AmplitudeSequence[peak], 0.2 * AmplitudePx, "1 mm a pixel");
             }
+        }
+
+        /// <summary>
+        /// Several series at once (a full-field area's points): an empty one keeps its place with
+        /// no result, each other gives its own frequency, and the spectral density, which needs a
+        /// transform first, averages them.
+        /// </summary>
+        [Test]
+        public void SeveralSeriesKeepTheirPlacesAndTheDensityNeedsATransformFirst()
+        {
+            var computer = new VibrographyComputer();
+            Assert.Throws<InvalidOperationException>(() => computer.ComputeSpectralDensity());
+
+            const double step = 0.01;
+            Func<double, double[]> wave = f => Enumerable.Range(0, 64).Select(i => Math.Sin(2 * Math.PI * f * i * step)).ToArray();
+            var spectra = computer.PerformFft(new[] { wave(12.5), null, wave(25) }, step * 1000);
+
+            Assert.AreEqual(3, spectra.Length);
+            Assert.IsNull(spectra[1]);
+            Func<FftResults, double> peak = r => r.FrequencySequence[Enumerable.Range(1, r.AmplitudeSequence.Length - 1).OrderByDescending(i => r.AmplitudeSequence[i]).First()];
+            Assert.AreEqual(12.5, peak(spectra[0]), 1e-9);
+            Assert.AreEqual(25, peak(spectra[2]), 1e-9);
+
+            var density = computer.ComputeSpectralDensity();
+            var strongest = density.FrequencySequence.Where((f, i) => density.PowerSequence[i] > 0.25 * density.PowerSequence.Max()).ToArray();
+            CollectionAssert.AreEquivalent(new[] { 12.5, 25 }, strongest);
         }
     }
 }
