@@ -90,9 +90,9 @@ namespace EvraRen.UI.Base {
                     Properties.Settings.Default.Save();
                 }
             } catch (System.Configuration.ConfigurationErrorsException ex) {
-                // The inner exception is expected to carry the filename of the unreadable
-                // configuration file.
-                string configPath = ((System.Configuration.ConfigurationErrorsException)ex.InnerException).Filename;
+                // The filename of the unreadable configuration file is carried by the inner
+                // exception on .NET, by the exception itself on Mono.
+                string configPath = ((ex.InnerException as System.Configuration.ConfigurationErrorsException) ?? ex).Filename;
                 var result = MessageBox.Show(Properties.UIBaseResources.corruptSettingsMessage,
                                              Properties.UIBaseResources.corruptSettingsHeader,
                                              MessageBoxButtons.YesNo, MessageBoxIcon.Error);
