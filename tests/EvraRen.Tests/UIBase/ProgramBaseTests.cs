@@ -1,12 +1,10 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using EvraRen.LicenseManager;
 using EvraRen.UI.Base.Properties;
 using EvraRen.Utilities;
-using Microsoft.CSharp;
 using NUnit.Framework;
 
 namespace EvraRen.Tests.UIBase
@@ -24,17 +22,9 @@ namespace EvraRen.Tests.UIBase
 		[OneTimeSetUp]
 		public void BuildHost()
 		{
-			string bin = AppDomain.CurrentDomain.BaseDirectory;
-			_host = Path.Combine(bin, "UIBaseHost.exe");
-			var parameters = new CompilerParameters { GenerateExecutable = true, OutputAssembly = _host };
-			parameters.ReferencedAssemblies.AddRange(new[] { "System.dll", "System.Core.dll", "System.Drawing.dll", "System.Windows.Forms.dll" });
-			parameters.ReferencedAssemblies.AddRange(new[] { "EvraRen.UI.Base", "EvraRen.Presenter.Base", "EvraRen.Utilities", "EvraRen.LicenseManager",
-				"EvraRen.Domain.DataTypes", "EvraRen.UI.Controls" }.Select(name => Path.Combine(bin, name + ".dll")).ToArray());
-			using (var compiler = new CSharpCodeProvider())
-			{
-				CompilerResults results = compiler.CompileAssemblyFromFile(parameters, Path.Combine(bin, "UIBase", "ProgramBaseHost.cs"));
-				Assert.IsFalse(results.Errors.HasErrors, string.Join(Environment.NewLine, results.Errors.Cast<CompilerError>()));
-			}
+			string source = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UIBase", "ProgramBaseHost.cs"));
+			_host = MadeAssembly.Compile("UIBaseHost.exe", true, new[] { source }, "EvraRen.UI.Base", "EvraRen.Presenter.Base",
+				"EvraRen.Utilities", "EvraRen.LicenseManager", "EvraRen.Domain.DataTypes", "EvraRen.UI.Controls");
 		}
 
 		[SetUp]
