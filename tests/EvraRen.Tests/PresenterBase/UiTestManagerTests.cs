@@ -10,6 +10,7 @@ using System.Linq;
 using EvraRen.Domain.DataTypes.Geometry;
 using EvraRen.Domain.DataTypes.GraphData;
 using EvraRen.Domain.DataTypes.Primitives;
+using EvraRen.Domain.DataTypes.Settings;
 using EvraRen.Domain.Repository.Export;
 using EvraRen.Domain.Workflow;
 using EvraRen.Presenter.Base.DataTypes;
@@ -43,6 +44,7 @@ namespace EvraRen.Tests.PresenterBase
         {
             using (var env = new UiEnvironment(fakeCameraImages: 4))
             {
+                UiEnvironment.ComputationSettings.LiveTestParameters.RunMode = LiveTestRunMode.RunInSnapMode;
                 UiEnvironment.ComputationSettings.LiveTestParameters.BatchSizeFrames = 3;
                 UiEnvironment.ComputationSettings.LiveTestParameters.FramesSaved = true;
                 env.CreateLiveProject();
