@@ -1,6 +1,6 @@
 // Stand-in for AForge.NET's imaging library (AForge.Imaging, AForge.Imaging.Filters), which no
 // registry serves: only what 004's Evercam driver calls, doing the real work. UnmanagedImage wraps
-// or owns image memory; BayerFilterOptimized turns an 8-bit Bayer image into a 24-bit colour image
+// or owns image memory; BayerFilterOptimized turns an 8-bit GRBG Bayer image into a 24-bit colour image
 // (bytes in B, G, R order, as AForge stores them) by averaging each colour over the 3x3
 // neighbourhood; Grayscale weighs the R, G and B of a 24-bit image into an 8-bit one.
 using System;
@@ -62,7 +62,6 @@ namespace AForge.Imaging.Filters
     public enum BayerPattern
     {
         GRBG,
-        BGGR,
     }
 
     public class BayerFilterOptimized
@@ -74,10 +73,8 @@ namespace AForge.Imaging.Filters
             if (source.PixelFormat != PixelFormat.Format8bppIndexed)
                 throw new ArgumentException("The source image must be 8 bpp.", "source");
 
-            // Colour (as a byte offset) of each position of the 2x2 cell: [y % 2, x % 2].
-            int[,] cell = Pattern == BayerPattern.GRBG
-                ? new[,] { { RGB.G, RGB.R }, { RGB.B, RGB.G } }
-                : new[,] { { RGB.B, RGB.G }, { RGB.G, RGB.R } };
+            // Colour (as a byte offset) of each position of the GRBG cell: [y % 2, x % 2].
+            int[,] cell = { { RGB.G, RGB.R }, { RGB.B, RGB.G } };
 
             int width = source.Width, height = source.Height;
             var result = UnmanagedImage.Create(width, height, PixelFormat.Format24bppRgb);

@@ -8,7 +8,7 @@ using AlliedVisionTech.UniFoundationNet;
 
 namespace AlliedVisionTech.UniFoundationNet
 {
-    public enum enUniColorCode { UniColorMono8 = 0, UniColorMono16 = 1 }
+    public enum enUniColorCode { UniColorMono8 = 0 }
 
     public enum enUniInterfaceType { UniInterfaceFW = 0, UniInterfaceETH = 1 }
 
@@ -26,11 +26,11 @@ namespace AlliedVisionTech.UniFoundationNet
 
     public enum enUniFeatureState { UniFeatureOFF = 0, UniFeatureON = 1, UniFeatureReadWrite = 2 }
 
-    public enum enUniStopOption { UniGrabStopFinalizeFrame = 0, UniGrabStopImmediately = 1 }
+    public enum enUniStopOption { UniGrabStopFinalizeFrame = 0 }
 
     public enum enInputMode { UniInputOFF = 0, UniInputTrigger = 1 }
 
-    public enum enOutputMode { UniOutputOFF = 0, UniOutputTriggerable = 1 }
+    public enum enOutputMode { UniOutputTriggerable = 1 }
 
     public enum enUniSISType { UniSISTypeNone = 0 }
 }

@@ -19,7 +19,7 @@ namespace Basler.Pylon
         string this[CameraInfoKey key] { get; }
     }
 
-    public enum DeviceAccessibilityInfo { Ok, OpenReadWrite, OpenReadOnly, NotReachable, Unknown }
+    public enum DeviceAccessibilityInfo { OpenReadWrite, OpenReadOnly, NotReachable }
 
     public static class CameraFinder
     {
@@ -35,11 +35,11 @@ namespace Basler.Pylon
         }
     }
 
-    public enum FloatValueCorrection { None, Nearest }
-    public enum IntegerValueCorrection { None, Nearest }
-    public enum GrabStrategy { OneByOne, LatestImages }
-    public enum GrabLoop { ProvidedByStreamGrabber, ProvidedByUser }
-    public enum GrabStopReason { UserRequest, ConnectionLost, Error }
+    public enum FloatValueCorrection { Nearest }
+    public enum IntegerValueCorrection { Nearest }
+    public enum GrabStrategy { OneByOne }
+    public enum GrabLoop { ProvidedByStreamGrabber }
+    public enum GrabStopReason { UserRequest }
 
     /// <summary>A parameter name; the typed names pick the parameter kind as in pylon.</summary>
     public class ParameterName

@@ -7,7 +7,7 @@ using System;
 
 namespace DALSA.SaperaLT.SapClassBasic
 {
-    public enum SapFormat { Mono8 = 1, Mono16 = 2 }
+    public enum SapFormat { Mono8 = 1 }
 
     public class SapErrorEventArgs : EventArgs
     {
@@ -20,7 +20,7 @@ namespace DALSA.SaperaLT.SapClassBasic
     /// <summary>Base of the Sapera objects; its static part reports servers and errors.</summary>
     public class SapManager : IDisposable
     {
-        public enum StatusMode { NoDisplay = 0, Popup = 1, Log = 2 }
+        public enum StatusMode { NoDisplay = 0 }
 
         public enum ResourceType { Acq = 0, AcqDevice = 1 }
 
@@ -50,14 +50,7 @@ namespace DALSA.SaperaLT.SapClassBasic
 
     public class SapLocation : IDisposable
     {
-        public SapLocation(string serverName, int resourceIndex)
-        {
-            ServerName = serverName;
-            ResourceIndex = resourceIndex;
-        }
-
-        public string ServerName { get; private set; }
-        public int ResourceIndex { get; private set; }
+        public SapLocation(string serverName, int resourceIndex) { }
 
         public void Dispose() { }
     }
@@ -119,7 +112,7 @@ namespace DALSA.SaperaLT.SapClassBasic
 
     public class SapBuffer : SapXferNode
     {
-        public enum MemoryType { Default = 0 }
+        public enum MemoryType { }
 
         public int CounterStamp { get { return 0; } }
 
@@ -133,9 +126,9 @@ namespace DALSA.SaperaLT.SapClassBasic
 
     public class SapXferPair
     {
-        public enum XferEventType { None = 0, EndOfFrame = 1 }
+        public enum XferEventType { EndOfFrame = 1 }
 
-        public enum XferCounterStampTimeBase { Us = 0, Line = 1 }
+        public enum XferCounterStampTimeBase { Us = 0 }
 
         public XferEventType EventType { get; set; }
         public XferCounterStampTimeBase CounterStampTimeBase { get; set; }

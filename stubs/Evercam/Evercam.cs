@@ -13,7 +13,6 @@ namespace EvraRen.Domain.Cameras.Devices.HighSpeed
 {
     internal enum EvercamSensorType : byte
     {
-        Mono = 2,
         Color = 3,
     }
 

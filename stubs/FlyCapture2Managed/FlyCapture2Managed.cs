@@ -11,14 +11,13 @@ namespace FlyCapture2Managed
         public FC2Exception(string message) : base(message) { }
     }
 
-    public enum InterfaceType { IEEE1394 = 0, Usb2 = 1, Usb3 = 2, GigE = 3, Unknown = 4 }
-    public enum PropertyType { Brightness = 0, AutoExposure = 1, Shutter = 12, Gain = 13, FrameRate = 16 }
+    public enum InterfaceType { GigE = 3 }
+    public enum PropertyType { AutoExposure = 1, Shutter = 12, Gain = 13, FrameRate = 16 }
     public enum Mode { Mode0 = 0 }
     public enum PixelFormat { PixelFormatMono8 = 1 }
 
     public class ManagedMELREMEXGuid
     {
-        public uint[] value = new uint[4];
     }
 
     public class CameraInfo
@@ -29,14 +28,12 @@ namespace FlyCapture2Managed
 
     public class CameraProperty
     {
-        public PropertyType type;
         public bool present, absControl, onOff, autoManualMode;
         public float absValue;
     }
 
     public class CameraPropertyInfo
     {
-        public PropertyType type;
         public bool present, onOffSupported;
         public float absMin, absMax;
     }
@@ -55,14 +52,12 @@ namespace FlyCapture2Managed
 
     public class StrobeControl
     {
-        public uint source;
         public bool onOff;
         public uint polarity;
     }
 
     public class StrobeInfo
     {
-        public uint source;
         public bool present, onOffSupported, polaritySupported;
     }
 
@@ -78,9 +73,7 @@ namespace FlyCapture2Managed
 
     public class Format7ImageSettings
     {
-        public Mode mode;
         public uint offsetX, offsetY, width, height;
-        public PixelFormat pixelFormat;
     }
 
     public class Format7PacketInfo
@@ -96,7 +89,6 @@ namespace FlyCapture2Managed
     public class GigEImageSettings
     {
         public uint offsetX, offsetY, width, height;
-        public PixelFormat pixelFormat;
     }
 
     public class GigEImageSettingsInfo

@@ -11,16 +11,11 @@ namespace Xenics.Xeneth
     {
         I_OK = 0,
         E_NOT_INITIALIZED = 3,
-        E_NO_FRAME = 10,
-        E_NOT_SUPPORTED = 16,
     }
 
     public enum FrameType
     {
-        FT_NATIVE = 0,
-        FT_8_BPP_GRAY = 1,
         FT_16_BPP_GRAY = 2,
-        FT_32_BPP_GRAY = 3,
     }
 
     [Flags]
@@ -39,12 +34,7 @@ namespace Xenics.Xeneth
     public class XCamera
     {
         /// <summary>Opens the camera at the address; with no camera it stays uninitialised.</summary>
-        public XCamera(string url)
-        {
-            Url = url;
-        }
-
-        public string Url { get; private set; }
+        public XCamera(string url) { }
 
         public bool Initialised { get { return false; } }
         public bool Capturing { get { return false; } }

@@ -23,10 +23,10 @@ namespace mv.impact.acquire
         public void write(T value) { _value = value; }
     }
 
-    public enum TAutoExposureControl { aecOff = 0, aecOn = 1 }
-    public enum TAutoGainControl { agcOff = 0, agcOn = 1 }
-    public enum TImageBufferPixelFormat { ibpfRaw = 0, ibpfMono8 = 1 }
-    public enum TCameraTriggerMode { ctmContinuous = 0, ctmOnDemand = 1, ctmOnLowLevel = 2, ctmOnHighLevel = 3, ctmOnFallingEdge = 4, ctmOnRisingEdge = 5 }
+    public enum TAutoExposureControl { aecOff = 0 }
+    public enum TAutoGainControl { agcOff = 0 }
+    public enum TImageBufferPixelFormat { ibpfMono8 = 1 }
+    public enum TCameraTriggerMode { ctmContinuous = 0, ctmOnFallingEdge = 4, ctmOnRisingEdge = 5 }
 
     public static class DeviceManager
     {

@@ -20,12 +20,12 @@ namespace uEye.Defines
 
     public enum ColorMode { Mono8 = 6 }
 
-    public enum TriggerMode { Off = 0, Hi_Lo = 1, Lo_Hi = 2, Software = 8, Continuous = 0x1000 }
+    public enum TriggerMode { Off = 0, Hi_Lo = 1, Lo_Hi = 2, Continuous = 0x1000 }
 
     [Flags]
     public enum DeviceEnumeration { UseDeviceID = 0x8000 }
 
-    public enum TemperatureStatus { Normal = 0, Warning = 1, Critical = 2 }
+    public enum TemperatureStatus { Normal = 0 }
 }
 
 namespace uEye.Defines.IO
@@ -34,9 +34,9 @@ namespace uEye.Defines.IO
     public enum GPIO { Off = 0, Number1 = 1, Number2 = 2, Number3 = 4, Number4 = 8, Number5 = 16, Number6 = 32 }
 
     [Flags]
-    public enum GPIOConfiguration { Input = 1, Output = 2, TriggerInput = 4, Flash = 8, Pwm = 16 }
+    public enum GPIOConfiguration { Input = 1, TriggerInput = 4 }
 
-    public enum State { Low = 0, High = 1 }
+    public enum State { Low = 0 }
 
     public enum PwmMode { Off = 0, SignalsGpio1 = 1, SignalsGpio2 = 2, EightBit = 4 }
 }

@@ -7,12 +7,7 @@ namespace xiApi.NET
 {
     public class xiExc : Exception
     {
-        public xiExc(string message, int errorCode) : base(message)
-        {
-            ErrorCode = errorCode;
-        }
-
-        public int ErrorCode { get; private set; }
+        public xiExc(string message, int errorCode) : base(message) { }
     }
 
     /// <summary>Parameter names; ":min" and ":max" appended give a parameter's limits.</summary>
@@ -41,13 +36,13 @@ namespace xiApi.NET
         public const string GPO_MODE = "gpo_mode";
     }
 
-    public enum XI_IMG_FORMAT { XI_MONO8 = 0, XI_MONO16 = 1 }
-    public enum XI_BP { XI_BP_UNSAFE = 0, XI_BP_SAFE = 1 }
-    public enum XI_ACQ_TIMING_MODE { XI_ACQ_TIMING_MODE_FREE_RUN = 0, XI_ACQ_TIMING_MODE_FRAME_RATE = 1, XI_ACQ_TIMING_MODE_FRAME_RATE_LIMIT = 2 }
-    public enum XI_TRG_SOURCE { XI_TRG_OFF = 0, XI_TRG_EDGE_RISING = 1, XI_TRG_EDGE_FALLING = 2, XI_TRG_SOFTWARE = 3 }
+    public enum XI_IMG_FORMAT { XI_MONO8 = 0 }
+    public enum XI_BP { XI_BP_SAFE = 1 }
+    public enum XI_ACQ_TIMING_MODE { XI_ACQ_TIMING_MODE_FRAME_RATE_LIMIT = 2 }
+    public enum XI_TRG_SOURCE { XI_TRG_OFF = 0, XI_TRG_EDGE_RISING = 1, XI_TRG_EDGE_FALLING = 2 }
     public enum XI_TRG_SELECTOR { XI_TRG_SEL_FRAME_START = 0 }
     public enum XI_GPI_MODE { XI_GPI_OFF = 0, XI_GPI_TRIGGER = 1 }
-    public enum XI_GPO_MODE { XI_GPO_OFF = 0, XI_GPO_ON = 1, XI_GPO_FRAME_ACTIVE = 2, XI_GPO_FRAME_ACTIVE_NEG = 3 }
+    public enum XI_GPO_MODE { XI_GPO_OFF = 0, XI_GPO_FRAME_ACTIVE = 2, XI_GPO_FRAME_ACTIVE_NEG = 3 }
 
     /// <summary>An acquired image and its frame data.</summary>
     public class xiImg
