@@ -19,6 +19,7 @@ namespace EvraRen.Tests.Presenter
     public class CopyProjectTests
     {
         [Test]
+        [RequiresThread(ApartmentState.STA)]
         public void ProjectIsCopiedEmptyWholeEveryNthAndFirstNOfEachBatchAndAnEmptyRangeIsRefused()
         {
             using (var env = new PresenterEnvironment(fakeCameraImages: 4))

@@ -52,6 +52,7 @@ namespace EvraRen.Tests.Presenter
         }
 
         [Test]
+        [RequiresThread(ApartmentState.STA)]
         public void ConfiguratorSavesAPresetThatLoadsBackAndIsDrawn()
         {
             var name = "h023 time " + Guid.NewGuid().ToString("N");
@@ -97,6 +98,7 @@ namespace EvraRen.Tests.Presenter
         }
 
         [Test]
+        [RequiresThread(ApartmentState.STA)]
         public void CustomSeriesDialogTurnsAFormulaIntoASeriesAndReportsABadOne()
         {
             var name = "h023_" + Guid.NewGuid().ToString("N");

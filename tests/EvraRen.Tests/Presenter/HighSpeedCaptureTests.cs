@@ -18,6 +18,7 @@ namespace EvraRen.Tests.Presenter
     public class HighSpeedCaptureTests
     {
         [Test]
+        [RequiresThread(ApartmentState.STA)]
         public void BurstIsArmedTriggeredShownAndDownloadedIntoTheProject()
         {
             using (var env = new PresenterEnvironment(fakeCameraImages: 4, highSpeed: true))

@@ -25,6 +25,7 @@ namespace EvraRen.Tests.Presenter
     public class MainPresenterTests
     {
         [Test]
+        [RequiresThread(ApartmentState.STA)]
         public void ImagesAreImportedSavedAsAnotherProjectClosedAndOpened()
         {
             using (var env = new PresenterEnvironment())
@@ -68,6 +69,7 @@ namespace EvraRen.Tests.Presenter
         }
 
         [Test]
+        [RequiresThread(ApartmentState.STA)]
         public void NewLiveProjectRunsAStoppedLiveTestIsSavedAndItsGraphsExported()
         {
             using (var env = new PresenterEnvironment(fakeCameraImages: 4))

@@ -20,6 +20,7 @@ namespace EvraRen.Tests.Presenter
     public class MeasuredDataImportTests
     {
         [Test]
+        [RequiresThread(ApartmentState.STA)]
         public void CsvValuesArePlottedAgainstTheFrameTimesAndImported()
         {
             using (var env = new PresenterEnvironment())

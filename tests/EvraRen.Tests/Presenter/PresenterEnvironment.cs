@@ -25,7 +25,9 @@ namespace EvraRen.Tests.Presenter
     /// 023's presenters as the program builds them: 024's ApplicationUiServices (UiEnvironment)
     /// with 023's EvraRenUiProjectManager, the user's data folders made as at start, and windows
     /// the test gives (TestWindowFactory) in place of 011's forms. The licence mapper's version
-    /// page is a local address (VersionPage).
+    /// page is a local address (VersionPage). Each test runs on a thread of its own
+    /// (RequiresThread): Mono scans stacks conservatively, and a stale reference left on a reused
+    /// thread could keep a disposed program's single-instance services alive for the next test.
     /// </summary>
     internal sealed class PresenterEnvironment : IDisposable
     {
@@ -41,9 +43,9 @@ namespace EvraRen.Tests.Presenter
             typeof(RegistrationManager).GetProperty("CurrentMapper").SetValue(RegistrationManager.Instance, mapper.GetTransparentProxy());
         }
 
-        public UiEnvironment Ui { get; }
+        public UiEnvironment Ui { get; private set; }
 
-        public TestWindowFactory Windows { get; }
+        public TestWindowFactory Windows { get; private set; }
 
         public VersionPageMapper Mapper { get; }
 
@@ -119,6 +121,10 @@ namespace EvraRen.Tests.Presenter
         {
             Windows.CloseAll();
             Ui.Dispose();
+            // Mono's collector scans stacks conservatively: a stale reference to this object must
+            // not keep the disposed program (and its single-instance services) alive.
+            Windows = null;
+            Ui = null;
         }
     }
 
@@ -158,7 +164,7 @@ namespace EvraRen.Tests.Presenter
     /// </summary>
     internal sealed class TestWindowFactory : IViewFactory
     {
-        private readonly SingleObjectContainer<ApplicationUiServices> _services = new SingleObjectContainer<ApplicationUiServices>();
+        private SingleObjectContainer<ApplicationUiServices> _services = new SingleObjectContainer<ApplicationUiServices>();
         private readonly Dictionary<Type, Func<IWindowView>> _makers = new Dictionary<Type, Func<IWindowView>>();
         private readonly List<IWindowView> _windows = new List<IWindowView>();
 
@@ -191,10 +197,17 @@ namespace EvraRen.Tests.Presenter
             return CreateWindow<T>(id);
         }
 
+        /// <summary>
+        /// Closes the windows and forgets them, so nothing of the program stays reachable from the
+        /// test once the environment is disposed (the next test starts a licence of its own).
+        /// </summary>
         public void CloseAll()
         {
             foreach (var window in _windows)
                 (window as TestWindow)?.Release();
+            _windows.Clear();
+            _makers.Clear();
+            _services = null;
         }
 
         public void RunOnUIThread(Action method) { method(); }
@@ -245,6 +258,12 @@ namespace EvraRen.Tests.Presenter
         public void Release()
         {
             Locator?.ReleasePresentersIfInitialized();
+            Locator = null;
+            OnReleased();
+        }
+
+        protected virtual void OnReleased()
+        {
         }
 
         public void Close() { Release(); }
@@ -260,6 +279,11 @@ namespace EvraRen.Tests.Presenter
         protected override void CreatePresenters(IPresenterFactory factory)
         {
             Presenter = factory.CreatePresenter<TPresenter>();
+        }
+
+        protected override void OnReleased()
+        {
+            Presenter = null;
         }
     }
 

@@ -88,6 +88,7 @@ namespace EvraRen.Tests.Presenter
         }
 
         [Test]
+        [RequiresThread(ApartmentState.STA)]
         public void CameraIsCalibratedFromChessboardImagesSavedLoadedAndApplied()
         {
             CameraCalibrationTestWindow window = null;
@@ -118,6 +119,7 @@ namespace EvraRen.Tests.Presenter
         }
 
         [Test]
+        [RequiresThread(ApartmentState.STA)]
         public void CoordinateAxesAreSetFromKeypointsAndTheirCsvIsSavedAndLoaded()
         {
             CoordinateSystemTestWindow window = null;

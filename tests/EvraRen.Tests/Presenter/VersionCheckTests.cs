@@ -18,6 +18,7 @@ namespace EvraRen.Tests.Presenter
     public class VersionCheckTests
     {
         [Test]
+        [RequiresThread(ApartmentState.STA)]
         public void LocalServerReportsANewerVersionAndNoServerReportsNone()
         {
             using (var env = new PresenterEnvironment())

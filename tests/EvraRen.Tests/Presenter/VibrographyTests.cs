@@ -26,6 +26,7 @@ namespace EvraRen.Tests.Presenter
         private const double FrequencyHz = 12.5, AmplitudePx = 1.5;
 
         [Test]
+        [RequiresThread(ApartmentState.STA)]
         public void SpectrumOfAnOscillatingProbePeaksAtItsFrequency()
         {
             using (var env = new PresenterEnvironment())

@@ -57,11 +57,11 @@ namespace EvraRen.Tests.PresenterBase
             CollectionAssert.IsEmpty(Reporter.Errors);
         }
 
-        public DomainEnvironment Domain { get; }
+        public DomainEnvironment Domain { get; private set; }
 
-        public RecordingMessageReporter Reporter { get; }
+        public RecordingMessageReporter Reporter { get; private set; }
 
-        public ApplicationUiServices Services { get; }
+        public ApplicationUiServices Services { get; private set; }
 
         public ProjectUiServices Project
         {
@@ -176,6 +176,13 @@ namespace EvraRen.Tests.PresenterBase
             Services.ProjectManager.AbsoluteCloseProjectIfAny();
             Services.Dispose();
             Domain.Dispose();
+            // Mono's collector scans stacks conservatively: a stale reference to this object must
+            // not keep the disposed program (and its single-instance services) alive for the next
+            // test.
+            _locator = null;
+            Services = null;
+            Reporter = null;
+            Domain = null;
         }
     }
 
