@@ -21,30 +21,13 @@ namespace SpinnakerNET
 		LOGGING_LEVEL_TRACE = 800
 	}
 
-	/// <summary>One log entry.</summary>
+	/// <summary>One log entry; the callers' handlers take it as a whole and read none of its parts.</summary>
 	public class ManagedLoggingEventData
 	{
 		public ManagedLoggingEventData(string message, string category, ManagedLoggingLevel priority, DateTime timestamp,
 			string loggerName, StackTrace stackTrace, string domain, Exception exception)
 		{
-			Message = message;
-			Category = category;
-			Priority = priority;
-			Timestamp = timestamp;
-			LoggerName = loggerName;
-			StackTrace = stackTrace;
-			Domain = domain;
-			Exception = exception;
 		}
-
-		public string Message { get; private set; }
-		public string Category { get; private set; }
-		public ManagedLoggingLevel Priority { get; private set; }
-		public DateTime Timestamp { get; private set; }
-		public string LoggerName { get; private set; }
-		public StackTrace StackTrace { get; private set; }
-		public string Domain { get; private set; }
-		public Exception Exception { get; private set; }
 	}
 
 	/// <summary>The base of a log handler: OnLogEvent is called for each entry.</summary>

@@ -4,8 +4,8 @@
 // named here (grey 8 and 16 bit, BGR and BGRa 8 bit; none needs demosaicing, so the colour
 // processing algorithm does not change the result), computes its statistics, splits a polarized
 // sensor's 2x2 cells (90/45 over 135/0 degrees) into Stokes, DoLP and AoP images, and saves itself
-// as PGM, PPM, BMP, JPEG, TIFF, PNG or raw bytes (JPEG 2000 has no encoder here and throws). Images
-// come from a camera only when a test hands one to a simulated camera (ManagedCamera.DeliverImage).
+// as PGM, PPM, BMP, JPEG, TIFF, PNG or raw bytes (JPEG 2000 has no encoder here and throws). No
+// camera is here to send images: the callers' own images are filled by ResetImage or DeepCopy.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -40,8 +40,7 @@ namespace SpinnakerNET
 
 	public enum ImageStatus
 	{
-		IMAGE_NO_ERROR,
-		IMAGE_DATA_INCOMPLETE
+		IMAGE_NO_ERROR
 	}
 
 	public enum PolarizationAlgorithm
@@ -83,8 +82,8 @@ namespace SpinnakerNET
 
 	public class TiffOption
 	{
-		/// <summary>In the order of WPF's TiffCompressOption, which the callers' combo box lists.</summary>
-		public enum CompressionMethod { DEFAULT, NONE, CCITT3, CCITT4, LZW, RLE, ZIP }
+		/// <summary>The callers cast their combo box index to it; the TIFF encoder here picks its own.</summary>
+		public enum CompressionMethod { }
 
 		public CompressionMethod compression;
 	}
@@ -130,13 +129,6 @@ namespace SpinnakerNET
 		{
 		}
 
-		/// <summary>An image of the given size and format holding a copy of the given pixels.</summary>
-		public ManagedImage(uint width, uint height, uint offsetX, uint offsetY, PixelFormatEnums pixelFormat, byte[] data)
-		{
-			ResetImage(width, height, offsetX, offsetY, pixelFormat);
-			Marshal.Copy(data, 0, _data, (int)Math.Min(_size, (uint)data.Length));
-		}
-
 		public static ColorProcessingAlgorithm GetDefaultColorProcessing() { return _defaultColorProcessing; }
 		public static void SetDefaultColorProcessing(ColorProcessingAlgorithm algorithm) { _defaultColorProcessing = algorithm; }
 
@@ -153,11 +145,11 @@ namespace SpinnakerNET
 		public unsafe byte* NativeData { get { return (byte*)_data; } }
 
 		/// <summary>The frame's number and time stamp (in nanoseconds), as the camera counts them.</summary>
-		public ulong FrameID { get; set; }
-		public ulong TimeStamp { get; set; }
+		public ulong FrameID { get; private set; }
+		public ulong TimeStamp { get; private set; }
 
 		/// <summary>The camera's report of the transfer; anything but IMAGE_NO_ERROR is incomplete.</summary>
-		public ImageStatus ImageStatus { get; set; }
+		public ImageStatus ImageStatus { get; private set; }
 
 		public bool IsIncomplete { get { return ImageStatus != ImageStatus.IMAGE_NO_ERROR; } }
 
@@ -214,13 +206,6 @@ namespace SpinnakerNET
 			FrameID = source.FrameID;
 			TimeStamp = source.TimeStamp;
 			ImageStatus = source.ImageStatus;
-		}
-
-		internal ManagedImage Copy()
-		{
-			ManagedImage copy = new ManagedImage();
-			copy.DeepCopy(this);
-			return copy;
 		}
 
 		private byte[] Pixels()

@@ -1,6 +1,6 @@
 // Stand-in for the FLIR Spinnaker .NET SDK (SpinnakerNET), which no registry serves: the exception
-// that every SDK call throws on failure (an unreadable or unwritable node, a value out of range, a
-// camera that is not initialised, no image in time), with its error code.
+// that every SDK call throws on failure (an unreadable or unwritable node, a value out of range, an
+// image without data or in a format it cannot convert), with its error code.
 using System;
 
 namespace SpinnakerNET
@@ -14,20 +14,15 @@ namespace SpinnakerNET
 
 	public class SpinnakerException : Exception
 	{
-		public SpinnakerException(string message) : this(message, Error.SPINNAKER_ERR_ERROR)
+		public SpinnakerException(string message) : base(message)
 		{
 		}
 
 		public SpinnakerException(string message, Exception innerException) : base(message, innerException)
 		{
-			ErrorCode = Error.SPINNAKER_ERR_ERROR;
 		}
 
-		public SpinnakerException(string message, Error errorCode) : base(message)
-		{
-			ErrorCode = errorCode;
-		}
-
-		public Error ErrorCode { get; private set; }
+		/// <summary>What failed; every failure here is a general error.</summary>
+		public Error ErrorCode { get { return Error.SPINNAKER_ERR_ERROR; } }
 	}
 }

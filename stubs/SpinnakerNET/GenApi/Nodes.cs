@@ -3,9 +3,8 @@
 // access mode, as a camera's feature would; reading a node that is not readable, writing one that
 // is not writable, or writing a value outside the node's range, increment or entries throws
 // SpinnakerException, as the SDK does, and a write tells the node's Updated handlers. There is no
-// camera behind the nodes: a test builds them and adds them to a NodeMap (and may change a node's
-// AccessMode, as a camera does with its state). The nodes hold no cached values, so there is
-// nothing for a node map to invalidate or poll.
+// camera behind the nodes: a test builds them and adds them to a NodeMap. The nodes hold no cached
+// values, so there is nothing for a node map to invalidate or poll.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -137,31 +136,22 @@ namespace SpinnakerNET.GenApi
 	/// <summary>What every node shares: its names and texts, its access mode and its Updated event.</summary>
 	public abstract class Node : IValue, ISelector
 	{
-		private string _displayName;
-
 		protected Node(string name, AccessMode accessMode)
 		{
 			Name = name;
 			AccessMode = accessMode;
-			ToolTip = string.Empty;
-			Description = string.Empty;
 			SelectedFeatures = new FeatureList();
 		}
 
 		public string Name { get; private set; }
 
-		public string DisplayName
-		{
-			get { return _displayName ?? Name; }
-			set { _displayName = value; }
-		}
+		/// <summary>A node made here has no texts of its own: it shows its name to everyone.</summary>
+		public string DisplayName { get { return Name; } }
+		public string ToolTip { get { return string.Empty; } }
+		public string Description { get { return string.Empty; } }
+		public Visibility Visibility { get { return Visibility.Beginner; } }
 
-		public string ToolTip { get; set; }
-		public string Description { get; set; }
-		public Visibility Visibility { get; set; }
-
-		/// <summary>The node's current access; a camera changes it with its state.</summary>
-		public AccessMode AccessMode { get; set; }
+		public AccessMode AccessMode { get; private set; }
 
 		public bool IsImplemented { get { return AccessMode != AccessMode.NI; } }
 		public bool IsAvailable { get { return AccessMode != AccessMode.NI && AccessMode != AccessMode.NA; } }
@@ -214,11 +204,11 @@ namespace SpinnakerNET.GenApi
 
 		public double Min { get; private set; }
 		public double Max { get; private set; }
-		public string Unit { get; set; }
-		public Representation Representation { get; set; }
+		public string Unit { get; private set; }
+		public Representation Representation { get; }
 
-		/// <summary>An integer node holding the same feature in raw steps, if the camera has one.</summary>
-		public INode Alias { get; set; }
+		/// <summary>An integer node holding the same feature in raw steps: none here.</summary>
+		public INode Alias { get; }
 
 		public double Value
 		{
@@ -254,7 +244,7 @@ namespace SpinnakerNET.GenApi
 		public long Min { get; private set; }
 		public long Max { get; private set; }
 		public long Increment { get; private set; }
-		public Representation Representation { get; set; }
+		public Representation Representation { get; }
 
 		public long Value
 		{
