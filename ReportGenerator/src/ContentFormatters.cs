@@ -19,12 +19,10 @@ namespace ReportGenerator.ContentFormatters
 		internal const double PointsPerCm = 72 / 2.54;
 
 		private readonly PdfDocument _document;
-		private readonly PageProperties _pageProperties;
 
 		public ContentColumn(PdfDocument document, PageProperties pageProperties, ReportTemplate style)
 		{
 			_document = document;
-			_pageProperties = pageProperties;
 			Style = style;
 			TextFont = style.CreateTextFont();
 			NewPage();

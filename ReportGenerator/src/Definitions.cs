@@ -12,8 +12,6 @@ namespace ReportGenerator.InterfaceLib
 	/// </summary>
 	public interface IReportDocumentDefinition
 	{
-		ReportStylePreferences StylePreferences { get; }
-
 		PageProperties PageProperties { get; }
 
 		ReportHeaderFooter Header { get; }
@@ -88,13 +86,11 @@ namespace ReportGenerator.PageFormatters
 
 	public class PageProperties
 	{
+		/// <summary>The pages are A4 portrait, the only format there is.</summary>
 		public PageProperties(PageFormatType format, PageMargin margin)
 		{
-			Format = format;
 			Margin = margin;
 		}
-
-		public PageFormatType Format { get; }
 
 		public PageMargin Margin { get; }
 	}
@@ -130,19 +126,17 @@ namespace ReportGenerator.ReportDefinition.ReportItems
 	using ReportGenerator.InterfaceLib;
 
 	/// <summary>
-	/// A paragraph of text, wrapped to the content column; its line breaks are kept.
+	/// A paragraph of text, wrapped to the content column; its line breaks are kept. It is left
+	/// aligned, the only alignment there is.
 	/// </summary>
 	public class ReportParagraph : IReportContentItem
 	{
 		public ReportParagraph(string text, ParagraphAlignment alignment)
 		{
 			Text = text;
-			Alignment = alignment;
 		}
 
 		public string Text { get; }
-
-		public ParagraphAlignment Alignment { get; }
 	}
 
 	/// <summary>

@@ -38,7 +38,6 @@ namespace AeroWizard
 		private ButtonBase _nextButton;
 		private ButtonBase _cancelButton;
 		private string _backButtonText = "Back";
-		private string _nextButtonText = "&Next";
 		private string _finishButtonText = "&Finish";
 		private string _cancelButtonText = "Cancel";
 		private bool _initializing;
@@ -81,12 +80,6 @@ namespace AeroWizard
 		{
 			get { return _backButtonText; }
 			set { _backButtonText = value; UpdateButtons(); }
-		}
-
-		public string NextButtonText
-		{
-			get { return _nextButtonText; }
-			set { _nextButtonText = value; UpdateButtons(); }
 		}
 
 		public string FinishButtonText
@@ -209,7 +202,7 @@ namespace AeroWizard
 			}
 			if (_nextButton != null)
 			{
-				_nextButton.Text = page != null && GetNextPage(page) == null ? _finishButtonText : _nextButtonText;
+				_nextButton.Text = page != null && GetNextPage(page) == null ? _finishButtonText : "&Next";
 				SetState(_nextButton, page != null ? WizardCommandButtonState.Enabled : WizardCommandButtonState.Disabled);
 			}
 			if (_cancelButton != null)

@@ -50,7 +50,7 @@ namespace OxyPlot.WindowsForms
 
 		Model IView.ActualModel => _model;
 
-		public PlotModel ActualModel => _model;
+		PlotModel IPlotView.ActualModel => _model;
 
 		IController IView.ActualController => ActualController;
 
