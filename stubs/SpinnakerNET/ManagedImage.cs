@@ -11,6 +11,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace SpinnakerNET
 {
@@ -418,12 +419,12 @@ namespace SpinnakerNET
 		public void Save(string fileName, PgmOption option)
 		{
 			ManagedImage grey = PixelFormat == PixelFormatEnums.Mono16 ? this : (ManagedImage)Convert(PixelFormatEnums.Mono8);
-			SaveNetpbm(WithExtension(fileName, ".pgm"), grey, option.binaryFile ? "P5" : "P2", 1);
+			SaveNetpbm(WithExtension(fileName, ".pgm"), grey, false, option.binaryFile);
 		}
 
 		public void Save(string fileName, PpmOption option)
 		{
-			SaveNetpbm(WithExtension(fileName, ".ppm"), (ManagedImage)Convert(PixelFormatEnums.BGR8), option.binaryFile ? "P6" : "P3", 3);
+			SaveNetpbm(WithExtension(fileName, ".ppm"), (ManagedImage)Convert(PixelFormatEnums.BGR8), true, option.binaryFile);
 		}
 
 		public void Save(string fileName, JpegOption option)
@@ -467,44 +468,31 @@ namespace SpinnakerNET
 			}
 		}
 
-		/// <summary>PGM or PPM: 8-bit grey, 16-bit grey (big-endian, as the format wants) or RGB.</summary>
-		private static void SaveNetpbm(string fileName, ManagedImage image, string magic, int channels)
+		/// <summary>
+		/// PGM or PPM, in binary or as text: 8-bit grey, 16-bit grey (big-endian, as the format
+		/// wants) or RGB.
+		/// </summary>
+		private static void SaveNetpbm(string fileName, ManagedImage image, bool colour, bool binary)
 		{
 			byte[] src = image.Pixels();
 			bool wide = image.PixelFormat == PixelFormatEnums.Mono16;
-			bool binary = magic == "P5" || magic == "P6";
-			using (FileStream fs = File.Create(fileName))
-			using (StreamWriter text = new StreamWriter(fs))
+			int perRow = (int)image.Width * (colour ? 3 : 1);
+			int[] samples = new int[perRow * (int)image.Height];
+			for (int i = 0; i < samples.Length; i++)
+				samples[i] = colour ? src[i + 2 - 2 * (i % 3)] : wide ? src[2 * i] | (src[2 * i + 1] << 8) : src[i];
+			using (BinaryWriter writer = new BinaryWriter(File.Create(fileName)))
 			{
-				text.Write("{0}\n{1} {2}\n{3}\n", magic, image.Width, image.Height, wide ? 65535 : 255);
-				text.Flush();
-				long count = (long)image.Width * image.Height;
-				for (long i = 0; i < count; i++)
+				string magic = "P" + ((colour ? 3 : 2) + (binary ? 3 : 0));
+				writer.Write(Encoding.ASCII.GetBytes(string.Format("{0}\n{1} {2}\n{3}\n", magic, image.Width, image.Height, wide ? 65535 : 255)));
+				for (int i = 0; i < samples.Length; i++)
 				{
-					int[] values = channels == 3
-						? new int[] { src[3 * i + 2], src[3 * i + 1], src[3 * i] }
-						: new int[] { wide ? src[2 * i] | (src[2 * i + 1] << 8) : src[i] };
-					foreach (int v in values)
-					{
-						if (!binary)
-						{
-							text.Write(v);
-							text.Write(' ');
-						}
-						else if (wide)
-						{
-							fs.WriteByte((byte)(v >> 8));
-							fs.WriteByte((byte)v);
-						}
-						else
-						{
-							fs.WriteByte((byte)v);
-						}
-					}
-					if (!binary && i % image.Width == image.Width - 1)
-						text.Write('\n');
+					if (!binary)
+						writer.Write(Encoding.ASCII.GetBytes(samples[i] + ((i + 1) % perRow == 0 ? "\n" : " ")));
+					else if (wide)
+						writer.Write(new[] { (byte)(samples[i] >> 8), (byte)samples[i] });
+					else
+						writer.Write((byte)samples[i]);
 				}
-				text.Flush();
 			}
 		}
 
