@@ -123,6 +123,18 @@ namespace EvraRen.Tests.Domain
                     }
                 }
                 Assert.AreEqual(2 * Batch, Directory.GetFiles(Path.Combine(_env.Folder, "Data_live"), "*", SearchOption.AllDirectories).Length);
+
+                // Saved when the test has stopped (023's MainPresenter), the recording opens again.
+                app.ProjectManager.SaveProjectIfAny();
+                app.ProjectManager.CloseProject();
+                app.ProjectManager.OpenProject(Path.Combine(_env.Folder, "live.dit"), app.CameraLibrary);
+                var reopened = app.ProjectManager.ProjectDomainServicesOrNull.ProjectStorage.FrameStorage;
+                Assert.AreEqual(2 * Batch, reopened.Count);
+                CollectionAssert.AreEqual(new[] { 0, 0, 0, 1, 1, 1 }, Enumerable.Range(0, reopened.Count).Select(i => reopened.GetMeasuredData(i).BatchId));
+                using (var frames = reopened.GetFrameData(2 * Batch - 1))
+                {
+                    Assert.IsTrue(madePixels.Any(m => m.SequenceEqual(frames.Single().Value.Data.Take(Width * Height))));
+                }
             }
         }
 
