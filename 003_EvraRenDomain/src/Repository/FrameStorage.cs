@@ -539,8 +539,9 @@ namespace EvraRen.Domain.Repository
                 RemoveCachedFrameDataIfAny();
                 _cachedFrameData = cameraFrameData.Copy();
 
-                // Lets save backup data that has index one less (it is latest saved one).
-                _indexOfCachedFrameData = liveTestParams.RunMode == LiveTestRunMode.RunWithoutRecording && !forceSaving
+                // The index the frame takes below: without recording, once two frames are held the
+                // latest replaces the second (index 1); otherwise it is appended.
+                _indexOfCachedFrameData = _data.Count > 1 && liveTestParams.RunMode == LiveTestRunMode.RunWithoutRecording && !forceSaving
                     ? _data.Count - 1
                     : _data.Count;
             }
