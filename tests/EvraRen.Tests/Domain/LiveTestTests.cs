@@ -94,7 +94,7 @@ namespace EvraRen.Tests.Domain
                 testManager.ResumePausedLiveTest();
                 Assert.AreEqual(DomainTestState.TestResuming, Next(states));
                 Assert.AreEqual(DomainTestState.TestPaused, Next(states));
-                Assert.AreEqual(2 * Batch, project.ProjectStorage.FrameStorage.Count);
+                Assert.AreEqual(2 * Batch, project.ProjectStorage.FrameStorage.Count, "frames after the second batch");
 
                 testManager.StopLiveTest(false, true);
                 Assert.AreEqual(DomainTestState.TestStopping, Next(states));
@@ -103,7 +103,7 @@ namespace EvraRen.Tests.Domain
                 testManager.SaveCurrentlyBufferedFrames();
 
                 var storage = project.ProjectStorage.FrameStorage;
-                Assert.AreEqual(2 * Batch, storage.Count);
+                Assert.AreEqual(2 * Batch, storage.Count, "frames after the stop");
                 Assert.AreEqual(2, storage.BatchCount);
                 Assert.AreEqual(2 * Batch, project.ProjectStorage.SceneStorages.Single().ComputedData.Count, "a scene slot for each frame");
                 CollectionAssert.AreEqual(new[] { 0, 0, 0, 1, 1, 1 }, Enumerable.Range(0, storage.Count).Select(i => storage.GetMeasuredData(i).BatchId));
@@ -122,14 +122,14 @@ namespace EvraRen.Tests.Domain
                         Assert.IsTrue(madePixels.Any(m => m.SequenceEqual(pixels)), "frame " + i + " is one of the made images");
                     }
                 }
-                Assert.AreEqual(2 * Batch, Directory.GetFiles(Path.Combine(_env.Folder, "Data_live"), "*", SearchOption.AllDirectories).Length);
+                Assert.AreEqual(2 * Batch, Directory.GetFiles(Path.Combine(_env.Folder, "Data_live"), "*", SearchOption.AllDirectories).Length, "image files");
 
                 // Saved when the test has stopped (023's MainPresenter), the recording opens again.
                 app.ProjectManager.SaveProjectIfAny();
                 app.ProjectManager.CloseProject();
                 app.ProjectManager.OpenProject(Path.Combine(_env.Folder, "live.dit"), app.CameraLibrary);
                 var reopened = app.ProjectManager.ProjectDomainServicesOrNull.ProjectStorage.FrameStorage;
-                Assert.AreEqual(2 * Batch, reopened.Count);
+                Assert.AreEqual(2 * Batch, reopened.Count, "frames reopened");
                 CollectionAssert.AreEqual(new[] { 0, 0, 0, 1, 1, 1 }, Enumerable.Range(0, reopened.Count).Select(i => reopened.GetMeasuredData(i).BatchId));
                 using (var frames = reopened.GetFrameData(2 * Batch - 1))
                 {
@@ -172,6 +172,8 @@ namespace EvraRen.Tests.Domain
                 WaitUntil(() => storage.NumberOfDiscardedFrames >= 6, "six frames");
                 project.TestManager.StopLiveTest(false, true);
                 WaitUntil(() => states.Contains(DomainTestState.TestStopped), "stop");
+                CollectionAssert.AreEqual(new[] { "Frame_000000.bmp", "Frame_000001.bmp" },
+                    Enumerable.Range(0, 2).Select(i => Path.GetFileName(storage.FrameStorage.GetFullFramePaths(i).Single().Replace('\\', '/'))));
                 Assert.AreEqual(2, storage.FrameStorage.Count);
                 Assert.AreEqual(2, storage.SceneStorages.Single().ComputedData.Count);
                 Assert.IsTrue(storage.CameraSet.IsRunning);
