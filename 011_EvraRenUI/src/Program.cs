@@ -12,7 +12,7 @@ using EvraRen.LicenseManager;
 using EvraRen.Presenter.Base;
 using EvraRen.Presenter.Base.Services;
 using EvraRen.Presenter.Base.Services.IO;
-using EvraRen.Presenter.Services.EvraRenUiProjectManager;
+using EvraRen.Presenter.Services;
 using EvraRen.Presenter.Windows.Views;
 using EvraRen.UI.Base;
 using EvraRen.UI.Base.Properties;

@@ -42,6 +42,22 @@ namespace EvraRen.Utilities
         }
 
         /// <summary>
+        /// Index of the last item that matches; -1 when none does.
+        /// </summary>
+        public static int IndexOfLast<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+        {
+            var index = 0;
+            var found = -1;
+            foreach (var item in source)
+            {
+                if (predicate(item))
+                    found = index;
+                index++;
+            }
+            return found;
+        }
+
+        /// <summary>
         /// The item with the smallest key (the first of equal ones).
         /// </summary>
         public static T MinBy<T, TKey>(this IEnumerable<T> source, Func<T, TKey> keySelector)

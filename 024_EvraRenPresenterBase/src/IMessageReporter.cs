@@ -24,7 +24,11 @@ namespace EvraRen.Presenter.Base
         Yes = 6,
         No = 7,
         YesToAll = 8,
-        Never = 9
+        Never = 9,
+        /// <summary>
+        /// Frames downloaded and renamed (011's high-speed tool); no dialog returns it yet.
+        /// </summary>
+        OkDownloadRename = 10
     }
 }
 

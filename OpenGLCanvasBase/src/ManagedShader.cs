@@ -83,6 +83,11 @@ namespace OpenGLCanvasBase
 			SetUniform(name, location => GL.Uniform3(location, x, y, z));
 		}
 
+		public void SetUniformVector4f(string name, float x, float y, float z, float w)
+		{
+			SetUniform(name, location => GL.Uniform4(location, x, y, z, w));
+		}
+
 		/// <summary>
 		/// Binds the 1D texture to the texture unit and points the sampler at that unit.
 		/// </summary>

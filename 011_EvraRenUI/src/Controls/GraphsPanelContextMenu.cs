@@ -359,9 +359,9 @@ namespace EvraRen.UI.Controls
             var bXAxisSelected = annotation.XAxisSelectedNotY;
             var bisRelative = annotation.IsRelative;
 
-            // In user-defined mode the range end comes from MaxValue converted to double; in other
+            // In the data range mode the range end comes from MaxValue converted to double; in other
             // modes the chart overload without an end value is used.
-            if (annotation.Mode == LinearRegerssionComputationalMode.UserDefined) {
+            if (annotation.Mode == LinearRegerssionComputationalMode.DataRange) {
                 double val = annotation.MaxValue.ConvertTo<double>();
                 chart.ShowLinearRegressionLine(sLabel, dSlope, iRetVal, val, bisRelative, bXAxisSelected);
             }
@@ -374,9 +374,9 @@ namespace EvraRen.UI.Controls
         {
             var startValue = annotation.MinValue;
 
-            // Same mode split as the regression line: only user-defined mode passes an explicit
+            // Same mode split as the regression line: only the data range mode passes an explicit
             // end value.
-            if (annotation.Mode == LinearRegerssionComputationalMode.UserDefined) {
+            if (annotation.Mode == LinearRegerssionComputationalMode.DataRange) {
                 double endValue = annotation.MaxValue.ConvertTo<double>();
                 chart.ShowYieldStrength(startValue, endValue, annotation.IsRelative, annotation.XAxisSelectedNotY);
             }

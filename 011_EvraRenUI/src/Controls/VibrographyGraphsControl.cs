@@ -301,7 +301,7 @@ namespace EvraRen.UI.Controls
             description = description.TrimStart('[').TrimEnd(']');
             // Parentheses are added for titles that append powers. For example, "m/s" becomes
             // "(m/s)^2/Hz". The Other unit stays unwrapped.
-            return !escapeParens || type == GraphPhysicalUnit.Other
+            return !escapeParens || type == GraphPhysicalUnit.NonDimensional
                 ? description
                 : "(" + description + ")";
         }
@@ -627,12 +627,12 @@ namespace EvraRen.UI.Controls
             // Stems are drawn from this base. In decibels it is the dB floor. On a log axis it is
             // LogGraphBaseValue, because zero cannot be placed on a log axis.
             _graphAmplitude.BaseValue = isDecibelsAxis ? LowestDecibelValue : isLogAxis ? LogGraphBaseValue : 0;
-            _graphAmplitude.SetAxisXType(IsOctaveAnalysisEnabled ? AxisType.Custom : AxisType.Default);
+            _graphAmplitude.SetAxisXType(IsOctaveAnalysisEnabled ? AxisType.Category : AxisType.Linear);
             if (IsOctaveAnalysisEnabled)
             {
                 _graphAmplitude.AddAxisXCustomLabels(_frequencyOctaveValues.Select(item => item.ToStringInUI()).ToArray());
             }
-            _graphAmplitude.SetAxisYType(isLogAxis ? AxisType.Logarithmic : AxisType.Default);
+            _graphAmplitude.SetAxisYType(isLogAxis ? AxisType.Logarithmic : AxisType.Linear);
             _graphAmplitude.SetAxisTitles(xAxisTitle, yAxisTitle);
         }
 
@@ -656,7 +656,7 @@ namespace EvraRen.UI.Controls
             var xAxisTitle = UiStrings.frequencyStr + " [Hz]";
             var yAxisTitle = UiStrings.powerStr + " [" + units + "^2/Hz]";
             _graphPower.SetAxisTitles(xAxisTitle, yAxisTitle);
-            _graphPower.SetAxisXType(IsOctaveAnalysisEnabled ? AxisType.Custom : AxisType.Default);
+            _graphPower.SetAxisXType(IsOctaveAnalysisEnabled ? AxisType.Category : AxisType.Linear);
             if (IsOctaveAnalysisEnabled)
             {
                 _graphPower.AddAxisXCustomLabels(_frequencyOctaveValues.Select(item => item.ToStringInUI()).ToArray());
@@ -669,7 +669,7 @@ namespace EvraRen.UI.Controls
             var xAxisTitle = UiStrings.frequencyStr + " [Hz]";
             var yAxisTitle = UiStrings.energyStr + " [" + units + "^2/Hz^2]";
             _graphEnergy.SetAxisTitles(xAxisTitle, yAxisTitle);
-            _graphEnergy.SetAxisXType(IsOctaveAnalysisEnabled ? AxisType.Custom : AxisType.Default);
+            _graphEnergy.SetAxisXType(IsOctaveAnalysisEnabled ? AxisType.Category : AxisType.Linear);
             if (IsOctaveAnalysisEnabled)
             {
                 _graphEnergy.AddAxisXCustomLabels(_frequencyOctaveValues.Select(item => item.ToStringInUI()).ToArray());

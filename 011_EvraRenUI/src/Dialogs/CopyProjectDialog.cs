@@ -94,7 +94,7 @@ namespace EvraRen.UI.Dialogs
         {
             // do not provide dialog owner so that the dialog can be moved to other monitor if need be
             // it is never resized from its design size thus does not matter it is MDI child or not
-            return this.ShowDialog();
+            return (EnhancedDialogResult)this.ShowDialog();
         }
 
         public WindowId Id { get; set; }
@@ -129,7 +129,7 @@ namespace EvraRen.UI.Dialogs
                 case CopyProjectFrames.EveryNth:
                     newProjectInfo = Presenter.Value.CopyProjectFromEveryNth(filePath, SelectedN, CopyImages, CopyNotes);
                     break;
-                case CopyProjectFrames.FirstNImages:
+                case CopyProjectFrames.FirstNOfEachBatch:
                     newProjectInfo = Presenter.Value.CopyProjectFromFirstNOfEachBatch(filePath, SelectedN, CopyImages, CopyNotes);
                     break;
                 default:
@@ -142,7 +142,7 @@ namespace EvraRen.UI.Dialogs
         private void UpdateControlsEnabled()
         {
             // N matters only for these two methods. The designer limits it to 1–10000.
-            _nNum.Enabled = SelectedMethod == CopyProjectFrames.EveryNth || SelectedMethod == CopyProjectFrames.FirstNImages;
+            _nNum.Enabled = SelectedMethod == CopyProjectFrames.EveryNth || SelectedMethod == CopyProjectFrames.FirstNOfEachBatch;
 
             // This is an ordinal, case-sensitive string comparison, so a folder that differs only
             // in letter case counts as different.
@@ -309,7 +309,7 @@ namespace EvraRen.UI.Dialogs
                 if(_reuseEveryNth.Checked)
                     return CopyProjectFrames.EveryNth;
                 if (_reuseFirstN.Checked)
-                    return CopyProjectFrames.FirstNImages;
+                    return CopyProjectFrames.FirstNOfEachBatch;
 
                 throw new InvalidOperationException("");
             }

@@ -49,7 +49,7 @@ namespace EvraRen.UI.Dialogs
         #region IModalDialog
         public EnhancedDialogResult ShowModal()
         {
-            return this.ShowDialog();
+            return (EnhancedDialogResult)this.ShowDialog();
         }
         #endregion IModalDialog
 
@@ -479,7 +479,7 @@ namespace EvraRen.UI.Dialogs
                         text += prim.PrimitiveName;
                         text += ",";
                         text += prim.ValueType;
-                        if (prim.SelectorType != GraphDataSelectorType.Nothing)
+                        if (prim.SelectorType != GraphDataSelectorType.None)
                         {
                             text += ",";
                             text += prim.SelectorType;

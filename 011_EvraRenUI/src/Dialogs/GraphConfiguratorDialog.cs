@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using EvraRen.Domain.DataTypes;
+using GraphData = EvraRen.Domain.DataTypes.GraphData;
 using EvraRen.LicenseManager;
 using EvraRen.Presenter.Base;
 using EvraRen.Presenter.Dialogs;
@@ -35,7 +36,7 @@ namespace EvraRen.UI.Dialogs
 
         public EnhancedDialogResult ShowModal()
         {
-            return ShowDialog();
+            return (EnhancedDialogResult)ShowDialog();
         }
 
         #region User Interface Methods
@@ -138,7 +139,7 @@ namespace EvraRen.UI.Dialogs
         private IReadOnlyList<GraphData.GraphDataSeriesIdentifier> GetAvailableValues(GraphData.GraphPhysicalUnit unit, GraphData.GraphDataCategoryType category)
         {
             var availableSeries = Presenter.Value.GetAvailableValues(unit, category);
-            GraphData.GraphDataSeriesIdentifier emptySeries = new GraphData.GraphDataSeriesIdentifier(true);
+            GraphData.GraphDataSeriesIdentifier emptySeries = new GraphData.GraphDataSeriesIdentifier();
             availableSeries.Add(emptySeries);
             return availableSeries;
         }

@@ -35,7 +35,7 @@ namespace EvraRen.UI.Dialogs
 
         public EnhancedDialogResult ShowModal()
         {
-            return ShowDialog();
+            return (EnhancedDialogResult)ShowDialog();
         }
 
         // -- event handlers --

@@ -83,10 +83,10 @@ namespace EvraRen.UI.Dialogs
             switch (type)
             {
                 // These detector types use neither line nor edge options.
-                case MarkerDetectorType.Point:
-                case MarkerDetectorType.LeadingEdgeFork:
-                case MarkerDetectorType.TrailingEdgeFork:
-                case MarkerDetectorType.CenterEdgeFork:
+                case MarkerDetectorType.CircleMarker:
+                case MarkerDetectorType.QrCode:
+                case MarkerDetectorType.Cross:
+                case MarkerDetectorType.MarkedLine:
                 case MarkerDetectorType.Dot:
                     {
                         _lineDirectionLabel.Visible = false;
@@ -102,8 +102,8 @@ namespace EvraRen.UI.Dialogs
                         _edgeAfterCount.Visible = false;
                     }
                     break;
-                // Corner uses only the line options.
-                case MarkerDetectorType.Corner:
+                // Line uses only the line options.
+                case MarkerDetectorType.Line:
                     {
                         _lineDirectionLabel.Visible = true;
                         _lineDirection.Visible = true;

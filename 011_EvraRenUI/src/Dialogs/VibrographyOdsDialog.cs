@@ -154,7 +154,7 @@ namespace EvraRen.UI.Dialogs
                     _polygon.MinValue = _colorScaleHud.MinValue = (float)nonEmptyValues.Min(item => item.Min());
                     _polygon.MaxValue = _colorScaleHud.MaxValue = (float)nonEmptyValues.Max(item => item.Max());
 
-                    _polygon.Appearance = frame != null ? InnerPolygonAppearanceType.Both : InnerPolygonAppearanceType.Value;
+                    _polygon.Appearance = frame != null ? InnerPolygonAppearanceType.TextureAndValueMappedPolygon : InnerPolygonAppearanceType.ValueMappedPolygon;
                     using (var tex = OpenGLCanvasHelper.GetOrUpdateStandaloneTexture(frame, _componentsOverlay.ImageTexture))
                         _componentsOverlay.ImageTexture = tex;
 
@@ -277,22 +277,22 @@ namespace EvraRen.UI.Dialogs
                     // that the scaled labels follow the displaced axis.
                     switch (_valueType)
                     {
-                        case GraphDataValueType.InPlaneXDisplacement: // we display all values of the same type + direction in the same plane
+                        case GraphDataValueType.DisplacementInX: // we display all values of the same type + direction in the same plane
                         case GraphDataValueType.Velocity:
                         case GraphDataValueType.Acceleration:
-                        case GraphDataValueType.ClassicalStrain:
+                        case GraphDataValueType.StrainX:
                             displacedPositions[i] = new PointF3D((float)(position.X + d), position.Y, position.Z);
                             break;
-                        case GraphDataValueType.InPlaneYDisplacement:
-                        case GraphDataValueType.Rotation:
-                        case GraphDataValueType.AngularVelocity:
-                        case GraphDataValueType.NominalEngineeringStrain:
+                        case GraphDataValueType.DisplacementInY:
+                        case GraphDataValueType.AngleChangeRadians:
+                        case GraphDataValueType.InPlaneAngularVelocityRadPerS:
+                        case GraphDataValueType.StrainY:
                             displacedPositions[i] = new PointF3D(position.X, (float)(position.Y + d), position.Z);
                             break;
-                        case GraphDataValueType.Displacement:
-                        case GraphDataValueType.CurvatureX:
-                        case GraphDataValueType.CurvatureY:
-                        case GraphDataValueType.Principal:
+                        case GraphDataValueType.DisplacementInZ:
+                        case GraphDataValueType.CurvatureRadians:
+                        case GraphDataValueType.CurvatureDegrees:
+                        case GraphDataValueType.StrainZ:
                             displacedPositions[i] = new PointF3D(position.X, position.Y, (float)(position.Z + d));
                             break;
                         default:
@@ -310,22 +310,22 @@ namespace EvraRen.UI.Dialogs
             _axesOverlay.XLabelMultiplier = 1.0f;
             switch (_valueType)
             {
-                case GraphDataValueType.InPlaneXDisplacement: // we display all values of the same type + X direction in the same plane
+                case GraphDataValueType.DisplacementInX: // we display all values of the same type + X direction in the same plane
                 case GraphDataValueType.Velocity:
                 case GraphDataValueType.Acceleration:
-                case GraphDataValueType.ClassicalStrain:
+                case GraphDataValueType.StrainX:
                     _axesOverlay.XLabelMultiplier = (float)_multiplierNum.Value;
                     break;
-                case GraphDataValueType.InPlaneYDisplacement:
-                case GraphDataValueType.Rotation:
-                case GraphDataValueType.AngularVelocity:
-                case GraphDataValueType.NominalEngineeringStrain:
+                case GraphDataValueType.DisplacementInY:
+                case GraphDataValueType.AngleChangeRadians:
+                case GraphDataValueType.InPlaneAngularVelocityRadPerS:
+                case GraphDataValueType.StrainY:
                     _axesOverlay.YLabelMultiplier = (float)_multiplierNum.Value;
                     break;
-                case GraphDataValueType.Displacement:
-                case GraphDataValueType.CurvatureX:
-                case GraphDataValueType.CurvatureY:
-                case GraphDataValueType.Principal:
+                case GraphDataValueType.DisplacementInZ:
+                case GraphDataValueType.CurvatureRadians:
+                case GraphDataValueType.CurvatureDegrees:
+                case GraphDataValueType.StrainZ:
                     _axesOverlay.ZLabelMultiplier = (float)_multiplierNum.Value;
                     break;
                 default:
@@ -382,7 +382,7 @@ namespace EvraRen.UI.Dialogs
         {
             // SetupDisplay must run first, or there is nothing to animate and no timer interval.
             if (!_displayInitialized) throw new InvalidOperationException("Display is not initialized! Use SetupDisplay() method first!");
-            return ShowDialog();
+            return (EnhancedDialogResult)ShowDialog();
         }
 
         #endregion

@@ -25,7 +25,7 @@ namespace EvraRen.UI.Dialogs
 
         public EnhancedDialogResult ShowModal()
         {
-            return this.ShowDialog();
+            return (EnhancedDialogResult)this.ShowDialog();
         }
 
         private void InitComboboxes()
@@ -91,11 +91,11 @@ namespace EvraRen.UI.Dialogs
         {
             switch (method)
             {
-                case VibrographyComputationMethod.Fft:
+                case VibrographyComputationMethod.SingleSpectrum:
                     _dataStepNum.Enabled = false;
                     _windowSizeNum.Enabled = false;
                     break;
-                case VibrographyComputationMethod.TimeFrequencyAnalysis:
+                case VibrographyComputationMethod.WelchsMethod:
                     _dataStepNum.Enabled = true;
                     _windowSizeNum.Enabled = true;
                     break;

@@ -23,8 +23,8 @@ namespace EvraRen.UI.Panels
             // Axis titles are set only at run time, not in the designer.
             if (FormExtensions.IsInDesignMode()) return;
 
-            Chart.SetAxisTitles(Domain.DataTypes.GraphData.GraphPhysicalUnit.Time.GetDescription(),
-                           Domain.DataTypes.GraphData.GraphPhysicalUnit.Area.GetDescription());
+            Chart.SetAxisTitles(Domain.DataTypes.GraphData.GraphPhysicalUnit.Second.GetDescription(),
+                           Domain.DataTypes.GraphData.GraphPhysicalUnit.MillimeterSquared.GetDescription());
         }
 
         /// <summary>

@@ -171,7 +171,7 @@ namespace EvraRen.UI.Panels
             // Frames without data are ignored and the previous image stays.
             if (frame?.Data != null)
             {
-                using (var tex = this.GetOrUpdateStandaloneTexture(frame, _imageOverlay.ImageTexture))
+                using (var tex = OpenGLCanvasHelper.GetOrUpdateStandaloneTexture(frame, _imageOverlay.ImageTexture))
                 {
                     _imageOverlay.ImageTexture = tex; // reference needed within the using statement
                 }

@@ -269,12 +269,12 @@ namespace EvraRen.UI.Panels
                 // The manual shutter value is editable only when the camera supports shutter
                 // timing and auto shutter is off. This matches the rule in the auto-shutter
                 // handler.
-                this._shutterMs.Enabled = currentFeatures.HasFlag(CameraSupportedFeature.ShutterTiming) && !autoShutterEnabled;
-                this._autoShutterChb.Enabled = currentFeatures.HasFlag(CameraSupportedFeature.ShutterTiming);
-                this._gainISO.Enabled = currentFeatures.HasFlag(CameraSupportedFeature.Gain);
+                this._shutterMs.Enabled = currentFeatures.HasFlag(CameraSupportedFeature.ShutterMs) && !autoShutterEnabled;
+                this._autoShutterChb.Enabled = currentFeatures.HasFlag(CameraSupportedFeature.ShutterMs);
+                this._gainISO.Enabled = currentFeatures.HasFlag(CameraSupportedFeature.GainISO);
                 this._setFPS.Enabled = currentFeatures.HasFlag(CameraSupportedFeature.FPS);
                 this._highSNR.Enabled = currentFeatures.HasFlag(CameraSupportedFeature.HighSNR);
-                this._cameraConfiguration.Enabled = currentFeatures.HasFlag(CameraSupportedFeature.Configuration);
+                this._cameraConfiguration.Enabled = currentFeatures.HasFlag(CameraSupportedFeature.ConfigurationDialog);
                 this._autoShutterChb.Checked = autoShutterEnabled;
 
                 this._aoiSelection.Enabled = aoiSizeSupported;

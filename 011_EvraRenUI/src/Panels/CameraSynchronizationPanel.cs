@@ -177,7 +177,7 @@ namespace EvraRen.UI.Panels
         private void EnableUIControls()
         {
             _syncModeCmb.Enabled = !_cameraSync.Checked;
-            _masterCameraCmb.Enabled = !_cameraSync.Checked && _syncModeCmb.SelectedItem != null && (CameraSyncMode)_syncModeCmb.SelectedItem == CameraSyncMode.Master;
+            _masterCameraCmb.Enabled = !_cameraSync.Checked && _syncModeCmb.SelectedItem != null && (CameraSyncMode)_syncModeCmb.SelectedItem == CameraSyncMode.MasterSlave;
         }
 
         private void CaptureToolBtn_Click(object sender, EventArgs e)

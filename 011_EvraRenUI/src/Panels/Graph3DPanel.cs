@@ -44,7 +44,7 @@ namespace EvraRen.UI.Panels
 
 		private static readonly Color SurfaceSolidColor = Color.DarkGray;
 
-		private PolygonVisibilityType _polygonVisibility = PolygonVisibilityType.Areas;
+		private PolygonVisibilityType _polygonVisibility = PolygonVisibilityType.InnerOnly;
 
 		private bool _hideColorMap;
 		private bool _hideColorScale;
@@ -82,7 +82,7 @@ namespace EvraRen.UI.Panels
 			// including the PropertyChanged handler below.
 			_openGLCanvas3D.AutoRefresh = false;
 
-			_axesOverlay = new AxesOverlay(_openGLCanvas3D, canPick: false)
+			_axesOverlay = new AxesOverlay(_openGLCanvas3D, autoRefresh: false)
 			{
 				AxisLineColor = Color.DarkSlateGray,
 				TextColor = Color.Black,
@@ -96,25 +96,25 @@ namespace EvraRen.UI.Panels
 			var logoInitialPos = new PointF(-22.75f, -22.75f);
 			var logoInitialSize = new SizeF(22.75f * 2f, 22.75f * 2f);
 
-			var outerPoly = OuterPolygon.CreateTexturedQuad(logoInitialPos, logoInitialSize, canPickComponents: true,
-				textureDepth: 17f / 100f);
+			var outerPoly = OuterPolygon.CreateTexturedQuad(logoInitialPos, logoInitialSize, flipY: true,
+				yOffset: 17f / 100f);
 			outerPoly.DisplayOutline = true;
 
 			var logoTexture = OpenGLCanvasHelper.GetLogoTexture();
-			_logoOverlay = new ComponentsOverlay(_openGLCanvas3D, canPick: false)
+			_logoOverlay = new ComponentsOverlay(_openGLCanvas3D, autoRefresh: false)
 			{
 				ImageTexture = logoTexture,
 			};
 			_logoOverlay.OuterPolys.Add(outerPoly);
 
 			_openGLCanvas3D.RegisterOverlay(_logoOverlay);
-			_componentsOverlay = new ComponentsOverlay(_openGLCanvas3D, canPick: false);
+			_componentsOverlay = new ComponentsOverlay(_openGLCanvas3D, autoRefresh: false);
 
 			_openGLCanvas3D.RegisterOverlay(_componentsOverlay);
-			_sectionsOverlay = new ComponentsOverlay(_openGLCanvas3D, canPick: false);
+			_sectionsOverlay = new ComponentsOverlay(_openGLCanvas3D, autoRefresh: false);
 
 			_openGLCanvas3D.RegisterOverlay(_sectionsOverlay);
-			_colorScaleHud = new ColorScaleHud(_openGLCanvas3D, canPick: false)
+			_colorScaleHud = new ColorScaleHud(_openGLCanvas3D, autoRefresh: false)
 			{
 				ControlEnabled = true,
 				Visible = false
@@ -164,10 +164,10 @@ namespace EvraRen.UI.Panels
 			string itemStr;
 			switch (type)
 			{
-				case PolygonVisibilityType.Surfaces:
+				case PolygonVisibilityType.OuterOnly:
 					itemStr = UiStrings.viewAreasStr;
 					break;
-				case PolygonVisibilityType.Areas:
+				case PolygonVisibilityType.InnerOnly:
 					itemStr = UiStrings.viewSurfacesStr;
 					break;
 				default:
@@ -178,8 +178,8 @@ namespace EvraRen.UI.Panels
 			var menuItem = _graph3DContextMenu.GetMenuItemOrNull(
 				Graph3DContextMenuActionType.ViewSurfacesSlashAreas);
 			menuItem.Text = itemStr;
-			menuItem.Enabled = type == PolygonVisibilityType.Areas ||
-				type == PolygonVisibilityType.Surfaces;
+			menuItem.Enabled = type == PolygonVisibilityType.InnerOnly ||
+				type == PolygonVisibilityType.OuterOnly;
 		}
 
 		private void RefreshViewRotationPivot()
@@ -387,9 +387,9 @@ namespace EvraRen.UI.Panels
 
 				if (!info.HideVectors)
 				{
-					poly.SetPrimaryVectors(data.Vectors.Get(GraphDataValueType.Time)
+					poly.SetPrimaryVectors(data.Vectors.Get(GraphDataValueType.PrimaryVector)
 						.Select(item => item.ToPointF3D()).ToArray());
-					poly.SetSecondaryVectors(data.Vectors.Get(GraphDataValueType.StrainEpsYPrime)
+					poly.SetSecondaryVectors(data.Vectors.Get(GraphDataValueType.SecondaryVector)
 						.Select(item => item.ToPointF3D()).ToArray());
 				}
 				else
@@ -497,9 +497,9 @@ namespace EvraRen.UI.Panels
 			_colorScaleHud.Title = title.ReplaceCanvasUnfriendlyCharacters();
 			// Same visibility rule as the HideColorScale handler. Keep the two in step.
 			_colorScaleHud.Visible = !_hideColorScale && _valuesPresent &&
-				_polygonVisibility == PolygonVisibilityType.Areas;
+				_polygonVisibility == PolygonVisibilityType.InnerOnly;
 
-			_colorScaleHud.RangeType = rangeType;
+			_colorScaleHud.RangeType = (ScaleRangeType)rangeType;
 			// The global range is widened to at least the minimum scale length. A minimum of
 			// [-0.5, 0.5] and a global range of [0, 0.2] give [-0.5, 0.5].
 			_colorScaleHud.GlobalMin = Math.Min(minResolution.Min, globalRange.Min);
@@ -609,14 +609,14 @@ namespace EvraRen.UI.Panels
 			if (_frameValid && !_hideTextures)
 			{
 				appearanceType = _hideColorMap
-					? InnerPolygonAppearanceType.TextureNoColor
-					: InnerPolygonAppearanceType.TextureColorized;
+					? InnerPolygonAppearanceType.TexturedPolygon
+					: InnerPolygonAppearanceType.TextureAndValueMappedPolygon;
 			}
 			else
 			{
 				appearanceType = _hideColorMap
-					? InnerPolygonAppearanceType.NoTextureNoColor
-					: InnerPolygonAppearanceType.NoTextureColorized;
+					? InnerPolygonAppearanceType.PlainPolygon
+					: InnerPolygonAppearanceType.ValueMappedPolygon;
 			}
 
 			foreach (var poly in _componentsOverlay.InnerPolys)
@@ -993,7 +993,7 @@ namespace EvraRen.UI.Panels
 								_hideColorScale = !_hideColorScale;
 
 								_colorScaleHud.Visible = !_hideColorScale && _valuesPresent &&
-									_polygonVisibility == PolygonVisibilityType.Areas;
+									_polygonVisibility == PolygonVisibilityType.InnerOnly;
 								if (_valuesPresent)
 									_openGLCanvas3D.RefreshWindow();
 								break;
@@ -1001,14 +1001,14 @@ namespace EvraRen.UI.Panels
 							case Graph3DContextMenuActionType.ViewSurfacesSlashAreas:
 								// Only Areas and Surfaces swap with each other. With None, nothing
 								// changes.
-								if (_componentsOverlay.PolygonVisibility == PolygonVisibilityType.Areas)
+								if (_componentsOverlay.PolygonVisibility == PolygonVisibilityType.InnerOnly)
 								{
-									_polygonVisibility = PolygonVisibilityType.Surfaces;
+									_polygonVisibility = PolygonVisibilityType.OuterOnly;
 									SetPolygonVisibility(_polygonVisibility);
 								}
-								else if (_componentsOverlay.PolygonVisibility == PolygonVisibilityType.Surfaces)
+								else if (_componentsOverlay.PolygonVisibility == PolygonVisibilityType.OuterOnly)
 								{
-									_polygonVisibility = PolygonVisibilityType.Areas;
+									_polygonVisibility = PolygonVisibilityType.InnerOnly;
 									SetPolygonVisibility(_polygonVisibility);
 								}
 								_openGLCanvas3D.RefreshWindow();
@@ -1058,7 +1058,7 @@ namespace EvraRen.UI.Panels
 			// The HUD's new range goes to the presenter. Polygon ranges change only when the next
 			// grid update arrives.
 			var customRange = new RangeF(e.MinValue, e.MaxValue);
-			Presenter.Value.ChangeAreaColorScale(e.RangeType, customRange);
+			Presenter.Value.ChangeAreaColorScale((DataRangeType)e.RangeType, customRange);
 		}
 
 		#endregion

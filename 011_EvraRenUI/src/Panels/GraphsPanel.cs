@@ -40,7 +40,7 @@ namespace EvraRen.UI.Panels
         /// </summary>
         private const bool ShowMarkersInRealtime = false;
         private const int LineThickessInRealtime = 1;
-        private const SeriesType SeriesTypeInRealtime = SeriesType.Lines;
+        private const SeriesType SeriesTypeInRealtime = SeriesType.Line;
 
         private readonly GraphsPanelContextMenu _aggregatedContextMenu;
         private readonly List<ChartRealtimeService> _chartServices;
@@ -522,9 +522,9 @@ namespace EvraRen.UI.Panels
             double slopeBias = annotation.SlopeFactor;
             bool useXAxes = annotation.XAxisSelectedNotY;
             bool isRelative = annotation.IsRelative;
-            // In MinMax mode the line is bounded by both MinValue and MaxValue. In any other mode
+            // In the data range mode the line is bounded by both MinValue and MaxValue. In any other mode
             // only MinValue is passed.
-            if (annotation.Mode == LinearRegerssionComputationalMode.MinMax)
+            if (annotation.Mode == LinearRegerssionComputationalMode.DataRange)
             {
                 double maxX = annotation.MaxValue.ConvertTo<double>();
                 chart.ShowLinearRegressionLine(annotationLabel, slopeBias, minX, maxX, isRelative, useXAxes);
@@ -539,7 +539,7 @@ namespace EvraRen.UI.Panels
         {
             // For yield strength, MinValue is passed on as the offset.
             double offset = annotation.MinValue;
-            if (annotation.Mode == LinearRegerssionComputationalMode.MinMax)
+            if (annotation.Mode == LinearRegerssionComputationalMode.DataRange)
             {
                 double maxX = annotation.MaxValue.ConvertTo<double>();
                 chart.ShowYieldStrength(offset, maxX, annotation.IsRelative, annotation.XAxisSelectedNotY);

@@ -79,9 +79,9 @@ namespace EvraRen.UI.Panels
 			};
 			_groupProbesAverage.Click += (s, e) => Link.RunEventHandler(Presenter.Value.GroupAllPointProbesAsAverage);
 			_groupProbesFullfield.Click += (s, e) => Link.RunEventHandler(() => Presenter.Value.GroupAllPointProbesAsArea
-				(PrimitiveType.IdeFieldIntegralProbe));
+				(PrimitiveType.GridArea));
 			_groupProbesPiv.Click += (s, e) => Link.RunEventHandler(() => Presenter.Value.GroupAllPointProbesAsArea
-				(PrimitiveType.IdePivProbe));
+				(PrimitiveType.PivField));
 			_detectMarkers.Click += (s, e) => Link.RunEventHandler(() =>
 			{
 				// If the user answers No, existing primitives are kept and detection still runs on
@@ -119,9 +119,9 @@ namespace EvraRen.UI.Panels
 		{
 			Presenter = factory.CreatePresenter<GroupOperationsPanelPresenter>();
 			// Depends on Id.SceneType, so Id must be set before Reinitialize is called.
-			_groupProbesPiv.Visible = _pointProbeMax > 0 && Id.SceneType == SceneGroupConfigType.Problem &&
+			_groupProbesPiv.Visible = _pointProbeMax > 0 && Id.SceneType == SceneGroupConfigType.Mono &&
 				RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.SceneForm_PivSelection);
-			_specifyProbeCoords.Visible = Id.SceneType == SceneGroupConfigType.Post;
+			_specifyProbeCoords.Visible = Id.SceneType == SceneGroupConfigType.Stereo;
 			// Available reflects each item's own setting, whereas Visible reads false while the
 			// toolbar itself is not shown. The separator hides when nothing above it can appear.
 			_toolStripSeparator1.Visible = _pairProbes.Available || _groupProbesAverage.Available ||

@@ -232,7 +232,7 @@ namespace EvraRen.UI.Panels
             this._temp.MaximumOfSmallerValue = 100;
             this._temp.Minimum = 0;
             this._temp.MinimumOfBiggerValue = 0;
-            this._temp.Mode = EvraRen.UI.Controls.NumericPairUpDownMode.FirstValueBiggerThanSecond;
+            this._temp.Mode = EvraRen.UI.Controls.NumericPairUpDownMode.ModifyBigger;
             this._temp.Name = "_temp";
             this._temp.ShowSingleWhenEqual = false;
             toolTip.SetToolTip(this._temp, resources.GetString("_temp.ToolTip"));

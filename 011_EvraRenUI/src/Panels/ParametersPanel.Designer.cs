@@ -183,7 +183,7 @@ namespace EvraRen.UI.Panels {
       this._widthTemplateSize.MaximumOfSmallerValue = 1000;
       this._widthTemplateSize.Minimum = 1;
       this._widthTemplateSize.MinimumOfBiggerValue = 3;
-      this._widthTemplateSize.Mode = EvraRen.UI.Controls.NumericPairUpDownMode.WidthHeight;
+      this._widthTemplateSize.Mode = EvraRen.UI.Controls.NumericPairUpDownMode.ModifyBoth;
       this._widthTemplateSize.Name = "_widthTemplateSize";
       this._widthTemplateSize.ShowSingleWhenEqual = false;
       // 
@@ -204,7 +204,7 @@ namespace EvraRen.UI.Panels {
       this._LRTemplateSize.MaximumOfSmallerValue = 1000;
       this._LRTemplateSize.Minimum = 1;
       this._LRTemplateSize.MinimumOfBiggerValue = 3;
-      this._LRTemplateSize.Mode = EvraRen.UI.Controls.NumericPairUpDownMode.WidthHeight;
+      this._LRTemplateSize.Mode = EvraRen.UI.Controls.NumericPairUpDownMode.ModifyBoth;
       this._LRTemplateSize.Name = "_LRTemplateSize";
       this._LRTemplateSize.ShowSingleWhenEqual = false;
       // 
@@ -225,7 +225,7 @@ namespace EvraRen.UI.Panels {
       this._singleTemplateSize.MaximumOfSmallerValue = 1000;
       this._singleTemplateSize.Minimum = 1;
       this._singleTemplateSize.MinimumOfBiggerValue = 3;
-      this._singleTemplateSize.Mode = EvraRen.UI.Controls.NumericPairUpDownMode.WidthHeight;
+      this._singleTemplateSize.Mode = EvraRen.UI.Controls.NumericPairUpDownMode.ModifyBoth;
       this._singleTemplateSize.Name = "_singleTemplateSize";
       this._singleTemplateSize.ShowSingleWhenEqual = false;
       // 

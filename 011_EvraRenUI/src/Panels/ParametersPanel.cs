@@ -176,11 +176,11 @@ namespace EvraRen.UI.Panels {
           _widthCorrelationSpeed.SelectedItem = value.Width.CorrelationSpeed;
           _widthTransformType.SelectedItem = value.Width.TransformType;
 
-          // In a Stereo2D scene, the left-right template row and the in-time label are shown only
+          // In a stereo scene, the left-right template row and the in-time label are shown only
           // when the two sizes differ in width or height. For example, 21x21 against 21x21 hides
           // them, while 21x21 against 31x21 shows them. This overrides what Reinitialize set, and
           // it can show the row again.
-          if (Id.SceneType == SceneGroupConfigType.Stereo2D) {
+          if (Id.SceneType == SceneGroupConfigType.Stereo) {
             bool areEqual = singleWidthHeight.FirstValue != leftRightWidthHeight.FirstValue || singleWidthHeight.SecondValue != leftRightWidthHeight.SecondValue;
             _templateSizeInTimeLbl.Visible = areEqual;
             TemplateSizeStereoVisible = areEqual;
@@ -315,15 +315,15 @@ namespace EvraRen.UI.Panels {
       // through later calls, and rows hidden here are not restored.
       if (!_uiInitialized && UiDrivenByScene) {
 
-        // The width rows belong only to Stereo3D, and the stereo rows belong only to Stereo2D.
-        if (Id.SceneType != SceneGroupConfigType.Stereo3D) {
+        // The width rows belong only to mono scenes, and the stereo rows only to stereo scenes.
+        if (Id.SceneType != SceneGroupConfigType.Mono) {
           TemplateSizeWidthVisible = false;
           TransformTypeWidthVisible = false;
           CorrelationSpeedWidthVisible = false;
         }
 
 
-        if (Id.SceneType != SceneGroupConfigType.Stereo2D) {
+        if (Id.SceneType != SceneGroupConfigType.Stereo) {
           TemplateSizeStereoVisible = false;
           TransformTypeStereoVisible = false;
           CorrelationSpeedStereoVisible = false;

@@ -100,9 +100,9 @@ namespace EvraRen.UI.Panels
         {
             // Unboxing requires an item to be selected; a null SelectedItem would throw here.
             var currentFilterType = (FilterType)_filterTypeCmb.SelectedItem;
-            // For No and Median the window size input is disabled, but its last value is kept
+            // Without a filter or with batch averaging the window size input is disabled, but its last value is kept
             // rather than reset.
-            var controlsShouldBeEnabled = (currentFilterType != FilterType.No && currentFilterType != FilterType.Median);
+            var controlsShouldBeEnabled = (currentFilterType != FilterType.Disabled && currentFilterType != FilterType.BatchesAveraging);
 
             _windowSizeNum.Enabled = controlsShouldBeEnabled;
         }

@@ -70,15 +70,15 @@ namespace EvraRen.UI.Panels
 
             switch (Id.SceneType)
             {
-                case SceneGroupConfigType.Group2DDis:
+                case SceneGroupConfigType.Mono:
                     Show2DProbesEntries(isMotionRemovalWidthAndPivSupported: true);
                     break;
 
-                case SceneGroupConfigType.Group3DDis:
+                case SceneGroupConfigType.Stereo:
                     Show3DProbesEntries();
                     break;
 
-                case SceneGroupConfigType.Group2DStrain:
+                case SceneGroupConfigType.StitchedMono:
                     Show2DProbesEntries(isMotionRemovalWidthAndPivSupported: false);
                     break;
 
@@ -89,7 +89,7 @@ namespace EvraRen.UI.Panels
 
             // Available reflects each item's own setting even while the strip is not yet shown,
             // whereas Visible would still read false then.
-            _mainCameraOnlyLbl.Visible = Id.SceneType == SceneGroupConfigType.Group2DStrain && _includeArea.Available;
+            _mainCameraOnlyLbl.Visible = Id.SceneType == SceneGroupConfigType.StitchedMono && _includeArea.Available;
         }
 
         public void ReleaseResources()
@@ -142,11 +142,11 @@ namespace EvraRen.UI.Panels
                     {
                         // Include and exclude buttons send the same type, so only the exclude flag
                         // tells the presenter which one was clicked.
-                        Presenter.Value.SetActivePrimitiveType(type: (PrimitiveType)selectedButton.Tag, setIsExclude: _excludeArea.Checked || _excludeConstraint.Checked);
+                        Presenter.Value.SetActivePrimitiveType(activeType: (PrimitiveType)selectedButton.Tag, isHoleEntryActive: _excludeArea.Checked || _excludeConstraint.Checked);
                     }
                     else
                     {
-                        Presenter.Value.SetActivePrimitiveType(PrimitiveType.None, setIsExclude: false);
+                        Presenter.Value.SetActivePrimitiveType(PrimitiveType.None, isHoleEntryActive: false);
                     }
                 });
             };
@@ -156,10 +156,10 @@ namespace EvraRen.UI.Panels
         {
             // Each count is the number of probes of that kind the license allows; zero hides the
             // button.
-            _pointProbe.Visible = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_PointMaxCount) > 0;
-            _lineProbe.Visible = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_LineMaxCount) > 0;
-            _chainProbe.Visible = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_ChainMaxCount) > 0;
-            _polylineProbe.Visible = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_PolylineMaxCount) > 0;
+            _pointProbe.Visible = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_PointProbeMaxCount) > 0;
+            _lineProbe.Visible = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_LineProbeMaxCount) > 0;
+            _chainProbe.Visible = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_ChainProbeMaxCount) > 0;
+            _polylineProbe.Visible = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_PolylineProbeMaxCount) > 0;
             _forceGauge.Visible = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_ForceGaugeMaxCount) > 0;
             _pointGroup.Visible = mapper.GetFeatureInt(LicensedIntFeature.SceneForm_PointGroupMaxCount) > 0;
 
@@ -177,24 +177,24 @@ namespace EvraRen.UI.Panels
             _lineProbe.Tag = PrimitiveType.LineProbe;
             _chainProbe.Tag = PrimitiveType.ChainProbe;
             _polylineProbe.Tag = PrimitiveType.PolylineProbe;
-            _forceGauge.Tag = PrimitiveType.ForceGaugeProbe;
-            _pointGroup.Tag = PrimitiveType.PointGroupProbe;
-            _strainGauge.Tag = PrimitiveType.StrainGaugeProbe;
-            _neckGauge.Tag = PrimitiveType.NeckGaugeProbe;
-            _surface.Tag = PrimitiveType.SurfaceProbe;
-            _includeArea.Tag = PrimitiveType.AreaSelection;
-            _excludeArea.Tag = PrimitiveType.AreaSelection;
-            _pivField.Tag = PrimitiveType.PIV;
+            _forceGauge.Tag = PrimitiveType.ForceGauge;
+            _pointGroup.Tag = PrimitiveType.PointGroup;
+            _strainGauge.Tag = PrimitiveType.StrainGauge;
+            _neckGauge.Tag = PrimitiveType.NeckGauge;
+            _surface.Tag = PrimitiveType.Surface;
+            _includeArea.Tag = PrimitiveType.GridArea;
+            _excludeArea.Tag = PrimitiveType.GridArea;
+            _pivField.Tag = PrimitiveType.PivField;
             _crackProbe.Tag = PrimitiveType.CrackProbe;
-            _includeConstraint.Tag = PrimitiveType.CrackConstraint;
-            _excludeConstraint.Tag = PrimitiveType.CrackConstraint;
+            _includeConstraint.Tag = PrimitiveType.CrackDetectionConstraint;
+            _excludeConstraint.Tag = PrimitiveType.CrackDetectionConstraint;
         }
 
         private void Show2DProbesEntries(bool isMotionRemovalWidthAndPivSupported)
         {
             var mapper = RegistrationManager.Instance.CurrentMapper;
             _rigidPlaneProbe.Visible = isMotionRemovalWidthAndPivSupported &&
-                                       mapper.GetFeatureInt(LicensedIntFeature.SceneForm_RigidPlaneMaxCount) > 0;
+                                       mapper.GetFeatureInt(LicensedIntFeature.SceneForm_RigidPlaneProbeMaxCount) > 0;
             // The separator follows the same condition as the PIV button so it never stands alone.
             _toolStripSeparator2.Visible = isMotionRemovalWidthAndPivSupported &&
                                            mapper.GetFeatureBool(LicensedBoolFeature.SceneForm_PivSelection);

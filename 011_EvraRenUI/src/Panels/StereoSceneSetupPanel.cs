@@ -4,6 +4,7 @@ using EvraRen.LicenseManager;
 using EvraRen.Presenter.Base;
 using EvraRen.Presenter.Panels;
 using EvraRen.Presenter.Panels.Views;
+using EvraRen.UI.Controls;
 
 namespace EvraRen.UI.Panels
 {

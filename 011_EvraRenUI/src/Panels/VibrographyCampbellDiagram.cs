@@ -165,7 +165,7 @@ namespace EvraRen.UI.Panels
         public void UpdateAxisTitles(bool dataIsExFreq, GraphDataUnitBase dataUnit)
         {
             var axisXTitle = dataIsExFreq
-                                    ? MeasuredQuantityType.RotationalSpeed.GetDescription()
+                                    ? MeasuredQuantityType.ExcitationFrequencyHz.GetDescription()
                                     : UiStrings.subsetSweepTime + " [s]";
 
             _chart.SetAxisTitles(axisXTitle, UiStrings.frequencyStr + " [Hz]");

@@ -88,7 +88,7 @@ namespace EvraRen.UI.Windows
 
         public EnhancedDialogResult ShowModal()
         {
-            return ShowDialog();
+            return (EnhancedDialogResult)ShowDialog();
         }
 
         public WindowId Id { get; set; }
@@ -228,8 +228,8 @@ namespace EvraRen.UI.Windows
                 var visibleItems = polygon.Nodes.Where(item => item.Visible).ToArray();
                 // Without a camera frame the computed model is drawn in a single colour.
                 polygon.Appearance = frame != null
-                    ? InnerPolygonAppearanceType.ColoredKnownIndices
-                    : InnerPolygonAppearanceType.MonocolorKnownIndices;
+                    ? InnerPolygonAppearanceType.ValueMappedPolygon
+                    : InnerPolygonAppearanceType.PlainPolygon;
                 // Min and Max cover only visible nodes. If no position is valid, the sequence is
                 // empty and Min throws InvalidOperationException.
                 polygon.MinValue = visibleItems.Min(item => item.Value);
@@ -281,18 +281,18 @@ namespace EvraRen.UI.Windows
                 polygon.SetIndices(_importedIndicesPresent ? data.Indices : new uint[0]);
 
                 if (_importedIndicesPresent && _importedValuesPresent)
-                    polygon.Appearance = InnerPolygonAppearanceType.ColoredKnownIndicesSolidColor;
+                    polygon.Appearance = InnerPolygonAppearanceType.ValueMappedMesh;
                 else if (_importedIndicesPresent)
                 {
                     // The fill option is offered only for a model with triangles but no values.
                     // ImportBtn_Click hides it again before each import.
                     _fillCadModelChb.Visible = true;
-                    polygon.Appearance = InnerPolygonAppearanceType.MonocolorKnownIndicesSolidColor;
+                    polygon.Appearance = InnerPolygonAppearanceType.PlainMesh;
                 }
                 else if (_importedValuesPresent)
-                    polygon.Appearance = InnerPolygonAppearanceType.ColoredUnknownIndicesSolidColor;
+                    polygon.Appearance = InnerPolygonAppearanceType.ValueMappedPointCloud;
                 else
-                    polygon.Appearance = InnerPolygonAppearanceType.MonocolorUnknownIndicesSolidColor;
+                    polygon.Appearance = InnerPolygonAppearanceType.PlainPointCloud;
 
                 // The newly loaded node positions become the reference pose, and the current
                 // control values are applied on top. A new import therefore keeps the translation,
@@ -365,13 +365,13 @@ namespace EvraRen.UI.Windows
                 var importedPolygon = _componentsOverlay.InnerPolys.AddOrModify(ImportedInnerPolygonIndex);
                 if (_importedIndicesPresent)
                     importedPolygon.Appearance = hideImportedValues
-                        ? InnerPolygonAppearanceType.MonocolorKnownIndicesSolidColor
-                        : InnerPolygonAppearanceType.ColoredKnownIndicesSolidColor;
+                        ? InnerPolygonAppearanceType.PlainMesh
+                        : InnerPolygonAppearanceType.ValueMappedMesh;
 
                 else
                     importedPolygon.Appearance = hideImportedValues
-                        ? InnerPolygonAppearanceType.MonocolorUnknownIndicesSolidColor
-                        : InnerPolygonAppearanceType.ColoredUnknownIndicesSolidColor;
+                        ? InnerPolygonAppearanceType.PlainPointCloud
+                        : InnerPolygonAppearanceType.ValueMappedPointCloud;
 
                 _importedColorScaleHud.Visible = !hideImportedValues;
             }
@@ -457,8 +457,8 @@ namespace EvraRen.UI.Windows
                     // for a model with triangles. Triangle z-ordering is on only while the model
                     // is filled.
                     polygon.Appearance = _fillCadModelChb.Checked
-                        ? InnerPolygonAppearanceType.MonocolorKnownIndicesNormalsSolidColor
-                        : InnerPolygonAppearanceType.MonocolorKnownIndicesSolidColor;
+                        ? InnerPolygonAppearanceType.PlainPolygon
+                        : InnerPolygonAppearanceType.PlainMesh;
                     polygon.TriangleZOrderingEnabled = _fillCadModelChb.Checked;
                     _openGLCanvas3D.RefreshWindow();
                 });

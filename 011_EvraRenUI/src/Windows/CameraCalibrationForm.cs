@@ -68,7 +68,7 @@ namespace EvraRen.UI.Windows {
       _frameListView.ItemChecked += FrameListView_ItemChecked;
       KeyDown += (s, e) => Link.RunEventHandler(() => {
                                                   if (_captureImage.Enabled)
-                                                    Presenter.Value.ImageRetrievalButtonPossiblyClicked(e.KeyCode);
+                                                    Presenter.Value.ImageRetrievalButtonPossiblyClicked((Domain.DataTypes.PresenterKeyCode)e.KeyCode);
                                                 });
       SetGuiBasedOnLicense(RegistrationManager.Instance.CurrentMapper);
     }

@@ -370,7 +370,7 @@ namespace EvraRen.UI.Windows
             //for detecting on different views
             this.KeyDown += (s, e) => Link.RunEventHandler(delegate
             {
-                if (Presenter.Value.IsActivationKeyPressed(e.KeyCode))
+                if (Presenter.Value.IsActivationKeyPressed((Domain.DataTypes.PresenterKeyCode)e.KeyCode))
                 {
                     ResetDetectionStatusColors();
                     Presenter.Value.RefreshFramesForDetection(_currentCameraIndex);

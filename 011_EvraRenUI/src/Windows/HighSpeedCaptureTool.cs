@@ -119,7 +119,7 @@ namespace EvraRen.UI.Windows
 
         public new EnhancedDialogResult ShowModal()
         {
-            return base.ShowDialog().ToEnhancedDialogResult();
+            return (EnhancedDialogResult)base.ShowDialog();
         }
 
         public bool CanClose()
@@ -319,9 +319,9 @@ namespace EvraRen.UI.Windows
                     }
 
                     var publicDialogResult = Presenter.Value.DownloadFrames(_frameRanges);
-                    _framesDownloaded |= (EnhancedDialogResult.OkDownload == publicDialogResult) || (EnhancedDialogResult.OkDownloadRename == publicDialogResult);
+                    _framesDownloaded |= (EnhancedDialogResult.OK == publicDialogResult) || (EnhancedDialogResult.OkDownloadRename == publicDialogResult);
 
-                    if (EnhancedDialogResult.OkDownload == publicDialogResult)
+                    if (EnhancedDialogResult.OK == publicDialogResult)
                     {
                         Close();
                     }
@@ -929,7 +929,7 @@ namespace EvraRen.UI.Windows
             // 
             resources.ApplyResources(this._rangeSlider, "_rangeSlider");
             this._rangeSlider.Name = "_rangeSlider";
-            this._rangeSlider.RangeBoundariesConnection = EvraRen.UI.Controls.RangeBoundariesConnection.KeepInSync;
+            this._rangeSlider.RangeBoundariesConnection = EvraRen.UI.Controls.RangeBoundariesConnection.Inner;
             this._rangeSlider.SliderMark = null;
             // 
             // _stepSizeCmb

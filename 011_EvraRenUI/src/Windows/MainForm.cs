@@ -14,7 +14,7 @@ using EvraRen.Domain.DataTypes.Export;
 using EvraRen.Domain.DataTypes.Projects;
 using EvraRen.Domain.DataTypes.Settings;
 using EvraRen.Domain.Repository.Export;
-using EvraRen.Domain.TesterTypes;
+using EvraRen.Domain.Testers;
 using EvraRen.LicenseManager;
 using EvraRen.Presenter.Base;
 using EvraRen.Presenter.Base.Services.UiStates;
@@ -224,12 +224,12 @@ namespace EvraRen.UI.Windows
         /// </summary>
         private void RegisterUIEvents()
         {
-            _newRealtimeProjectMenuItem.Click += (s, e) => Link.RunEventHandler(() => CreateNewProject(NewProjectType.LiveTest));
-            _newExtensometerCalibMenuItem.Click += (s, e) => Link.RunEventHandler(() => CreateNewProject(NewProjectType.ExtensometerCalibrationTest));
+            _newRealtimeProjectMenuItem.Click += (s, e) => Link.RunEventHandler(() => CreateNewProject(NewProjectType.RealtimeMeasurement));
+            _newExtensometerCalibMenuItem.Click += (s, e) => Link.RunEventHandler(() => CreateNewProject(NewProjectType.RealtimeCalibration));
             _newFromExistingImagesMenuItem.Click += (s, e) => Link.RunEventHandler(() => CreateNewProject(NewProjectType.FromExistingImages));
-            _newFromVideoMenuItem.Click += (s, e) => Link.RunEventHandler(() => CreateNewProject(NewProjectType.FromExistingVideo));
+            _newFromVideoMenuItem.Click += (s, e) => Link.RunEventHandler(() => CreateNewProject(NewProjectType.FromExistingVideos));
             _newFromExistingProjectMenuItem.Click += (s, e) => Link.RunEventHandler(() => CreateNewProject(NewProjectType.FromExistingProject));
-            _newTestingMachineMenuItem.Click += (s, e) => Link.RunEventHandler(() => CreateNewProject(NewProjectType.TestingMachine));
+            _newTestingMachineMenuItem.Click += (s, e) => Link.RunEventHandler(() => CreateNewProject(NewProjectType.TestingMachineController));
 
             _loadProjectMenuItem.Click += (s, e) => LoadExistingProject();
             _saveMenuItem.Click += (s, e) => SaveCurrentTest();
@@ -321,7 +321,7 @@ namespace EvraRen.UI.Windows
                 }
             });
 
-            _checkForUpdatesMenuItem.Click += (s, e) => Link.RunEventHandler(() => Presenter.Value.PreformAppVersionCheck(userInvoked: true));
+            _checkForUpdatesMenuItem.Click += (s, e) => Link.RunEventHandler(() => Presenter.Value.PreformAppVersionCheck(notifyVersionUpToDate: true));
 
             _viewHelpMenuItem.Click += (s, e) => Link.RunEventHandler(() =>
             {
@@ -392,7 +392,7 @@ namespace EvraRen.UI.Windows
                         case Keys.N:
                             if (_newProjectMenuItem.Enabled)
                             {
-                                CreateNewProject(NewProjectType.LiveTest);
+                                CreateNewProject(NewProjectType.RealtimeMeasurement);
                             }
                             break;
 
@@ -434,7 +434,7 @@ namespace EvraRen.UI.Windows
 
                 // Runs for every key, including keys handled above and keys pressed without
                 // modifiers. Handled is never set, so the key also goes on to the focused control.
-                Presenter.Value.ImageRetrievalButtonPossiblyClicked(e.KeyCode);
+                Presenter.Value.ImageRetrievalButtonPossiblyClicked((PresenterKeyCode)e.KeyCode);
             };
         }
 
@@ -957,7 +957,7 @@ namespace EvraRen.UI.Windows
                 {
                     // The mark is needed only for the all-in-time-slice source. Other sources
                     // export without it.
-                    if (parameters.SourceType == AreaExportSourceType.AllInTimeSlice && !Presenter.Value.TimeSliceMarkSet)
+                    if (parameters.SourceType == AreaExportSourceType.MarkedSlice && !Presenter.Value.TimeSliceMarkSet)
                     {
                         MessageReporter.ShowWarnMessage(UiStrings.noTimeSliceMarkSet, UIBaseResources.warningStr);
                         return;

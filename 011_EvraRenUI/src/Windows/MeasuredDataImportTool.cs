@@ -97,7 +97,7 @@ namespace EvraRen.UI.Windows
 
         public EnhancedDialogResult ShowModal()
         {
-            return ShowDialog();
+            return (EnhancedDialogResult)ShowDialog();
         }
 
         #endregion
@@ -252,7 +252,7 @@ namespace EvraRen.UI.Windows
             _measuredDataChart.Title = UiStrings.measuredValuesGraphTitle;
             _importedDataChart.Title = UiStrings.importedValuesGraphTitle;
 
-            _measuredDataChart.SetAxisTitles(MeasuredQuantityType.ForceY.GetDescription(), "");
+            _measuredDataChart.SetAxisTitles(MeasuredQuantityType.TestRigLoadN.GetDescription(), "");
             _importedDataChart.SetAxisTitles(UiStrings.indexOfImportedData, "");
 
             _importModeCmb.DataSource = Enum.GetValues(typeof(MeasuredDataImportType));

@@ -114,7 +114,7 @@ namespace EvraRen.UI.Windows
         private void RegisterUIEvents()
         {
             // The first click creates the lazily built presenter.
-            _cameraCalibrationStatus.Click += (s, e) => Presenter.Value.StartStereoCalibrationTask();
+            _cameraCalibrationStatus.Click += (s, e) => Presenter.Value.ToggleCalibration();
             _showSidePanel.Click += (s, e) => Link.RunEventHandler(() =>
             {
                 _splitContainer.Panel2Collapsed = !_splitContainer.Panel2Collapsed;

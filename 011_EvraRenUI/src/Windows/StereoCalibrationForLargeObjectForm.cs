@@ -73,7 +73,7 @@ namespace EvraRen.UI.Windows
         }
         public EnhancedDialogResult ShowModal()
         {
-            return ShowDialog();
+            return (EnhancedDialogResult)ShowDialog();
         }
         #endregion
         private void SetGuiBasedOnLicense(ILicenseMapper mapper)

@@ -71,7 +71,7 @@ namespace EvraRen.UI.Windows
 
         public EnhancedDialogResult ShowModal()
         {
-            return this.ShowDialog();
+            return (EnhancedDialogResult)this.ShowDialog();
         }
 
         public WindowId Id { get; set; }
@@ -145,10 +145,10 @@ namespace EvraRen.UI.Windows
                     this._vibrographyGraphs.SetDataPoints(VibrographyGraphType.PhaseValues, this._vibrographyGraphs.ActiveSeriesName, data.FrequencySequence, data.PhaseSequence, false);
 
                     if (this._vibrographyGraphs.IsPowerAndEnergyDataRequested)
-                        this.Presenter.Value.ComputeSpectrumAndShowGraphData(SpectrumType.Power);
+                        this.Presenter.Value.ComputeSpectrumAndShowGraphData(SpectrumType.SpectralDensity);
 
                     if (this._vibrographyGraphs.IsOctaveAnalysisEnabled)
-                        this.Presenter.Value.ComputeSpectrumAndShowGraphData(SpectrumType.OctaveAnalysis);
+                        this.Presenter.Value.ComputeSpectrumAndShowGraphData(SpectrumType.OctaveBandsSpectrum);
                 }
 
                 this._vibrographyGraphs.AdjustFrequencyPicker(dataIsValid, data.FrequencyMin, data.FrequencyMax, data.FrequencyStep);
@@ -265,12 +265,12 @@ namespace EvraRen.UI.Windows
 
         private void VibrographyGraphs_PowerAndEnergyDataRequested(object sender, EventArgs e)
         {
-            this.SpectralDataRequested(SpectrumType.Power);
+            this.SpectralDataRequested(SpectrumType.SpectralDensity);
         }
 
         private void VibrographyGraphs_OctaveAnalysisDataRequested(object sender, EventArgs e)
         {
-            this.SpectralDataRequested(SpectrumType.OctaveAnalysis);
+            this.SpectralDataRequested(SpectrumType.OctaveBandsSpectrum);
         }
 
         private void SpectralDataRequested(SpectrumType type)

@@ -89,13 +89,12 @@ namespace EvraRen.UI.Wizards
                 throw new System.InvalidOperationException("Wizard must be initialized. Call Initialize() method firstly.");
             }
 
-            bool isCalibOrLivePerspStructureProject = this.ProjectType == NewProjectType.CalibrationProject ||
-                                                      this.ProjectType == NewProjectType.PerspectiveProject ||
-                                                      this.ProjectType == NewProjectType.LiveStructureProject;
+            bool isCalibOrLivePerspStructureProject = this.ProjectType == NewProjectType.FromExistingImages ||
+                                                      this.ProjectType == NewProjectType.FromExistingVideos ||
+                                                      this.ProjectType == NewProjectType.FromExistingProject;
 
-            // Calibration, perspective and live structure projects skip the essential-camera page
-            // and go to the timestamp page. The live calibration and live perspective projects go
-            // to the essential-camera page.
+            // Projects made from images, videos or another project skip the essential-camera page
+            // and go to the timestamp page. Live projects go to the essential-camera page.
             this._cameraLayoutPage.NextPage = isCalibOrLivePerspStructureProject ? this._timestampPage : this._blockingCamerasPage;
             // Only the projects that go to the essential-camera page may finish here. The commit
             // handler can still take this back.
@@ -130,7 +129,7 @@ namespace EvraRen.UI.Wizards
 
             if (validationsPassed)
             {
-                if (ProjectType == NewProjectType.LiveCalibrationProject || ProjectType == NewProjectType.LivePerspectiveProject)
+                if (ProjectType == NewProjectType.RealtimeCalibration || ProjectType == NewProjectType.RealtimeMeasurement)
                 {
                     bool hasUnitAsEssential = _cameraLayoutSelector.IsNecessaryToChooseEssentialCameras();
                     // When the selection needs essential cameras, finishing on this page is turned
@@ -316,7 +315,7 @@ namespace EvraRen.UI.Wizards
 
         public Presenter.Base.EnhancedDialogResult ShowModal()
         {
-            return this.ShowDialog();
+            return (Presenter.Base.EnhancedDialogResult)this.ShowDialog();
         }
         #endregion
         #endregion
@@ -389,7 +388,7 @@ namespace EvraRen.UI.Wizards
             {
                 throw new ArgumentNullException("beatProvider");
             }
-            if (projectType == NewProjectType.LiveTestingProject)
+            if (projectType == NewProjectType.TestingMachineController)
             {
                 throw new NotSupportedException("NewProjectWizard does not support TestingMachineController project type.");
             }
@@ -437,16 +436,16 @@ namespace EvraRen.UI.Wizards
         {
             get
             {
-                return this.ProjectType == NewProjectType.LiveCalibrationProject ||
-                       this.ProjectType == NewProjectType.LivePerspectiveProject ||
-                       this.ProjectType == NewProjectType.LiveTestingProject;
+                return this.ProjectType == NewProjectType.RealtimeCalibration ||
+                       this.ProjectType == NewProjectType.RealtimeMeasurement ||
+                       this.ProjectType == NewProjectType.TestingMachineController;
             }
         }
 
         public bool IsCalibrationProject
         {
-            // Only LiveCalibrationProject counts here. A plain CalibrationProject gives false.
-            get { return ProjectType == NewProjectType.LiveCalibrationProject; }
+            // Only a live calibration project counts here.
+            get { return ProjectType == NewProjectType.RealtimeCalibration; }
         }
         public bool CopyImportedImages
         {

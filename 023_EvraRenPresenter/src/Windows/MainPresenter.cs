@@ -569,8 +569,16 @@ namespace EvraRen.Presenter.Windows
         /// Loads existing project.
         /// </summary>
         /// <exception cref="OperationCanceledException">Thrown if user cancels settings selection dialogs.</exception>
-        public void LoadExistingProject(string projectPath, bool askSaveQuestion = true)
+        public void LoadExistingProject(string projectPath, bool askSaveQuestion = true, bool validateFileExistence = false)
         {
+            // A path the user named (menu, dropped file) must exist; the load is refused as a
+            // failed load before anything is asked or closed.
+            if (validateFileExistence && !File.Exists(projectPath))
+            {
+                var notFound = new FileNotFoundException(null, projectPath);
+                ProjectManager.ReportNonFatalProjectLoadError(projectPath, notFound, notFound.Message, false);
+                return;
+            }
             // Callers that already asked about saving pass false to avoid a second prompt.
             if (askSaveQuestion)
             {

@@ -18,6 +18,7 @@ using OpenGLCanvas2DProps.Overlays;
 using SharedCvTypes;
 
 using Point = System.Drawing.Point;
+using PolygonComponent = OpenGLCanvas2DProps.Components.PolygonComponent;
 
 namespace EvraRen.UI.Controls.Overlays
 {
@@ -317,7 +318,7 @@ namespace EvraRen.UI.Controls.Overlays
         /// Overlay entries are reused by index and surplus ones are trimmed, so indices stay
         /// aligned with the source polygons.
         /// </summary>
-        private void UpdatePolygons(MonoAreaOverlay overlay, IReadOnlyList<PolygonComponent> polygons, Color polygonColor, IReadOnlyList<string> displayedNames, bool entryActive, bool hideNodes)
+        private void UpdatePolygons(MonoAreaOverlay overlay, IReadOnlyList<EvraRen.Domain.DataTypes.Primitives.PolygonComponent> polygons, Color polygonColor, IReadOnlyList<string> displayedNames, bool entryActive, bool hideNodes)
         {
             for (var i = 0; i < polygons.Count; i++)
             {
@@ -381,7 +382,7 @@ namespace EvraRen.UI.Controls.Overlays
             // The mesh is always a single contour at index 0, with one node per grid point,
             // including invalid ones.
             var contour = _meshOverlay.ValuedPolygons.AddOrModify(0);
-            contour.DisplayMode = ValuedPolygonDisplayMode.Interior;
+            contour.DisplayMode = ValuedPolygonDisplayMode.PolygonOnly;
             contour.Name = gridInfo.Name;
 
             for (var i = 0; i < aggregatedPolygonsWithGrid.GridPoints.Length; i++)
@@ -389,7 +390,7 @@ namespace EvraRen.UI.Controls.Overlays
                 var node = contour.Nodes.AddOrModify(i);
                 node.Position = aggregatedPolygonsWithGrid.GridPoints[i];
                 // Selected grid points are shown as hovered.
-                node.Appearance = gridInfo.SelectedGridPointIds.Contains(i) ? NodeAppearanceType.Hovered : NodeAppearanceType.Normal;
+                node.Appearance = gridInfo.SelectedGridPointIds.Contains(i) ? NodeAppearanceType.Highlighted : NodeAppearanceType.Normal;
             }
             contour.Nodes.TrimExcess(aggregatedPolygonsWithGrid.GridPoints.Length);
 

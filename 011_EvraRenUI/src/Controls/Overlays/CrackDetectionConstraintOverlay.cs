@@ -24,7 +24,7 @@ namespace EvraRen.UI.Controls.Overlays {
 
         protected override ContextMenuActionType ContextMenuActionTypes {
             get {
-               return ContextMenuActionType.DeleteSingleGrid;
+               return ContextMenuActionType.Delete;
             }
         }
 

@@ -13,26 +13,26 @@ namespace EvraRen.UI.Controls.Overlays {
     internal sealed class InputAreaOverlay : AggregatedPolygonsOverlayBase {
 
         public InputAreaOverlay(OpenGLCanvas2D glCanvas)
-            : base(glCanvas, PrimitiveType.InputArea, Color.Blue, Color.Red) {
+            : base(glCanvas, PrimitiveType.GridArea, Color.Blue, Color.Red) {
         }
 
         protected override ContextMenuValueType ContextMenuValueTypes {
             get {
-                return ContextMenuValueType.GridDensity |
+                return ContextMenuValueType.GridSpacing |
                        ContextMenuValueType.YoungsModulus |
-                       ContextMenuValueType.PoissonsRatio;
+                       ContextMenuValueType.PoissonRatio;
             }
         }
 
         protected override ContextMenuActionType ContextMenuActionTypes {
             get {
                return ContextMenuActionType.SectorsIndependent |
-                      ContextMenuActionType.HideGridPoints |
-                      ContextMenuActionType.HideVectors |
+                      ContextMenuActionType.GridPointsHidden |
+                      ContextMenuActionType.VectorsHidden |
                       ContextMenuActionType.FillHoles |
-                      ContextMenuActionType.EditGrid |
-                      ContextMenuActionType.EditSingleGrid |
-                      ContextMenuActionType.DeleteSingleGrid;
+                      ContextMenuActionType.PreviewMesh |
+                      ContextMenuActionType.PreviewMesh |
+                      ContextMenuActionType.Delete;
             }
         }
 
@@ -57,11 +57,11 @@ namespace EvraRen.UI.Controls.Overlays {
             }
 
             if (gridArea.HideGridPoints) {
-                disabledActions |= ContextMenuActionType.HideGridPoints;
+                disabledActions |= ContextMenuActionType.GridPointsHidden;
             }
 
             if (gridArea.HideVectors) {
-                disabledActions |= ContextMenuActionType.HideVectors;
+                disabledActions |= ContextMenuActionType.VectorsHidden;
             }
 
             if (gridArea.FillHoles) {
@@ -72,14 +72,14 @@ namespace EvraRen.UI.Controls.Overlays {
             // without a density entry.
             bool gridDensityEnabled = !gridArea.SectorsIndependent || polygonIndex < gridArea.IncludedPolygons.Count;
             if (!gridDensityEnabled) {
-                contextMenuValueTypes &= ~ContextMenuValueType.GridDensity;
+                contextMenuValueTypes &= ~ContextMenuValueType.GridSpacing;
             }
             var contextMenu = GetOrCreateContextMenu(gridArea.SupportedGraphDataValueTypes2D, gridArea.SupportedGraphDataValueTypes3D, true, true, false);
-            var gridDensityLabel = contextMenu.GetLabelOrNull(ContextMenuValueType.GridDensity);
+            var gridDensityLabel = contextMenu.GetLabelOrNull(ContextMenuValueType.GridSpacing);
             if (gridDensityLabel != null) {
                 gridDensityLabel.Visible = !gridArea.UserDefinedGridPoints;
             }
-            var gridDensityComboBox = contextMenu.GetComboBoxOrNull(ContextMenuValueType.GridDensity);
+            var gridDensityComboBox = contextMenu.GetComboBoxOrNull(ContextMenuValueType.GridSpacing);
             if (gridDensityComboBox != null) {
                 // Empty text stands in when the polygon has no density of its own, so
                 // GetGridDensity is not called for it.
@@ -91,9 +91,9 @@ namespace EvraRen.UI.Controls.Overlays {
             // These two combo boxes are looked up without a null check, so the menu must contain
             // YoungsModulus and PoissonsRatio.
             contextMenu.GetComboBoxOrNull(ContextMenuValueType.YoungsModulus).Text = gridArea.YoungsModulusMPa.ToString();
-            contextMenu.GetComboBoxOrNull(ContextMenuValueType.PoissonsRatio).Text = gridArea.PoissonRatio.ToString();
+            contextMenu.GetComboBoxOrNull(ContextMenuValueType.PoissonRatio).Text = gridArea.PoissonRatio.ToString();
             contextMenu.GetMenuItemOrNull(ContextMenuActionType.SectorsIndependent).Visible = !gridArea.UserDefinedGridPoints;
-            var editGridMenuItem = contextMenu.GetMenuItemOrNull(ContextMenuActionType.EditSingleGrid);
+            var editGridMenuItem = contextMenu.GetMenuItemOrNull(ContextMenuActionType.PreviewMesh);
             if (editGridMenuItem != null) {
                 editGridMenuItem.Visible = gridArea.UserDefinedGridPoints;
             }

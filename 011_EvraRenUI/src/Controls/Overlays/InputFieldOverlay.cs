@@ -13,23 +13,23 @@ namespace EvraRen.UI.Controls.Overlays {
     internal sealed class InputFieldOverlay : AggregatedPolygonsOverlayBase {
 
         public InputFieldOverlay(OpenGLCanvas2D glCanvas)
-            : base(glCanvas, PrimitiveType.InputField, Color.Green, Color.Empty) {
+            : base(glCanvas, PrimitiveType.PivField, Color.Green, Color.Empty) {
         }
 
         protected override ContextMenuValueType ContextMenuValueTypes {
             get {
-                return ContextMenuValueType.GridDensity;
+                return ContextMenuValueType.GridSpacing;
             }
         }
 
         protected override ContextMenuActionType ContextMenuActionTypes {
             get {
                return ContextMenuActionType.SectorsIndependent |
-                      ContextMenuActionType.HideGridPoints |
-                      ContextMenuActionType.HideVectors |
+                      ContextMenuActionType.GridPointsHidden |
+                      ContextMenuActionType.VectorsHidden |
                       ContextMenuActionType.FillHoles |
-                      ContextMenuActionType.EditGrid |
-                      ContextMenuActionType.DeleteSingleGrid;
+                      ContextMenuActionType.PreviewMesh |
+                      ContextMenuActionType.Delete;
             }
         }
 
@@ -51,22 +51,22 @@ namespace EvraRen.UI.Controls.Overlays {
             }
 
             if (pivField.HideGridPoints) {
-                disabledActions |= ContextMenuActionType.HideGridPoints;
+                disabledActions |= ContextMenuActionType.GridPointsHidden;
             }
 
             if (pivField.HideVectors) {
-                disabledActions |= ContextMenuActionType.HideVectors;
+                disabledActions |= ContextMenuActionType.VectorsHidden;
             }
 
             if (pivField.FillHoles) {
                 disabledActions |= ContextMenuActionType.FillHoles;
             }
             var contextMenu = GetOrCreateContextMenu(pivField.SupportedGraphDataValueTypes2D, pivField.SupportedGraphDataValueTypes3D, true, true, false);
-            var gridDensityLabel = contextMenu.GetLabelOrNull(ContextMenuValueType.GridDensity);
+            var gridDensityLabel = contextMenu.GetLabelOrNull(ContextMenuValueType.GridSpacing);
             if (gridDensityLabel != null) {
                 gridDensityLabel.Visible = !pivField.UserDefinedGridPoints;
             }
-            var gridDensityComboBox = contextMenu.GetComboBoxOrNull(ContextMenuValueType.GridDensity);
+            var gridDensityComboBox = contextMenu.GetComboBoxOrNull(ContextMenuValueType.GridSpacing);
             if (gridDensityComboBox != null) {
                 // Unlike the input area, density is read for any polygon index, with no check
                 // against independent sectors.

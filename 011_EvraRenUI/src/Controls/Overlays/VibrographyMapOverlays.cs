@@ -94,7 +94,7 @@ namespace EvraRen.UI.Controls.Overlays {
             // Node indices may change with the new grid, so the old reference marker is cleared
             // and the reference reset.
             if (_zeroValueIndex != -1) {
-                _polygon.Nodes[_zeroValueIndex].Appearance = NodeAppearanceType.None;
+                _polygon.Nodes[_zeroValueIndex].Appearance = NodeAppearanceType.Normal;
                 _zeroValueIndex = -1;
             }
             for (int i = 0; i < polygonalArea.GridPoints.Length; ++i) {
@@ -188,13 +188,13 @@ namespace EvraRen.UI.Controls.Overlays {
                 return;
             }
             if (_zeroValueIndex != -1) {
-                polygon.Nodes[_zeroValueIndex].Appearance = NodeAppearanceType.None;
+                polygon.Nodes[_zeroValueIndex].Appearance = NodeAppearanceType.Normal;
             }
             // Picking the current reference node again turns the reference off; picking another
             // node moves it there.
             _zeroValueIndex = (_zeroValueIndex != polygon.AutoSelectedNodeId ? polygon.AutoSelectedNodeId : -1); // switching on and off
             if (_zeroValueIndex != -1) {
-                polygon.Nodes[_zeroValueIndex].Appearance = NodeAppearanceType.SelectedMarker;
+                polygon.Nodes[_zeroValueIndex].Appearance = NodeAppearanceType.Highlighted;
             }
             // Listeners get the new index, or -1 when the reference was turned off.
             ZeroValueIndexChanged.SafeInvoke(this, new ZeroValueIndexChangedEventArgs(_zeroValueIndex));

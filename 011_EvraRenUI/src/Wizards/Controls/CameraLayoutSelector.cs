@@ -334,11 +334,11 @@ namespace EvraRen.UI.Wizards.Controls
         internal void SetProjectType(NewProjectType projectType)
         {
             // If it is playback mode, make it not visible.
-            bool liveProject = projectType == NewProjectType.Live || 
-                                projectType == NewProjectType.Demo ||
-                                projectType == NewProjectType.Profile;
-            // Only Live, Demo and Profile show the import panel. Every other project type hides
-            // it.
+            bool liveProject = projectType == NewProjectType.FromExistingImages || 
+                                projectType == NewProjectType.FromExistingVideos ||
+                                projectType == NewProjectType.FromExistingProject;
+            // Only projects made from images, videos or another project show the import panel.
+            // Every other project type hides it.
             _importCameraPanel.Visible = liveProject;
             _importCameraPanel.SetProjectType(projectType);
         }

@@ -14,7 +14,7 @@ namespace EvraRen.UI.Wizards.Controls
         private const int _minCameraPreviewsCount = 1;
         private const int _maxCameraPreviewsCount = 1;
 
-        public override SceneGroupConfigType Type { get { return SceneGroupConfigType.CamerasUnitMono; } }
+        public override SceneGroupConfigType Type { get { return SceneGroupConfigType.Mono; } }
 
         public CamerasUnitMono()
             : base(_minCameraPreviewsCount, _maxCameraPreviewsCount)

@@ -20,7 +20,7 @@ namespace EvraRen.UI.Wizards.Controls
 
         #region CamerasUnitMonoStitched Members
 
-        public override SceneGroupConfigType Type => SceneGroupConfigType.MonoStitched;
+        public override SceneGroupConfigType Type => SceneGroupConfigType.StitchedMono;
 
         /// <summary>
         /// Returns an empty list when the unit is complete. Otherwise it returns one message.

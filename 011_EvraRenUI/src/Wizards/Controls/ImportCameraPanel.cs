@@ -13,7 +13,7 @@ namespace EvraRen.UI.Wizards.Controls
     public partial class ImportCameraPanel : UserControl
     {
         private string _inputFiles;
-        private NewProjectType _projectType = NewProjectType.FromImageSequence;
+        private NewProjectType _projectType = NewProjectType.FromExistingImages;
 
         public ImportCameraPanel()
         {
@@ -41,7 +41,7 @@ namespace EvraRen.UI.Wizards.Controls
             _projectType = projectType;
             // Video imports always copy images, so the box is forced on and locked. Any other type
             // unchecks it and leaves it editable.
-            bool copyImages = _projectType == NewProjectType.FromVideo;
+            bool copyImages = _projectType == NewProjectType.FromExistingVideos;
             _copyImagesChb.Checked = copyImages;
             _copyImagesChb.Enabled = !copyImages;
         }
@@ -53,15 +53,15 @@ namespace EvraRen.UI.Wizards.Controls
 
         private void BrowseImportedData_Click(object sender, EventArgs e)
         {
-            if (_projectType == NewProjectType.FromImageSequence)
+            if (_projectType == NewProjectType.FromExistingImages)
             {
                 _inputFiles = BrowseImageFiles();
             }
-            else if (_projectType == NewProjectType.FromVideo)
+            else if (_projectType == NewProjectType.FromExistingVideos)
             {
                 _inputFiles = BrowseVideoFile();
             }
-            else if (_projectType == NewProjectType.FromProject)
+            else if (_projectType == NewProjectType.FromExistingProject)
             {
                 _inputFiles = BrowseMercuryProject();
             }
@@ -115,7 +115,7 @@ namespace EvraRen.UI.Wizards.Controls
 
 		private void AddNewCamera()
 		{
-			if (_projectType == NewProjectType.FromImageSequence)
+			if (_projectType == NewProjectType.FromExistingImages)
 			{
 				// Convention: Input files are chosen using OpenFileDialog, directory is chosen first image file, single string contains all files, separator is Environment.NewLine
 				var firstImageFile = _inputFiles;
@@ -125,12 +125,12 @@ namespace EvraRen.UI.Wizards.Controls
 					firstImageFile = _inputFiles.Substring(0, _inputFiles.IndexOf(Environment.NewLine, StringComparison.Ordinal));
 				NewCameraImported.SafeInvoke(this, new NewCameraImportedEventArgs(firstImageFile, _inputFiles));
 			}
-			else if (_projectType == NewProjectType.FromVideo)
+			else if (_projectType == NewProjectType.FromExistingVideos)
 			{
 				// A video has no first image file, so null is passed in its place.
 				NewCameraImported.SafeInvoke(this, new NewCameraImportedEventArgs(null, _inputFiles));
 			}
-			else if (_projectType == NewProjectType.FromProject)
+			else if (_projectType == NewProjectType.FromExistingProject)
 			{
 				var cameraImages = GetCameraImagesOfProjectFile();
 
