@@ -86,13 +86,6 @@ namespace EvraRen.Domain.DataTypes
         [EnumMember]
         [LocalizedDescription(ResourceType.DataTypes, "excitationFrequencyHz")]
         ExcitationFrequencyHz = 1 << 12,
-
-        /// <summary>
-        /// A measured series standing for a primitive's own value; 011's results strip keeps such
-        /// a source shown when a filtered series of it is added. Nothing measures it yet.
-        /// </summary>
-        [EnumMember]
-        Primitive = 1 << 13,
     }
 
     /// <summary>

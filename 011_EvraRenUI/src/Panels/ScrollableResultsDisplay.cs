@@ -232,7 +232,7 @@ namespace EvraRen.UI.Panels
                 return;
 
             var measureId = filter.Source.SeriesIdentifier as MeasuredGraphDataSeriesIdentifier;
-            if (measureId != null && measureId.Type == MeasuredQuantityType.Primitive)
+            if (measureId != null && measureId.Type == MeasuredQuantityType.FrameRelativeTimeSeconds)
                 return;
 
             if (((ScrollableResultItem)_panel.Controls[index]).Title == dataUnit.SeriesName)
