@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using DigitalImageCorrelation;
 using EvraRen.Domain.Cameras;
@@ -11,10 +12,12 @@ using EvraRen.UI.Base.Services;
 using EvraRen.UI.Controls;
 using NUnit.Framework;
 using OpenGLCanvasBase;
+using Timer = System.Windows.Forms.Timer;
 
 namespace EvraRen.Tests.UIBase
 {
 	[TestFixture]
+	[Apartment(ApartmentState.STA)]
 	public class MessageReporterTests
 	{
 		public class Confirmations

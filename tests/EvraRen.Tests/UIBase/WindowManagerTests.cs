@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using EvraRen.Domain.DataTypes;
 using EvraRen.Presenter.Base;
@@ -16,6 +17,7 @@ namespace EvraRen.Tests.UIBase
 	/// whose form has two.
 	/// </summary>
 	[TestFixture]
+	[Apartment(ApartmentState.STA)]
 	public class WindowManagerTests
 	{
 		private const string ViewMembers = @"
