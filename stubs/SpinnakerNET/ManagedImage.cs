@@ -4,13 +4,14 @@
 // named here (grey 8 and 16 bit, BGR and BGRa 8 bit; none needs demosaicing, so the colour
 // processing algorithm does not change the result), computes its statistics, splits a polarized
 // sensor's 2x2 cells (90/45 over 135/0 degrees) into Stokes, DoLP and AoP images, and saves itself
-// as PGM, PPM, BMP, JPEG, TIFF, PNG or raw bytes (JPEG 2000 has no encoder here and throws). Images
-// come from a camera only when a test hands one to a simulated camera (ManagedCamera.DeliverImage).
+// as PGM, PPM, BMP, JPEG, TIFF, PNG or raw bytes (JPEG 2000 has no encoder here and throws). No
+// camera is here to send images: the callers' own images are filled by ResetImage or DeepCopy.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace SpinnakerNET
 {
@@ -40,8 +41,7 @@ namespace SpinnakerNET
 
 	public enum ImageStatus
 	{
-		IMAGE_NO_ERROR,
-		IMAGE_DATA_INCOMPLETE
+		IMAGE_NO_ERROR
 	}
 
 	public enum PolarizationAlgorithm
@@ -83,8 +83,8 @@ namespace SpinnakerNET
 
 	public class TiffOption
 	{
-		/// <summary>In the order of WPF's TiffCompressOption, which the callers' combo box lists.</summary>
-		public enum CompressionMethod { DEFAULT, NONE, CCITT3, CCITT4, LZW, RLE, ZIP }
+		/// <summary>The callers cast their combo box index to it; the TIFF encoder here picks its own.</summary>
+		public enum CompressionMethod { }
 
 		public CompressionMethod compression;
 	}
@@ -130,13 +130,6 @@ namespace SpinnakerNET
 		{
 		}
 
-		/// <summary>An image of the given size and format holding a copy of the given pixels.</summary>
-		public ManagedImage(uint width, uint height, uint offsetX, uint offsetY, PixelFormatEnums pixelFormat, byte[] data)
-		{
-			ResetImage(width, height, offsetX, offsetY, pixelFormat);
-			Marshal.Copy(data, 0, _data, (int)Math.Min(_size, (uint)data.Length));
-		}
-
 		public static ColorProcessingAlgorithm GetDefaultColorProcessing() { return _defaultColorProcessing; }
 		public static void SetDefaultColorProcessing(ColorProcessingAlgorithm algorithm) { _defaultColorProcessing = algorithm; }
 
@@ -153,11 +146,11 @@ namespace SpinnakerNET
 		public unsafe byte* NativeData { get { return (byte*)_data; } }
 
 		/// <summary>The frame's number and time stamp (in nanoseconds), as the camera counts them.</summary>
-		public ulong FrameID { get; set; }
-		public ulong TimeStamp { get; set; }
+		public ulong FrameID { get; private set; }
+		public ulong TimeStamp { get; private set; }
 
 		/// <summary>The camera's report of the transfer; anything but IMAGE_NO_ERROR is incomplete.</summary>
-		public ImageStatus ImageStatus { get; set; }
+		public ImageStatus ImageStatus { get; private set; }
 
 		public bool IsIncomplete { get { return ImageStatus != ImageStatus.IMAGE_NO_ERROR; } }
 
@@ -214,13 +207,6 @@ namespace SpinnakerNET
 			FrameID = source.FrameID;
 			TimeStamp = source.TimeStamp;
 			ImageStatus = source.ImageStatus;
-		}
-
-		internal ManagedImage Copy()
-		{
-			ManagedImage copy = new ManagedImage();
-			copy.DeepCopy(this);
-			return copy;
 		}
 
 		private byte[] Pixels()
@@ -433,12 +419,12 @@ namespace SpinnakerNET
 		public void Save(string fileName, PgmOption option)
 		{
 			ManagedImage grey = PixelFormat == PixelFormatEnums.Mono16 ? this : (ManagedImage)Convert(PixelFormatEnums.Mono8);
-			SaveNetpbm(WithExtension(fileName, ".pgm"), grey, option.binaryFile ? "P5" : "P2", 1);
+			SaveNetpbm(WithExtension(fileName, ".pgm"), grey, false, option.binaryFile);
 		}
 
 		public void Save(string fileName, PpmOption option)
 		{
-			SaveNetpbm(WithExtension(fileName, ".ppm"), (ManagedImage)Convert(PixelFormatEnums.BGR8), option.binaryFile ? "P6" : "P3", 3);
+			SaveNetpbm(WithExtension(fileName, ".ppm"), (ManagedImage)Convert(PixelFormatEnums.BGR8), true, option.binaryFile);
 		}
 
 		public void Save(string fileName, JpegOption option)
@@ -482,44 +468,31 @@ namespace SpinnakerNET
 			}
 		}
 
-		/// <summary>PGM or PPM: 8-bit grey, 16-bit grey (big-endian, as the format wants) or RGB.</summary>
-		private static void SaveNetpbm(string fileName, ManagedImage image, string magic, int channels)
+		/// <summary>
+		/// PGM or PPM, in binary or as text: 8-bit grey, 16-bit grey (big-endian, as the format
+		/// wants) or RGB.
+		/// </summary>
+		private static void SaveNetpbm(string fileName, ManagedImage image, bool colour, bool binary)
 		{
 			byte[] src = image.Pixels();
 			bool wide = image.PixelFormat == PixelFormatEnums.Mono16;
-			bool binary = magic == "P5" || magic == "P6";
-			using (FileStream fs = File.Create(fileName))
-			using (StreamWriter text = new StreamWriter(fs))
+			int perRow = (int)image.Width * (colour ? 3 : 1);
+			int[] samples = new int[perRow * (int)image.Height];
+			for (int i = 0; i < samples.Length; i++)
+				samples[i] = colour ? src[i + 2 - 2 * (i % 3)] : wide ? src[2 * i] | (src[2 * i + 1] << 8) : src[i];
+			using (BinaryWriter writer = new BinaryWriter(File.Create(fileName)))
 			{
-				text.Write("{0}\n{1} {2}\n{3}\n", magic, image.Width, image.Height, wide ? 65535 : 255);
-				text.Flush();
-				long count = (long)image.Width * image.Height;
-				for (long i = 0; i < count; i++)
+				string magic = "P" + ((colour ? 3 : 2) + (binary ? 3 : 0));
+				writer.Write(Encoding.ASCII.GetBytes(string.Format("{0}\n{1} {2}\n{3}\n", magic, image.Width, image.Height, wide ? 65535 : 255)));
+				for (int i = 0; i < samples.Length; i++)
 				{
-					int[] values = channels == 3
-						? new int[] { src[3 * i + 2], src[3 * i + 1], src[3 * i] }
-						: new int[] { wide ? src[2 * i] | (src[2 * i + 1] << 8) : src[i] };
-					foreach (int v in values)
-					{
-						if (!binary)
-						{
-							text.Write(v);
-							text.Write(' ');
-						}
-						else if (wide)
-						{
-							fs.WriteByte((byte)(v >> 8));
-							fs.WriteByte((byte)v);
-						}
-						else
-						{
-							fs.WriteByte((byte)v);
-						}
-					}
-					if (!binary && i % image.Width == image.Width - 1)
-						text.Write('\n');
+					if (!binary)
+						writer.Write(Encoding.ASCII.GetBytes(samples[i] + ((i + 1) % perRow == 0 ? "\n" : " ")));
+					else if (wide)
+						writer.Write(new[] { (byte)(samples[i] >> 8), (byte)samples[i] });
+					else
+						writer.Write((byte)samples[i]);
 				}
-				text.Flush();
 			}
 		}
 
