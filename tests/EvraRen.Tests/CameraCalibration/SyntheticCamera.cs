@@ -88,7 +88,7 @@ namespace EvraRen.Tests.CameraCalibration
 		/// Draws the board plane, isDark telling which board points (mm) are dark, 2 x 2 samples a
 		/// pixel.
 		/// </summary>
-		private DicImage Draw(Pose pose, Func<double, double, bool> isDark)
+		public DicImage Draw(Pose pose, Func<double, double, bool> isDark)
 		{
 			var data = new byte[Width * Height];
 			for (int v = 0; v < Height; v++) {

@@ -252,7 +252,16 @@ namespace EvraRen.Tests.Presenter
 
         public void Open()
         {
-            Locator.InitializePresentersIfNotInitialized();
+            try
+            {
+                Locator.InitializePresentersIfNotInitialized();
+            }
+            catch
+            {
+                // Presenters that failed to open cannot be released.
+                Locator = null;
+                throw;
+            }
         }
 
         public void Release()

@@ -334,4 +334,26 @@ namespace EvraRen.Tests.Presenter
         public void UpdateProgress(int progressPercentage, int remainingTimeSeconds) { }
         public void NotifyDownloadFinished() { Finished = true; }
     }
+
+    /// <summary>The CAD/FEA validation tool: the models it draws and the values it colours them with.</summary>
+    internal sealed class CadFeaTestDialog : TestDialog<CadFeaValidationPresenter>, ICadFeaValidationToolView
+    {
+        public FeaModelData Computed { get; private set; }
+        public FeaModelData Imported { get; private set; }
+        public double[] Values { get; private set; }
+        public bool[] Valid { get; private set; }
+        public string ValueDescription { get; private set; }
+
+        public void InitTransformationParams(DoublePoint translation, DoublePoint rotation, bool flipped) { }
+        public void SetColorScheme(uint[] colorScale) { }
+        public void SetComputedPolygon(FeaModelData data, CameraFrameData frame, System.Drawing.PointF[] texCoords) { Computed = data; }
+        public void SetImportedPolygon(FeaModelData data) { Imported = data; }
+
+        public void UpdateValues(bool[] validityFlags, uint[] indices, double[] values, string description, bool hideImportedValues)
+        {
+            Valid = validityFlags;
+            Values = values;
+            ValueDescription = description;
+        }
+    }
 }
