@@ -14,6 +14,8 @@ namespace OpenGLCanvas2DProps.HUDs
 		private const int BinCount = 256;
 		private const float HudHeight = 100f;
 		private const float Margin = 10f;
+		private static readonly Color BarColor = Color.White;
+		private static readonly Color BackgroundColor = Color.FromArgb(160, 0, 0, 0);
 
 		private int[] _bins;
 		private int _maxBin;
@@ -21,13 +23,7 @@ namespace OpenGLCanvas2DProps.HUDs
 		public HistogramHud(IUserInteractive userInteraction, bool autoRefresh)
 			: base(userInteraction, autoRefresh)
 		{
-			BarColor = Color.White;
-			BackgroundColor = Color.FromArgb(160, 0, 0, 0);
 		}
-
-		public Color BarColor { get; set; }
-
-		public Color BackgroundColor { get; set; }
 
 		/// <summary>
 		/// The image's grey levels, one byte per pixel; null clears the histogram. The bins are

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using OpenGLCanvas2DLib;
-using OpenGLCanvas2DProps.Components;
 using OpenGLCanvasBase;
 
 namespace OpenGLCanvas2DProps.Overlays
@@ -13,7 +12,7 @@ namespace OpenGLCanvas2DProps.Overlays
     /// node lies off the view. Each row and each column is drawn as a line through its nodes: the
     /// axes through the origin node, the limiting lines and the regular lines each in a colour of
     /// their own. Skipped rows and columns (limiting lines inserted between regular ones) are drawn
-    /// only as limiting lines.
+    /// only as limiting lines. No values are written beside the axes (030 asks for none).
     /// </summary>
     public sealed class LatticeOverlay : GLSceneOverlayBase
     {
@@ -21,20 +20,15 @@ namespace OpenGLCanvas2DProps.Overlays
         private readonly ManagedElementArrayBuffer[] _ebos = { new ManagedElementArrayBuffer(), new ManagedElementArrayBuffer(), new ManagedElementArrayBuffer() };
         private float[] _vertices = new float[0];
         private uint[][] _indices = { new uint[0], new uint[0], new uint[0] };
-        private readonly List<KeyValuePair<PointF, string>> _labels = new List<KeyValuePair<PointF, string>>();
         private bool _dataChanged;
+
+        /// <summary>Regular lines, axes, limiting lines.</summary>
+        private static readonly Color[] Colors = { Color.FromArgb(160, Color.LightGray), Color.Yellow, Color.Red };
 
         public LatticeOverlay(IUserInteractive userInteraction, bool autoRefresh)
             : base(userInteraction, autoRefresh)
         {
-            LineColor = Color.FromArgb(160, Color.LightGray);
-            AxisColor = Color.Yellow;
-            LimitColor = Color.Red;
         }
-
-        public Color LineColor { get; set; }
-        public Color AxisColor { get; set; }
-        public Color LimitColor { get; set; }
 
         /// <param name="points">The nodes, [row, column]; null where a node is not shown.</param>
         /// <param name="originRow">The row of the x axis.</param>
@@ -43,9 +37,9 @@ namespace OpenGLCanvas2DProps.Overlays
         /// <param name="limitRows">Rows that are limiting lines.</param>
         /// <param name="skipColumns">Columns that are no regular lines.</param>
         /// <param name="skipRows">Rows that are no regular lines.</param>
-        /// <param name="columnValues">The value of each column, its label.</param>
-        /// <param name="rowValues">The value of each row, its label.</param>
-        /// <param name="showLabels">Whether the values are written beside the axes.</param>
+        /// <param name="columnValues">The value of each column (not written).</param>
+        /// <param name="rowValues">The value of each row (not written).</param>
+        /// <param name="showLabels">Whether the values are written beside the axes (030 passes false).</param>
         public void SetData(PointF?[,] points, int originRow, int originColumn, int[] limitColumns, int[] limitRows,
             int[] skipColumns, int[] skipRows, float[] columnValues, float[] rowValues, bool showLabels)
         {
@@ -78,21 +72,6 @@ namespace OpenGLCanvas2DProps.Overlays
                 int level = limitColumns.Contains(i) ? 2 : i == originColumn ? 1 : skipColumns.Contains(i) ? -1 : 0;
                 for (int j = 0; level >= 0 && j + 1 < rows; j++)
                     AddSegment(indices[level], vertexIndex[j, i], vertexIndex[j + 1, i]);
-            }
-
-            _labels.Clear();
-            if (showLabels)
-            {
-                for (int i = 0; i < columns && originRow >= 0 && originRow < rows; i++)
-                {
-                    if (points[originRow, i] != null && !skipColumns.Contains(i) && i < columnValues.Length)
-                        _labels.Add(new KeyValuePair<PointF, string>(points[originRow, i].Value, columnValues[i].ToString("0.###")));
-                }
-                for (int j = 0; j < rows && originColumn >= 0 && originColumn < columns; j++)
-                {
-                    if (j != originRow && points[j, originColumn] != null && !skipRows.Contains(j) && j < rowValues.Length)
-                        _labels.Add(new KeyValuePair<PointF, string>(points[j, originColumn].Value, rowValues[j].ToString("0.###")));
-                }
             }
 
             _vertices = vertices.ToArray();
@@ -128,16 +107,7 @@ namespace OpenGLCanvas2DProps.Overlays
                     _ebos[level].LoadIndices(_indices[level]);
                 _dataChanged = false;
             }
-            RenderService.RenderLattice(_vbo, _ebos, new[] { LineColor, AxisColor, LimitColor }, new[] { 1f, 2f, 2f });
-
-            if (UserInteractive.RenderingSettings.HideLabels)
-                return;
-            foreach (KeyValuePair<PointF, string> label in _labels)
-            {
-                SizeF size = RenderService.GetTextSize(NamedMarker.FontType, label.Value);
-                RenderService.RenderTextWithBackground(NamedMarker.FontType, label.Value,
-                    RenderService.PositionTextAsLabelToPoint(UserInteractive.RenderingSettings, label.Key, size, 2f, true), AxisColor, size);
-            }
+            RenderService.RenderLattice(_vbo, _ebos, Colors, new[] { 1f, 2f, 2f });
         }
 
         protected override void Destroy()

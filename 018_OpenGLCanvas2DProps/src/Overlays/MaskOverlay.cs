@@ -17,7 +17,6 @@ namespace OpenGLCanvas2DProps.Overlays
 		public MaskOverlay(IUserInteractive userInteraction, bool autoRefresh)
 			: base(userInteraction, autoRefresh)
 		{
-			Color = Color.FromArgb(120, 0, 255, 0);
 			// GL objects belong to the render-context thread.
 			UserInteractive.RunOnRCThread(() => _shader.RecompileShader(PixelMaskShader.VertexShaderDefinition, PixelMaskShader.FragmentShaderDefinition));
 		}

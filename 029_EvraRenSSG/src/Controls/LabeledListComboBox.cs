@@ -30,7 +30,6 @@ namespace EvraRen.SSG.Controls
 
         public List<object> DataSource
         {
-            get { return (List<object>)_comboBox.DataSource; }
             set { _comboBox.DataSource = value; }
         }
 

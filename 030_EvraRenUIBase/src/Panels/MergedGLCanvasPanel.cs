@@ -67,7 +67,7 @@ namespace EvraRen.UI.Base.Panels
 
         public void Reinitialize(IPresenterFactory factory)
         {
-            // Mono and StereoTopView scenes are shown as 2D. Only plain Stereo uses the stereo
+            // Mono and StitchedMono scenes are shown as 2D. Only plain Stereo uses the stereo
             // path, hides the coordinate system and metrology buttons, and rejects the caliper.
             _is2D = Id.SceneType == SceneGroupConfigType.Mono || Id.SceneType == SceneGroupConfigType.StitchedMono;
             bool isWidthSupported = Id.SceneType == SceneGroupConfigType.Mono;
@@ -341,7 +341,7 @@ namespace EvraRen.UI.Base.Panels
                                      _openGLCanvas.TemplateOrientation = new PointF((float)orientationPx.X, (float)(-orientationPx.Y));
                                      _coordinateSystem2DOverlay.SetCoordinateSystem(coordSystem);
                                      _showMetrologyTool.Checked = coordSystem.MetrologyToolShown;
-                                     // The warning shows only for StereoTopView when the
+                                     // The warning shows only for StitchedMono when the
                                      // coordinate system is not user defined.
                                      _coordinateSystemWarningLabel.Visible = !coordSystem.UserDefined && Id.SceneType == SceneGroupConfigType.StitchedMono;
                                  }

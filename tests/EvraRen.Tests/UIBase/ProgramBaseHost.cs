@@ -1,8 +1,8 @@
 // The program start of the ProgramBase tests, compiled by them into UIBaseHost.exe and run in a
 // process of its own (ProgramBase ends the process on a corrupt settings file, and sets
 // process-wide handlers, filters and settings). HostProgram.Run calls ProgramBase as 011's
-// Program.Run does (011 is not built yet); a WinForms timer plays the user: it answers each
-// dialog of the scenario given as the first argument and prints what it sees. Scenario "close"
+// Program.Run does; a WinForms timer plays the user: it answers each dialog of the scenario
+// given as the first argument and prints what it sees. Scenario "close"
 // closes the licence dialog and then saves the settings, as the program does when it ends.
 using System;
 using System.Collections.Generic;
