@@ -59,6 +59,7 @@ namespace EvraRen.Tests.Presenter
                 Assert.AreEqual(1, tool.ShownFirstPixels.Count, "a recorded frame was shown");
                 Assert.AreEqual("1 3", download.Info);
                 Assert.AreEqual(3, env.Project.ProjectStorage.FrameStorage.Count, "the burst is the project's frames");
+                env.Project.ProjectStorage.FrameStorage.WaitForBufferToEmpty();
                 CollectionAssert.IsEmpty(env.Reporter.Errors);
             }
         }

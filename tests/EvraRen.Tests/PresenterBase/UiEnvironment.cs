@@ -171,11 +171,17 @@ namespace EvraRen.Tests.PresenterBase
 
         public void Dispose()
         {
-            if (_locator != null)
-                _locator.ReleasePresentersIfInitialized();
-            Services.ProjectManager.AbsoluteCloseProjectIfAny();
-            Services.Dispose();
-            Domain.Dispose();
+            try
+            {
+                if (_locator != null)
+                    _locator.ReleasePresentersIfInitialized();
+                Services.ProjectManager.AbsoluteCloseProjectIfAny();
+                Services.Dispose();
+            }
+            finally
+            {
+                Domain.Dispose();
+            }
             // Mono's collector scans stacks conservatively: a stale reference to this object must
             // not keep the disposed program (and its single-instance services) alive for the next
             // test.
