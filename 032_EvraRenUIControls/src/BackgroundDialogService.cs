@@ -10,7 +10,7 @@ namespace EvraRen.UI.Controls
 	/// <summary>
 	///     BackgroundDialogService allows to show dialogs from different threads at the same time
 	/// </summary>
-	public class BackgroundDialogService : SingleDisposeThreadInstanceObject
+	public partial class BackgroundDialogService : SingleDisposeThreadInstanceObject
 	{
 		readonly ManualResetEventSlim _manualResetEvent;
 		readonly Stack<string> _displayedTitles = new Stack<string>();
@@ -28,6 +28,10 @@ namespace EvraRen.UI.Controls
 				throw new ArgumentNullException("modalDialogFactory");
 			}
 			_modalDialogFactory = modalDialogFactory;
+			if (ShowOnCallingThread())
+			{
+				return;
+			}
 
 			using (_manualResetEvent = new ManualResetEventSlim())
 			{
@@ -146,7 +150,8 @@ namespace EvraRen.UI.Controls
 			_ctx.Send(state =>
 			{
 				_modalDialog.Dispose();
-				Application.ExitThread();
+				if (!(_ctx is CallingThreadContext))
+					Application.ExitThread();
 			}, null);
 			_ctx = null;
 		}
