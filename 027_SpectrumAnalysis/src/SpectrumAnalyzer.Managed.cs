@@ -27,7 +27,9 @@ namespace SpectrumAnalysis
 
             double step = 1000.0 / (m_settings.TimeStep * size);
             m_native = (SpectrumAnalysis_native.SpectrumAnalyzer*)Marshal.AllocHGlobal(sizeof(SpectrumAnalysis_native.SpectrumAnalyzer));
-            m_native->MinFrequency = 0.0;
+            // The lowest measured frequency is the first line above 0 Hz (the vibrography picker
+            // counts its positions from it, line 1 of the spectrum).
+            m_native->MinFrequency = step;
             m_native->FrequencyStep = step;
             m_native->MaxFrequency = step * (size / 2);
         }
