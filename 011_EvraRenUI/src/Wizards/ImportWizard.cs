@@ -29,6 +29,7 @@ namespace EvraRen.UI.Wizards
             _quantityCmb = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Fill };
             _quantityCmb.Items.AddRange(Enum.GetValues(typeof(MeasuredQuantityType)).Cast<object>().ToArray());
             _quantityCmb.SelectedIndex = 0;
+            _quantityCmb.Format += (s, e) => e.Value = ((MeasuredQuantityType)e.ListItem).GetDescription();
             _separatorCmb = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Fill };
             _separatorCmb.Items.AddRange(Enum.GetValues(typeof(CsvFieldSeparator)).Cast<object>().ToArray());
             _separatorCmb.SelectedItem = CsvFieldSeparator.Semicolon;
