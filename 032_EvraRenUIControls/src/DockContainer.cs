@@ -31,12 +31,14 @@ namespace EvraRen.UI.Controls
         }
 
         /// <summary>
-        /// True gives documents tabbed docking windows, false gives MDI style.
+        /// True gives documents tabbed docking windows, false one document at a time without tabs
+        /// (MDI style needs the panel straight on an MDI container form, which the scene window's
+        /// split panel is not).
         /// </summary>
         public bool AlwaysShowTabs
         {
             get { return (DocumentStyle == DocumentStyle.DockingWindow); }
-            set { DocumentStyle = value ? DocumentStyle.DockingWindow : DocumentStyle.DockingMdi; }
+            set { DocumentStyle = value ? DocumentStyle.DockingWindow : DocumentStyle.DockingSdi; }
         }
 
         public bool ResizeEnabled

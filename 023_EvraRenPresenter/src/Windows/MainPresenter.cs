@@ -334,6 +334,8 @@ namespace EvraRen.Presenter.Windows
             // already exists for the project.
             _masterView.SetProjectGroupsAvailable(true, File.Exists(ProjectStorageOrNull.FilePaths.NotesRtfFilePath));
             _masterView.SetUiToCalibrationMode(ProjectStorageOrNull.IsCalibrationProject);
+
+            SceneWindows.Open(_viewFactory, ProjectStorageOrNull);
         }
 
         /// <summary>
@@ -341,6 +343,8 @@ namespace EvraRen.Presenter.Windows
         /// </summary>
         protected override void OnProjectClosing()
         {
+            SceneWindows.Close(_viewFactory, ProjectStorageOrNull);
+
             // unsubscribe to expensive computation events
             if (SyncSet != null)
             {

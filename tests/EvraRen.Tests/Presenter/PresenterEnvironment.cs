@@ -211,7 +211,8 @@ namespace EvraRen.Tests.Presenter
         }
 
         public void RunOnUIThread(Action method) { method(); }
-        public void CreateGrouppedWindows(params WindowId[] ids) { throw new NotSupportedException(); }
+        // The scene windows a project opens (023's SceneWindows) are not the presenter tests' windows.
+        public void CreateGrouppedWindows(params WindowId[] ids) { }
         public T GetWindow<T>(WindowId indexAndGroupId) where T : class, IWindowView { return null; }
         public T GetWindow<T>(int index, int groupId) where T : class, IWindowView { return null; }
         public T[] GetWindowsOfType<T>() where T : class, IWindowView { return new T[0]; }
