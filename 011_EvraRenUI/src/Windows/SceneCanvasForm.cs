@@ -1,8 +1,10 @@
 using System.Windows.Forms;
+using EvraRen.Domain.DataTypes;
 using EvraRen.Presenter.Base;
 using EvraRen.Presenter.Windows.Views;
 using EvraRen.UI.Controls;
 using EvraRen.UI.Panels;
+using EvraRen.UI.Properties;
 
 namespace EvraRen.UI.Windows
 {
@@ -91,6 +93,9 @@ namespace EvraRen.UI.Windows
 
         public void ShowDocked(IDockContainer parentWhereWindowWillBeDocked)
         {
+            Text = Id.SceneType == SceneGroupConfigType.Mono ? UiStrings.masterCameraMonoTitle
+                : Id.SceneType == SceneGroupConfigType.Stereo ? (Id.CamStorageIndex == 0 ? UiStrings.masterCameraStereoTitleLeft : UiStrings.masterCameraStereoTitleRight)
+                : Id.CamStorageIndex == 0 ? UiStrings.masterCameraStitchedMonoTitle : UiStrings.cameraStr + " " + Id.CamStorageIndex;
             Show((DockContainer)parentWhereWindowWillBeDocked.DockContainer);
         }
     }

@@ -86,7 +86,9 @@ namespace EvraRen.Presenter.Base.Services
 
         private void ProjectManager_ProjectClosing(object sender, ProjectLifetimeEventArgs e)
         {
-            UnregisterProjectServices();
+            // A scene window closed by an earlier listener of this same event has already released
+            // its presenter (and unregistered it); the event still reaches the released helper.
+            if (_projectServicesOrNull != null) { UnregisterProjectServices(); }
         }
     }
 
