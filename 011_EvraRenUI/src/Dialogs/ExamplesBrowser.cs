@@ -1124,7 +1124,8 @@ namespace EvraRen.UI.Dialogs
             // 
             // _iconList
             // 
-            _iconList.ImageStream = (ImageListStreamer)resources.GetObject("_iconList.ImageStream");
+            _iconList.Images.Add((System.Drawing.Icon)(resources.GetObject("exampleDwnldNo.ico")));
+            _iconList.Images.Add((System.Drawing.Icon)(resources.GetObject("exampleDwnldYes.ico")));
             _iconList.TransparentColor = Color.Transparent;
             _iconList.Images.SetKeyName(0, "exampleDwnldNo.ico");
             _iconList.Images.SetKeyName(1, "exampleDwnldYes.ico");

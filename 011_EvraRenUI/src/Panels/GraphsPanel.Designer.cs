@@ -88,7 +88,11 @@ namespace EvraRen.UI.Panels
             // 
             // _tabImageList
             // 
-            this._tabImageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("_tabImageList.ImageStream")));
+            this._tabImageList.Images.Add((System.Drawing.Icon)(resources.GetObject("line_graph.ico")));
+            this._tabImageList.Images.Add((System.Drawing.Icon)(resources.GetObject("line_chart.ico")));
+            this._tabImageList.Images.Add((System.Drawing.Icon)(resources.GetObject("gear_wheel.ico")));
+            this._tabImageList.Images.Add((System.Drawing.Icon)(resources.GetObject("graph.ico")));
+            this._tabImageList.Images.Add((System.Drawing.Icon)(resources.GetObject("graph_3D.ico")));
             this._tabImageList.TransparentColor = System.Drawing.Color.Transparent;
             this._tabImageList.Images.SetKeyName(0, "line_graph.ico");
             this._tabImageList.Images.SetKeyName(1, "line_chart.ico");
