@@ -45,18 +45,62 @@ class User
 	public User(string[] args)
 	{
 		string scenario = args[0];
-		if (scenario == "close")
+		if (scenario == "licence")
+		{
+			// licence <request file> <not a licence>: no licence, as a user meets the program.
+			string requestFile = args[1], notALicence = args[2];
+			Form trial = null, request = null;
+			_steps.Enqueue(() => OnTrial(t => { trial = t; Report(t); Shoot(); Click(t, "_licenseRequestBtn"); }));
+			_steps.Enqueue(() => OnFormNamed("LicenseRequestDialog", r =>
+			{
+				request = r;
+				Field<TextBox>(r, "_customerName").Text = "Jane Doe";
+				Field<TextBox>(r, "_companyName").Text = "ACME";
+				Field<TextBox>(r, "_phoneNumber").Text = "555 0100";
+				Field<TextBox>(r, "_mail").Text = "jane@lab.example";
+				Field<CheckBox>(r, "_agreeCheckBox").Checked = true;
+				Click(r, "_requestToFile");
+			}));
+			_steps.Enqueue(() => OnFileDialog(Field<FileDialog>(request, "_saveFileDialog"), requestFile));
+			_steps.Enqueue(() =>
+			{
+				if (!File.Exists(requestFile)) return false;
+				Console.WriteLine("REQUEST SAVED " + requestFile);
+				request.Close();
+				return true;
+			});
+			_steps.Enqueue(() =>
+			{
+				if (Application.OpenForms.Cast<Form>().Any(form => form.GetType().Name == "LicenseRequestDialog")) return false;
+				Click(trial, "_insertLicenseFile");
+				return true;
+			});
+			_steps.Enqueue(() => OnFileDialog(Field<FileDialog>(trial, "_openFileDialog"), notALicence));
+			_steps.Enqueue(() => OnQuestion("OK"));
+			_steps.Enqueue(() => { Report(trial); Console.WriteLine("CLOSING TRIAL"); trial.Close(); return true; });
+		}
+		else if (scenario == "hold")
+		{
+			// hold <flag file>: stays at the trial dialog until the flag file exists.
+			string flag = args[1];
+			_steps.Enqueue(() => OnTrial(trial => { Report(trial); Console.Out.Flush(); }));
+			_steps.Enqueue(() => OnTrial(trial => { if (File.Exists(flag)) trial.Close(); else throw new Retry(); }));
+		}
+		else if (scenario == "close")
 		{
 			_steps.Enqueue(() => OnTrial(trial => { Report(trial); trial.Close(); }));
 		}
-		else if (scenario == "window")
+		else if (scenario == "gating")
 		{
-			EnterBehindTheCheck();
+			// gating <licence type>: the main window as a licence of that type without modules shows it.
+			EnterBehindTheCheck((AppLicenseType)Enum.Parse(typeof(AppLicenseType), args[1]), ModuleLicenseType.None);
 			_steps.Enqueue(() => OnMain(main =>
 			{
-				Console.WriteLine("MAIN [" + main.Text + "] visible=" + main.Visible);
-				Shoot();
-				Menu(main, "_exitMenuItem");
+				foreach (string item in new[] { "_newProjectMenuItem", "_saveMenuItem", "_importMainMenuItem", "_vibrographyMenuItem", "_cadFeaMenuItem", "_flcFldMenuItem", "_exportStlModelMenuItem" })
+					Console.WriteLine("ITEM " + item + " available=" + Field<ToolStripItem>(main, item).Available);
+				foreach (string group in new[] { "_ioServicesGroup", "_extensometerCalibrationGroup" })
+					Console.WriteLine("GROUP " + group + " visible=" + Field<Control>(main, group).Visible);
+				Exit(main);
 			}));
 			_steps.Enqueue(() => OnQuestion("Yes"));
 		}
@@ -70,13 +114,240 @@ class User
 			NewProjectFromImages(images);
 			_steps.Enqueue(() => OnMain(main =>
 			{
-				if (!main.Text.Contains(Path.GetFileNameWithoutExtension(project))) throw new InvalidOperationException("no project");
-				Console.WriteLine("MAIN [" + main.Text + "]");
+				WaitFor(main.Text.Contains(project));
+				Console.WriteLine("PROJECT CREATED [" + main.Text + "]");
 				Shoot();
-				Menu(main, "_exitMenuItem");
+				Exit(main);
 			}));
 			_steps.Enqueue(() => OnQuestion("Yes"));
 		}
+		else if (scenario == "tour")
+		{
+			// tour <project file> <csv file> <password> /I:<project file>: the main window's jobs.
+			string project = args[1], csv = args[2], password = args[3];
+			EnterBehindTheCheck();
+			// The project given with /I: opens once the window shows.
+			_steps.Enqueue(() => OnMain(main =>
+			{
+				WaitFor(main.Text.Contains(project));
+				Console.WriteLine("OPENED WITH /I: [" + main.Text + "]");
+				ReportWindow(main);
+				Shoot();
+			}));
+			DateTime saved = DateTime.MinValue;
+			_steps.Enqueue(() => OnMain(main => { saved = File.GetLastWriteTimeUtc(project); Menu(main, "_saveMenuItem"); }));
+			_steps.Enqueue(() => OnMain(main =>
+			{
+				WaitFor(File.GetLastWriteTimeUtc(project) > saved);
+				Console.WriteLine("SAVED " + Path.GetFileName(project));
+				Menu(main, "_closeMenuItem");
+			}));
+			_steps.Enqueue(() => OnQuestion("No") || OnMain(main => WaitFor(!main.Text.Contains(project))));
+			_steps.Enqueue(() => OnMain(main =>
+			{
+				WaitFor(!main.Text.Contains(project));
+				Console.WriteLine("CLOSED [" + main.Text + "]");
+				Menu(main, "_loadProjectMenuItem");
+			}));
+			_steps.Enqueue(() => OnFileDialog(Field<FileDialog>(MainForm, "_loadProjectDialog"), project));
+			_steps.Enqueue(() => OnMain(main =>
+			{
+				WaitFor(main.Text.Contains(project));
+				Console.WriteLine("LOADED [" + main.Text + "]");
+				Menu(main, "_exportGraphDataMenuItem");
+			}));
+			ExportGraphDataToCsv(csv);
+			foreach (string settings in new[] { "_systemSettingsMenuItem", "_presentationSettingsMenuItem", "_computationSettingsMenuItem" })
+			{
+				string item = settings;
+				_steps.Enqueue(() => OnMain(main => Menu(main, item)));
+				_steps.Enqueue(() => OnFormNamed("SettingsDialog", dialog =>
+				{
+					foreach (PropertyGrid grid in AllControls(dialog).OfType<PropertyGrid>().Where(grid => grid.SelectedObject != null))
+						Console.WriteLine("SETTINGS " + item + " grid=" + grid.SelectedObject.GetType().Name + " properties=" +
+							System.ComponentModel.TypeDescriptor.GetProperties(grid.SelectedObject).Count + " shown=" + grid.Visible);
+					Click(dialog, "_close");
+				}));
+			}
+			_steps.Enqueue(() => OnMain(main => Menu(main, "_aboutMenuItem")));
+			_steps.Enqueue(() => OnFormNamed("AboutDialog", about =>
+			{
+				Console.WriteLine("ABOUT [" + about.Text + "] " + Field<Label>(about, "_productName").Text + " " + Field<Label>(about, "_version").Text);
+				about.Close();
+			}));
+			_steps.Enqueue(() => OnMain(main => Menu(main, "_changePasswordMenuItem")));
+			_steps.Enqueue(() => OnFormNamed("ChangePasswordDialog", dialog =>
+			{
+				var boxes = AllControls(dialog).OfType<TextBox>().ToArray();
+				boxes[0].Text = boxes[1].Text = password;
+				dialog.BeginInvoke(new Action(((Button)dialog.AcceptButton).PerformClick));
+				Console.WriteLine("PASSWORD SET");
+			}));
+			_steps.Enqueue(() => OnMain(main => { WaitFor(!Application.OpenForms.Cast<Form>().Any(form => form.GetType().Name == "ChangePasswordDialog")); Exit(main); }));
+			_steps.Enqueue(() => OnQuestion("Yes"));
+		}
+		else if (scenario == "login")
+		{
+			// login <password>: the start asks for the password before the main window.
+			string password = args[1];
+			EnterBehindTheCheck();
+			_steps.Enqueue(() => OnFormNamed("LoginForm", login =>
+			{
+				Console.WriteLine("LOGIN [" + login.Text + "]");
+				Shoot();
+				AllControls(login).OfType<TextBox>().Single().Text = password;
+				login.BeginInvoke(new Action(((Button)login.AcceptButton).PerformClick));
+			}));
+			_steps.Enqueue(() => OnQuestion("OK") || OnMain(main => { Console.WriteLine("MAIN [" + main.Text + "]"); Exit(main); }));
+			_steps.Enqueue(() => OnQuestion("Yes") || MainForm == null);
+		}
+	}
+
+	public int StepsLeft { get { return _steps.Count; } }
+
+	private int _idleTicks;
+
+	public void Act()
+	{
+		try
+		{
+			bool done;
+			try
+			{
+				done = _steps.Count > 0 && _steps.Peek()();
+			}
+			catch (Retry)
+			{
+				done = false;
+			}
+			if (done)
+			{
+				_steps.Dequeue();
+				_idleTicks = 0;
+			}
+			else if (++_idleTicks % 100 == 0)
+			{
+				// Tells what is on the screen when the scenario waits for long.
+				foreach (Form form in Application.OpenForms.Cast<Form>().Where(item => item.Visible))
+					Console.WriteLine("WAITING: " + form.GetType().Name + " [" + form.Text + "]" +
+						(form.GetType().Name == "MessageBoxForm" ? " " + Field<string>(form, "msgbox_text") : ""));
+			}
+		}
+		catch (Exception ex)
+		{
+			Console.WriteLine("USER FAILED " + ex);
+			_steps.Clear();
+		}
+	}
+
+	/// <summary>Thrown by a step whose window is up but not yet in the state it waits for.</summary>
+	private class Retry : Exception
+	{
+	}
+
+	private static void WaitFor(bool condition)
+	{
+		if (!condition) throw new Retry();
+	}
+
+	/// <summary>
+	/// At the trial dialog: hands in a permanent licence for this version, lets the dialog see it
+	/// and continues; closes the camera library dialog shown at the first start.
+	/// </summary>
+	private void EnterBehindTheCheck(AppLicenseType type = AppLicenseType.Full, ModuleLicenseType modules = (ModuleLicenseType)(-1))
+	{
+		_steps.Enqueue(() => OnTrial(trial =>
+		{
+			Report(trial);
+			var license = (LicenseInfo)Activator.CreateInstance(typeof(LicenseInfo), true);
+			Set(license, "AppLicenseType", type);
+			Set(license, "ModuleLicenseTypes", modules == (ModuleLicenseType)(-1)
+				? (ModuleLicenseType)Enum.GetValues(typeof(ModuleLicenseType)).Cast<int>().Aggregate(0, (a, b) => a | b) : modules);
+			Set(license, "LicenseDesignation", LicenseDesignation.Commercial);
+			Set(license, "AppVersion", new Version(1, 0));
+			Set(license, "ExpirationDate", DateTime.MaxValue);
+			Set(RegistrationManager.Instance, "CurrentLicense", license);
+			trial.GetType().GetMethod("UpdateUiControls", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(trial, null);
+			Report(trial);
+			Click(trial, "_continue");
+		}));
+		_steps.Enqueue(() => OnForm<CameraLibrarySelectionDialog>(dialog =>
+		{
+			Console.WriteLine("CAMERA LIBRARIES");
+			dialog.AcceptButton.PerformClick();
+		}) || MainForm != null || Application.OpenForms.Cast<Form>().Any(form => form.GetType().Name == "LoginForm"));
+	}
+
+	private static void ReportWindow(Form main)
+	{
+		var menu = Field<MenuStrip>(main, "_menuStrip");
+		foreach (ToolStripMenuItem top in menu.Items.OfType<ToolStripMenuItem>().Where(item => item.Available))
+			Console.WriteLine("MENU " + top.Text.Replace("&", "") + ": " + string.Join(", ", top.DropDownItems.OfType<ToolStripMenuItem>()
+				.Where(item => item.Available).Select(item => item.Text.Replace("&", "") + (item.Enabled ? "" : " (disabled)"))));
+		foreach (var group in AllControls(main).Where(control => control.GetType().Name == "CollapsibleGroupControl" && control.Visible))
+			Console.WriteLine("SIDE PANEL " + group.GetType().GetProperty("Caption").GetValue(group) + (group.Enabled ? "" : " (disabled)"));
+		var strip = AllControls(main).OfType<StatusStrip>().Single();
+		Console.WriteLine("STATUS STRIP " + string.Join(" | ", strip.Items.Cast<ToolStripItem>().Where(item => item.Available).Select(item => item.GetType().Name + ":" + item.Text)));
+		var disk = Field<object>(main, "_diskSpaceStatusViewer");
+		var viewer = (Control)disk.GetType().GetProperty("DiskSpaceStatusViewerControl").GetValue(disk);
+		Console.WriteLine("DISK SPACE " + viewer.Text);
+	}
+
+	/// <summary>Export > Graph data: all series, the CSV file chosen in the save dialog, Finish.</summary>
+	private void ExportGraphDataToCsv(string csv)
+	{
+		Form wizard = null;
+		_steps.Enqueue(() => OnFormNamed("ExportWizard", form =>
+		{
+			wizard = form;
+			var control = Field<Control>(form, "WizardControl");
+			var page = (Control)control.GetType().GetProperty("SelectedPage").GetValue(control);
+			Console.WriteLine("EXPORT WIZARD [" + form.Text + "] page " + page.Name);
+			if (page.Name == "_seriesSelectorPage")
+			{
+				Field<Button>(Field<Control>(form, "_selectExportedDataPanel"), "_addAllAvailable").PerformClick();
+				NextOrFinish(form, "WizardControl");
+			}
+		}));
+		_steps.Enqueue(() =>
+		{
+			var control = Field<Control>(wizard, "WizardControl");
+			var page = (Control)control.GetType().GetProperty("SelectedPage").GetValue(control);
+			if (page.Name != "_fileFormatPage") return false;
+			Click(wizard, "_chooseFile");
+			return true;
+		});
+		_steps.Enqueue(() => OnFileDialog(Field<FileDialog>(wizard, "_saveCsvFileDialog"), csv));
+		_steps.Enqueue(() =>
+		{
+			if (Field<TextBox>(wizard, "_exportedFilePath").Text != csv) return false;
+			NextOrFinish(wizard, "WizardControl");
+			return true;
+		});
+		_steps.Enqueue(() =>
+		{
+			if (!File.Exists(csv) || Application.OpenForms.Cast<Form>().Any(form => form.GetType().Name == "ExportWizard")) return false;
+			System.Threading.Thread.Sleep(500);
+			string[] lines = File.ReadAllLines(csv);
+			Console.WriteLine("CSV " + lines.Length + " lines, first: " + lines.FirstOrDefault());
+			return true;
+		});
+		_steps.Enqueue(() => OnQuestion("OK"));
+	}
+
+	private static IEnumerable<Control> AllControls(Control control)
+	{
+		foreach (Control child in control.Controls)
+		{
+			yield return child;
+			foreach (Control grandChild in AllControls(child))
+				yield return grandChild;
+		}
+	}
+
+	private static void Exit(Form main)
+	{
+		Menu(main, "_exitMenuItem");
 	}
 
 	/// <summary>
@@ -123,9 +394,9 @@ class User
 		});
 	}
 
-	private static void NextOrFinish(Form wizard)
+	private static void NextOrFinish(Form wizard, string controlName = "wizardControl1")
 	{
-		var control = Field<Control>(wizard, "wizardControl1");
+		var control = Field<Control>(wizard, controlName);
 		var next = (IButtonControl)control.GetType().GetProperty("NextButton").GetValue(control);
 		wizard.BeginInvoke(new Action(next.PerformClick));
 	}
@@ -148,61 +419,6 @@ class User
 		var button = Field<Button>(dialog, "openSaveButton", typeof(FileDialog));
 		button.BeginInvoke(new Action(button.PerformClick));
 		return true;
-	}
-
-	public int StepsLeft { get { return _steps.Count; } }
-
-	private int _idleTicks;
-
-	public void Act()
-	{
-		try
-		{
-			if (_steps.Count > 0 && _steps.Peek()())
-			{
-				_steps.Dequeue();
-				_idleTicks = 0;
-			}
-			else if (++_idleTicks % 100 == 0)
-			{
-				// Tells what is on the screen when the scenario waits for long.
-				foreach (Form form in Application.OpenForms.Cast<Form>().Where(item => item.Visible))
-					Console.WriteLine("WAITING: " + form.GetType().Name + " [" + form.Text + "]" +
-						(form.GetType().Name == "MessageBoxForm" ? " " + Field<string>(form, "msgbox_text") : ""));
-			}
-		}
-		catch (Exception ex)
-		{
-			Console.WriteLine("USER FAILED " + ex);
-			_steps.Clear();
-		}
-	}
-
-	/// <summary>
-	/// At the trial dialog: hands in a permanent licence for this version, lets the dialog see it
-	/// and continues; closes the camera library dialog shown at the first start.
-	/// </summary>
-	private void EnterBehindTheCheck()
-	{
-		_steps.Enqueue(() => OnTrial(trial =>
-		{
-			Report(trial);
-			var license = (LicenseInfo)Activator.CreateInstance(typeof(LicenseInfo), true);
-			Set(license, "AppLicenseType", AppLicenseType.Full);
-			Set(license, "ModuleLicenseTypes", (ModuleLicenseType)Enum.GetValues(typeof(ModuleLicenseType)).Cast<int>().Aggregate(0, (a, b) => a | b));
-			Set(license, "LicenseDesignation", LicenseDesignation.Commercial);
-			Set(license, "AppVersion", new Version(1, 0));
-			Set(license, "ExpirationDate", DateTime.MaxValue);
-			Set(RegistrationManager.Instance, "CurrentLicense", license);
-			trial.GetType().GetMethod("UpdateUiControls", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(trial, null);
-			Report(trial);
-			Click(trial, "_continue");
-		}));
-		_steps.Enqueue(() => OnForm<CameraLibrarySelectionDialog>(dialog =>
-		{
-			Console.WriteLine("CAMERA LIBRARIES");
-			dialog.AcceptButton.PerformClick();
-		}) || MainForm != null);
 	}
 
 	private static Form MainForm
