@@ -336,6 +336,9 @@ namespace EvraRen.Presenter.Windows
             _masterView.SetUiToCalibrationMode(ProjectStorageOrNull.IsCalibrationProject);
 
             SceneWindows.Open(_viewFactory, ProjectStorageOrNull);
+            // The scene windows open on the reference frame (nothing else shows a frame before
+            // the user seeks).
+            ShownFramesManagerOrNull.SeekToReference();
         }
 
         /// <summary>
