@@ -114,8 +114,7 @@ namespace EvraRen.Tests.Charts
             Assert.That(chart.AxisY.ActualMaximum, Is.GreaterThanOrEqualTo(100));
 
             // Save as PNG goes through the export dialog; its OK button accepts the chart's size.
-            string file = Path.Combine(Path.GetTempPath(), "h031_linechart.png");
-            File.Delete(file);
+            string file = Path.Combine(Path.GetTempPath(), "h031_linechart_" + Guid.NewGuid().ToString("N") + ".png");
             Form dialog = null;
             EventHandler accept = null;
             accept = (s, e) =>
@@ -140,6 +139,7 @@ namespace EvraRen.Tests.Charts
                 ScreenPoint off = series.Transform(new DataPoint(2, 80));
                 Assert.That(png.GetPixel((int) off.X, (int) off.Y).ToArgb(), Is.EqualTo(Color.White.ToArgb()));
             }
+            File.Delete(file);
         }
 
         [Test]

@@ -51,6 +51,10 @@ namespace EvraRen.Tests.Testers
 			// The message of a failure after the process said "init": the factory call.
 			CollectionAssert.AreEqual(new[] { Strings.testRigInitFailed }, errors.GetErrors());
 			manager.Dispose();
+			// The kill is sent, not waited for: on a loaded machine the process may take a while to go.
+			var until = DateTime.UtcNow.AddSeconds(60);
+			while (started.Any(IsRunning) && DateTime.UtcNow < until)
+				Thread.Sleep(50);
 			Assert.IsFalse(started.Any(IsRunning), "the rig process still runs");
 		}
 

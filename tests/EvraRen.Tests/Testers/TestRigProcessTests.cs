@@ -1,10 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Pipes;
-using System.Reflection;
-using System.Threading;
-using System.Windows.Forms;
 using EvraRen.Domain.Testers;
+using EvraRen.Tests.UIBase;
 using EvraRen.Utilities;
 using NUnit.Framework;
 
@@ -13,8 +12,7 @@ namespace EvraRen.Tests.Testers
 	/// <summary>
 	/// Domain.Testers32bProcess: started as TestRigManager starts it, its factory service, its end on
 	/// Shutdown. Mono's named-pipe WCF host listens but cannot take a call, so "listens" is checked
-	/// as the pipe accepting a connection; and its listener stays after the host closes, so the
-	/// process test runs first. The process makes a (hidden) form: it needs a display.
+	/// as the pipe accepting a connection. The process makes a (hidden) form: it needs a display.
 	/// </summary>
 	[TestFixture]
 	public class TestRigProcessTests
@@ -46,25 +44,62 @@ namespace EvraRen.Tests.Testers
 		public void ShutdownEndsTheMessageLoop()
 		{
 			RequireDisplay();
-			TesRigForm form = null;
-			var created = new ManualResetEventSlim();
-			// As Program.Main: the hidden form, then the message loop.
-			var loop = new Thread(() =>
+			// In a process of its own, as the rig process runs: Mono's Application.Exit quits the loop
+			// of the process's first WinForms thread, which in the tests' process is any earlier test's.
+			string host = MadeAssembly.Compile("TestRigLoopHost.exe", true, new[] { LoopHost }, "Domain.Testers32bProcess.exe", "EvraRen.Domain.TesterTypes");
+			var start = new ProcessStartInfo("mono", "\"" + host + "\"") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
+			using (Process process = Process.Start(start))
 			{
-				form = new TesRigForm();
-				created.Set();
-				Application.Run();
-			});
-			loop.SetApartmentState(ApartmentState.STA);
-			loop.Start();
-			Assert.IsTrue(created.Wait(10000));
-			Assert.IsTrue(PipeAccepts(FactoryPipe));
+				try
+				{
+					Assert.IsTrue(Writes(process, ServiceAddresses.ServiceInitializationConfirmationToken), "no init line");
+					Assert.IsTrue(PipeAccepts(FactoryPipe));
 
-			// The service object the host would dispatch the main process's Shutdown call to.
-			var factory = (ITestRigFactory)typeof(TesRigForm).GetField("_factoryService", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-			factory.Shutdown();
+					process.StandardInput.WriteLine();
+					Assert.IsTrue(Writes(process, "loop ended"), "the message loop did not end");
+				}
+				finally
+				{
+					if (!process.HasExited)
+						process.Kill();
+				}
+			}
+		}
 
-			Assert.IsTrue(loop.Join(10000), "the message loop did not end");
+		// As Program.Main: the hidden form, then the message loop. A line on standard input calls the
+		// service object the host would dispatch the main process's Shutdown call to.
+		private const string LoopHost = @"
+using System;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using EvraRen.Domain.Testers;
+
+static class LoopHost
+{
+	static void Main()
+	{
+		var form = new TesRigForm();
+		var factory = (ITestRigFactory)typeof(TesRigForm).GetField(""_factoryService"", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+		new Thread(() => { Console.ReadLine(); factory.Shutdown(); }) { IsBackground = true }.Start();
+		Application.Run();
+		Console.WriteLine(""loop ended"");
+	}
+}";
+
+		/// <summary>Whether the process writes the line within a minute (Mono's WCF writes lines of its own).</summary>
+		private static bool Writes(Process process, string line)
+		{
+			var until = DateTime.UtcNow.AddMinutes(1);
+			while (true)
+			{
+				var read = process.StandardOutput.ReadLineAsync();
+				var left = until - DateTime.UtcNow;
+				if (left <= TimeSpan.Zero || !read.Wait(left) || read.Result == null)
+					return false;
+				if (read.Result == line)
+					return true;
+			}
 		}
 
 		private static bool PipeAccepts(string pipeName)

@@ -9,7 +9,7 @@ namespace EvraRen.Tests.UIBase
 {
 	/// <summary>
 	/// Compiles C# made by a test into an assembly beside the tests, referring to the framework and
-	/// to the project's assemblies named (they lie beside the tests).
+	/// to the project's assemblies named (they lie beside the tests; an exe is named with its extension).
 	/// </summary>
 	internal static class MadeAssembly
 	{
@@ -18,7 +18,7 @@ namespace EvraRen.Tests.UIBase
 			string bin = AppDomain.CurrentDomain.BaseDirectory;
 			var parameters = new CompilerParameters { GenerateExecutable = executable, OutputAssembly = Path.Combine(bin, fileName) };
 			parameters.ReferencedAssemblies.AddRange(new[] { "System.dll", "System.Core.dll", "System.Drawing.dll", "System.Windows.Forms.dll" });
-			parameters.ReferencedAssemblies.AddRange(projectAssemblies.Select(name => Path.Combine(bin, name + ".dll")).ToArray());
+			parameters.ReferencedAssemblies.AddRange(projectAssemblies.Select(name => Path.Combine(bin, name.EndsWith(".exe") ? name : name + ".dll")).ToArray());
 			using (var compiler = new CSharpCodeProvider())
 			{
 				CompilerResults results = compiler.CompileAssemblyFromSource(parameters, sources);

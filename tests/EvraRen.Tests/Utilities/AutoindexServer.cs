@@ -57,6 +57,9 @@ namespace EvraRen.Tests.Utilities
                 }
                 using (var response = context.Response)
                 {
+                    // Mono's Dispose closes the connection: say so, or the client reuses it for its
+                    // next request and, when it is quicker than the close, gets ReceiveFailure.
+                    response.KeepAlive = false;
                     var urlPath = Uri.UnescapeDataString(context.Request.Url.AbsolutePath);
                     var path = Path.Combine(_root, urlPath.TrimStart('/'));
                     byte[] body;
