@@ -64,6 +64,10 @@ namespace EvraRen.Tests.PresenterBase
                 Assert.IsFalse(testManager.LiveTestRunning);
                 Assert.IsInstanceOf<DataProcessingReadyState>(env.Services.UiStateManager.CurrentState);
                 Assert.AreEqual(3, env.Project.ProjectStorage.FrameStorage.Count, "one batch recorded");
+                // As 023's MainPresenter does when the test has stopped: the project closes with
+                // no frame still being saved.
+                testManager.SaveBufferedFramesIfAny();
+                Assert.IsTrue(env.Project.ProjectStorage.FrameStorage.IsBufferEmpty);
             }
         }
     

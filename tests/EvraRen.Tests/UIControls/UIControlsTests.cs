@@ -36,6 +36,18 @@ namespace EvraRen.Tests.UIControls
         private void ShowForm()
         {
             _form.Show();
+            Settle();
+        }
+
+        /// <summary>
+        /// Mono's X11 driver takes a window's bounds back from each configure event of the X
+        /// server, so events that come in while later resizes are still unanswered set a control
+        /// back to an earlier size. PointToScreen waits for the server's answer: every event of
+        /// the requests before it has come in when DoEvents handles them.
+        /// </summary>
+        private void Settle()
+        {
+            _form.PointToScreen(Point.Empty);
             Application.DoEvents();
         }
 
@@ -107,17 +119,17 @@ namespace EvraRen.Tests.UIControls
             ShowForm();
 
             group.Collapsed = true;
-            Application.DoEvents();
+            Settle();
             int collapsedHeight = group.Height;
             Assert.That(content.Visible, Is.False);
 
             group.Collapsed = false;
-            Application.DoEvents();
+            Settle();
             Assert.That(content.Visible, Is.True);
             Assert.That(group.Height, Is.GreaterThan(collapsedHeight + content.Height));
 
             group.Collapsed = true;
-            Application.DoEvents();
+            Settle();
             Assert.That(group.Height, Is.EqualTo(collapsedHeight));
         }
 
