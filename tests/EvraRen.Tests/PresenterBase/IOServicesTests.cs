@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using EvraRen.Domain.DataTypes;
@@ -53,8 +54,6 @@ namespace EvraRen.Tests.PresenterBase
                 _client.Connect(IPAddress.Loopback, port);
                 _client.ReceiveTimeout = 20000;
                 _reader = new StreamReader(_client.GetStream(), Encoding.ASCII);
-                // The service takes the connection on its listening thread.
-                Thread.Sleep(300);
             }
 
             public string ReadLine()
@@ -72,6 +71,16 @@ namespace EvraRen.Tests.PresenterBase
             {
                 _client.Close();
             }
+        }
+
+        /// <summary>
+        /// Whether the text output's TCP server has taken its client: it takes the connection on
+        /// its listening thread, and what it sends before goes nowhere.
+        /// </summary>
+        private static bool HasTakenClient(IService service)
+        {
+            var channel = typeof(DigitalOutputService).GetField("_communicationChannel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(service);
+            return typeof(TcpWrapper).GetField("_stream", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(channel) != null;
         }
 
         [Test]
@@ -99,6 +108,7 @@ namespace EvraRen.Tests.PresenterBase
                 outputValues.SendAll = true;
                 using (var peer = new Peer(textPort))
                 {
+                    Assert.IsTrue(SpinWait.SpinUntil(() => HasTakenClient(text), 20000), "the text output took the peer");
                     var states = new BlockingCollection<DomainTestState>();
                     env.Project.TestManager.TestStateChanged += (s, e) => states.Add(e.TestState);
                     Assert.IsTrue(env.Project.TestManager.StartRecomputation(true));
