@@ -160,6 +160,9 @@ namespace EvraRen.Tests.Domain
                 WaitUntil(() => storage.FrameStorage.Count >= 6, "six frames");
                 project.TestManager.StopLiveTest(false, true);
                 WaitUntil(() => states.Contains(DomainTestState.TestStopped), "stop");
+                // As 024's UiTestManager does when the test has stopped: the frames still being
+                // saved are written (the project does not close while they are).
+                project.TestManager.SaveCurrentlyBufferedFrames();
                 CollectionAssert.DoesNotContain(states, DomainTestState.TestPaused, "the batch size is for the snap and timer modes");
                 Assert.AreEqual(storage.FrameStorage.Count, storage.SceneStorages.Single().ComputedData.Count);
                 Assert.AreEqual(0, storage.NumberOfDiscardedFrames);
@@ -172,6 +175,7 @@ namespace EvraRen.Tests.Domain
                 WaitUntil(() => storage.NumberOfDiscardedFrames >= 6, "six frames");
                 project.TestManager.StopLiveTest(false, true);
                 WaitUntil(() => states.Contains(DomainTestState.TestStopped), "stop");
+                project.TestManager.SaveCurrentlyBufferedFrames();
                 CollectionAssert.AreEqual(new[] { "Frame_000000.bmp", "Frame_000001.bmp" },
                     Enumerable.Range(0, 2).Select(i => Path.GetFileName(storage.FrameStorage.GetFullFramePaths(i).Single().Replace('\\', '/'))));
                 Assert.AreEqual(2, storage.FrameStorage.Count);
@@ -210,6 +214,7 @@ namespace EvraRen.Tests.Domain
                 testManager.StopLiveTest(false, true);
                 Assert.AreEqual(DomainTestState.TestStopping, Next(states));
                 Assert.AreEqual(DomainTestState.TestStopped, Next(states));
+                testManager.SaveCurrentlyBufferedFrames();
                 testManager.StopLiveTest(false, true);
                 testManager.ResumePausedLiveTest();
                 System.Threading.Thread.Sleep(200);
