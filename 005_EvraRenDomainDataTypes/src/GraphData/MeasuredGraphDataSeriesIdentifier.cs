@@ -7,10 +7,6 @@ namespace EvraRen.Domain.DataTypes.GraphData
     [DataContract]
     public sealed class MeasuredGraphDataSeriesIdentifier : GraphDataSeriesIdentifier
     {
-        public MeasuredGraphDataSeriesIdentifier()
-        {
-        }
-
         internal MeasuredGraphDataSeriesIdentifier(MeasuredQuantityType type, GraphPhysicalUnit physicalUnit) : base(physicalUnit)
         {
             Type = type;

@@ -14,10 +14,6 @@ namespace EvraRen.Domain.DataTypes.GraphData
     {
         private string _string;
 
-        public PrimitiveGraphDataSeriesIdentifier()
-        {
-        }
-
         internal PrimitiveGraphDataSeriesIdentifier(string primitiveName, GraphDataValueType valueType, GraphPhysicalUnit physicalUnit,
             GraphDataSelectorType selectorType, string selectorDescriptor) : base(physicalUnit)
         {
