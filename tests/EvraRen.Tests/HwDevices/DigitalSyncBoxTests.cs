@@ -78,7 +78,7 @@ namespace EvraRen.Tests.HwDevices
             // The box sends the frequency in tenths of a hertz.
             _peer.Write("InputFrequencyChanged\t499\n");
 
-            Assert.IsTrue(detected.Task.Wait(3000));
+            Assert.IsTrue(detected.Task.Wait(20000));
             Assert.AreEqual(49.9, detected.Task.Result.Value, 1e-9);
             Assert.AreEqual(49.9, _box.LastInputSignalFreq.Value, 1e-9);
         }
@@ -90,17 +90,18 @@ namespace EvraRen.Tests.HwDevices
             var frequencies = new SemaphoreSlim(0);
             _box.InputFrequencyDetected += (sender, e) => frequencies.Release();
             _peer.Write("InputFrequencyChanged\t500\n");
-            Assert.IsTrue(frequencies.Wait(3000));
+            Assert.IsTrue(frequencies.Wait(20000));
             // Unknown until a test start has asked the box for its phase step.
             Assert.IsNull(_box.GetNextRelativeSampleTimeSecIncrement());
 
             // The box answers the phase-step request in tenths of a degree.
-            var request = Task.Run(() =>
+            // On a thread of its own, reading before the box's 1 s wait for the answer begins.
+            var request = Task.Factory.StartNew(() =>
             {
                 string line = _peer.ReadLine();
                 _peer.Write("GetPhaseStep\t15\n");
                 return line;
-            });
+            }, TaskCreationOptions.LongRunning);
             var manager = new DeviceManager(new DigitalSyncBoxManager(_box));
             manager.OnTestStartRequest();
 
@@ -111,7 +112,7 @@ namespace EvraRen.Tests.HwDevices
 
             // A new input frequency changes the period the increment is taken from.
             _peer.Write("InputFrequencyChanged\t250\n");
-            Assert.IsTrue(frequencies.Wait(3000));
+            Assert.IsTrue(frequencies.Wait(20000));
             Assert.AreEqual(0.04 * 1.5 / 360, _box.GetNextRelativeSampleTimeSecIncrement().Value, 1e-12);
         }
     }

@@ -82,11 +82,12 @@ namespace EvraRen.Tests.Testers
 			using (var log = new LoggerCapture(typeof(DigiGaugeOutput)))
 			{
 				// The gauge answers the ID request ('i') the output sends on opening.
-				var identified = Task.Run(() =>
+				// On a thread of its own, reading before the output's 1 s wait for the answer begins.
+				var identified = Task.Factory.StartNew(() =>
 				{
 					Assert.AreEqual("i", gauge.ReadLine());
 					gauge.Write("IDigiGauge\n");
-				});
+				}, TaskCreationOptions.LongRunning);
 				var output = new DigiGaugeOutput(new ComDataParameters { PortName = pair.DevicePortName });
 				identified.Wait();
 
