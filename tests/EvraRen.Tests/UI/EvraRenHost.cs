@@ -45,7 +45,11 @@ class User
 	public User(string[] args)
 	{
 		string scenario = args[0];
-		if (scenario == "licence")
+		if (scenario == "close")
+		{
+			_steps.Enqueue(() => OnTrial(trial => { Report(trial); trial.Close(); }));
+		}
+		else if (scenario == "licence")
 		{
 			// licence <request file> <not a licence>: no licence, as a user meets the program.
 			string requestFile = args[1], notALicence = args[2];
@@ -85,10 +89,6 @@ class User
 			string flag = args[1];
 			_steps.Enqueue(() => OnTrial(trial => { Report(trial); Console.Out.Flush(); }));
 			_steps.Enqueue(() => OnTrial(trial => { if (File.Exists(flag)) trial.Close(); else throw new Retry(); }));
-		}
-		else if (scenario == "close")
-		{
-			_steps.Enqueue(() => OnTrial(trial => { Report(trial); trial.Close(); }));
 		}
 		else if (scenario == "gating")
 		{
@@ -201,6 +201,77 @@ class User
 			_steps.Enqueue(() => OnQuestion("OK") || OnMain(main => { Console.WriteLine("MAIN [" + main.Text + "]"); Exit(main); }));
 			_steps.Enqueue(() => OnQuestion("Yes") || MainForm == null);
 		}
+	}
+
+	/// <summary>
+	/// In the new project wizard: browses the image files of the folder, drops the imported camera
+	/// onto the first mono unit (as a drag from the available cameras does), goes on to the
+	/// timestamp page and finishes.
+	/// </summary>
+	private void NewProjectFromImages(string folder)
+	{
+		Form wizard = null;
+		Control selector = null;
+		_steps.Enqueue(() => OnFormNamed("NewProjectWizard", form =>
+		{
+			wizard = form;
+			selector = Field<Control>(form, "_cameraLayoutSelector");
+			Console.WriteLine("WIZARD [" + form.Text + "]");
+			Click(form, Field<Control>(selector, "_importCameraPanel"), "_browseImportedData");
+		}));
+		_steps.Enqueue(() => OnFileDialog(Field<FileDialog>(Field<Control>(selector, "_importCameraPanel"), "_inputImageFilesDialog"),
+			string.Join(" ", Directory.GetFiles(folder).OrderBy(item => item).Select(item => "\"" + item + "\""))));
+		_steps.Enqueue(() =>
+		{
+			var previews = Field<Control>(selector, "_flowAvailableCameras").Controls;
+			if (previews.Count == 0) return false;
+			Control preview = previews[0];
+			var units = Field<System.Collections.IEnumerable>(selector, "_camerasUnits").Cast<Control>();
+			Control mono = units.First(unit => unit.GetType().Name == "CamerasUnitMono");
+			Control panel = Field<Control>(mono, "_flowPreviewPanel");
+			var drop = new DragEventArgs(new DataObject(preview), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
+			mono.GetType().BaseType.GetMethod("PreviewPanel_DragDrop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(mono, new object[] { panel, drop });
+			Console.WriteLine("CAMERA DROPPED " + Field<string>(preview, "<ImportedImageOrVideoFile>k__BackingField").Split('\n').Length + " images");
+			Shoot();
+			NextOrFinish(wizard);
+			return true;
+		});
+		_steps.Enqueue(() =>
+		{
+			var control = Field<Control>(wizard, "wizardControl1");
+			var page = (Control)control.GetType().GetProperty("SelectedPage").GetValue(control);
+			if (page.Name != "_timestampPage") return false;
+			Console.WriteLine("TIMESTAMP PAGE");
+			NextOrFinish(wizard);
+			return true;
+		});
+	}
+
+	private static void NextOrFinish(Form wizard, string controlName = "wizardControl1")
+	{
+		var control = Field<Control>(wizard, controlName);
+		var next = (IButtonControl)control.GetType().GetProperty("NextButton").GetValue(control);
+		wizard.BeginInvoke(new Action(next.PerformClick));
+	}
+
+	private static bool OnFormNamed(string typeName, Action<Form> act)
+	{
+		Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(item => item.GetType().Name == typeName && item.Visible);
+		if (form == null) return false;
+		act(form);
+		return true;
+	}
+
+	/// <summary>Types the name into the file dialog when it shows and presses its Open/Save button.</summary>
+	private static bool OnFileDialog(FileDialog dialog, string name)
+	{
+		var box = Field<ComboBox>(dialog, "fileNameComboBox", typeof(FileDialog));
+		if (box == null || !box.Visible) return false;
+		box.Text = name;
+		Console.WriteLine("FILE DIALOG " + name);
+		var button = Field<Button>(dialog, "openSaveButton", typeof(FileDialog));
+		button.BeginInvoke(new Action(button.PerformClick));
+		return true;
 	}
 
 	public int StepsLeft { get { return _steps.Count; } }
@@ -348,77 +419,6 @@ class User
 	private static void Exit(Form main)
 	{
 		Menu(main, "_exitMenuItem");
-	}
-
-	/// <summary>
-	/// In the new project wizard: browses the image files of the folder, drops the imported camera
-	/// onto the first mono unit (as a drag from the available cameras does), goes on to the
-	/// timestamp page and finishes.
-	/// </summary>
-	private void NewProjectFromImages(string folder)
-	{
-		Form wizard = null;
-		Control selector = null;
-		_steps.Enqueue(() => OnFormNamed("NewProjectWizard", form =>
-		{
-			wizard = form;
-			selector = Field<Control>(form, "_cameraLayoutSelector");
-			Console.WriteLine("WIZARD [" + form.Text + "]");
-			Click(form, Field<Control>(selector, "_importCameraPanel"), "_browseImportedData");
-		}));
-		_steps.Enqueue(() => OnFileDialog(Field<FileDialog>(Field<Control>(selector, "_importCameraPanel"), "_inputImageFilesDialog"),
-			string.Join(" ", Directory.GetFiles(folder).OrderBy(item => item).Select(item => "\"" + item + "\""))));
-		_steps.Enqueue(() =>
-		{
-			var previews = Field<Control>(selector, "_flowAvailableCameras").Controls;
-			if (previews.Count == 0) return false;
-			Control preview = previews[0];
-			var units = Field<System.Collections.IEnumerable>(selector, "_camerasUnits").Cast<Control>();
-			Control mono = units.First(unit => unit.GetType().Name == "CamerasUnitMono");
-			Control panel = Field<Control>(mono, "_flowPreviewPanel");
-			var drop = new DragEventArgs(new DataObject(preview), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
-			mono.GetType().BaseType.GetMethod("PreviewPanel_DragDrop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(mono, new object[] { panel, drop });
-			Console.WriteLine("CAMERA DROPPED " + Field<string>(preview, "<ImportedImageOrVideoFile>k__BackingField").Split('\n').Length + " images");
-			Shoot();
-			NextOrFinish(wizard);
-			return true;
-		});
-		_steps.Enqueue(() =>
-		{
-			var control = Field<Control>(wizard, "wizardControl1");
-			var page = (Control)control.GetType().GetProperty("SelectedPage").GetValue(control);
-			if (page.Name != "_timestampPage") return false;
-			Console.WriteLine("TIMESTAMP PAGE");
-			NextOrFinish(wizard);
-			return true;
-		});
-	}
-
-	private static void NextOrFinish(Form wizard, string controlName = "wizardControl1")
-	{
-		var control = Field<Control>(wizard, controlName);
-		var next = (IButtonControl)control.GetType().GetProperty("NextButton").GetValue(control);
-		wizard.BeginInvoke(new Action(next.PerformClick));
-	}
-
-	private static bool OnFormNamed(string typeName, Action<Form> act)
-	{
-		Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(item => item.GetType().Name == typeName && item.Visible);
-		if (form == null) return false;
-		act(form);
-		return true;
-	}
-
-	/// <summary>Types the name into the file dialog when it shows and presses its Open/Save button.</summary>
-	private static bool OnFileDialog(FileDialog dialog, string name)
-	{
-		var box = Field<ComboBox>(dialog, "fileNameComboBox", typeof(FileDialog));
-		if (box == null || !box.Visible) return false;
-		box.Text = name;
-		Console.WriteLine("FILE DIALOG " + name);
-		var button = Field<Button>(dialog, "openSaveButton", typeof(FileDialog));
-		button.BeginInvoke(new Action(button.PerformClick));
-		return true;
 	}
 
 	private static Form MainForm
