@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using System.Threading.Tasks;
 using EvraRen.LicenseManager;
 using EvraRen.UI.Base.Properties;
@@ -32,6 +33,8 @@ namespace EvraRen.Tests.UI
 				StringAssert.DoesNotContain("USER FAILED", output);
 				LicenseRequest request = ObjectSerializer<LicenseRequest>.DeserializeFromFile(requestFile, false);
 				Assert.AreEqual("Jane Doe", request.CustomerInfo.CustomerName);
+				// The licence asked for is one the program takes: 014 checks it against the launcher's version.
+				Assert.AreEqual(AssemblyName.GetAssemblyName(Path.Combine(TestContext.CurrentContext.TestDirectory, "EvraRen.exe")).Version, request.AppVersion);
 			}
 		}
 
