@@ -62,17 +62,17 @@ namespace EvraRen.Utilities
             return Directory.GetFiles(folderPath, "*." + extension.TrimStart('.'));
         }
 
-        /// <exception cref="FileNotFoundException">The file does not exist.</exception>
+        /// <summary>
+        /// As File.GetCreationTime: a file that does not exist (an example not downloaded) has the
+        /// same time, 1601-01-01, for creation and modification.
+        /// </summary>
         public static DateTime GetFileCreationTime(string filePath)
         {
-            if (!File.Exists(filePath)) throw new FileNotFoundException("File not found.", filePath);
             return File.GetCreationTime(filePath);
         }
 
-        /// <exception cref="FileNotFoundException">The file does not exist.</exception>
         public static DateTime GetFileModificationTime(string filePath)
         {
-            if (!File.Exists(filePath)) throw new FileNotFoundException("File not found.", filePath);
             return File.GetLastWriteTime(filePath);
         }
 

@@ -288,8 +288,8 @@ namespace EvraRen.UI.Dialogs
 
         private void ExamplesDownloader_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // OpenSelectedExample sets DialogResult to None when opening fails. This keeps the
-            // form open even though the Open button's DialogResult is OK.
+            // OpenSelectedExample sets DialogResult to OK only once the example is there; a close
+            // that leaves it None is cancelled.
             if (DialogResult == DialogResult.None)
             {
                 e.Cancel = true;
@@ -405,8 +405,8 @@ namespace EvraRen.UI.Dialogs
 
         private void ExampleList_NodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
         {
-            // Routing the double-click through the Open button applies its DialogResult of OK, so
-            // opening closes the dialog the same way a button press does.
+            // Routing the double-click through the Open button closes the dialog the same way a
+            // button press does.
             _openSelectedBtn.PerformClick();
         }
 
@@ -723,12 +723,10 @@ namespace EvraRen.UI.Dialogs
             }
 
 
-            if (!openedSuccessful)
-            {
-                // None keeps the form open. ExamplesDownloader_FormClosing cancels any close while
-                // DialogResult is None.
-                DialogResult = DialogResult.None;
-            }
+            // OK closes the form; None keeps it open (ExamplesDownloader_FormClosing cancels any
+            // close while DialogResult is None). The Open button has no DialogResult of its own:
+            // Mono raises FormClosing as soon as a button sets it, before this click handler ran.
+            DialogResult = openedSuccessful ? DialogResult.OK : DialogResult.None;
         }
 
         #endregion Private methods
@@ -1067,7 +1065,6 @@ namespace EvraRen.UI.Dialogs
             // 
             resources.ApplyResources(_openSelectedBtn, "_openSelectedBtn");
             tableLayoutPanel2.SetColumnSpan(_openSelectedBtn, 3);
-            _openSelectedBtn.DialogResult = DialogResult.OK;
             _openSelectedBtn.Name = "_openSelectedBtn";
             _openSelectedBtn.UseVisualStyleBackColor = true;
             // 
@@ -1124,7 +1121,8 @@ namespace EvraRen.UI.Dialogs
             // 
             // _iconList
             // 
-            _iconList.ImageStream = (ImageListStreamer)resources.GetObject("_iconList.ImageStream");
+            _iconList.Images.Add((System.Drawing.Icon)(resources.GetObject("exampleDwnldNo.ico")));
+            _iconList.Images.Add((System.Drawing.Icon)(resources.GetObject("exampleDwnldYes.ico")));
             _iconList.TransparentColor = Color.Transparent;
             _iconList.Images.SetKeyName(0, "exampleDwnldNo.ico");
             _iconList.Images.SetKeyName(1, "exampleDwnldYes.ico");

@@ -275,6 +275,8 @@ namespace EvraRen.UI.Dialogs
                     _yAxisUnit.SelectedItem = _selectedPreset.AxisYUnit;
                     _xAxisCategory.SelectedItem = _selectedPreset.AxisXCategory;
                     _yAxisCategory.SelectedItem = _selectedPreset.AxisYCategory;
+                    // A preset to edit: the section disabled while the list was empty opens again.
+                    _editSectionTableLayout.Enabled = true;
                     _graphPresetOptionsTableLayout.Enabled = !_selectedPreset.IsReadOnly;
                     _deleteGraphBtn.Enabled = !_selectedPreset.IsReadOnly;
                     _graphAnnotationPg.SelectedObject = preset.Properties.Clone();

@@ -258,7 +258,7 @@ namespace EvraRen.Presenter.Services
 		    AxisXUnit			= GraphPhysicalUnit.Millimeter;
 		    AxisYUnit			= GraphPhysicalUnit.Newton;
 		    AxisXCategory		= GraphDataCategoryType.Relative;
-		    AxisYCategory		= GraphDataCategoryType.Relative;
+		    AxisYCategory		= GraphDataCategoryType.None;
 			Properties			= new GraphProperties();
 		}
 

@@ -101,7 +101,7 @@ namespace EvraRen.UI.Controls.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Scan appliance &quot;{0}&quot; including all the captures has been renamed to &quot;{1}&quot;..
+        ///   Looks up a localized string similar to &quot;{0}&quot; is not a valid name..
         /// </summary>
         public static string nameChangedErrorStr {
             get {
