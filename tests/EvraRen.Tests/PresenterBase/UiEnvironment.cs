@@ -7,6 +7,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Windows.Forms;
 using EvraRen.Domain.Calibrations;
+using EvraRen.Domain.Cameras;
 using EvraRen.Domain.DataTypes;
 using EvraRen.Domain.DataTypes.ProjectInfo;
 using EvraRen.Domain.DataTypes.Settings;
@@ -34,7 +35,10 @@ namespace EvraRen.Tests.PresenterBase
     internal sealed class UiEnvironment : IDisposable
     {
         /// <param name="fakeCameraImages">How many images 004's fake camera plays (none: no camera).</param>
-        public UiEnvironment(int fakeCameraImages = 0)
+        /// <param name="viewFactory">The windows (none: the test's views are given directly).</param>
+        /// <param name="projectManagerFactory">The UI project manager (none: the test's own).</param>
+        /// <param name="highSpeed">The fake camera is 004's high-speed one.</param>
+        public UiEnvironment(int fakeCameraImages = 0, IViewFactory viewFactory = null, IUiProjectManagerFactory projectManagerFactory = null, bool highSpeed = false)
         {
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
                 Assert.Ignore("The heart beat is a WinForms timer: run the tests under xvfb-run.");
@@ -44,18 +48,20 @@ namespace EvraRen.Tests.PresenterBase
                 var fakeFolder = Path.Combine(Domain.Folder, "fake");
                 DomainEnvironment.MakeImages(fakeFolder, fakeCameraImages, 1);
                 Domain.UseFakeCameras(fakeFolder);
+                if (highSpeed)
+                    Domain.SystemSettings.ActiveCameraDevices = new ActiveCameraDevices(new[] { new DeviceCameraIdAndType(ActiveCameraDeviceBrandType.HighspeedFake, "HighspeedFake") });
             }
             Reporter = new RecordingMessageReporter();
-            Services = new ApplicationUiServices(new InlineViewFactory(), Reporter, null, null, new TestUiProjectManager.Factory());
+            Services = new ApplicationUiServices(viewFactory ?? new InlineViewFactory(), Reporter, null, null, projectManagerFactory ?? new TestUiProjectManager.Factory());
             Services.ReportInitializationErrorsIfAny();
             CollectionAssert.IsEmpty(Reporter.Errors);
         }
 
-        public DomainEnvironment Domain { get; }
+        public DomainEnvironment Domain { get; private set; }
 
-        public RecordingMessageReporter Reporter { get; }
+        public RecordingMessageReporter Reporter { get; private set; }
 
-        public ApplicationUiServices Services { get; }
+        public ApplicationUiServices Services { get; private set; }
 
         public ProjectUiServices Project
         {
@@ -165,11 +171,24 @@ namespace EvraRen.Tests.PresenterBase
 
         public void Dispose()
         {
-            if (_locator != null)
-                _locator.ReleasePresentersIfInitialized();
-            Services.ProjectManager.AbsoluteCloseProjectIfAny();
-            Services.Dispose();
-            Domain.Dispose();
+            try
+            {
+                if (_locator != null)
+                    _locator.ReleasePresentersIfInitialized();
+                Services.ProjectManager.AbsoluteCloseProjectIfAny();
+                Services.Dispose();
+            }
+            finally
+            {
+                Domain.Dispose();
+            }
+            // Mono's collector scans stacks conservatively: a stale reference to this object must
+            // not keep the disposed program (and its single-instance services) alive for the next
+            // test.
+            _locator = null;
+            Services = null;
+            Reporter = null;
+            Domain = null;
         }
     }
 
