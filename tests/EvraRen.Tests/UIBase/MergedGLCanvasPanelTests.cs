@@ -59,9 +59,9 @@ namespace EvraRen.Tests.UIBase
 				var canvas = Field<OpenGLCanvas2D>(panel, "_openGLCanvas");
 				UiEnvironment.PumpUntil(() => panel.GetDisplayedImageSize.Width > 0);
 				// The canvas's X window takes its size a moment after the form's layout.
-				Settle(1200);
+				Settle(window, 1200);
 				Field<ToolStripButton>(panel, "_fitToWindow").PerformClick();
-				Settle(300);
+				Settle(window, 300);
 				Screenshot("merged.png");
 
 				// Side by side: the ramp from 0 to 63, the stripes from 64 to 127.
@@ -76,18 +76,18 @@ namespace EvraRen.Tests.UIBase
 				// Flip: the view is the mirror image of what it was.
 				ToolStripButton flip = Field<ToolStripButton>(panel, "_flipHorizontally");
 				flip.PerformClick();
-				Settle(300);
+				Settle(window, 300);
 				Assert.IsTrue(canvas.FlipHorizontally);
 				Bitmap flipped = panel.AcquireDisplayedImage(false);
 				Assert.Less(MeanDifference(flipped, shown, true), 8, "the mirror image");
 				Assert.Greater(MeanDifference(flipped, shown, false), 20, "not the same image");
 				Screenshot("merged-flipped.png");
 				flip.PerformClick();
-				Settle(300);
+				Settle(window, 300);
 
 				// Rotate: the scene's rows run down the view, the frames still drawn where they lie.
 				Field<ToolStripButton>(panel, "_rotateLeft").PerformClick();
-				Settle(300);
+				Settle(window, 300);
 				Screenshot("merged-rotated.png");
 				Bitmap rotated = panel.AcquireDisplayedImage(false);
 				leftEnd = canvas.ConvertImageToScreenPoint(0, 24);
@@ -136,7 +136,12 @@ namespace EvraRen.Tests.UIBase
 			return sum / ((a.Height + 1) / 2 * ((a.Width + 1) / 2));
 		}
 
-		private static void Settle(int milliseconds)
+		/// <summary>
+		/// Pumps the messages for the time given, then once more after an answer of the X server
+		/// (PointToScreen asks it): the window sizes Mono takes from the server's configure events
+		/// are then those of every resize made before, however slow the server was.
+		/// </summary>
+		private static void Settle(Control window, int milliseconds)
 		{
 			var watch = Stopwatch.StartNew();
 			while (watch.ElapsedMilliseconds < milliseconds)
@@ -144,6 +149,8 @@ namespace EvraRen.Tests.UIBase
 				Application.DoEvents();
 				Thread.Sleep(5);
 			}
+			window.PointToScreen(Point.Empty);
+			Application.DoEvents();
 		}
 
 		/// <summary>With UIBASE_SCREENSHOTS set to a folder, the screen goes there under the name.</summary>
