@@ -22,7 +22,7 @@ namespace EvraRen.UI.Panels
     /// </summary>
     public sealed class VibrographySignalInfoGraph : UserControl, IVibrographySignalInfoGraphView
     {
-        private readonly LineChart _chart;
+        private LineChart _chart;
         private Lazy<VibrographyPresenter> Presenter;
         private IReadOnlyList<SignalInfoResults> _results;
         private IReadOnlyList<double> _xValues;
@@ -31,8 +31,7 @@ namespace EvraRen.UI.Panels
 
         public VibrographySignalInfoGraph()
         {
-            _chart = new LineChart { Dock = DockStyle.Fill };
-            Controls.Add(_chart);
+            InitializeComponent();
             if (FormExtensions.IsInDesignMode())
                 return;
             _chart.EnableInteractivity(true);
@@ -122,6 +121,25 @@ namespace EvraRen.UI.Panels
                 : UiStrings.subsetSweepTime + " [s]";
             string yTitle = _dataUnit != null ? _dataUnit.SeriesName + " " + _dataUnit.PhysicalUnit.GetDescription() : string.Empty;
             _chart.SetAxisTitles(xTitle, yTitle);
+        }
+
+        private void InitializeComponent()
+        {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(VibrographySignalInfoGraph));
+            this._chart = new LineChart();
+            this.SuspendLayout();
+            // 
+            // _chart
+            // 
+            resources.ApplyResources(this._chart, "_chart");
+            this._chart.Name = "_chart";
+            // 
+            // VibrographySignalInfoGraph
+            // 
+            resources.ApplyResources(this, "$this");
+            this.Controls.Add(this._chart);
+            this.Name = "VibrographySignalInfoGraph";
+            this.ResumeLayout(false);
         }
     }
 }

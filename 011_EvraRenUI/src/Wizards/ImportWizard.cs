@@ -26,7 +26,7 @@ namespace EvraRen.UI.Wizards
             _fileTxt = new TextBox { Dock = DockStyle.Fill };
             var browse = new Button { Text = "...", Width = 30 };
             _column = new NumericUpDown { Minimum = 0, Maximum = 1000, Value = 1, Dock = DockStyle.Fill };
-            _quantityCmb = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Fill };
+            _quantityCmb = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Fill, FormattingEnabled = true };
             _quantityCmb.Items.AddRange(Enum.GetValues(typeof(MeasuredQuantityType)).Cast<object>().ToArray());
             _quantityCmb.SelectedIndex = 0;
             _quantityCmb.Format += (s, e) => e.Value = ((MeasuredQuantityType)e.ListItem).GetDescription();

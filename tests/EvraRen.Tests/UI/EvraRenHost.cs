@@ -37,13 +37,17 @@ public static class EvraRenHost
 }
 
 /// <summary>Answers the windows one step at a time; a step waits until its window is up.</summary>
-class User
+partial class User
 {
 	private readonly Queue<Func<bool>> _steps = new Queue<Func<bool>>();
 	private readonly string _screenshot = Environment.GetEnvironmentVariable("EVRAREN_SCREENSHOT");
 
+	/// <summary>The scenarios of the tools (ToolsUser.cs, when compiled with this file).</summary>
+	partial void PlayTool(string[] args);
+
 	public User(string[] args)
 	{
+		PlayTool(args);
 		string scenario = args[0];
 		if (scenario == "close")
 		{

@@ -1,0 +1,203 @@
+// The tools of the main window's Tools and Import menus, played by EvraRenHost.cs's user behind
+// the licence check on the project the launcher opens (/I:). Compiled with EvraRenHost.cs.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+
+partial class User
+{
+	partial void PlayTool(string[] args)
+	{
+		string tool;
+		switch (args[0])
+		{
+			case "vibrography": EnterBehindTheCheck(); tool = Vibrography(); break;
+			case "import": EnterBehindTheCheck(); tool = ImportMeasuredData(args[1]); break;
+			case "fea": EnterBehindTheCheck(); tool = CadFeaValidation(args[1], args[2]); break;
+			default: return;
+		}
+		Step(() => MainForm != null && Window(tool) == null && NoMessage(), () => Menu(MainForm, "_exitMenuItem"));
+		_steps.Enqueue(() => OnQuestion("Yes"));
+	}
+
+	/// <summary>Acts once ready holds.</summary>
+	private void Step(Func<bool> ready, Action act)
+	{
+		_steps.Enqueue(() =>
+		{
+			if (!ready()) return false;
+			act();
+			return true;
+		});
+	}
+
+	private static Form Window(string typeName)
+	{
+		return Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.GetType().Name == typeName && form.Visible);
+	}
+
+	private static bool NoMessage()
+	{
+		return Window("MessageBoxForm") == null && Window("CustomMessageBox") == null;
+	}
+
+	private static void OpenTool(string menuItem)
+	{
+		Form main = MainForm;
+		Console.WriteLine("MAIN [" + main.Text + "]");
+		Menu(main, menuItem);
+	}
+
+	private static bool MenuReady(string menuItem)
+	{
+		return MainForm != null && Field<ToolStripItem>(MainForm, menuItem).Enabled;
+	}
+
+	/// <summary>
+	/// Tools > Vibrography: the spectrum of the area's horizontal displacement, its peak picked
+	/// for the ODS dialog, the Campbell diagram and the signal statistics of the subsets.
+	/// </summary>
+	private string Vibrography()
+	{
+		Control graphs = null;
+		Step(() => MenuReady("_vibrographyMenuItem"), () => OpenTool("_vibrographyMenuItem"));
+		Step(() => Window("VibrographyTool") != null, () =>
+		{
+			Form tool = Window("VibrographyTool");
+			graphs = Field<Control>(tool, "_vibrographyGraphs");
+			var selector = Field<ComboBox>(graphs, "_seriesSelector");
+			foreach (object item in selector.Items) Console.WriteLine("SERIES " + item);
+			selector.SelectedIndex = selector.Items.Cast<object>().ToList().FindIndex(item => item.ToString().Contains("Area Average Horizontal"));
+		});
+		Step(() => Field<double[]>(graphs, "_amplitudeValues") != null, () =>
+		{
+			Form tool = Window("VibrographyTool");
+			double[] frequencies = Field<double[]>(graphs, "_frequencyValues"), amplitudes = Field<double[]>(graphs, "_amplitudeValues");
+			int peak = Enumerable.Range(1, amplitudes.Length - 1).OrderByDescending(i => amplitudes[i]).First();
+			Console.WriteLine("SPECTRUM lines=" + frequencies.Length + " peak=" + frequencies[peak].ToString("0.00") + " Hz");
+			// The picker's first position is the first line above 0 Hz.
+			Field<TrackBar>(graphs, "_frequencyPicker").Value = peak - 1;
+			Console.WriteLine("PICKED " + ((double)graphs.GetType().GetProperty("Frequency").GetValue(graphs)).ToString("0.00") + " Hz");
+			Click(tool, "_displayOdsBtn");
+		});
+		Step(() => Window("VibrographyOdsDialog") != null, () =>
+		{
+			Form ods = Window("VibrographyOdsDialog");
+			Console.WriteLine("ODS [" + ods.Text + "]");
+			ods.Close();
+		});
+		Step(() => Window("VibrographyOdsDialog") == null, () =>
+		{
+			Shoot();
+			Field<CheckBox>(Window("VibrographyTool"), "_subsetChb").Checked = true;
+			Field<TabControl>(graphs, "_tabControl").SelectedTab = Field<TabPage>(graphs, "_campbellDiagramTab");
+		});
+		Step(() => Field<double[,]>(Field<Control>(Field<Control>(graphs, "_campbellDiagram"), "_chart"), "_originalData") != null, () =>
+		{
+			double[,] map = Field<double[,]>(Field<Control>(Field<Control>(graphs, "_campbellDiagram"), "_chart"), "_originalData");
+			Console.WriteLine("CAMPBELL subsets=" + map.GetLength(0) + " lines=" + map.GetLength(1));
+			Field<TabControl>(graphs, "_tabControl").SelectedTab = Field<TabPage>(graphs, "_signalInfoTab");
+		});
+		Step(() => true, () =>
+		{
+			object model = Field<object>(Field<Control>(Field<Control>(graphs, "_signalInfoGraph"), "_chart"), "_plotModel");
+			var series = ((System.Collections.IEnumerable)model.GetType().GetProperty("Series").GetValue(model)).Cast<object>();
+			Console.WriteLine("SIGNAL INFO " + string.Join(", ", series.Select(item => item.GetType().GetProperty("Title").GetValue(item))));
+			Window("VibrographyTool").Close();
+		});
+		return "VibrographyTool";
+	}
+
+	/// <summary>
+	/// Import > Measured data: the wizard refuses an empty file name, takes the CSV's second
+	/// column as the test rig's load, the import tool adds it to the project, which is saved.
+	/// </summary>
+	private string ImportMeasuredData(string csv)
+	{
+		Step(() => MenuReady("_importMeasuredDataMenuItem"), () => OpenTool("_importMeasuredDataMenuItem"));
+		Step(() => Window("ImportWizard") != null, () =>
+		{
+			Form wizard = Window("ImportWizard");
+			Console.WriteLine("WIZARD [" + wizard.Text + "]");
+			wizard.BeginInvoke(new Action(((Button)wizard.AcceptButton).PerformClick));
+		});
+		_steps.Enqueue(() => OnQuestion("OK"));
+		Step(() => Window("ImportWizard") != null && NoMessage(), () =>
+		{
+			Form wizard = Window("ImportWizard");
+			Field<TextBox>(wizard, "_fileTxt").Text = csv;
+			Field<NumericUpDown>(wizard, "_column").Value = 1;
+			var quantity = Field<ComboBox>(wizard, "_quantityCmb");
+			quantity.SelectedIndex = quantity.Items.Cast<object>().ToList().FindIndex(item => quantity.GetItemText(item).StartsWith("Load"));
+			Console.WriteLine("QUANTITY " + quantity.Text + " SEPARATOR " + Field<ComboBox>(wizard, "_separatorCmb").SelectedItem);
+			wizard.BeginInvoke(new Action(((Button)wizard.AcceptButton).PerformClick));
+		});
+		Step(() => Window("MeasuredDataImportTool") != null, () =>
+		{
+			Form tool = Window("MeasuredDataImportTool");
+			foreach (object item in Field<ComboBox>(tool, "_seriesSelectorCmb").Items) Console.WriteLine("SERIES " + item);
+			Console.WriteLine("IMPORTED " + Field<NumericUpDown>(tool, "_importedDataStartNum").Value + ".." + Field<NumericUpDown>(tool, "_importedDataEndNum").Value);
+			Click(tool, "_proceedBtn");
+		});
+		Step(() => Window("MeasuredDataImportTool") == null && NoMessage(), () =>
+		{
+			StatusStrip status = AllOf(MainForm).OfType<StatusStrip>().Single();
+			Console.WriteLine("STATUS " + string.Join(" | ", status.Items.Cast<ToolStripItem>().Select(item => item.Text)));
+			Menu(MainForm, "_saveMenuItem");
+		});
+		return "MeasuredDataImportTool";
+	}
+
+	/// <summary>
+	/// Tools > CAD/FEA validation on the marked frame: imports the STL, compares the geometry and
+	/// exports the comparison.
+	/// </summary>
+	private string CadFeaValidation(string stl, string csv)
+	{
+		// The tool compares the frame marked in the seek panel: the user marks the computed frame 1.
+		Control seek = null, seeker = null;
+		Func<string, int?> slider = property => (int?)seeker.GetType().GetProperty(property).GetValue(seeker);
+		Step(() => MenuReady("_cadFeaMenuItem"), () =>
+		{
+			seek = Field<Control>(MainForm, "_seekPanel");
+			seeker = Field<Control>(seek, "_frameSeeker");
+			Console.WriteLine("FRAME " + slider("Value"));
+			if (slider("Value") != 1) MainForm.BeginInvoke(new Action(Field<ToolStripItem>(seek, "_playerNextFrame").PerformClick));
+		});
+		Step(() => slider("Value") == 1, () => Click(MainForm, seek, "_setTimeSliceMark"));
+		Step(() => slider("SliderMark") == 1, () => OpenTool("_cadFeaMenuItem"));
+		Step(() => Window("CadFeaValidationTool") != null, () =>
+		{
+			Console.WriteLine("TOOL [" + Window("CadFeaValidationTool").Text + "]");
+			Click(Window("CadFeaValidationTool"), "_importBtn");
+		});
+		_steps.Enqueue(() => OnFileDialog(Field<FileDialog>(Window("CadFeaValidationTool"), "_loadModelDialog"), stl));
+		Step(() => Window("CadFeaValidationTool") != null && Field<CheckBox>(Window("CadFeaValidationTool"), "_compareGeometryChb").Enabled,
+			() => Field<CheckBox>(Window("CadFeaValidationTool"), "_compareGeometryChb").Checked = true);
+		Step(() => true, () =>
+		{
+			Form tool = Window("CadFeaValidationTool");
+			object hud = Field<object>(tool, "_computedColorScaleHud");
+			Console.WriteLine("COMPARED [" + hud.GetType().GetProperty("Title").GetValue(hud) + "] " +
+				Convert.ToDouble(hud.GetType().GetProperty("MinValue").GetValue(hud)).ToString("0.000") + ".." +
+				Convert.ToDouble(hud.GetType().GetProperty("MaxValue").GetValue(hud)).ToString("0.000"));
+			Click(tool, "_exportComparisonBtn");
+		});
+		_steps.Enqueue(() => OnFileDialog(Field<FileDialog>(Window("CadFeaValidationTool"), "_exportFileDialog"), csv));
+		_steps.Enqueue(() => OnQuestion("OK"));
+		Step(() => NoMessage(), () => Window("CadFeaValidationTool").Close());
+		return "CadFeaValidationTool";
+	}
+
+	private static IEnumerable<Control> AllOf(Control control)
+	{
+		foreach (Control child in control.Controls)
+		{
+			yield return child;
+			foreach (Control grandChild in AllOf(child))
+				yield return grandChild;
+		}
+	}
+}
