@@ -23,8 +23,9 @@ namespace EvraRen.Tests.UI
 			if (_host == null)
 			{
 				string bin = AppDomain.CurrentDomain.BaseDirectory;
-				string source = File.ReadAllText(Path.Combine(bin, "UI", "EvraRenHost.cs"));
-				_host = MadeAssembly.Compile("EvraRenHost.exe", true, new[] { source },
+				// The user's scenarios: EvraRenHost.cs, and the tools' in ToolsUser.cs.
+				string[] sources = new[] { "EvraRenHost.cs", "ToolsUser.cs" }.Select(file => File.ReadAllText(Path.Combine(bin, "UI", file))).ToArray();
+				_host = MadeAssembly.Compile("EvraRenHost.exe", true, sources,
 					"EvraRen.LicenseManager", "EvraRen.UI.Base", "EvraRen.Utilities");
 				// The launcher's configuration (the log4net section) is the entry program's.
 				File.Copy(Path.Combine(bin, "UI", "EvraRen.exe.config"), _host + ".config", true);

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using EvraRen.Domain.Calibrations;
@@ -12,7 +11,6 @@ using EvraRen.Domain.Repository.Import;
 using EvraRen.Domain.Repository.Scenes;
 using EvraRen.Domain.Workflow;
 using EvraRen.Tests.Domain;
-using EvraRen.Tests.UIBase;
 using NUnit.Framework;
 
 namespace EvraRen.Tests.UI
@@ -25,31 +23,21 @@ namespace EvraRen.Tests.UI
 	[TestFixture]
 	public class ToolsTests
 	{
-		private static string _host;
 		private DomainJobEnvironment _env;
-
-		[OneTimeSetUp]
-		public void BuildHost()
-		{
-			if (Environment.GetEnvironmentVariable("DISPLAY") == null)
-				Assert.Ignore("The program's windows need a display (xvfb-run).");
-			string bin = AppDomain.CurrentDomain.BaseDirectory;
-			_host = MadeAssembly.Compile("EvraRenToolsHost.exe", true,
-				new[] { "EvraRenHost.cs", "ToolsUser.cs" }.Select(file => File.ReadAllText(Path.Combine(bin, "UI", file))).ToArray(),
-				"EvraRen.LicenseManager", "EvraRen.UI.Base", "EvraRen.Utilities");
-			File.Copy(Path.Combine(bin, "UI", "EvraRen.exe.config"), _host + ".config", true);
-		}
+		private ProgramRun _program;
 
 		[SetUp]
 		public void MakeHome()
 		{
+			_program = new ProgramRun();
 			_env = new DomainJobEnvironment();
 		}
 
 		[TearDown]
 		public void RemoveHome()
 		{
-			_env.Dispose();
+			_env?.Dispose();
+			_program?.Dispose();
 		}
 
 		[Test]
@@ -63,7 +51,7 @@ namespace EvraRen.Tests.UI
 				AddGridArea(storage.SceneStorages[0].CameraStorages[0].ReferenceData, 24, 18, 72, 62);
 			});
 
-			string output = Run("vibrography", "/I:" + project);
+			string output = _program.Run("vibrography", "/I:" + project);
 
 			StringAssert.Contains("SERIES T1 Displacement [mm]", output);
 			StringAssert.Contains("SPECTRUM lines=33 peak=12.70 Hz", output);
@@ -81,7 +69,7 @@ namespace EvraRen.Tests.UI
 			string csv = Path.Combine(_env.Folder, "sensor.csv");
 			File.WriteAllLines(csv, new[] { "time;load" }.Concat(Enumerable.Range(0, 7).Select(i => i * 0.05 + ";" + i * 10)));
 
-			string output = Run("import", csv, "/I:" + project);
+			string output = _program.Run("import", csv, "/I:" + project);
 
 			StringAssert.Contains("WIZARD [Import measured data]", output);
 			StringAssert.Contains("MESSAGE [Import measured data] No data to import", output);
@@ -127,7 +115,7 @@ namespace EvraRen.Tests.UI
 				"endsolid plane" });
 			string csv = Path.Combine(_env.Folder, "comparison.csv");
 
-			string output = Run("fea", stl, csv, "/I:" + project);
+			string output = _program.Run("fea", stl, csv, "/I:" + project);
 
 			StringAssert.Contains("COMPARED [Area: Displacement along normal (mm)] 2.000..2.000", output);
 			StringAssert.Contains("MESSAGE [Info] Data exported", output);
@@ -171,31 +159,6 @@ namespace EvraRen.Tests.UI
 			}
 			areas.MoveVertex(PrimitiveType.GridArea, -1, -1, corners[0]);
 			areas.RemoveVertex(PrimitiveType.GridArea, -1, -1);
-		}
-
-		/// <summary>Runs the program in a home of its own to its end and returns what the user printed.</summary>
-		private string Run(params string[] args)
-		{
-			string home = Path.Combine(_env.Folder, "home");
-			Directory.CreateDirectory(home);
-			var start = new ProcessStartInfo("mono", "\"" + _host + "\" " + string.Join(" ", args.Select(arg => "\"" + arg + "\"")))
-			{
-				UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = home
-			};
-			start.EnvironmentVariables["HOME"] = home;
-			start.EnvironmentVariables["MONO_IOMAP"] = "all";
-			using (Process process = Process.Start(start))
-			{
-				var error = process.StandardError.ReadToEndAsync();
-				var output = process.StandardOutput.ReadToEndAsync();
-				if (!process.WaitForExit(240000))
-				{
-					process.Kill();
-					process.WaitForExit();
-				}
-				TestContext.Progress.WriteLine(output.Result + error.Result);
-				return output.Result;
-			}
 		}
 	}
 }
