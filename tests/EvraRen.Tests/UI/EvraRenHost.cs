@@ -45,9 +45,13 @@ partial class User
 	/// <summary>The scenarios of the tools (ToolsUser.cs, when compiled with this file).</summary>
 	partial void PlayTool(string[] args);
 
+	/// <summary>The scenarios of the scene and calibration windows (SceneUser.cs).</summary>
+	partial void PlayScene(string[] args);
+
 	public User(string[] args)
 	{
 		PlayTool(args);
+		PlayScene(args);
 		string scenario = args[0];
 		if (scenario == "close")
 		{

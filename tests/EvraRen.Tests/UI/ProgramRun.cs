@@ -23,10 +23,10 @@ namespace EvraRen.Tests.UI
 			if (_host == null)
 			{
 				string bin = AppDomain.CurrentDomain.BaseDirectory;
-				// The user's scenarios: EvraRenHost.cs, and the tools' in ToolsUser.cs.
-				string[] sources = new[] { "EvraRenHost.cs", "ToolsUser.cs" }.Select(file => File.ReadAllText(Path.Combine(bin, "UI", file))).ToArray();
+				// The user's scenarios: EvraRenHost.cs, the tools' in ToolsUser.cs, the scenes' in SceneUser.cs.
+				string[] sources = new[] { "EvraRenHost.cs", "ToolsUser.cs", "SceneUser.cs" }.Select(file => File.ReadAllText(Path.Combine(bin, "UI", file))).ToArray();
 				_host = MadeAssembly.Compile("EvraRenHost.exe", true, sources,
-					"EvraRen.LicenseManager", "EvraRen.UI.Base", "EvraRen.Utilities");
+					"EvraRen.LicenseManager", "EvraRen.UI.Base", "EvraRen.Utilities", "EvraRen.Domain.DataTypes", "EvraRen.Domain", "EvraRen.Presenter", "EvraRen.Presenter.Base");
 				// The launcher's configuration (the log4net section) is the entry program's.
 				File.Copy(Path.Combine(bin, "UI", "EvraRen.exe.config"), _host + ".config", true);
 			}

@@ -27,9 +27,10 @@ partial class User
 	/// calibration of a mono project of chessboard images, then stereo calibration of a stereo
 	/// project from the pairs (file names sorting left before right).
 	/// </summary>
-	private void SceneJobs(string scenario, string[] args)
+	partial void PlayScene(string[] args)
 	{
-		string folder = args[1];
+		string scenario = args[0], folder = args.Length > 1 ? args[1] : null;
+		if (scenario != "scenes" && scenario != "calib") return;
 		EnterBehindTheCheck();
 		if (scenario == "scenes")
 		{
@@ -182,10 +183,12 @@ partial class User
 			var item = Field<ToolStripItem>(form, "_startNewCalibration");
 			form.BeginInvoke(new Action(item.PerformClick));
 		}));
-		_steps.Enqueue(() => OnFormNamed("CalibrationParametersDialog", dialog => FillGrid(dialog, true, tryGrid)));
+		Form grid = null;
+		_steps.Enqueue(() => OnFormNamed("CalibrationParametersDialog", dialog => FillGrid(grid = dialog, true, tryGrid)));
 		_steps.Enqueue(() =>
 		{
-			WaitFor(Visible("CalibrationParametersDialog").Count() == 0);
+			WaitFor(!grid.Visible);
+			Console.WriteLine("GRID DIALOG CLOSED " + grid.DialogResult);
 			var item = Field<ToolStripItem>(calibration, "_loadImagesFromDisk");
 			calibration.BeginInvoke(new Action(item.PerformClick));
 			return true;
