@@ -183,12 +183,11 @@ partial class User
 			var item = Field<ToolStripItem>(form, "_startNewCalibration");
 			form.BeginInvoke(new Action(item.PerformClick));
 		}));
-		Form grid = null;
-		_steps.Enqueue(() => OnFormNamed("CalibrationParametersDialog", dialog => FillGrid(grid = dialog, true, tryGrid)));
+		Func<Form> grid = AnswerGrid(true, tryGrid);
 		_steps.Enqueue(() =>
 		{
-			WaitFor(!grid.Visible);
-			Console.WriteLine("GRID DIALOG CLOSED " + grid.DialogResult);
+			WaitFor(!grid().Visible);
+			Console.WriteLine("GRID DIALOG CLOSED " + grid().DialogResult);
 			var item = Field<ToolStripItem>(calibration, "_loadImagesFromDisk");
 			calibration.BeginInvoke(new Action(item.PerformClick));
 			return true;
@@ -222,34 +221,63 @@ partial class User
 	}
 
 	/// <summary>
-	/// The grid dialog: when tried, QR detection on the shown frame and OK with the spacing empty
-	/// (refused); when filled, a chessboard of 8 x 6 inner corners 8 mm apart; then OK.
+	/// The grid dialog, a click a step as the user gives them: when tried, QR detection on the
+	/// shown frame and OK with the spacing empty (refused); when filled, a chessboard of 8 x 6 inner
+	/// corners 8 mm apart; then OK. Gives the dialog once it is up.
 	/// </summary>
-	private static void FillGrid(Form dialog, bool fill, bool tried)
+	private Func<Form> AnswerGrid(bool fill, bool tried)
 	{
-		Console.WriteLine("GRID DIALOG [" + dialog.Text + "]");
-		var spacing = Field<TextBox>(dialog, "_unitDistanceMm");
+		Form dialog = null;
+		_steps.Enqueue(() => OnFormNamed("CalibrationParametersDialog", form =>
+		{
+			dialog = form;
+			Console.WriteLine("GRID DIALOG [" + form.Text + "]");
+		}));
 		if (tried)
 		{
-			dialog.Controls[0].Controls.OfType<Button>().First(button => button.Text == "QR code").PerformClick();
-			Console.WriteLine("QR [" + Field<Label>(dialog, "_qrResult").Text + "]");
-			spacing.Text = "";
-			dialog.AcceptButton.PerformClick();
-			Console.WriteLine("EMPTY SPACING open=" + dialog.Visible + " [" + Field<ErrorProvider>(dialog, "_errorProvider").GetError(spacing) + "]");
+			_steps.Enqueue(() =>
+			{
+				Button qr = dialog.Controls[0].Controls.OfType<Button>().First(button => button.Text == "QR code");
+				dialog.BeginInvoke(new Action(qr.PerformClick));
+				return true;
+			});
+			_steps.Enqueue(() =>
+			{
+				string result = Field<Label>(dialog, "_qrResult").Text;
+				WaitFor(result != "");
+				Console.WriteLine("QR [" + result + "]");
+				Field<TextBox>(dialog, "_unitDistanceMm").Text = "";
+				var ok = (Button)dialog.AcceptButton;
+				dialog.BeginInvoke(new Action(ok.PerformClick));
+				return true;
+			});
+			_steps.Enqueue(() =>
+			{
+				string error = Field<ErrorProvider>(dialog, "_errorProvider").GetError(Field<TextBox>(dialog, "_unitDistanceMm"));
+				WaitFor(error != "");
+				Console.WriteLine("EMPTY SPACING open=" + dialog.Visible + " [" + error + "]");
+				return true;
+			});
 		}
-		if (fill)
+		_steps.Enqueue(() =>
 		{
-			Field<ComboBox>(dialog, "_gridType").SelectedItem = CalibrationGridType.Chessboard;
-			Field<NumericUpDown>(dialog, "_gridWidth").Value = 8;
-			Field<NumericUpDown>(dialog, "_gridHeight").Value = 6;
-			Field<ComboBox>(dialog, "_detectionMethod").SelectedItem = CalibrationGridDetectionMethod.AccurateSimple;
-			spacing.Text = "8";
-			Shoot("grid-dialog.png");
-		}
-		Console.WriteLine("GRID " + Field<ComboBox>(dialog, "_gridType").SelectedItem + " " + Field<NumericUpDown>(dialog, "_gridWidth").Value + "x"
-			+ Field<NumericUpDown>(dialog, "_gridHeight").Value + " " + spacing.Text + " mm");
-		var ok = (Button)dialog.AcceptButton;
-		dialog.BeginInvoke(new Action(ok.PerformClick));
+			var spacing = Field<TextBox>(dialog, "_unitDistanceMm");
+			if (fill)
+			{
+				Field<ComboBox>(dialog, "_gridType").SelectedItem = CalibrationGridType.Chessboard;
+				Field<NumericUpDown>(dialog, "_gridWidth").Value = 8;
+				Field<NumericUpDown>(dialog, "_gridHeight").Value = 6;
+				Field<ComboBox>(dialog, "_detectionMethod").SelectedItem = CalibrationGridDetectionMethod.AccurateSimple;
+				spacing.Text = "8";
+				Shoot("grid-dialog.png");
+			}
+			Console.WriteLine("GRID " + Field<ComboBox>(dialog, "_gridType").SelectedItem + " " + Field<NumericUpDown>(dialog, "_gridWidth").Value + "x"
+				+ Field<NumericUpDown>(dialog, "_gridHeight").Value + " " + spacing.Text + " mm");
+			var ok = (Button)dialog.AcceptButton;
+			dialog.BeginInvoke(new Action(ok.PerformClick));
+			return true;
+		});
+		return () => dialog;
 	}
 
 	/// <summary>
@@ -266,7 +294,7 @@ partial class User
 			scene.BeginInvoke(new Action(item.PerformClick));
 			return true;
 		});
-		_steps.Enqueue(() => OnFormNamed("CalibrationParametersDialog", dialog => FillGrid(dialog, false, false)));
+		AnswerGrid(false, false);
 		_steps.Enqueue(() => OnFormNamed("CoordinateSystemForm", form =>
 		{
 			window = form;
