@@ -212,6 +212,28 @@ namespace EvraRen.Domain.Cameras
 
         #endregion Ximea devices
 
+        #region Fake devices
+
+        [DisplayName("Camera Fake")]
+        [Description("Fake cameras replaying the images of CameraParameters' fake camera image folder.")]
+        [TypeConverter(typeof(ActiveInactiveBooleanConverter))]
+        public bool RegularFakeDevices
+        {
+            get { return _types.HasFlag(ActiveCameraDeviceBrandType.RegularFake); }
+            set { SetFlag(ActiveCameraDeviceBrandType.RegularFake, value); }
+        }
+
+        [DisplayName("Camera Fake - HighSpeed")]
+        [Description("High-speed fake cameras replaying the images of CameraParameters' fake camera image folder.")]
+        [TypeConverter(typeof(ActiveInactiveBooleanConverter))]
+        public bool HighspeedFakeDevices
+        {
+            get { return _types.HasFlag(ActiveCameraDeviceBrandType.HighspeedFake); }
+            set { SetFlag(ActiveCameraDeviceBrandType.HighspeedFake, value); }
+        }
+
+        #endregion Fake devices
+
         #region CameraLink only settings
 
         [LocalizedDisplayName("cameraLinkParameters")]

@@ -118,7 +118,9 @@ namespace EvraRen.UI.Dialogs
 
         public void NotifyDownloadFinished()
         {
-            DialogResult = DialogResult.OK;
+            // Called on the downloader's thread: the dialog closes on the UI thread, whose closing
+            // releases the presenter and with it the downloader, which cannot end itself.
+            this.InvokeIfRequired(() => DialogResult = DialogResult.OK, true);
         }
 
         public void ShowInfo(int cameraCount, int frameCount, double totalMbToDownload)

@@ -123,6 +123,27 @@ namespace EvraRen.Tests.UI
 			StringAssert.Contains("RUN RETURNED", output);
 		}
 
+		[Test]
+		public void HighSpeedCaptureRecordsABurstOfTheFakeCameraAndDownloadsItIntoANewProject()
+		{
+			string fake = Path.Combine(_env.Folder, "fake");
+			DomainJobEnvironment.MakeImages(fake, 4, 96, 80, (n, x, y) => DomainJobEnvironment.Speckle(x - n, y));
+			string project = Path.Combine(_env.Folder, "burst.mpr");
+
+			// The first start switches the high-speed fake on in the system settings; the next one uses it.
+			string settings = _program.Run("fake", fake);
+			string output = _program.Run("highspeed", project);
+
+			StringAssert.Contains("SET Camera Fake - HighSpeed = True", settings);
+			StringAssert.Contains("TOOL [High speed capture tool] cameras=1", output);
+			StringAssert.Contains("RECORDED frames 0..2", output);
+			StringAssert.Contains("DOWNLOAD [High speed download] frames=3 cameras=1", output);
+			StringAssert.Contains("DOWNLOADED", output);
+			StringAssert.Contains("RUN RETURNED", output);
+			CollectionAssert.AreEqual(new[] { "Frame_000000.bmp", "Frame_000001.bmp", "Frame_000002.bmp" },
+				Directory.GetFiles(Path.Combine(_env.Folder, "Data_burst", "cam0")).Select(Path.GetFileName).OrderBy(name => name));
+		}
+
 		private string MakeProject(string name, int images, double fps, Func<int, int, int, double> pixel, Action<ProjectStorage> edit)
 		{
 			var group = new SceneGroupConfig(SceneGroupConfigType.Mono);

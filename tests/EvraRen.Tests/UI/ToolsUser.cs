@@ -16,6 +16,8 @@ partial class User
 			case "vibrography": EnterBehindTheCheck(); tool = Vibrography(); break;
 			case "import": EnterBehindTheCheck(); tool = ImportMeasuredData(args[1]); break;
 			case "fea": EnterBehindTheCheck(); tool = CadFeaValidation(args[1], args[2]); break;
+			case "fake": EnterBehindTheCheck(); tool = UseHighSpeedFake(args[1]); break;
+			case "highspeed": EnterBehindTheCheck(); tool = HighSpeedCapture(args[1]); break;
 			default: return;
 		}
 		Step(() => MainForm != null && Window(tool) == null && NoMessage(), () => Menu(MainForm, "_exitMenuItem"));
@@ -189,6 +191,101 @@ partial class User
 		_steps.Enqueue(() => OnQuestion("OK"));
 		Step(() => NoMessage(), () => Window("CadFeaValidationTool").Close());
 		return "CadFeaValidationTool";
+	}
+
+	/// <summary>
+	/// Settings > System: switches the high-speed fake cameras on and gives them the folder of
+	/// images they replay (the camera library reads them at the next start).
+	/// </summary>
+	private string UseHighSpeedFake(string folder)
+	{
+		Step(() => MainForm != null, () => Menu(MainForm, "_systemSettingsMenuItem"));
+		Step(() => Window("SettingsDialog") != null, () =>
+		{
+			Form dialog = Window("SettingsDialog");
+			PropertyGrid grid = AllOf(dialog).OfType<PropertyGrid>().First(item => item.SelectedObject != null);
+			foreach (string path in new[] { "ActiveCameraDevices.HighspeedFakeDevices=True", "CameraParameters.FakeCameraImageFolder=" + folder })
+			{
+				string[] names = path.Split('=')[0].Split('.');
+				object owner = grid.SelectedObject;
+				for (int i = 0; i < names.Length - 1; i++)
+					owner = System.ComponentModel.TypeDescriptor.GetProperties(owner)[names[i]].GetValue(owner);
+				var property = System.ComponentModel.TypeDescriptor.GetProperties(owner)[names[names.Length - 1]];
+				property.SetValue(owner, property.Converter.ConvertFromInvariantString(path.Substring(path.IndexOf('=') + 1)));
+				Console.WriteLine("SET " + property.DisplayName + " = " + property.GetValue(owner));
+			}
+			grid.Refresh();
+			Click(dialog, "_close");
+		});
+		return "SettingsDialog";
+	}
+
+	/// <summary>
+	/// New project of the high-speed fake camera, whose capture tool (camera synchronization
+	/// panel) records a burst, shows it and downloads it into the project.
+	/// </summary>
+	private string HighSpeedCapture(string project)
+	{
+		Form wizard = null;
+		Step(() => MainForm != null, () => Menu(MainForm, "_newRealtimeProjectMenuItem"));
+		_steps.Enqueue(() => OnFileDialog(Field<FileDialog>(MainForm, "_newProjectDialog"), project));
+		Step(() => Window("NewProjectWizard") != null && Field<Control>(Field<Control>(Window("NewProjectWizard"), "_cameraLayoutSelector"), "_flowAvailableCameras").Controls.Count > 0, () =>
+		{
+			wizard = Window("NewProjectWizard");
+			Control selector = Field<Control>(wizard, "_cameraLayoutSelector");
+			Control preview = Field<Control>(selector, "_flowAvailableCameras").Controls[0];
+			Control mono = Field<System.Collections.IEnumerable>(selector, "_camerasUnits").Cast<Control>().First(unit => unit.GetType().Name == "CamerasUnitMono");
+			var drop = new DragEventArgs(new DataObject(preview), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
+			mono.GetType().BaseType.GetMethod("PreviewPanel_DragDrop", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.Invoke(mono, new object[] { Field<Control>(mono, "_flowPreviewPanel"), drop });
+		});
+		for (int page = 0; page < 4; page++)
+			Step(() => true, () =>
+			{
+				if (Window("NewProjectWizard") == null) return;
+				Control control = Field<Control>(wizard, "wizardControl1");
+				Console.WriteLine("PAGE " + ((Control)control.GetType().GetProperty("SelectedPage").GetValue(control)).Name);
+				var next = (IButtonControl)control.GetType().GetProperty("NextButton").GetValue(control);
+				wizard.BeginInvoke(new Action(next.PerformClick));
+			});
+		Step(() => Window("NewProjectWizard") == null && MainForm != null, () =>
+		{
+			Console.WriteLine("MAIN [" + MainForm.Text + "]");
+			// The user opens the camera synchronization group.
+			Field<CheckBox>(Field<Control>(MainForm, "_cameraSyncGroup"), "_checkBox").Checked = true;
+		});
+		Step(() => Field<Button>(Field<Control>(MainForm, "_cameraSyncPanel"), "_captureToolBtn").CanSelect, () =>
+			Click(MainForm, Field<Control>(MainForm, "_cameraSyncPanel"), "_captureToolBtn"));
+		// A burst of three frames: ready, trigger, look at the recorded frames, download them.
+		Step(() => Window("HighSpeedCaptureTool") != null, () =>
+		{
+			Form tool = Window("HighSpeedCaptureTool");
+			Console.WriteLine("TOOL [" + tool.Text + "] cameras=" + Field<ComboBox>(tool, "_cameraCmbbox").Items.Count + " unit=" + Field<ComboBox>(tool, "_sequenceLengthUnitCmb").Text);
+			Field<NumericUpDown>(tool, "_sequenceLengthNum").Value = 3;
+			Field<CheckBox>(tool, "_readyChb").Checked = true;
+		});
+		Step(() => Field<CheckBox>(Window("HighSpeedCaptureTool"), "_triggerChb").Enabled, () => Field<CheckBox>(Window("HighSpeedCaptureTool"), "_triggerChb").Checked = true);
+		Step(() => Field<Button>(Window("HighSpeedCaptureTool"), "_downloadBtn").Enabled, () =>
+		{
+			Form tool = Window("HighSpeedCaptureTool");
+			Control slider = Field<Control>(tool, "_rangeSlider");
+			Console.WriteLine("RECORDED frames " + slider.GetType().GetProperty("Min").GetValue(slider) + ".." + slider.GetType().GetProperty("Max").GetValue(slider));
+			Shoot();
+			Click(tool, "_downloadBtn");
+		});
+		_steps.Enqueue(() => OnQuestion("Yes") || Window("HighSpeedDownloadDialog") != null);
+		Step(() => Window("HighSpeedDownloadDialog") != null, () =>
+		{
+			Form download = Window("HighSpeedDownloadDialog");
+			Console.WriteLine("DOWNLOAD [" + download.Text + "] frames=" + Field<TextBox>(download, "_selectedFramesTxt").Text + " cameras=" + Field<TextBox>(download, "_cameraCountTxt").Text);
+			Click(download, "_proceedBtn");
+		});
+		Step(() => Window("HighSpeedDownloadDialog") == null && Window("HighSpeedCaptureTool") == null, () =>
+		{
+			Console.WriteLine("DOWNLOADED");
+			Menu(MainForm, "_saveMenuItem");
+		});
+		return "HighSpeedCaptureTool";
 	}
 
 	private static IEnumerable<Control> AllOf(Control control)
