@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -20,23 +21,34 @@ namespace EvraRen.UI.Dialogs
 
         public CsvModelSettingsDialog()
         {
-            _preview = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false, Dock = DockStyle.Fill, Font = new Font(FontFamily.GenericMonospace, 8.25f) };
-            _positionColumn = new NumericUpDown { Minimum = 0, Maximum = 1000, Value = 0, Dock = DockStyle.Fill };
-            _valuesColumn = new NumericUpDown { Minimum = -1, Maximum = 1000, Value = 3, Dock = DockStyle.Fill };
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Anchor = AnchorStyles.Right };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Anchor = AnchorStyles.Right };
+            var resources = new ComponentResourceManager(typeof(CsvModelSettingsDialog));
+            _preview = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false, Font = new Font(FontFamily.GenericMonospace, 8.25f) };
+            resources.ApplyResources(_preview, "_preview");
+            _positionColumn = new NumericUpDown { Minimum = 0, Maximum = 1000, Value = 0 };
+            resources.ApplyResources(_positionColumn, "_positionColumn");
+            _valuesColumn = new NumericUpDown { Minimum = -1, Maximum = 1000, Value = 3 };
+            resources.ApplyResources(_valuesColumn, "_valuesColumn");
+            var positionColumnLbl = new Label();
+            resources.ApplyResources(positionColumnLbl, "_positionColumnLbl");
+            var valuesColumnLbl = new Label();
+            resources.ApplyResources(valuesColumnLbl, "_valuesColumnLbl");
+            var ok = new Button { DialogResult = DialogResult.OK };
+            resources.ApplyResources(ok, "_okBtn");
+            var cancel = new Button { DialogResult = DialogResult.Cancel };
+            resources.ApplyResources(cancel, "_cancelBtn");
 
-            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 3, RowCount = 4, Padding = new Padding(8) };
+            var table = new TableLayoutPanel { ColumnCount = 3, RowCount = 4 };
+            resources.ApplyResources(table, "tableLayoutPanel1");
             table.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
             table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             table.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
             table.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
             table.Controls.Add(_preview, 0, 0);
             table.SetColumnSpan(_preview, 3);
-            table.Controls.Add(new Label { Text = "First position column (X, Y, Z)", AutoSize = true, Anchor = AnchorStyles.Left }, 0, 1);
+            table.Controls.Add(positionColumnLbl, 0, 1);
             table.Controls.Add(_positionColumn, 1, 1);
             table.SetColumnSpan(_positionColumn, 2);
-            table.Controls.Add(new Label { Text = "Values column (-1: none)", AutoSize = true, Anchor = AnchorStyles.Left }, 0, 2);
+            table.Controls.Add(valuesColumnLbl, 0, 2);
             table.Controls.Add(_valuesColumn, 1, 2);
             table.SetColumnSpan(_valuesColumn, 2);
             table.Controls.Add(ok, 1, 3);
@@ -45,10 +57,8 @@ namespace EvraRen.UI.Dialogs
 
             AcceptButton = ok;
             CancelButton = cancel;
-            Text = "CSV model";
-            ClientSize = new Size(480, 320);
+            resources.ApplyResources(this, "$this");
             ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
         }
 
         public int PositionColumnStartIndex

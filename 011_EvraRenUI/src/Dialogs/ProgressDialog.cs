@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -12,22 +13,29 @@ namespace EvraRen.UI.Dialogs
     {
         public ProgressDialog()
         {
-            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 1, RowCount = 6, Padding = new Padding(8) };
-            MainLabel = new Label { AutoSize = true, Font = new Font(Font, FontStyle.Bold), Margin = new Padding(3, 3, 3, 9) };
-            ProgressBarLbl = new Label { AutoSize = true };
-            ProgressBar = new ProgressBar { Dock = DockStyle.Fill, Height = 20 };
-            ProgressBarTotalLbl = new Label { AutoSize = true };
-            ProgressBarTotal = new ProgressBar { Dock = DockStyle.Fill, Height = 20 };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Anchor = AnchorStyles.Right };
+            var resources = new ComponentResourceManager(typeof(ProgressDialog));
+            var table = new TableLayoutPanel { ColumnCount = 1, RowCount = 6 };
+            resources.ApplyResources(table, "tableLayoutPanel1");
+            MainLabel = new Label { Font = new Font(Font, FontStyle.Bold) };
+            resources.ApplyResources(MainLabel, "MainLabel");
+            ProgressBarLbl = new Label();
+            resources.ApplyResources(ProgressBarLbl, "ProgressBarLbl");
+            ProgressBar = new ProgressBar();
+            resources.ApplyResources(ProgressBar, "ProgressBar");
+            ProgressBarTotalLbl = new Label();
+            resources.ApplyResources(ProgressBarTotalLbl, "ProgressBarTotalLbl");
+            ProgressBarTotal = new ProgressBar();
+            resources.ApplyResources(ProgressBarTotal, "ProgressBarTotal");
+            var cancel = new Button { DialogResult = DialogResult.Cancel };
+            resources.ApplyResources(cancel, "_cancelBtn");
             table.Controls.AddRange(new Control[] { MainLabel, ProgressBarLbl, ProgressBar, ProgressBarTotalLbl, ProgressBarTotal, cancel });
 
             Controls.Add(table);
             CancelButton = cancel;
-            ClientSize = new Size(420, 190);
+            resources.ApplyResources(this, "$this");
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = MinimizeBox = false;
             ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
         }
 
         public Label MainLabel { get; private set; }

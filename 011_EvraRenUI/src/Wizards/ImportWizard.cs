@@ -1,5 +1,5 @@
 using System;
-using System.Drawing;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -23,43 +23,50 @@ namespace EvraRen.UI.Wizards
 
         public ImportWizard()
         {
-            _fileTxt = new TextBox { Dock = DockStyle.Fill };
-            var browse = new Button { Text = "...", Width = 30 };
-            _column = new NumericUpDown { Minimum = 0, Maximum = 1000, Value = 1, Dock = DockStyle.Fill };
-            _quantityCmb = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Fill, FormattingEnabled = true };
+            var resources = new ComponentResourceManager(typeof(ImportWizard));
+            _fileTxt = new TextBox();
+            resources.ApplyResources(_fileTxt, "_fileTxt");
+            var browse = new Button();
+            resources.ApplyResources(browse, "_browseBtn");
+            _column = new NumericUpDown { Minimum = 0, Maximum = 1000, Value = 1 };
+            resources.ApplyResources(_column, "_column");
+            _quantityCmb = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, FormattingEnabled = true };
+            resources.ApplyResources(_quantityCmb, "_quantityCmb");
             _quantityCmb.Items.AddRange(Enum.GetValues(typeof(MeasuredQuantityType)).Cast<object>().ToArray());
             _quantityCmb.SelectedIndex = 0;
             _quantityCmb.Format += (s, e) => e.Value = ((MeasuredQuantityType)e.ListItem).GetDescription();
-            _separatorCmb = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Fill };
+            _separatorCmb = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
+            resources.ApplyResources(_separatorCmb, "_separatorCmb");
             _separatorCmb.Items.AddRange(Enum.GetValues(typeof(CsvFieldSeparator)).Cast<object>().ToArray());
             _separatorCmb.SelectedItem = CsvFieldSeparator.Semicolon;
-            var ok = new Button { Text = "OK", Anchor = AnchorStyles.Right };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Anchor = AnchorStyles.Right };
+            var ok = new Button();
+            resources.ApplyResources(ok, "_okBtn");
+            var cancel = new Button { DialogResult = DialogResult.Cancel };
+            resources.ApplyResources(cancel, "_cancelBtn");
 
-            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 3, RowCount = 5, Padding = new Padding(8) };
+            var table = new TableLayoutPanel { ColumnCount = 3, RowCount = 5 };
+            resources.ApplyResources(table, "tableLayoutPanel1");
             table.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
             table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             table.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
-            AddRow(table, 0, "CSV file", _fileTxt, browse);
-            AddRow(table, 1, "Value column", _column, null);
-            AddRow(table, 2, "Quantity", _quantityCmb, null);
-            AddRow(table, 3, "Field separator", _separatorCmb, null);
+            AddRow(table, 0, resources, "_fileLbl", _fileTxt, browse);
+            AddRow(table, 1, resources, "_columnLbl", _column, null);
+            AddRow(table, 2, resources, "_quantityLbl", _quantityCmb, null);
+            AddRow(table, 3, resources, "_separatorLbl", _separatorCmb, null);
             table.Controls.Add(ok, 1, 4);
             table.Controls.Add(cancel, 2, 4);
             Controls.Add(table);
 
             AcceptButton = ok;
             CancelButton = cancel;
-            Text = "Import measured data";
-            ClientSize = new Size(460, 170);
+            resources.ApplyResources(this, "$this");
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = MinimizeBox = false;
             ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
 
             browse.Click += (s, e) =>
             {
-                using (var dialog = new OpenFileDialog { Filter = "CSV (*.csv)|*.csv|All files (*.*)|*.*" })
+                using (var dialog = new OpenFileDialog { Filter = resources.GetString("_openFileDialog.Filter") })
                 {
                     if (dialog.ShowDialog(this) == DialogResult.OK)
                         _fileTxt.Text = dialog.FileName;
@@ -96,9 +103,11 @@ namespace EvraRen.UI.Wizards
             get { return (CsvFieldSeparator)_separatorCmb.SelectedItem; }
         }
 
-        private static void AddRow(TableLayoutPanel table, int row, string label, Control control, Control extra)
+        private static void AddRow(TableLayoutPanel table, int row, ComponentResourceManager resources, string labelName, Control control, Control extra)
         {
-            table.Controls.Add(new Label { Text = label, AutoSize = true, Anchor = AnchorStyles.Left }, 0, row);
+            var label = new Label();
+            resources.ApplyResources(label, labelName);
+            table.Controls.Add(label, 0, row);
             table.Controls.Add(control, 1, row);
             if (extra != null)
                 table.Controls.Add(extra, 2, row);
