@@ -242,11 +242,16 @@ namespace EvraRen.UI.Base {
         /// <param name="method"></param>
         private Action DecorateMethodWithSkippedEvents(Action method) {
             return () => {
-                // The counter is not decremented if method throws, so later UI events would stay
-                // suppressed.
+                // Decremented also when method throws (Mono's list boxes throw on a new data
+                // source while too short to show an item): else the window's later UI events
+                // would stay suppressed.
                 _skippedEvents++;
-                method();
-                _skippedEvents--;
+                try {
+                    method();
+                }
+                finally {
+                    _skippedEvents--;
+                }
             };
         }
 

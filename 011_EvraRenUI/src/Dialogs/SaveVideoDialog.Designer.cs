@@ -60,7 +60,8 @@ namespace EvraRen.UI.Dialogs
             // 
             // _okBtn
             // 
-            this._okBtn.DialogResult = System.Windows.Forms.DialogResult.OK;
+            // No DialogResult of its own: OkBtn_Click sets it once the data is taken (Mono closes
+            // the form as soon as a button sets it, before the button's click handler ran).
             resources.ApplyResources(this._okBtn, "_okBtn");
             this._okBtn.Name = "_okBtn";
             this._okBtn.UseVisualStyleBackColor = true;

@@ -241,6 +241,7 @@ namespace EvraRen.UI.Dialogs
             {
                 // This runs only on OK. On Cancel, ModalData keeps whatever it held before.
                 ModalData = new SaveVideoInfo(VideoFilePath, RangeStart, RangeEnd, FPS, FrameStep, OnlyComputedFrames, RecordBackwards);
+                DialogResult = DialogResult.OK;
             });
         }
     }

@@ -37,7 +37,7 @@ public static class EvraRenHost
 }
 
 /// <summary>Answers the windows one step at a time; a step waits until its window is up.</summary>
-class User
+partial class User
 {
 	private readonly Queue<Func<bool>> _steps = new Queue<Func<bool>>();
 	private readonly string _screenshot = Environment.GetEnvironmentVariable("EVRAREN_SCREENSHOT");
@@ -200,6 +200,10 @@ class User
 			}));
 			_steps.Enqueue(() => OnQuestion("OK") || OnMain(main => { Console.WriteLine("MAIN [" + main.Text + "]"); Exit(main); }));
 			_steps.Enqueue(() => OnQuestion("Yes") || MainForm == null);
+		}
+		else if (DialogScenarios.Contains(scenario))
+		{
+			DialogJobs(scenario, args);
 		}
 	}
 

@@ -23,9 +23,9 @@ namespace EvraRen.Tests.UI
 			if (_host == null)
 			{
 				string bin = AppDomain.CurrentDomain.BaseDirectory;
-				string source = File.ReadAllText(Path.Combine(bin, "UI", "EvraRenHost.cs"));
-				_host = MadeAssembly.Compile("EvraRenHost.exe", true, new[] { source },
-					"EvraRen.LicenseManager", "EvraRen.UI.Base", "EvraRen.Utilities");
+				string[] sources = Directory.GetFiles(Path.Combine(bin, "UI"), "*Host.cs").Select(File.ReadAllText).ToArray();
+				_host = MadeAssembly.Compile("EvraRenHost.exe", true, sources,
+					"EvraRen.LicenseManager", "EvraRen.UI.Base", "EvraRen.Utilities", "EvraRen.Domain.DataTypes", "EvraRen.Domain", "EvraRen.Presenter", "EvraRen.Presenter.Base");
 				// The launcher's configuration (the log4net section) is the entry program's.
 				File.Copy(Path.Combine(bin, "UI", "EvraRen.exe.config"), _host + ".config", true);
 			}
