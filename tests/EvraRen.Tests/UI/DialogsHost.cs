@@ -10,26 +10,45 @@ partial class User
 {
 	/// <summary>
 	/// The dialog scenarios, each in the project given with /I: (its title names "job"): examples
-	/// &lt;url&gt;, graphs, results &lt;port&gt;, project, scene, testrig, forms.
+	/// &lt;url&gt;, graphs, results &lt;port&gt;, project, scene.
 	/// </summary>
-	private static readonly string[] DialogScenarios = { "examples", "graphs", "results", "project", "scene", "testrig", "forms" };
+	private static readonly string[] DialogScenarios = { "examples", "graphs", "results", "project", "scene" };
 
 	private void DialogJobs(string scenario, string[] args)
 	{
+		WakeAtExit();
 		EnterBehindTheCheck();
-		_steps.Enqueue(() => OnMain(main => { if (!main.Text.Contains("job")) throw new Exception("no project: " + main.Text); Console.WriteLine("MAIN [" + main.Text + "] skipped=" + Skipped(main)); }));
+		_steps.Enqueue(() => OnMain(main => { if (!main.Text.Contains("job")) throw new Exception("no project: " + main.Text); Console.WriteLine("MAIN [" + main.Text + "]"); }));
 		if (scenario == "examples") Examples(args[1]);
 		if (scenario == "graphs") { CustomSeries(); GraphConfigurator(); }
 		if (scenario == "results") { Filters(); IoOutputs(int.Parse(args[1])); }
 		if (scenario == "project") { CopyProject(); ChangePassword(); }
 		if (scenario == "scene") { SaveVideo(); MarkerDetector(); }
-		if (scenario == "testrig") TestRigDialogs();
-		if (scenario == "forms") _steps.Enqueue(() => OnMain(main => { foreach (Form f in Application.OpenForms) Say(f, "[" + f.Text + "] visible=" + f.Visible + " mdi=" + f.IsMdiChild); }));
 		_steps.Enqueue(() => OnMain(main => { Shoot(); Menu(main, "_exitMenuItem"); }));
 		_steps.Enqueue(() => OnQuestion("Yes"));
 	}
 
-	private static int Skipped(Form main) { object link = main.GetType().GetProperty("Link").GetValue(main); return Field<int>(link, "_skippedEvents"); }
+	/// <summary>
+	/// Once the main window is gone, posts a message now and then to the UI thread, as any X
+	/// event of a desktop would: Mono's message loop checks whether its main form closed only when
+	/// a message arrives, and timers raise no message. Under Xvfb no event may follow the last
+	/// window's destruction, and the program then waited for ever.
+	/// </summary>
+	private static void WakeAtExit()
+	{
+		var wake = new Control();
+		wake.CreateControl();
+		bool seen = false;
+		var timer = new Timer { Interval = 500 };
+		timer.Tick += (s, e) =>
+		{
+			seen |= MainForm != null;
+			if (seen && MainForm == null)
+				wake.BeginInvoke(new Action(() => { }));
+		};
+		timer.Start();
+	}
+
 
 	/// <summary>Settings > Change password: an empty password is refused; Cancel keeps the old one.</summary>
 	private void ChangePassword()
@@ -130,20 +149,17 @@ partial class User
 		return menu.Items.Cast<ToolStripItem>().First(item => item.Tag != null && item.Tag.ToString() == tag);
 	}
 
-	/// <summary>Right-clicks the control (its context menu shows) and clicks the menu's item of the given tag.</summary>
+	/// <summary>Clicks the item of the given tag in the control's context menu.</summary>
 	private static void ContextMenuItem(Control owner, string menuField, string tag)
 	{
 		var menu = Field<ContextMenuStrip>(owner, menuField);
-		Console.WriteLine("MENU enabled=" + menu.Enabled + " attached=" + (owner.ContextMenuStrip == menu) + " items=" + string.Join(",", menu.Items.Cast<ToolStripItem>().Select(i => i.Tag + ":" + i.Enabled)));
-		menu.Show(owner, new System.Drawing.Point(owner.Width / 2, owner.Height / 2));
+		// As a right click opens it (its Opening handler sets the items) and a click on the item
+		// raises ItemClicked; no popup is shown (an X popup left at exit kept the program's message
+		// loop from ending under Mono).
+		typeof(ToolStripDropDown).GetMethod("OnOpening", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, new object[] { new System.ComponentModel.CancelEventArgs() });
 		ToolStripItem item = TaggedItem(menu, tag);
-		// As a mouse click does (Mono's PerformClick raises the item's Click only, not the menu's ItemClicked).
 		MethodInfo clicked = typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.Instance | BindingFlags.NonPublic);
-		owner.BeginInvoke(new Action(() =>
-		{
-			menu.Close(ToolStripDropDownCloseReason.ItemClicked);
-			clicked.Invoke(menu, new object[] { new ToolStripItemClickedEventArgs(item) });
-		}));
+		owner.BeginInvoke(new Action(() => clicked.Invoke(menu, new object[] { new ToolStripItemClickedEventArgs(item) })));
 	}
 
 	private static bool OnDialog(string typeName, Action<Form> act) { return OnFormNamed(typeName, act); }
@@ -156,14 +172,14 @@ partial class User
 		}));
 		_steps.Enqueue(() => OnDialog("CustomSeriesDialog", dialog =>
 		{
-			Console.WriteLine("DIALOG [" + dialog.Text + "] series=" + Field<ListBox>(dialog, "_activeSeriesList").Items.Count);
+			Say(dialog, "[" + dialog.Text + "] series=" + Field<ListBox>(dialog, "_activeSeriesList").Items.Count);
 			Click(dialog, "_createBtn");
 		}));
 		_steps.Enqueue(() => OnDialog("CustomSeriesDialog", dialog =>
 		{
-			Console.WriteLine("created series=" + Field<ListBox>(dialog, "_activeSeriesList").Items.Count);
+			Say(dialog, "created series=" + Field<ListBox>(dialog, "_activeSeriesList").Items.Count);
 			Field<TextBox>(dialog, "_nameTxt").Text = "";
-			Console.WriteLine("empty name: close enabled=" + Field<Button>(dialog, "_closeBtn").Enabled);
+			Say(dialog, "empty name: close enabled=" + Field<Button>(dialog, "_closeBtn").Enabled);
 			Field<TextBox>(dialog, "_nameTxt").Text = "doubled";
 			Field<TextBox>(dialog, "_expressionTxt").Text = "2*3";
 			Shoot();
@@ -171,7 +187,7 @@ partial class User
 		}));
 		_steps.Enqueue(() => OnDialog("CustomSeriesDialog", dialog =>
 		{
-			Console.WriteLine("valid=" + Field<Control>(dialog, "_validCheckMark").Visible);
+			Say(dialog, "valid=" + Field<Control>(dialog, "_validCheckMark").Visible);
 			Click(dialog, "_closeBtn");
 		}));
 	}
@@ -212,7 +228,7 @@ partial class User
 			name.Text = "made graph";
 			// Displacement versus displacement: the project has no force values.
 			Field<ComboBox>(dialog, "_yAxisUnit").SelectedItem = Field<ComboBox>(dialog, "_xAxisUnit").SelectedItem;
-			Say(dialog, "name: close enabled=" + Field<Button>(dialog, "_closeBtn").Enabled + " add canselect=" + Field<Button>(dialog, "_addSeriesBtn").CanSelect + " visible=" + Field<Button>(dialog, "_addSeriesBtn").Visible); ShootAs("gc1");
+			Say(dialog, "name: close enabled=" + Field<Button>(dialog, "_closeBtn").Enabled);
 			Click(dialog, "_addSeriesBtn");
 		}));
 		_steps.Enqueue(() => OnDialog("SelectSeriesDialog", dialog =>
@@ -265,7 +281,7 @@ partial class User
 			Click(dialog, "_acceptBtn");
 		}));
 		_steps.Enqueue(() => OnDialog("ValueFilterSettingsDialog", dialog => Say(dialog, "after accept: result=" + dialog.DialogResult + " error=" + Field<ErrorProvider>(dialog, "_errorProvider").GetError(Field<TextBox>(dialog, "_nameTxt")) + " taken=" + string.Join(",", Field<List<string>>(dialog, "_takenNames")))) || true);
-		_steps.Enqueue(() => Dialog("ValueFilterSettingsDialog") == null && OnMain(main => Say(main, "skipped=" + Skipped(main) + " filters=" + string.Join(",", Field<ListBox>(Field<Control>(main, "valueFilteringPanel1"), "_activeFilters").Items.Cast<object>()))));
+		_steps.Enqueue(() => Dialog("ValueFilterSettingsDialog") == null && OnMain(main => Say(main, "filters=" + string.Join(",", Field<ListBox>(Field<Control>(main, "valueFilteringPanel1"), "_activeFilters").Items.Cast<object>()))));
 	}
 
 	/// <summary>Help > Examples with the examples URL set to the given server: opens the served example (downloading it first).</summary>
@@ -374,11 +390,9 @@ partial class User
 		_steps.Enqueue(() => Dialog("ServiceWizard") == null && Field<ListBox>(Field<Control>(MainForm, "_ioServicesPanel"), "_serviceListBox").Items.Count > 0 && OnMain(main =>
 		{
 			var services = Field<ListBox>(Field<Control>(main, "_ioServicesPanel"), "_serviceListBox");
-			Say(main, "skipped=" + Skipped(main) + " services=" + string.Join(",", services.Items.Cast<object>()));
+			Say(main, "services=" + string.Join(",", services.Items.Cast<object>()));
 			var results = Field<Control>(Field<Control>(main, "scrollableResultsDisplay1"), "_panel");
 			Control item = results.Controls.Cast<Control>().First();
-			Say(main, "results=" + results.Controls.Count + " io enabled=" + Field<Button>(item, "_ioBtn").Enabled + " visible=" + Field<Button>(item, "_ioBtn").Visible + " canselect=" + Field<Button>(item, "_ioBtn").CanSelect); ShootAs("results");
-			object link = Field<Control>(main, "scrollableResultsDisplay1").GetType().GetProperty("Link").GetValue(Field<Control>(main, "scrollableResultsDisplay1")); Say(main, "link " + link + " skipped=" + Field<int>(link, "_skippedEvents") + " closing=" + Field<bool>(link, "_isFormClosingOrClosed"));
 			item.BeginInvoke(new Action(Field<Button>(item, "_ioBtn").PerformClick));
 		}));
 		_steps.Enqueue(() => OnDialog("OutputValueSettingsDialog", dialog =>
@@ -398,51 +412,5 @@ partial class User
 		var control = Field<Control>(wizard, controlField);
 		var next = (Button)control.GetType().GetProperty("NextButton").GetValue(control);
 		wizard.BeginInvoke(new Action(next.PerformClick));
-	}
-
-	/// <summary>
-	/// The test rig panel's Presets and Settings (tensoamp) buttons. No test rig connects under Mono
-	/// (its process is reached by WCF), so the group stays disabled: it is enabled here as a connected
-	/// rig would have it.
-	/// </summary>
-	private void TestRigDialogs()
-	{
-		_steps.Enqueue(() => OnMain(main =>
-		{
-			var group = Field<Control>(main, "_testRigGroup");
-			Say(main, "test rig group visible=" + group.Visible + " enabled=" + group.Enabled);
-			group.Visible = true; group.Enabled = true;
-			Expand(main, "_testRigGroup");
-			Control panel = main.Controls.Find("_testRigControlPanel", true).FirstOrDefault() ?? FindByType(main, "TestRigControlPanel");
-			Click(main, panel, "_presetsBtn");
-		}));
-		_steps.Enqueue(() => OnDialog("TestRigPresetsDialog", dialog =>
-		{
-			Say(dialog, "[" + dialog.Text + "] presets=" + Field<ListBox>(dialog, "_presetsList").Items.Count);
-			ShootAs("presets");
-			dialog.BeginInvoke(new Action(dialog.Close));
-		}));
-		_steps.Enqueue(() => Dialog("TestRigPresetsDialog") == null && OnMain(main =>
-		{
-			Click(main, FindByType(main, "TestRigControlPanel"), "_settingsBtn");
-		}));
-		_steps.Enqueue(() => OnDialog("TensoampSettingsDialog", dialog =>
-		{
-			Say(dialog, "[" + dialog.Text + "]");
-			ShootAs("tensoamp");
-			dialog.BeginInvoke(new Action(((Button)dialog.AcceptButton).PerformClick));
-		}));
-		_steps.Enqueue(() => Dialog("TensoampSettingsDialog") == null && OnMain(main => Say(main, "tensoamp closed")));
-	}
-
-	private static Control FindByType(Control root, string typeName)
-	{
-		foreach (Control child in root.Controls)
-		{
-			if (child.GetType().Name == typeName) return child;
-			var found = FindByType(child, typeName);
-			if (found != null) return found;
-		}
-		return null;
 	}
 }

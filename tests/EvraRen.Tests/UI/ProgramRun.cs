@@ -23,9 +23,10 @@ namespace EvraRen.Tests.UI
 			if (_host == null)
 			{
 				string bin = AppDomain.CurrentDomain.BaseDirectory;
-				string[] sources = Directory.GetFiles(Path.Combine(bin, "UI"), "*Host.cs").Select(File.ReadAllText).ToArray();
+				// The user's scenarios: EvraRenHost.cs, the tools' in ToolsUser.cs, the dialogs' in DialogsHost.cs.
+				string[] sources = new[] { "EvraRenHost.cs", "ToolsUser.cs", "DialogsHost.cs" }.Select(file => File.ReadAllText(Path.Combine(bin, "UI", file))).ToArray();
 				_host = MadeAssembly.Compile("EvraRenHost.exe", true, sources,
-					"EvraRen.LicenseManager", "EvraRen.UI.Base", "EvraRen.Utilities", "EvraRen.Domain.DataTypes", "EvraRen.Domain", "EvraRen.Presenter", "EvraRen.Presenter.Base");
+					"EvraRen.LicenseManager", "EvraRen.UI.Base", "EvraRen.Utilities", "EvraRen.Domain.DataTypes");
 				// The launcher's configuration (the log4net section) is the entry program's.
 				File.Copy(Path.Combine(bin, "UI", "EvraRen.exe.config"), _host + ".config", true);
 			}
