@@ -29,26 +29,26 @@ partial class User
 	}
 
 	/// <summary>
-	/// Once the main window is gone, posts a message now and then to the UI thread, as any X
-	/// event of a desktop would: Mono's message loop checks whether its main form closed only when
-	/// a message arrives, and timers raise no message. Under Xvfb no event may follow the last
-	/// window's destruction, and the program then waited for ever.
+	/// Once the main window is disposed, ends the UI thread's message loop as its application
+	/// context does (WM_QUIT): under Mono a nested loop that runs while the window closes (the
+	/// quit question's, the progress dialog's DoEvents) can take that message first, and the
+	/// program then waited for ever with no window left.
 	/// </summary>
 	private static void WakeAtExit()
 	{
-		var wake = new Control();
-		wake.CreateControl();
-		bool seen = false;
+		Form main = null;
 		var timer = new Timer { Interval = 500 };
 		timer.Tick += (s, e) =>
 		{
-			seen |= MainForm != null;
-			if (seen && MainForm == null)
-				wake.BeginInvoke(new Action(() => { }));
+			main = main ?? MainForm;
+			if (main != null && main.IsDisposed)
+			{
+				timer.Stop();
+				Application.ExitThread();
+			}
 		};
 		timer.Start();
 	}
-
 
 	/// <summary>Settings > Change password: an empty password is refused; Cancel keeps the old one.</summary>
 	private void ChangePassword()
