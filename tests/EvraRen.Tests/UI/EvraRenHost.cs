@@ -209,6 +209,10 @@ partial class User
 			_steps.Enqueue(() => OnQuestion("OK") || OnMain(main => { Console.WriteLine("MAIN [" + main.Text + "]"); Exit(main); }));
 			_steps.Enqueue(() => OnQuestion("Yes") || MainForm == null);
 		}
+		else if (DialogScenarios.Contains(scenario))
+		{
+			DialogJobs(scenario, args);
+		}
 	}
 
 	/// <summary>
