@@ -107,6 +107,21 @@ namespace CameraCalibration_NET
 				camera.RadialDistortionCoefficients);
 		}
 
+		/// <summary>
+		/// What the calibration windows show of it (003's camera calibrations pass it on).
+		/// </summary>
+		public override string ToString()
+		{
+			string text = string.Format(CultureInfo.CurrentCulture, "{0} calibration, reprojection error {1:0.###} px",
+				TypeName, Properties != null ? Properties.ReprojectionError : 0.0);
+			for (int i = 0; i < Cameras.Length; i++) {
+				CameraMatrix m = Cameras[i].CameraMatrix;
+				text += string.Format(CultureInfo.CurrentCulture, "{0}Camera {1}: focal length {2:0.#} x {3:0.#} px, centre {4:0.#}, {5:0.#}",
+					Environment.NewLine, i + 1, m.FocalLengthX, m.FocalLengthY, m.CenterX, m.CenterY);
+			}
+			return text;
+		}
+
 		private static string Format(double value)
 		{
 			return value.ToString("R", CultureInfo.InvariantCulture);
