@@ -12,7 +12,8 @@ namespace EvraRen.Tests.UI
 	/// <summary>
 	/// The calibration windows of 011 as the user of SceneJobsHost.cs works them, behind the
 	/// licence check: a mono project of made chessboard images is calibrated (camera, then its
-	/// coordinate system from the chessboard), then a stereo project of made chessboard pairs.
+	/// coordinate system from the chessboard), then a stereo project of made chessboard pairs
+	/// (stereo calibration, then a coordinate system from four probes' typed coordinates).
 	/// </summary>
 	[TestFixture]
 	public class CalibrationWindowTests
@@ -80,6 +81,13 @@ namespace EvraRen.Tests.UI
 			Assert.That(Errors().Last(), Is.InRange(0.0, 0.5));
 			StringAssert.Contains("APPLIED status [Stereo camera calibrated]", _output);
 			StringAssert.Contains("RUN RETURNED open windows=0 steps left=0", _output);
+		}
+
+		[Test]
+		public void ProbeCoordinatesTypedForFourProbesDefineTheStereoCoordinateSystem()
+		{
+			StringAssert.Contains("PROBE COORDINATES [Probe coordinates] T1 0 0 0 | T2 10 0 0 | T3 0 10 0 | T4 10 10 0", _output);
+			StringAssert.Contains("PROBE COORDINATES CLOSED OK custom system=True", _output);
 		}
 
 		private double[] Errors()

@@ -49,6 +49,7 @@ partial class User
 			OpenScene(Path.Combine(folder, "stereo.mpr"), SceneGroupConfigType.Stereo, "StereoSceneForm",
 				pairs.Where((item, i) => i % 2 == 0).ToArray(), pairs.Where((item, i) => i % 2 == 1).ToArray());
 			CalibrateCamera("StereoSceneForm", "_stereoSceneSetupPanel", "_stereoCameraCalibration", pairs, false);
+			CoordinatesFromProbes();
 		}
 		_steps.Enqueue(() => OnMain(main => { Console.WriteLine("EXIT"); Exit(main); }));
 		_steps.Enqueue(() => OnQuestion("Yes"));
@@ -315,6 +316,54 @@ partial class User
 		{
 			WaitFor(!window.Visible);
 			Console.WriteLine("COORDINATE SYSTEM APPLIED");
+			return true;
+		});
+	}
+
+	/// <summary>
+	/// In the calibrated stereo scene: four point probes clicked onto the left canvas, their
+	/// coordinates typed into the group operations' probe coordinates dialog (a 10 mm square).
+	/// </summary>
+	private void CoordinatesFromProbes()
+	{
+		Form scene = null;
+		Control canvas = null;
+		var corners = new[] { new Point(130, 100), new Point(190, 100), new Point(130, 140), new Point(190, 140) };
+		_steps.Enqueue(() =>
+		{
+			scene = Visible("StereoSceneForm").First();
+			Form left = Application.OpenForms.Cast<Form>().First(form => form.GetType().Name == "SceneCanvasForm" && form.Text.Contains("left"));
+			object tab = Property(left, "DockHandler");
+			tab.GetType().GetMethod("Activate").Invoke(tab, null);
+			WaitFor(left.Visible);
+			canvas = Field<Control>(Field<Control>(left, "_canvasPanel"), "_openGLCanvas");
+			Field<ToolStripItem>(Field<Control>(scene, "_probesAndMarkersPanel"), "_pointProbe").PerformClick();
+			foreach (Point corner in corners)
+				ClickImage(canvas, corner);
+			var item = Field<ToolStripItem>(Field<Control>(scene, "_groupOperationsPanel"), "_specifyProbeCoords");
+			scene.BeginInvoke(new Action(item.PerformClick));
+			return true;
+		});
+		Form dialog = null;
+		_steps.Enqueue(() => OnFormNamed("ProbeCoordinatesDialog", form =>
+		{
+			dialog = form;
+			var grid = (DataGridView)form.Controls.OfType<DataGridView>().Single();
+			double[][] mm = { new double[] { 0, 0, 0 }, new double[] { 10, 0, 0 }, new double[] { 0, 10, 0 }, new double[] { 10, 10, 0 } };
+			for (int row = 0; row < grid.Rows.Count && row < mm.Length; row++)
+				for (int column = 1; column <= 3; column++)
+					grid.Rows[row].Cells[column].Value = mm[row][column - 1].ToString();
+			Console.WriteLine("PROBE COORDINATES [" + form.Text + "] " + string.Join(" | ", grid.Rows.Cast<DataGridViewRow>().Select(row =>
+				string.Join(" ", row.Cells.Cast<DataGridViewCell>().Select(cell => cell.Value)))));
+			Shoot("probe-coordinates.png");
+			var ok = (Button)form.AcceptButton;
+			form.BeginInvoke(new Action(ok.PerformClick));
+		}));
+		_steps.Enqueue(() =>
+		{
+			if (OnQuestion("OK")) return false;
+			WaitFor(!dialog.Visible);
+			Console.WriteLine("PROBE COORDINATES CLOSED " + dialog.DialogResult + " custom system=" + ((ToolStripButton)Field<ToolStripItem>(Field<Control>(scene, "_stereoSceneSetupPanel"), "_customCoordSystem")).Checked);
 			return true;
 		});
 	}
