@@ -16,7 +16,6 @@ partial class User
 
 	private void DialogJobs(string scenario, string[] args)
 	{
-		WakeAtExit();
 		EnterBehindTheCheck();
 		_steps.Enqueue(() => OnMain(main => { if (!main.Text.Contains("job")) throw new Exception("no project: " + main.Text); Console.WriteLine("MAIN [" + main.Text + "]"); }));
 		if (scenario == "examples") Examples(args[1]);
@@ -26,28 +25,6 @@ partial class User
 		if (scenario == "scene") { SaveVideo(); MarkerDetector(); }
 		_steps.Enqueue(() => OnMain(main => { Shoot(); Menu(main, "_exitMenuItem"); }));
 		_steps.Enqueue(() => OnQuestion("Yes"));
-	}
-
-	/// <summary>
-	/// Once the main window is disposed, ends the UI thread's message loop as its application
-	/// context does (WM_QUIT): under Mono a nested loop that runs while the window closes (the
-	/// quit question's, the progress dialog's DoEvents) can take that message first, and the
-	/// program then waited for ever with no window left.
-	/// </summary>
-	private static void WakeAtExit()
-	{
-		Form main = null;
-		var timer = new Timer { Interval = 500 };
-		timer.Tick += (s, e) =>
-		{
-			main = main ?? MainForm;
-			if (main != null && main.IsDisposed)
-			{
-				timer.Stop();
-				Application.ExitThread();
-			}
-		};
-		timer.Start();
 	}
 
 	/// <summary>Settings > Change password: an empty password is refused; Cancel keeps the old one.</summary>
