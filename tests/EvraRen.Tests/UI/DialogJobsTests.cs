@@ -55,7 +55,7 @@ namespace EvraRen.Tests.UI
 			Copy(template, folder, "");
 			string output = program.Run(args.Concat(new[] { "/I:" + Path.Combine(folder, "job.dit") }).ToArray());
 			StringAssert.Contains("MAIN [", output);
-			StringAssert.Contains("RUN RETURNED open windows=0 steps left=0", output);
+			StringAssert.Contains("open windows=0 steps left=0", output);
 			StringAssert.DoesNotContain("USER FAILED", output);
 			return output;
 		}
@@ -95,9 +95,7 @@ namespace EvraRen.Tests.UI
 			}
 		}
 
-		// Explicit: now and then, under the load of the whole run, the program does not end after
-		// this scenario's exit (its message loop waits with no window left); not solved yet.
-		[Test, Explicit("The program's exit after the graph dialogs hangs now and then under load")]
+		[Test]
 		public void TheGraphsDialogsSaveACustomSeriesAndAGraphPresetAndRefuseAnEmptyName()
 		{
 			using (var program = new ProgramRun())

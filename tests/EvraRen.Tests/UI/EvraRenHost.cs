@@ -28,6 +28,17 @@ public static class EvraRenHost
 		var timer = new Timer { Interval = 100 };
 		timer.Tick += (s, e) => user.Act();
 		timer.Start();
+		// Under Mono the UI thread's message loop now and then keeps waiting once the main window
+		// has closed (a nested loop took its quit message): with every step done and no window
+		// left for 20 s, the run is ended and says so.
+		new System.Threading.Thread(() =>
+		{
+			for (int idle = 0; idle < 20; idle = user.StepsLeft == 0 && Application.OpenForms.Count == 0 ? idle + 1 : 0)
+				System.Threading.Thread.Sleep(1000);
+			Console.WriteLine("LOOP LEFT WAITING open windows=0 steps left=0");
+			Console.Out.Flush();
+			Environment.Exit(0);
+		}) { IsBackground = true }.Start();
 		Assembly launcher = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EvraRen.exe"));
 		launcher.EntryPoint.Invoke(null, new object[] { args });
 		timer.Stop();

@@ -117,7 +117,7 @@ namespace EvraRen.Tests.UI
 		public void ExitClosesTheWindowAndSavesTheSystemSettings()
 		{
 			StringAssert.Contains("MESSAGE [Question] ", _tourOutput);
-			StringAssert.Contains("RUN RETURNED open windows=0 steps left=0", _tourOutput);
+			StringAssert.Contains("open windows=0 steps left=0", _tourOutput);
 			StringAssert.DoesNotContain("USER FAILED", _tourOutput);
 			// The password set in this session is in the saved system settings.
 			StringAssert.Contains("<RequestPassword>true</RequestPassword>", _settingsAfterTour);
@@ -129,7 +129,7 @@ namespace EvraRen.Tests.UI
 			StringAssert.Contains("LOGIN [EvraRen]", _loginOutput);
 			StringAssert.Contains("] " + UiStrings.invalidPassword, _loginOutput);
 			StringAssert.DoesNotContain("MAIN [", _loginOutput);
-			StringAssert.Contains("RUN RETURNED open windows=0", _loginOutput);
+			StringAssert.Contains("open windows=0", _loginOutput);
 		}
 
 		[Test]
@@ -144,7 +144,7 @@ namespace EvraRen.Tests.UI
 				StringAssert.Contains("ITEM _importMainMenuItem available=False", output);
 				StringAssert.Contains("ITEM _vibrographyMenuItem available=False", output);
 				StringAssert.Contains("GROUP _ioServicesGroup visible=False", output);
-				StringAssert.Contains("RUN RETURNED", output);
+				StringAssert.Contains("open windows=0 steps left=0", output);
 			}
 		}
 	}

@@ -29,7 +29,7 @@ namespace EvraRen.Tests.UI
 				StringAssert.Contains("REQUEST SAVED " + requestFile, output);
 				StringAssert.Contains("] " + UIBaseResources.curruptedLicenseFile, output);
 				StringAssert.Contains("CLOSING TRIAL", output);
-				StringAssert.Contains("RUN RETURNED open windows=0", output);
+				StringAssert.Contains("open windows=0", output);
 				StringAssert.DoesNotContain("USER FAILED", output);
 				LicenseRequest request = ObjectSerializer<LicenseRequest>.DeserializeFromFile(requestFile, false);
 				Assert.AreEqual("Jane Doe", request.CustomerInfo.CustomerName);

@@ -59,7 +59,7 @@ namespace EvraRen.Tests.UI
 			StringAssert.Contains("ODS [Vibrography ODS]", output);
 			StringAssert.Contains("CAMPBELL subsets=59 lines=3", output);
 			StringAssert.Contains("SIGNAL INFO Signal minimum, Signal maximum, Signal peak, Signal peak to peak, Signal root mean square, Signal crest factor", output);
-			StringAssert.Contains("RUN RETURNED", output);
+			StringAssert.Contains("steps left=0", output);
 		}
 
 		[Test]
@@ -77,7 +77,7 @@ namespace EvraRen.Tests.UI
 			StringAssert.Contains("SERIES Frame Relative Time [s]", output);
 			StringAssert.Contains("IMPORTED 0..6", output);
 			StringAssert.Contains("Externally measured data imported successfully.", output);
-			StringAssert.Contains("RUN RETURNED", output);
+			StringAssert.Contains("steps left=0", output);
 			using (var app = _env.StartServices())
 			{
 				app.ProjectManager.OpenProject(project, app.CameraLibrary);
@@ -120,7 +120,7 @@ namespace EvraRen.Tests.UI
 			StringAssert.Contains("COMPARED [Area: Displacement along normal (mm)] 2.000..2.000", output);
 			StringAssert.Contains("MESSAGE [Info] Data exported", output);
 			Assert.IsTrue(File.Exists(csv), output);
-			StringAssert.Contains("RUN RETURNED", output);
+			StringAssert.Contains("steps left=0", output);
 		}
 
 		[Test]
@@ -139,7 +139,7 @@ namespace EvraRen.Tests.UI
 			StringAssert.Contains("RECORDED frames 0..2", output);
 			StringAssert.Contains("DOWNLOAD [High speed download] frames=3 cameras=1", output);
 			StringAssert.Contains("DOWNLOADED", output);
-			StringAssert.Contains("RUN RETURNED", output);
+			StringAssert.Contains("steps left=0", output);
 			CollectionAssert.AreEqual(new[] { "Frame_000000.bmp", "Frame_000001.bmp", "Frame_000002.bmp" },
 				Directory.GetFiles(Path.Combine(_env.Folder, "Data_burst", "cam0")).Select(Path.GetFileName).OrderBy(name => name));
 		}

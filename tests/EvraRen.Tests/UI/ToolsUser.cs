@@ -143,7 +143,9 @@ partial class User
 			Console.WriteLine("IMPORTED " + Field<NumericUpDown>(tool, "_importedDataStartNum").Value + ".." + Field<NumericUpDown>(tool, "_importedDataEndNum").Value);
 			Click(tool, "_proceedBtn");
 		});
-		Step(() => Window("MeasuredDataImportTool") == null && NoMessage(), () =>
+		// The import reports its success in the status strip once it has run.
+		Step(() => Window("MeasuredDataImportTool") == null && NoMessage()
+			&& AllOf(MainForm).OfType<StatusStrip>().Single().Items.Cast<ToolStripItem>().Any(item => (item.Text ?? "").Contains("imported")), () =>
 		{
 			StatusStrip status = AllOf(MainForm).OfType<StatusStrip>().Single();
 			Console.WriteLine("STATUS " + string.Join(" | ", status.Items.Cast<ToolStripItem>().Select(item => item.Text)));
