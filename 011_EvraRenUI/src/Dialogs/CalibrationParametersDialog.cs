@@ -21,29 +21,41 @@ namespace EvraRen.UI.Dialogs
         private readonly ComboBox _gridType = Choices<CalibrationGridType>();
         private readonly NumericUpDown _gridWidth = Number(CalibrationParameters.MinimumWidth, 100);
         private readonly NumericUpDown _gridHeight = Number(CalibrationParameters.MinimumHeight, 100);
-        private readonly TextBox _unitDistanceMm = new TextBox { Dock = DockStyle.Fill };
+        private readonly TextBox _unitDistanceMm = new TextBox();
         private readonly ComboBox _detectionMethod = Choices<CalibrationGridDetectionMethod>();
         private readonly NumericUpDown _radialDistortions = Number(CalibrationParameters.MinimumRadialDistortion, CalibrationParameters.MaximumRadialDistortion);
-        private readonly Label _qrResult = new Label { AutoSize = true, ForeColor = Color.Red, Anchor = AnchorStyles.Left };
+        private readonly Label _qrResult = new Label { ForeColor = Color.Red };
         private readonly ErrorProvider _errorProvider = new ErrorProvider();
         private CalibrationParameters _modalData;
 
         public CalibrationParametersDialog()
         {
-            var detectQr = new Button { Text = "QR code", AutoSize = true, Anchor = AnchorStyles.Left };
-            var ok = new Button { Text = "OK", Anchor = AnchorStyles.Right };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Anchor = AnchorStyles.Right };
+            var resources = new ComponentResourceManager(typeof(CalibrationParametersDialog));
+            resources.ApplyResources(_gridType, "_gridType");
+            resources.ApplyResources(_gridWidth, "_gridWidth");
+            resources.ApplyResources(_gridHeight, "_gridHeight");
+            resources.ApplyResources(_unitDistanceMm, "_unitDistanceMm");
+            resources.ApplyResources(_detectionMethod, "_detectionMethod");
+            resources.ApplyResources(_radialDistortions, "_radialDistortions");
+            resources.ApplyResources(_qrResult, "_qrResult");
+            var detectQr = new Button();
+            resources.ApplyResources(detectQr, "_detectQrBtn");
+            var ok = new Button();
+            resources.ApplyResources(ok, "_okBtn");
+            var cancel = new Button { DialogResult = DialogResult.Cancel };
+            resources.ApplyResources(cancel, "_cancelBtn");
 
-            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 3, Padding = new Padding(8) };
+            var table = new TableLayoutPanel { ColumnCount = 3 };
+            resources.ApplyResources(table, "tableLayoutPanel1");
             table.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
             table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             table.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
-            AddRow(table, "GridType", _gridType);
-            AddRow(table, "GridWidth", _gridWidth);
-            AddRow(table, "GridHeight", _gridHeight);
-            AddRow(table, "GridNullableUnitDistanceMm", _unitDistanceMm);
-            AddRow(table, "DetectionMethod", _detectionMethod);
-            AddRow(table, "RadialDistortions", _radialDistortions);
+            AddRow(table, "GridType", _gridType, resources, "_gridTypeLbl");
+            AddRow(table, "GridWidth", _gridWidth, resources, "_gridWidthLbl");
+            AddRow(table, "GridHeight", _gridHeight, resources, "_gridHeightLbl");
+            AddRow(table, "GridNullableUnitDistanceMm", _unitDistanceMm, resources, "_unitDistanceMmLbl");
+            AddRow(table, "DetectionMethod", _detectionMethod, resources, "_detectionMethodLbl");
+            AddRow(table, "RadialDistortions", _radialDistortions, resources, "_radialDistortionsLbl");
             table.Controls.Add(detectQr, 0, table.RowCount);
             table.Controls.Add(_qrResult, 1, table.RowCount++);
             table.SetColumnSpan(_qrResult, 2);
@@ -54,11 +66,10 @@ namespace EvraRen.UI.Dialogs
             AcceptButton = ok;
             CancelButton = cancel;
             Text = TypeDescriptor.GetProperties(typeof(ComputationSettings))["CalibrationParameters"].DisplayName;
-            ClientSize = new Size(380, 250);
+            resources.ApplyResources(this, "$this");
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = MinimizeBox = false;
             ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
 
             detectQr.Click += (s, e) => Link.RunEventHandler(() => DetectQRButtonClicked.SafeInvoke(this, EventArgs.Empty));
             ok.Click += (s, e) =>
@@ -83,21 +94,22 @@ namespace EvraRen.UI.Dialogs
 
         private static ComboBox Choices<T>()
         {
-            var box = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Fill };
+            var box = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
             box.Items.AddRange(Enum.GetValues(typeof(T)).Cast<Enum>().Where(item => !item.IsEnumObsolete()).Cast<object>().ToArray());
             return box;
         }
 
         private static NumericUpDown Number(int minimum, int maximum)
         {
-            return new NumericUpDown { Minimum = minimum, Maximum = maximum, Dock = DockStyle.Fill };
+            return new NumericUpDown { Minimum = minimum, Maximum = maximum };
         }
 
         /// <summary>A row: the property's display name and its control.</summary>
-        private static void AddRow(TableLayoutPanel table, string property, Control control)
+        private static void AddRow(TableLayoutPanel table, string property, Control control, ComponentResourceManager resources, string labelName)
         {
-            string name = TypeDescriptor.GetProperties(typeof(CalibrationParameters))[property].DisplayName;
-            table.Controls.Add(new Label { Text = name, AutoSize = true, Anchor = AnchorStyles.Left }, 0, table.RowCount);
+            var label = new Label { Text = TypeDescriptor.GetProperties(typeof(CalibrationParameters))[property].DisplayName };
+            resources.ApplyResources(label, labelName);
+            table.Controls.Add(label, 0, table.RowCount);
             table.Controls.Add(control, 1, table.RowCount++);
             table.SetColumnSpan(control, 2);
         }

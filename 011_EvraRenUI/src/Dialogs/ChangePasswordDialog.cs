@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using EvraRen.Presenter.Base;
@@ -19,20 +20,31 @@ namespace EvraRen.UI.Dialogs
 
         public ChangePasswordDialog()
         {
-            _password = new TextBox { UseSystemPasswordChar = true, Dock = DockStyle.Fill };
-            _repeated = new TextBox { UseSystemPasswordChar = true, Dock = DockStyle.Fill };
-            _error = new Label { AutoSize = true, ForeColor = Color.Red };
-            var ok = new Button { Text = "OK", Anchor = AnchorStyles.Right };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Anchor = AnchorStyles.Right };
+            var resources = new ComponentResourceManager(typeof(ChangePasswordDialog));
+            _password = new TextBox { UseSystemPasswordChar = true };
+            resources.ApplyResources(_password, "_password");
+            _repeated = new TextBox { UseSystemPasswordChar = true };
+            resources.ApplyResources(_repeated, "_repeated");
+            _error = new Label { ForeColor = Color.Red };
+            resources.ApplyResources(_error, "_error");
+            var passwordLbl = new Label();
+            resources.ApplyResources(passwordLbl, "_passwordLbl");
+            var repeatedLbl = new Label();
+            resources.ApplyResources(repeatedLbl, "_repeatedLbl");
+            var ok = new Button();
+            resources.ApplyResources(ok, "_okBtn");
+            var cancel = new Button { DialogResult = DialogResult.Cancel };
+            resources.ApplyResources(cancel, "_cancelBtn");
 
-            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 3, RowCount = 4, Padding = new Padding(8) };
+            var table = new TableLayoutPanel { ColumnCount = 3, RowCount = 4 };
+            resources.ApplyResources(table, "tableLayoutPanel1");
             table.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
             table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             table.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
-            table.Controls.Add(new Label { Text = "New password", AutoSize = true, Anchor = AnchorStyles.Left }, 0, 0);
+            table.Controls.Add(passwordLbl, 0, 0);
             table.Controls.Add(_password, 1, 0);
             table.SetColumnSpan(_password, 2);
-            table.Controls.Add(new Label { Text = "Repeat", AutoSize = true, Anchor = AnchorStyles.Left }, 0, 1);
+            table.Controls.Add(repeatedLbl, 0, 1);
             table.Controls.Add(_repeated, 1, 1);
             table.SetColumnSpan(_repeated, 2);
             table.Controls.Add(_error, 0, 2);
@@ -43,12 +55,10 @@ namespace EvraRen.UI.Dialogs
 
             AcceptButton = ok;
             CancelButton = cancel;
-            Text = "Change password";
-            ClientSize = new Size(340, 130);
+            resources.ApplyResources(this, "$this");
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = MinimizeBox = false;
             ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
 
             ok.Click += (s, e) =>
             {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using EvraRen.Domain.DataTypes.Geometry;
@@ -18,7 +18,7 @@ namespace EvraRen.UI.Dialogs
     {
         private readonly DataGridView _grid = new DataGridView
         {
-            Dock = DockStyle.Fill, AllowUserToAddRows = false, AllowUserToDeleteRows = false,
+            AllowUserToAddRows = false, AllowUserToDeleteRows = false,
             AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill, RowHeadersVisible = false
         };
 
@@ -26,15 +26,20 @@ namespace EvraRen.UI.Dialogs
 
         public ProbeCoordinatesDialog()
         {
-            _grid.Columns.Add("Name", "Name");
-            _grid.Columns.Add("X", "X (mm)");
-            _grid.Columns.Add("Y", "Y (mm)");
-            _grid.Columns.Add("Z", "Z (mm)");
+            var resources = new ComponentResourceManager(typeof(ProbeCoordinatesDialog));
+            resources.ApplyResources(_grid, "_grid");
+            _grid.Columns.Add("Name", resources.GetString("_nameColumn.HeaderText"));
+            _grid.Columns.Add("X", resources.GetString("_xColumn.HeaderText"));
+            _grid.Columns.Add("Y", resources.GetString("_yColumn.HeaderText"));
+            _grid.Columns.Add("Z", resources.GetString("_zColumn.HeaderText"));
             _grid.Columns[0].ReadOnly = true;
 
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
+            var ok = new Button { DialogResult = DialogResult.OK };
+            resources.ApplyResources(ok, "_okBtn");
+            var cancel = new Button { DialogResult = DialogResult.Cancel };
+            resources.ApplyResources(cancel, "_cancelBtn");
+            var buttons = new FlowLayoutPanel { FlowDirection = FlowDirection.RightToLeft };
+            resources.ApplyResources(buttons, "flowLayoutPanel1");
             buttons.Controls.Add(cancel);
             buttons.Controls.Add(ok);
             Controls.Add(_grid);
@@ -42,10 +47,8 @@ namespace EvraRen.UI.Dialogs
 
             AcceptButton = ok;
             CancelButton = cancel;
-            Text = "Probe coordinates";
-            ClientSize = new Size(420, 260);
+            resources.ApplyResources(this, "$this");
             ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
             // A cell being edited is committed before OK reads the rows.
             FormClosing += (s, e) => _grid.EndEdit();
         }

@@ -1,5 +1,5 @@
 using System;
-using System.Drawing;
+using System.ComponentModel;
 using System.Windows.Forms;
 using EvraRen.Presenter.Base;
 using EvraRen.Presenter.Dialogs;
@@ -20,11 +20,16 @@ namespace EvraRen.UI.Dialogs
 
         public TestRigCommunicationsDialog()
         {
-            _log = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical, Dock = DockStyle.Fill };
-            _command = new TextBox { Dock = DockStyle.Fill };
-            _send = new Button { Text = "Send", Anchor = AnchorStyles.Right, Enabled = false };
+            var resources = new ComponentResourceManager(typeof(TestRigCommunicationsDialog));
+            _log = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical };
+            resources.ApplyResources(_log, "_log");
+            _command = new TextBox();
+            resources.ApplyResources(_command, "_command");
+            _send = new Button { Enabled = false };
+            resources.ApplyResources(_send, "_send");
 
-            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, RowCount = 2, Padding = new Padding(6) };
+            var table = new TableLayoutPanel { ColumnCount = 2, RowCount = 2 };
+            resources.ApplyResources(table, "tableLayoutPanel1");
             table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             table.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
             table.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
@@ -36,9 +41,7 @@ namespace EvraRen.UI.Dialogs
             Controls.Add(table);
 
             AcceptButton = _send;
-            Text = "Test rig communication";
-            ClientSize = new Size(480, 320);
-            StartPosition = FormStartPosition.CenterParent;
+            resources.ApplyResources(this, "$this");
 
             _send.Click += (s, e) => Link.RunEventHandler(() =>
             {
