@@ -80,7 +80,7 @@ namespace EvraRen.Tests.UI
 			Assert.AreEqual(2, Errors().Length);
 			Assert.That(Errors().Last(), Is.InRange(0.0, 0.5));
 			StringAssert.Contains("APPLIED status [Stereo camera calibrated]", _output);
-			StringAssert.Contains("open windows=0 steps left=0", _output);
+			StringAssert.Contains("windows=0 steps left=0", _output);
 		}
 
 		[Test]

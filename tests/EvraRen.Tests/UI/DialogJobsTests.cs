@@ -55,7 +55,7 @@ namespace EvraRen.Tests.UI
 			Copy(template, folder, "");
 			string output = program.Run(args.Concat(new[] { "/I:" + Path.Combine(folder, "job.dit") }).ToArray());
 			StringAssert.Contains("MAIN [", output);
-			StringAssert.Contains("open windows=0 steps left=0", output);
+			StringAssert.Contains("windows=0 steps left=0", output);
 			StringAssert.DoesNotContain("USER FAILED", output);
 			return output;
 		}

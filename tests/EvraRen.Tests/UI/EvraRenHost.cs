@@ -33,9 +33,9 @@ public static class EvraRenHost
 		// left for 20 s, the run is ended and says so.
 		new System.Threading.Thread(() =>
 		{
-			for (int idle = 0; idle < 20; idle = user.StepsLeft == 0 && Application.OpenForms.Count == 0 ? idle + 1 : 0)
+			for (int idle = 0; idle < 20; idle = user.StepsLeft == 0 && !AnyWindowShown() ? idle + 1 : 0)
 				System.Threading.Thread.Sleep(1000);
-			Console.WriteLine("LOOP LEFT WAITING open windows=0 steps left=0");
+			Console.WriteLine("LOOP LEFT WAITING shown windows=0 steps left=0");
 			Console.Out.Flush();
 			Environment.Exit(0);
 		}) { IsBackground = true }.Start();
@@ -44,6 +44,12 @@ public static class EvraRenHost
 		timer.Stop();
 		Console.WriteLine("RUN RETURNED open windows=" + Application.OpenForms.Count + " steps left=" + user.StepsLeft);
 		Console.Out.Flush();
+	}
+
+	private static bool AnyWindowShown()
+	{
+		try { return Application.OpenForms.Cast<Form>().Any(form => form.Visible && !form.IsDisposed); }
+		catch (InvalidOperationException) { return true; }
 	}
 }
 

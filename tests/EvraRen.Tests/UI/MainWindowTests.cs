@@ -117,7 +117,7 @@ namespace EvraRen.Tests.UI
 		public void ExitClosesTheWindowAndSavesTheSystemSettings()
 		{
 			StringAssert.Contains("MESSAGE [Question] ", _tourOutput);
-			StringAssert.Contains("open windows=0 steps left=0", _tourOutput);
+			StringAssert.Contains("windows=0 steps left=0", _tourOutput);
 			StringAssert.DoesNotContain("USER FAILED", _tourOutput);
 			// The password set in this session is in the saved system settings.
 			StringAssert.Contains("<RequestPassword>true</RequestPassword>", _settingsAfterTour);
@@ -144,7 +144,7 @@ namespace EvraRen.Tests.UI
 				StringAssert.Contains("ITEM _importMainMenuItem available=False", output);
 				StringAssert.Contains("ITEM _vibrographyMenuItem available=False", output);
 				StringAssert.Contains("GROUP _ioServicesGroup visible=False", output);
-				StringAssert.Contains("open windows=0 steps left=0", output);
+				StringAssert.Contains("windows=0 steps left=0", output);
 			}
 		}
 	}

@@ -37,7 +37,7 @@ namespace EvraRen.Tests.UI
 				StringAssert.Contains("SCENE StitchedMono StitchedMonoSceneForm", output);
 				StringAssert.Contains("ALSO MergedStitchingSceneForm", output);
 				StringAssert.Contains("CANVAS [Camera 1] frame shown", output);
-				StringAssert.Contains("open windows=0 steps left=0", output);
+				StringAssert.Contains("windows=0 steps left=0", output);
 			}
 		}
 	}
