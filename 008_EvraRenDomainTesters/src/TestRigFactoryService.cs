@@ -90,10 +90,9 @@ namespace EvraRen.Domain.Testers
         {
             foreach (var address in new List<string>(_testRigHosts.Keys))
                 CloseTestRig(address);
-            // Aborted, not closed: the caller's session would keep Close waiting.
             if (_factoryHost != null)
             {
-                _factoryHost.Abort();
+                CloseHost(_factoryHost);
                 _factoryHost = null;
             }
         }
@@ -136,8 +135,24 @@ namespace EvraRen.Domain.Testers
             if (!_testRigHosts.TryGetValue(address, out hosted))
                 return;
             _testRigHosts.Remove(address);
-            hosted.Key.Abort();
+            CloseHost(hosted.Key);
             hosted.Value.Dispose();
+        }
+
+        /// <summary>
+        /// Closed, as Mono's listener thread can fail on an aborted host's disposed handle and end the
+        /// process; aborted when a caller's open session keeps Close waiting.
+        /// </summary>
+        private static void CloseHost(ServiceHost host)
+        {
+            try
+            {
+                host.Close(TimeSpan.FromSeconds(1));
+            }
+            catch (TimeoutException)
+            {
+                host.Abort();
+            }
         }
 
         private static ServiceHost OpenHost(object singletonService, Type contract, string address)
