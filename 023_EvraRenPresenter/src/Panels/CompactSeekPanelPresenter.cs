@@ -76,9 +76,9 @@ namespace EvraRen.Presenter.Panels
 
         private void ShownFramesManager_ShownFrames(object sender, ShownFramesEventArgs e)
         {
-            // Only full-frame events with a valid index move the slider; a negative index means no
-            // frame and is ignored.
-            if (e.EventType == ShownFramesEventType.FrameDataComputed && e.FrameIndexOrNegative >= 0)
+            // Only seeks (a full frame) with a valid index move the slider; a negative index means
+            // no frame and is ignored. Frames computed while a live test runs lie beyond its length.
+            if (e.EventType == ShownFramesEventType.SeekPerformed && e.FrameIndexOrNegative >= 0)
                 View.SetFrameSeekerPosition(e.FrameIndexOrNegative);
         }
 

@@ -144,6 +144,27 @@ namespace EvraRen.Tests.UI
 				Directory.GetFiles(Path.Combine(_env.Folder, "Data_burst", "cam0")).Select(Path.GetFileName).OrderBy(name => name));
 		}
 
+		[Test]
+		public void NewRealtimeProjectShowsTheFakeCameraAndRecordsALiveTestFromTheMainWindow()
+		{
+			string fake = Path.Combine(_env.Folder, "fake");
+			DomainJobEnvironment.MakeImages(fake, 4, 96, 80, (n, x, y) => DomainJobEnvironment.Speckle(x - n, y));
+			string project = Path.Combine(_env.Folder, "live.mpr");
+
+			// The first start switches the regular fake camera on in the system settings; the next one uses it.
+			string settings = _program.Run("fake", fake, "RegularFakeDevices");
+			string output = _program.Run("live", project);
+
+			StringAssert.Contains("SET Camera Fake = True", settings);
+			StringAssert.Contains("WINDOW MonoSceneForm [Mono camera 0 [CameraFake 0]: Live Frame, 96x80", output);
+			StringAssert.Contains("LIVE FRAME SHOWN [Master camera]", output);
+			StringAssert.Contains("RUNNING [Stop] checked=True", output);
+			StringAssert.Contains("steps left=0", output);
+			int last = int.Parse(output.Split('\n').Single(line => line.StartsWith("STOPPED frames 0..")).Substring(18).Trim());
+			Assert.Greater(last, 0, "the live test recorded frames");
+			Assert.AreEqual(last + 1, Directory.GetFiles(Path.Combine(_env.Folder, "Data_live", "cam0"), "Frame_*.bmp").Length, output);
+		}
+
 		private string MakeProject(string name, int images, double fps, Func<int, int, int, double> pixel, Action<ProjectStorage> edit)
 		{
 			var group = new SceneGroupConfig(SceneGroupConfigType.Mono);

@@ -16,7 +16,8 @@ partial class User
 			case "vibrography": EnterBehindTheCheck(); tool = Vibrography(); break;
 			case "import": EnterBehindTheCheck(); tool = ImportMeasuredData(args[1]); break;
 			case "fea": EnterBehindTheCheck(); tool = CadFeaValidation(args[1], args[2]); break;
-			case "fake": EnterBehindTheCheck(); tool = UseHighSpeedFake(args[1]); break;
+			case "fake": EnterBehindTheCheck(); tool = UseFakeCamera(args[1], args.Length > 2 ? args[2] : "HighspeedFakeDevices"); break;
+			case "live": EnterBehindTheCheck(); tool = LiveTest(args[1]); break;
 			case "highspeed": EnterBehindTheCheck(); tool = HighSpeedCapture(args[1]); break;
 			default: return;
 		}
@@ -196,17 +197,17 @@ partial class User
 	}
 
 	/// <summary>
-	/// Settings > System: switches the high-speed fake cameras on and gives them the folder of
-	/// images they replay (the camera library reads them at the next start).
+	/// Settings > System: switches the (high-speed, else the given) fake cameras on and gives them
+	/// the folder of images they replay (the camera library reads them at the next start).
 	/// </summary>
-	private string UseHighSpeedFake(string folder)
+	private string UseFakeCamera(string folder, string devices)
 	{
 		Step(() => MainForm != null, () => Menu(MainForm, "_systemSettingsMenuItem"));
 		Step(() => Window("SettingsDialog") != null, () =>
 		{
 			Form dialog = Window("SettingsDialog");
 			PropertyGrid grid = AllOf(dialog).OfType<PropertyGrid>().First(item => item.SelectedObject != null);
-			foreach (string path in new[] { "ActiveCameraDevices.HighspeedFakeDevices=True", "CameraParameters.FakeCameraImageFolder=" + folder })
+			foreach (string path in new[] { "ActiveCameraDevices." + devices + "=True", "CameraParameters.FakeCameraImageFolder=" + folder })
 			{
 				string[] names = path.Split('=')[0].Split('.');
 				object owner = grid.SelectedObject;
@@ -223,13 +224,13 @@ partial class User
 	}
 
 	/// <summary>
-	/// New project of the high-speed fake camera, whose capture tool (camera synchronization
-	/// panel) records a burst, shows it and downloads it into the project.
+	/// File > New > the given live project: its file, the first available (fake) camera dropped
+	/// onto the mono unit, Next through the wizard's pages.
 	/// </summary>
-	private string HighSpeedCapture(string project)
+	private void NewLiveProject(string menuItem, string project)
 	{
 		Form wizard = null;
-		Step(() => MainForm != null, () => Menu(MainForm, "_newRealtimeProjectMenuItem"));
+		Step(() => MainForm != null, () => Menu(MainForm, menuItem));
 		_steps.Enqueue(() => OnFileDialog(Field<FileDialog>(MainForm, "_newProjectDialog"), project));
 		Step(() => Window("NewProjectWizard") != null && Field<Control>(Field<Control>(Window("NewProjectWizard"), "_cameraLayoutSelector"), "_flowAvailableCameras").Controls.Count > 0, () =>
 		{
@@ -250,6 +251,15 @@ partial class User
 				var next = (IButtonControl)control.GetType().GetProperty("NextButton").GetValue(control);
 				wizard.BeginInvoke(new Action(next.PerformClick));
 			});
+	}
+
+	/// <summary>
+	/// New project of the high-speed fake camera, whose capture tool (camera synchronization
+	/// panel) records a burst, shows it and downloads it into the project.
+	/// </summary>
+	private string HighSpeedCapture(string project)
+	{
+		NewLiveProject("_newRealtimeProjectMenuItem", project);
 		Step(() => Window("NewProjectWizard") == null && MainForm != null, () =>
 		{
 			Console.WriteLine("MAIN [" + MainForm.Text + "]");
@@ -288,6 +298,51 @@ partial class User
 			Menu(MainForm, "_saveMenuItem");
 		});
 		return "HighSpeedCaptureTool";
+	}
+
+	/// <summary>
+	/// New > Realtime measurement project on the regular fake camera: the scene's live canvas shows
+	/// its frames, the measurement panel's Run starts a live test and Stop ends it, the project is saved.
+	/// </summary>
+	private string LiveTest(string project)
+	{
+		NewLiveProject("_newRealtimeProjectMenuItem", project);
+		Form canvas = null;
+		Step(() => Window("NewProjectWizard") == null && MainForm != null && MainForm.Text.Contains(project) && Window("SceneCanvasForm") != null, () =>
+		{
+			Console.WriteLine("MAIN [" + MainForm.Text + "]");
+			foreach (Form form in Application.OpenForms.Cast<Form>().Where(item => item.Visible))
+				Console.WriteLine("WINDOW " + form.GetType().Name + " [" + form.Text + "]");
+			canvas = Window("SceneCanvasForm");
+		});
+		Step(() => FrameShown(canvas), () =>
+		{
+			Console.WriteLine("LIVE FRAME SHOWN [" + canvas.Text + "]");
+			Shoot();
+			Control measurement = Field<Control>(MainForm, "_measurementPanel");
+			var run = Field<CheckBox>(measurement, "_runTest");
+			Console.WriteLine("RUN [" + run.Text + "] enabled=" + run.Enabled + " frames saved=" + Field<CheckBox>(measurement, "_framesSaved").Checked);
+			run.Checked = true;
+		});
+		DateTime started = DateTime.MaxValue;
+		Step(() => Field<CheckBox>(Field<Control>(MainForm, "_measurementPanel"), "_runTest").Text != "Run and not append", () =>
+		{
+			var run = Field<CheckBox>(Field<Control>(MainForm, "_measurementPanel"), "_runTest");
+			Console.WriteLine("RUNNING [" + run.Text + "] checked=" + run.Checked + " [" + MainForm.Text + "]");
+			started = DateTime.Now;
+		});
+		Step(() => DateTime.Now > started.AddSeconds(2), () =>
+		{
+			Shoot();
+			Field<CheckBox>(Field<Control>(MainForm, "_measurementPanel"), "_runTest").Checked = false;
+		});
+		Step(() => Field<CheckBox>(Field<Control>(MainForm, "_measurementPanel"), "_runTest").Text == "Run and not append", () =>
+		{
+			Control seeker = Field<Control>(Field<Control>(MainForm, "_seekPanel"), "_frameSeeker");
+			Console.WriteLine("STOPPED frames 0.." + seeker.GetType().GetProperty("Max").GetValue(seeker));
+			Menu(MainForm, "_saveMenuItem");
+		});
+		return "SceneForm";
 	}
 
 	private static IEnumerable<Control> AllOf(Control control)
