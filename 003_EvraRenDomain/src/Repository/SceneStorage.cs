@@ -397,7 +397,9 @@ namespace EvraRen.Domain.Repository
                 ReferenceComputedData = data;
                 _referenceUpdated = true;
             }
-            lock (_computedDataLock) _computedData[index] = data;
+            // The frame's graph data is built again from the new data (it may have been read, as
+            // a placeholder, before the frame was computed: a snap-mode pause shows the graphs first).
+            lock (_computedDataLock) { _computedData[index] = data; _computedGraphData[index] = null; }
 
             // An empty displacement list is created once, on the first frame that carries
             // calibration probes, and stays until the scene data is cleared.

@@ -115,11 +115,15 @@ namespace EvraRen.Domain.DataTypes.GraphData
             return _units.OfType<ExpressionGraphDataUnit>().FirstOrDefault(item => item.ExpressionName == expressionName);
         }
 
-        /// <summary>The units of the named primitive (under its current name) of one value type.</summary>
+        /// <summary>
+        /// The units of the named primitive (under its current name) of one value type; an empty
+        /// name takes every primitive's (an extensometer calibration project holds only its
+        /// calibration probe, whose units its presenter reads so).
+        /// </summary>
         public PrimitiveGraphDataUnit[] GetPrimitiveGraphDataUnits(string primitiveName, GraphDataValueType valueType)
         {
             return _units.OfType<PrimitiveGraphDataUnit>()
-                .Where(item => item.ValueType == valueType && item.SourcePrimitive.Name == primitiveName)
+                .Where(item => item.ValueType == valueType && (primitiveName == string.Empty || item.SourcePrimitive.Name == primitiveName))
                 .ToArray();
         }
 

@@ -165,6 +165,25 @@ namespace EvraRen.Tests.UI
 			Assert.AreEqual(last + 1, Directory.GetFiles(Path.Combine(_env.Folder, "Data_live", "cam0"), "Frame_*.bmp").Length, output);
 		}
 
+		[Test]
+		public void ExtensometerCalibrationMeasuresTheFakeCameraBatchesAndSavesTheCalibration()
+		{
+			string fake = Path.Combine(_env.Folder, "fake");
+			DomainJobEnvironment.MakeImages(fake, 4, 96, 80, (n, x, y) => DomainJobEnvironment.Speckle(x - n, y));
+			string project = Path.Combine(_env.Folder, "calibration.mpr"), xml = Path.Combine(_env.Folder, "calibration.xml");
+
+			_program.Run("fake", fake, "RegularFakeDevices");
+			string output = _program.Run("extensometer", project, xml);
+
+			StringAssert.Contains("CALIBRATION GROUP enabled=True visible=True RUN [Run in snap mode]", output);
+			StringAssert.Contains("ROW 0: 0 | 0 |  | 0", output);
+			StringAssert.IsMatch("ROW 1: 1 \\| -?[0-9.]+ \\|", output, "the second batch's measured displacement");
+			StringAssert.Contains("REFERENCE 1.5", output);
+			StringAssert.Contains("CALIBRATION SAVED=True", output);
+			StringAssert.Contains("steps left=0", output);
+			StringAssert.Contains("<Axis>X</Axis>", File.ReadAllText(xml));
+		}
+
 		private string MakeProject(string name, int images, double fps, Func<int, int, int, double> pixel, Action<ProjectStorage> edit)
 		{
 			var group = new SceneGroupConfig(SceneGroupConfigType.Mono);

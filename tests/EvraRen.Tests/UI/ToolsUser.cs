@@ -18,6 +18,7 @@ partial class User
 			case "fea": EnterBehindTheCheck(); tool = CadFeaValidation(args[1], args[2]); break;
 			case "fake": EnterBehindTheCheck(); tool = UseFakeCamera(args[1], args.Length > 2 ? args[2] : "HighspeedFakeDevices"); break;
 			case "live": EnterBehindTheCheck(); tool = LiveTest(args[1]); break;
+			case "extensometer": EnterBehindTheCheck(); tool = ExtensometerCalibration(args[1], args[2]); break;
 			case "highspeed": EnterBehindTheCheck(); tool = HighSpeedCapture(args[1]); break;
 			default: return;
 		}
@@ -340,6 +341,62 @@ partial class User
 		{
 			Control seeker = Field<Control>(Field<Control>(MainForm, "_seekPanel"), "_frameSeeker");
 			Console.WriteLine("STOPPED frames 0.." + seeker.GetType().GetProperty("Max").GetValue(seeker));
+			Menu(MainForm, "_saveMenuItem");
+		});
+		return "SceneForm";
+	}
+
+	/// <summary>
+	/// New > Extensometer calibration on the regular fake camera: Run takes a batch (snap mode)
+	/// and Snap the next, each a row of the calibration panel; the second row's reference
+	/// displacement typed in, Stop, and the calibration saved to a file.
+	/// </summary>
+	private string ExtensometerCalibration(string project, string xml)
+	{
+		NewLiveProject("_newExtensometerCalibMenuItem", project);
+		Func<Control> measurement = () => Field<Control>(MainForm, "_measurementPanel");
+		Func<Control> calibration = () => Field<Control>(MainForm, "_extensometerCalibrationPanel");
+		Func<DataGridView> grid = () => Field<DataGridView>(calibration(), "_grid");
+		Step(() => Window("NewProjectWizard") == null && MainForm != null && MainForm.Text.Contains(project) && Window("SceneCanvasForm") != null
+			&& FrameShown(Window("SceneCanvasForm")), () =>
+		{
+			Console.WriteLine("MAIN [" + MainForm.Text + "]");
+			foreach (Form form in Application.OpenForms.Cast<Form>().Where(item => item.Visible))
+				Console.WriteLine("WINDOW " + form.GetType().Name + " [" + form.Text + "]");
+			Control group = Field<Control>(MainForm, "_extensometerCalibrationGroup");
+			var run = Field<CheckBox>(measurement(), "_runTest");
+			Console.WriteLine("CALIBRATION GROUP enabled=" + group.Enabled + " visible=" + group.Visible + " RUN [" + run.Text + "] batch=" + Field<NumericUpDown>(measurement(), "_batchSize").Value);
+			Field<CheckBox>(group, "_checkBox").Checked = true;
+			run.Checked = true;
+		});
+		Step(() => grid().Rows.Count == 1 && Field<Control>(measurement(), "_snapFrames").Enabled, () =>
+		{
+			Console.WriteLine("ROW 0: " + string.Join(" | ", grid().Rows[0].Cells.Cast<DataGridViewCell>().Select(cell => cell.Value)));
+			Click(MainForm, measurement(), "_snapFrames");
+		});
+		Step(() => grid().Rows.Count == 2, () =>
+		{
+			Console.WriteLine("ROW 1: " + string.Join(" | ", grid().Rows[1].Cells.Cast<DataGridViewCell>().Select(cell => cell.Value)));
+			DataGridView table = grid();
+			table.CurrentCell = table.Rows[1].Cells[3];
+			table.BeginEdit(true);
+			table.EditingControl.Text = "1.5";
+			table.EndEdit();
+			Console.WriteLine("REFERENCE " + table.Rows[1].Cells[3].Value);
+			Shoot();
+			Field<CheckBox>(measurement(), "_runTest").Checked = false;
+		});
+		Step(() => Field<Button>(calibration(), "_saveBtn").Enabled && !Field<CheckBox>(measurement(), "_runTest").Checked, () =>
+		{
+			Console.WriteLine("STOPPED rows=" + grid().Rows.Count);
+			Click(MainForm, calibration(), "_saveBtn");
+		});
+		// A calibration without measured values is refused with a warning instead of the dialog.
+		_steps.Enqueue(() => OnFileDialog(Field<FileDialog>(calibration(), "_saveDialog"), xml) || OnQuestion("OK"));
+		int ticks = 0;
+		Step(() => File.Exists(xml) || ++ticks > 100, () =>
+		{
+			Console.WriteLine("CALIBRATION SAVED=" + File.Exists(xml));
 			Menu(MainForm, "_saveMenuItem");
 		});
 		return "SceneForm";
