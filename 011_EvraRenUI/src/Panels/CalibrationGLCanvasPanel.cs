@@ -253,8 +253,8 @@ namespace EvraRen.UI.Panels
                 // The marker id comes from the project-wide Dot id provider and becomes part of
                 // the probe name.
                 var id = UniqueIdService.Instance.ProjectIdProvider.GetId(ProjectUniqueIdType.Dot);
-                // Screen coordinates are truncated to int before conversion to image coordinates.
-                var pos = _glCanvas.ConvertScreenToImagePoint((int)e.X, (int)e.Y);
+                // The canvas gives the press in image coordinates.
+                var pos = e.Location;
                 AddMarker(id, pos);
             }
         }

@@ -104,7 +104,7 @@ namespace EvraRen.Tests.CameraCalibration
 			return new DicImage(Width, Height, data);
 		}
 
-		private double[] BoardPoint(Pose pose, double u, double v)
+		internal double[] BoardPoint(Pose pose, double u, double v)
 		{
 			// Undistort the pixel, then meet its ray with the board plane.
 			double xd = (u - Cx) / Fx, yd = (v - Cy) / Fy, x = xd, y = yd;

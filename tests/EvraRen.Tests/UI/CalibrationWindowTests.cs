@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using DigitalImageCorrelation;
 using EvraRen.Tests.CameraCalibration;
 using ManagedIO;
 using NUnit.Framework;
@@ -13,7 +14,8 @@ namespace EvraRen.Tests.UI
 	/// The calibration windows of 011 as the user of SceneJobsHost.cs works them, behind the
 	/// licence check: a mono project of made chessboard images is calibrated (camera, then its
 	/// coordinate system from the chessboard), then a stereo project of made chessboard pairs
-	/// (stereo calibration, then a coordinate system from four probes' typed coordinates).
+	/// (stereo calibration, then a coordinate system from four probes' typed coordinates), then
+	/// a stereo project of a speckled plane calibrated for large objects from two mono calibrations.
 	/// </summary>
 	[TestFixture]
 	public class CalibrationWindowTests
@@ -47,7 +49,25 @@ namespace EvraRen.Tests.UI
 					Save(right, pose, Path.Combine(pairs, i.ToString("000") + "_1.png"));
 				}
 
-				_output = program.Run("calib", program.Home, chessboards, pairs);
+				// A speckled plane 500 mm away seen by two cameras turned 8 degrees towards its
+				// middle (139.2 mm apart), and their mono calibrations; the probes' 3D positions are
+				// the plane points the left pixels see. The right canvas seeds each probe's search
+				// with its nearest found neighbour's match, so each lies near one placed before.
+				string left = Path.Combine(program.Home, "left"), rightImages = Path.Combine(program.Home, "right");
+				Directory.CreateDirectory(left);
+				Directory.CreateDirectory(rightImages);
+				var leftPose = SyntheticCamera.Pose.Facing(0, -8, 260, 200, 500);
+				Func<double, double, bool> speckle = (x, y) => Domain.DomainJobEnvironment.Speckle(x * 0.6, y * 0.6) < 140;
+				for (int i = 0; i < 2; i++)
+				{
+					Save(camera.Draw(leftPose, speckle), Path.Combine(left, i.ToString("000") + ".png"));
+					Save(right.Draw(SyntheticCamera.Pose.Facing(0, 8, 260, 200, 500), speckle), Path.Combine(rightImages, i.ToString("000") + ".png"));
+				}
+				string probes = string.Join(";", new[] { new[] { 160, 120 }, new[] { 220, 90 }, new[] { 100, 90 }, new[] { 100, 160 }, new[] { 220, 160 }, new[] { 160, 50 } }
+					.Select(px => string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3},0", px[0], px[1], camera.BoardPoint(leftPose, px[0], px[1])[0], camera.BoardPoint(leftPose, px[0], px[1])[1])));
+
+				_output = program.Run("calib", program.Home, chessboards, pairs, left, rightImages,
+					MonoCalibration(camera, program.Home, "left.xml"), MonoCalibration(right, program.Home, "right.xml"), probes);
 			}
 		}
 
@@ -90,16 +110,45 @@ namespace EvraRen.Tests.UI
 			StringAssert.Contains("PROBE COORDINATES CLOSED OK custom system=True", _output);
 		}
 
+		[Test]
+		public void StereoCalibrationForLargeObjectsFromTwoMonoCalibrationsAndProbesIsApplied()
+		{
+			StringAssert.Contains("LARGE OBJECT WINDOW [Stereo calibration for large object]", _output);
+			StringAssert.Contains("Specify 3 D point positions", _output);
+			StringAssert.Contains("Point probes Missing", _output);
+			StringAssert.Contains("LARGE PROBES 6", _output);
+			StringAssert.Contains("LARGE APPLIED OK status [Stereo camera calibrated]", _output);
+			Match saved = Regex.Match(_output, "LARGE SAVED .*ReprojectionError=\"([^\"]+)\".*<Camera .*<Camera .*Translation=\"([^\"]+)\"");
+			Assert.That(double.Parse(saved.Groups[1].Value, CultureInfo.InvariantCulture), Is.InRange(0.0, 0.5));
+			double[] t = saved.Groups[2].Value.Split(' ').Select(value => double.Parse(value, CultureInfo.InvariantCulture)).ToArray();
+			Assert.That(Math.Sqrt(t.Sum(value => value * value)), Is.EqualTo(1000 * Math.Sin(8 * Math.PI / 180)).Within(3.0));
+		}
+
 		private double[] Errors()
 		{
 			return Regex.Matches(_output, @"CALIBRATED error px=([0-9.]+)").Cast<Match>()
 				.Select(match => double.Parse(match.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
 		}
 
+		/// <summary>The camera's mono calibration file (CameraCalibration's XML format).</summary>
+		private static string MonoCalibration(SyntheticCamera camera, string folder, string name)
+		{
+			string path = Path.Combine(folder, name);
+			File.WriteAllText(path, string.Format(CultureInfo.InvariantCulture, "<CameraCalibration Type=\"Mono\" ReprojectionError=\"0\"><Camera FocalLengthX=\"{0}\" "
+				+ "FocalLengthY=\"{1}\" CenterX=\"{2}\" CenterY=\"{3}\" K1=\"{4}\" K2=\"{5}\" K3=\"0\" Rotation=\"1 0 0 0 1 0 0 0 1\" Translation=\"0 0 0\" /></CameraCalibration>",
+				camera.Fx, camera.Fy, camera.Cx, camera.Cy, camera.K1, camera.K2));
+			return path;
+		}
+
+		private static void Save(DicImage image, string path)
+		{
+			using (image)
+				GrayScaleImageLoader.ImageToFile(path, image.Width, image.Height, image.Data, image.Width);
+		}
+
 		private static void Save(SyntheticCamera camera, SyntheticCamera.Pose pose, string path)
 		{
-			using (var image = camera.DrawChessboard(pose, Cols, Rows, Side))
-				GrayScaleImageLoader.ImageToFile(path, image.Width, image.Height, image.Data, image.Width);
+			Save(camera.DrawChessboard(pose, Cols, Rows, Side), path);
 		}
 	}
 }

@@ -25,7 +25,9 @@ partial class User
 	/// and the canvas tools used.
 	/// calib &lt;folder&gt; &lt;chessboards&gt; &lt;chessboard pairs&gt;: camera and coordinate-system
 	/// calibration of a mono project of chessboard images, then stereo calibration of a stereo
-	/// project from the pairs (file names sorting left before right).
+	/// project from the pairs (file names sorting left before right); then a stereo project of
+	/// the left and right images given is calibrated for large objects from the two mono
+	/// calibration files and the probes given ("u,v,X,Y,Z;...": left pixel, millimetres).
 	/// </summary>
 	partial void PlayScene(string[] args)
 	{
@@ -50,6 +52,8 @@ partial class User
 				pairs.Where((item, i) => i % 2 == 0).ToArray(), pairs.Where((item, i) => i % 2 == 1).ToArray());
 			CalibrateCamera("StereoSceneForm", "_stereoSceneSetupPanel", "_stereoCameraCalibration", pairs, false);
 			CoordinatesFromProbes();
+			OpenScene(Path.Combine(folder, "large.mpr"), SceneGroupConfigType.Stereo, "StereoSceneForm", args[4], args[5]);
+			CalibrateForLargeObjects(args[6], args[7], args[8]);
 		}
 		_steps.Enqueue(() => OnMain(main => { Console.WriteLine("EXIT"); Exit(main); }));
 		_steps.Enqueue(() => OnQuestion("Yes"));
@@ -364,6 +368,108 @@ partial class User
 			if (OnQuestion("OK")) return false;
 			WaitFor(!dialog.Visible);
 			Console.WriteLine("PROBE COORDINATES CLOSED " + dialog.DialogResult + " custom system=" + ((ToolStripButton)Field<ToolStripItem>(Field<Control>(scene, "_stereoSceneSetupPanel"), "_customCoordSystem")).Checked);
+			return true;
+		});
+	}
+
+	/// <summary>
+	/// The stereo scene's calibration for large objects: Apply with nothing given and the probe
+	/// coordinates with no probe (both refused), the left mono calibration loaded, a point probe
+	/// clicked onto the left canvas at each pixel given (the right canvas finds it by
+	/// correlation), their positions typed into the probe coordinates dialog, Apply with one
+	/// calibration (refused), the right calibration loaded and Apply; the saved file is printed.
+	/// </summary>
+	private void CalibrateForLargeObjects(string leftFile, string rightFile, string probes)
+	{
+		double[][] given = probes.Split(';').Select(probe => probe.Split(',').Select(value => double.Parse(value, System.Globalization.CultureInfo.InvariantCulture)).ToArray()).ToArray();
+		Form window = null, dialog = null;
+		Control left = null, right = null;
+		_steps.Enqueue(() =>
+		{
+			Form scene = Visible("StereoSceneForm").First();
+			var item = Field<ToolStripItem>(Field<Control>(scene, "_stereoSceneSetupPanel"), "_stereoCameraCalibrationForLargeObjects");
+			scene.BeginInvoke(new Action(item.PerformClick));
+			return true;
+		});
+		_steps.Enqueue(() => OnFormNamed("StereoCalibrationForLargeObjectForm", form =>
+		{
+			window = form;
+			left = Field<Control>(form, "_leftCanvasPanel");
+			right = Field<Control>(form, "_rightCanvasPanel");
+			Console.WriteLine("LARGE OBJECT WINDOW [" + form.Text + "]");
+			Click(form, "_applyBtn");
+		}));
+		_steps.Enqueue(() => OnQuestion("OK"));
+		_steps.Enqueue(() =>
+		{
+			Click(window, "_specifyProbe3dPositions");
+			return true;
+		});
+		_steps.Enqueue(() => OnQuestion("OK"));
+		_steps.Enqueue(() =>
+		{
+			Click(window, "_loadLeftCalibrationBtn");
+			return true;
+		});
+		_steps.Enqueue(() => OnFileDialog(Field<FileDialog>(window, "_openFileDialog"), leftFile));
+		_steps.Enqueue(() =>
+		{
+			WaitFor(left.BackColor == Color.YellowGreen);
+			Console.WriteLine("LEFT CALIBRATION LOADED");
+			Field<ToolStripItem>(window, "_addPointBtn").PerformClick();
+			foreach (double[] probe in given)
+				ClickImage(Field<Control>(left, "_glCanvas"), new Point((int)probe[0], (int)probe[1]));
+			return true;
+		});
+		_steps.Enqueue(() =>
+		{
+			var placed = (System.Collections.IList)left.GetType().GetMethod("GetMarkerNameCoordinatePairs").Invoke(left, null);
+			var found = (System.Collections.IList)right.GetType().GetMethod("GetMarkerNameCoordinatePairs").Invoke(right, null);
+			WaitFor(placed.Count == given.Length && found.Count == given.Length);
+			Console.WriteLine("LARGE PROBES " + placed.Count + " left: " + string.Join(" | ", placed.Cast<object>().Select(pair => Property(pair, "Coordinates")))
+				+ " right: " + string.Join(" | ", found.Cast<object>().Select(pair => Property(pair, "Coordinates"))));
+			Shoot("large-object-calibration.png");
+			Click(window, "_specifyProbe3dPositions");
+			return true;
+		});
+		_steps.Enqueue(() => OnFormNamed("ProbeCoordinatesDialog", form =>
+		{
+			dialog = form;
+			var grid = (DataGridView)form.Controls.OfType<DataGridView>().Single();
+			for (int row = 0; row < grid.Rows.Count && row < given.Length; row++)
+				for (int column = 1; column <= 3; column++)
+					grid.Rows[row].Cells[column].Value = given[row][column + 1].ToString(System.Globalization.CultureInfo.CurrentCulture);
+			Console.WriteLine("LARGE PROBE COORDINATES rows=" + grid.Rows.Count);
+			form.BeginInvoke(new Action(((Button)form.AcceptButton).PerformClick));
+		}));
+		_steps.Enqueue(() =>
+		{
+			WaitFor(!dialog.Visible);
+			Click(window, "_applyBtn");
+			return true;
+		});
+		_steps.Enqueue(() => OnQuestion("OK"));
+		_steps.Enqueue(() =>
+		{
+			Click(window, "_loadRigthCalibrationBtn");
+			return true;
+		});
+		_steps.Enqueue(() => OnFileDialog(Field<FileDialog>(window, "_openFileDialog"), rightFile));
+		_steps.Enqueue(() =>
+		{
+			WaitFor(right.BackColor == Color.YellowGreen);
+			Console.WriteLine("RIGHT CALIBRATION LOADED");
+			Click(window, "_applyBtn");
+			return true;
+		});
+		_steps.Enqueue(() =>
+		{
+			WaitFor(!window.Visible);
+			Form scene = Visible("StereoSceneForm").First();
+			string status = Field<ToolStripItem>(MainForm, "StatusLabel").Text;
+			Console.WriteLine("LARGE APPLIED " + window.DialogResult + " status [" + Field<ToolStripItem>(scene, "_cameraCalibrationStatus").Text + "] [" + status + "]");
+			string saved = status.Substring(status.IndexOf(" file ") + 6).TrimEnd('.');
+			Console.WriteLine("LARGE SAVED " + string.Join(" ", File.ReadAllLines(saved).Select(line => line.Trim())));
 			return true;
 		});
 	}
