@@ -88,6 +88,7 @@ namespace EvraRen.Tests.UI
 		public void CoordinateSystemIsDetectedOnTheChessboardFrameAndApplied()
 		{
 			StringAssert.Contains("COORDINATE SYSTEM WINDOW [Coordinate system: Mono camera 0]", _output);
+			StringAssert.Contains("POINT ADDED AT 40 30", _output);
 			StringAssert.Contains("KEYPOINTS " + Cols * Rows + ":  0.000; 0.000 |  8.000; 0.000 |  16.000; 0.000", _output);
 			StringAssert.Contains("COORDINATE SYSTEM APPLIED", _output);
 		}

@@ -287,7 +287,8 @@ partial class User
 
 	/// <summary>
 	/// The mono scene's coordinate system window, opened after the grid dialog (confirmed as it
-	/// was left): the chessboard detected on the shown frame and applied.
+	/// was left): a point added by a click, then the chessboard detected on the shown frame (which
+	/// replaces it) and applied.
 	/// </summary>
 	private void CalibrateCoordinateSystem()
 	{
@@ -304,6 +305,13 @@ partial class User
 		{
 			window = form;
 			Console.WriteLine("COORDINATE SYSTEM WINDOW [" + form.Text + "]");
+			var add = Field<ToolStripButton>(form, "_addPoint");
+			add.Checked = true;
+			ClickImage(Field<Control>(form, "_openGLCanvas"), new Point(40, 30));
+			add.Checked = false;
+			var added = (System.Collections.IList)Property(Field<System.Collections.IList>(form, "_markersOverlays")[0], "CompositeMarkers");
+			var position = (PointF)Property(added[added.Count - 1], "Position");
+			Console.WriteLine("POINT ADDED AT " + Math.Round(position.X) + " " + Math.Round(position.Y));
 			var item = Field<ToolStripItem>(form, "_detectGrid");
 			form.BeginInvoke(new Action(item.PerformClick));
 		}));
