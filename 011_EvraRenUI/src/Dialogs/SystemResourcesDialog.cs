@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
+using System.IO;
 using System.Windows.Forms;
 
 namespace EvraRen.UI.Dialogs
@@ -66,7 +67,7 @@ namespace EvraRen.UI.Dialogs
                     new[] { "Virtual memory", FormatBytes(process.VirtualMemorySize64) },
                     new[] { "Managed heap", FormatBytes(GC.GetTotalMemory(false)) },
                     new[] { "Threads", process.Threads.Count.ToString(CultureInfo.CurrentCulture) },
-                    new[] { "Handles", process.HandleCount.ToString(CultureInfo.CurrentCulture) },
+                    new[] { "Handles", HandleCount(process).ToString(CultureInfo.CurrentCulture) },
                     new[] { "Processor time", process.TotalProcessorTime.ToString(@"hh\:mm\:ss", CultureInfo.CurrentCulture) },
                 };
                 _list.BeginUpdate();
@@ -75,6 +76,14 @@ namespace EvraRen.UI.Dialogs
                     _list.Items.Add(new ListViewItem(value));
                 _list.EndUpdate();
             }
+        }
+
+        /// <summary>
+        /// Mono counts no handles (0); on Unix the process's handles are its open file descriptors.
+        /// </summary>
+        private static int HandleCount(Process process)
+        {
+            return Directory.Exists("/proc/self/fd") ? Directory.GetFileSystemEntries("/proc/self/fd").Length : process.HandleCount;
         }
 
         private static string FormatBytes(long bytes)

@@ -14,7 +14,7 @@ namespace EvraRen.Tests.UI
 	/// <summary>
 	/// The dialogs of the main window and its scene windows, each job in a program run of its own
 	/// (the users of DialogsHost.cs), behind the licence check, in a copy of a project imported
-	/// from made images with a grid area computed over them ("job").
+	/// from made images with a grid area computed over them and a cross section across it ("job").
 	/// </summary>
 	[TestFixture]
 	public class DialogJobsTests
@@ -30,6 +30,13 @@ namespace EvraRen.Tests.UI
 			{
 				job.DrawArea(PrimitiveType.GridArea, new DoublePoint(40, 30), new DoublePoint(120, 30), new DoublePoint(120, 90), new DoublePoint(40, 90));
 				job.Recompute();
+				// A cross section along the area's middle row of grid points, as the results canvas commits one drawn on it.
+				var reference = job.Storage.SceneStorages[0].CameraStorages[0].ReferenceData;
+				DoublePoint[] grid = reference.GetGridArea().GridPoints;
+				double row = grid.Select(point => point.Y).OrderBy(y => y).ElementAt(grid.Length / 2);
+				var section = grid.Select((point, i) => new { point, i }).Where(item => item.point.Y == row).OrderBy(item => item.point.X)
+					.Select(item => (ISelectedPoint)new SelectedPoint(new[] { item.i }, new[] { 1f }));
+				reference.ResultingGridModifier.SetSelectedPaths(PrimitiveType.GridArea, new ISelectedPath[] { new SelectedPath(section, "A") });
 				job.App.ProjectManager.SaveProjectIfAny();
 				job.App.ProjectManager.CloseProjectIfAny();
 				Copy(job.Folder, _template, "job");
@@ -102,6 +109,8 @@ namespace EvraRen.Tests.UI
 			{
 				string output = Run(program, _template, "graphs");
 
+				// The section's strain series, the first hidden in Show or hide series.
+				StringAssert.Contains("MainForm: cross sections shown=Area: True Strain 2(A)" + Environment.NewLine, output);
 				StringAssert.Contains("CustomSeriesDialog: empty name: close enabled=False", output);
 				StringAssert.Contains("CustomSeriesDialog: valid=True", output);
 				Assert.IsTrue(File.Exists(Path.Combine(program.Home, "EvraRen", "expressions", "doubled.mxp")));

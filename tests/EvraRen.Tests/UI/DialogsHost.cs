@@ -19,7 +19,7 @@ partial class User
 		EnterBehindTheCheck();
 		_steps.Enqueue(() => OnMain(main => { if (!main.Text.Contains("job")) throw new Exception("no project: " + main.Text); Console.WriteLine("MAIN [" + main.Text + "]"); }));
 		if (scenario == "examples") Examples(args[1]);
-		if (scenario == "graphs") { CustomSeries(); GraphConfigurator(); }
+		if (scenario == "graphs") { ShowOrHideSeries(); CustomSeries(); GraphConfigurator(); }
 		if (scenario == "results") { Filters(); IoOutputs(int.Parse(args[1])); }
 		if (scenario == "project") { CopyProject(); ChangePassword(); }
 		if (scenario == "scene") { SaveVideo(); MarkerDetector(); }
@@ -140,6 +140,42 @@ partial class User
 	}
 
 	private static bool OnDialog(string typeName, Action<Form> act) { return OnFormNamed(typeName, act); }
+
+	/// <summary>
+	/// The area cross sections graph's Show or hide series: the first series unchecked, the graph
+	/// shows the others.
+	/// </summary>
+	private void ShowOrHideSeries()
+	{
+		Func<object[]> series = () =>
+		{
+			object model = Field<object>(Field<Control>(Field<Control>(Field<Control>(MainForm, "_graphsPanel"), "_areaCrossSectionGraph"), "Chart"), "_plotModel");
+			return ((System.Collections.IEnumerable)model.GetType().GetProperty("Series").GetValue(model)).Cast<object>().ToArray();
+		};
+		Func<string> shown = () => string.Join(",", series().Where(item => (bool)item.GetType().GetProperty("IsVisible").GetValue(item)).Select(item => item.GetType().GetProperty("Title").GetValue(item)));
+		_steps.Enqueue(() => OnMain(main =>
+		{
+			Control panel = Field<Control>(main, "_graphsPanel");
+			var tabs = Field<TabControl>(panel, "_graphsTabControl");
+			WaitFor(tabs.TabPages.Contains(Field<TabPage>(panel, "_areaCrossSectionTabPage")) && series().Length > 0);
+			tabs.SelectedTab = Field<TabPage>(panel, "_areaCrossSectionTabPage");
+			Say(main, "cross sections shown=" + shown());
+			var menu = Field<ContextMenuStrip>(panel, "_aggregatedContextMenu");
+			Say(main, "show or hide series available=" + TaggedItem(menu, "ShowOrHideGraphSeries").Available);
+			ContextMenuItem(panel, "_aggregatedContextMenu", "ShowOrHideGraphSeries");
+		}));
+		_steps.Enqueue(() => OnDialog("ShowOrHideGraphSeriesDialog", dialog =>
+		{
+			var list = Field<CheckedListBox>(dialog, "_seriesList");
+			Say(dialog, "[" + dialog.Text + "] " + string.Join(",", list.Items.Cast<object>().Select((item, i) => item + "=" + list.GetItemChecked(i))));
+			list.SetItemChecked(0, false);
+			ShootAs("showorhideseries");
+			Click(dialog, "_ok");
+		}));
+		// The dialog's flags are applied once its modal loop has returned.
+		_steps.Enqueue(() => Dialog("ShowOrHideGraphSeriesDialog") == null);
+		_steps.Enqueue(() => OnMain(main => { Say(main, "cross sections shown=" + shown()); ShootAs("crosssections"); }));
+	}
 
 	private void CustomSeries()
 	{

@@ -200,6 +200,25 @@ partial class User
 				Console.WriteLine("ABOUT [" + about.Text + "] " + Field<Label>(about, "_productName").Text + " " + Field<Label>(about, "_version").Text);
 				about.Close();
 			}));
+			// Ctrl+Shift+R and Ctrl+Shift+T, which have no menu item.
+			_steps.Enqueue(() => OnMain(main => Press(main, Keys.Control | Keys.Shift | Keys.R)));
+			_steps.Enqueue(() => OnFormNamed("SystemResourcesDialog", dialog =>
+			{
+				var rows = AllControls(dialog).OfType<ListView>().Single().Items.Cast<ListViewItem>().ToArray();
+				WaitFor(rows.Length > 0);
+				foreach (ListViewItem row in rows) Console.WriteLine("RESOURCE " + row.Text + " = " + row.SubItems[1].Text);
+				using (Process process = Process.GetCurrentProcess())
+					Console.WriteLine("PROCESS threads=" + process.Threads.Count + " rss=" + File.ReadAllLines("/proc/self/status").First(line => line.StartsWith("VmRSS")));
+				ShootAs("systemresources");
+				dialog.Close();
+			}));
+			_steps.Enqueue(() => OnMain(main => Press(main, Keys.Control | Keys.Shift | Keys.T)));
+			_steps.Enqueue(() => OnFormNamed("TestRigCommunicationsDialog", dialog =>
+			{
+				Console.WriteLine("RIG COMMUNICATIONS [" + dialog.Text + "] send enabled=" + Field<Button>(dialog, "_send").Enabled + " log=" + Field<TextBox>(dialog, "_log").Text.Length);
+				ShootAs("rigcommunications");
+				dialog.Close();
+			}));
 			_steps.Enqueue(() => OnMain(main => Menu(main, "_changePasswordMenuItem")));
 			_steps.Enqueue(() => OnFormNamed("ChangePasswordDialog", dialog =>
 			{
@@ -508,6 +527,13 @@ partial class User
 	{
 		var control = Field<Button>(owner, button);
 		form.BeginInvoke(new Action(control.PerformClick));
+	}
+
+	/// <summary>Presses the keys in the form, as its KeyPreview passes them on from the focused control.</summary>
+	private static void Press(Form form, Keys keys)
+	{
+		MethodInfo keyDown = typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic);
+		form.BeginInvoke(new Action(() => keyDown.Invoke(form, new object[] { new KeyEventArgs(keys) })));
 	}
 
 	private static void Menu(Form form, string item)

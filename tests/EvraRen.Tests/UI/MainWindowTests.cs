@@ -114,6 +114,24 @@ namespace EvraRen.Tests.UI
 		}
 
 		[Test]
+		public void CtrlShiftRShowsWhatTheProgramUsesOfTheMachine()
+		{
+			// The figures are the process's own: its working set is the resident size /proc gives it.
+			double shown = double.Parse(Regex.Match(_tourOutput, @"RESOURCE Working set = ([0-9]+)").Groups[1].Value);
+			double resident = double.Parse(Regex.Match(_tourOutput, @"PROCESS threads=[0-9]+ rss=VmRSS:\s*([0-9]+) kB").Groups[1].Value) / 1024;
+			Assert.AreEqual(resident, shown, resident * 0.2, _tourOutput);
+			StringAssert.IsMatch(@"RESOURCE Threads = [1-9][0-9]*\r?\n", _tourOutput);
+			StringAssert.IsMatch(@"RESOURCE Handles = [1-9][0-9]*\r?\n", _tourOutput);
+		}
+
+		[Test]
+		public void CtrlShiftTShowsTheTestRigCommunicationWhichSendsNothingWithoutARig()
+		{
+			// No test rig connects under Mono (README "Left out", 008/009).
+			StringAssert.Contains("RIG COMMUNICATIONS [Test rig communication] send enabled=False", _tourOutput);
+		}
+
+		[Test]
 		public void ExitClosesTheWindowAndSavesTheSystemSettings()
 		{
 			StringAssert.Contains("MESSAGE [Question] ", _tourOutput);

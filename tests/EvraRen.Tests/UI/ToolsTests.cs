@@ -59,6 +59,8 @@ namespace EvraRen.Tests.UI
 			StringAssert.Contains("ODS [Vibrography ODS]", output);
 			StringAssert.Contains("CAMPBELL subsets=59 lines=3", output);
 			StringAssert.Contains("SIGNAL INFO Signal minimum, Signal maximum, Signal peak, Signal peak to peak, Signal root mean square, Signal crest factor", output);
+			// Welch's method over windows of 32 of the 65 frames, chosen in the settings: 17 lines.
+			StringAssert.Contains("SPECTRUM AFTER SETTINGS lines=17", output);
 			StringAssert.Contains("steps left=0", output);
 		}
 

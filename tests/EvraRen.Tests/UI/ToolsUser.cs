@@ -64,6 +64,7 @@ partial class User
 	private string Vibrography()
 	{
 		Control graphs = null;
+		double[] spectrum = null;
 		Step(() => MenuReady("_vibrographyMenuItem"), () => OpenTool("_vibrographyMenuItem"));
 		Step(() => Window("VibrographyTool") != null, () =>
 		{
@@ -107,6 +108,26 @@ partial class User
 			object model = Field<object>(Field<Control>(Field<Control>(graphs, "_signalInfoGraph"), "_chart"), "_plotModel");
 			var series = ((System.Collections.IEnumerable)model.GetType().GetProperty("Series").GetValue(model)).Cast<object>();
 			Console.WriteLine("SIGNAL INFO " + string.Join(", ", series.Select(item => item.GetType().GetProperty("Title").GetValue(item))));
+			Field<CheckBox>(Window("VibrographyTool"), "_subsetChb").Checked = false;
+			Click(Window("VibrographyTool"), "_settingsBtn");
+		});
+		// The settings: Welch's method over windows of 32 frames; the whole signal's spectrum is computed again.
+		Step(() => Window("VibrographySettingsDialog") != null, () =>
+		{
+			Form settings = Window("VibrographySettingsDialog");
+			var method = Field<ComboBox>(settings, "_methodCmb");
+			Console.WriteLine("SETTINGS [" + settings.Text + "] method=" + method.SelectedItem + " window size enabled=" + Field<NumericUpDown>(settings, "_windowSizeNum").Enabled);
+			method.SelectedItem = Enum.Parse(method.SelectedItem.GetType(), "WelchsMethod");
+			Field<NumericUpDown>(settings, "_windowSizeNum").Value = 32;
+			Console.WriteLine("SETTINGS method=" + method.SelectedItem + " window size=" + Field<NumericUpDown>(settings, "_windowSizeNum").Value);
+			ShootAs("vibrographysettings");
+			spectrum = Field<double[]>(graphs, "_frequencyValues");
+			Click(settings, "_acceptBtn");
+		});
+		Step(() => Window("VibrographySettingsDialog") == null && Field<double[]>(graphs, "_frequencyValues") != null && Field<double[]>(graphs, "_frequencyValues") != spectrum, () =>
+		{
+			Console.WriteLine("SPECTRUM AFTER SETTINGS lines=" + Field<double[]>(graphs, "_frequencyValues").Length);
+			ShootAs("vibrographyafter");
 			Window("VibrographyTool").Close();
 		});
 		return "VibrographyTool";
