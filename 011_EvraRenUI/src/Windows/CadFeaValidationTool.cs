@@ -468,11 +468,12 @@ namespace EvraRen.UI.Windows
         {
             Link.RunEventHandler(() =>
                 {
-                    // The transform controls stay locked while a geometry comparison is shown,
-                    // because the comparison was computed for the current pose. Unchecking the
-                    // value box runs its own handler as well.
+                    // Checking this box unchecks the value box first, whose own handler then
+                    // runs; only a checked box unchecks the other, else that handler unchecked
+                    // this box again. The transform controls stay locked while a geometry
+                    // comparison is shown, because the comparison was computed for the current pose.
+                    if (_compareGeometryChb.Checked) _compareValuesChb.Checked = false;
                     _transformControlsLayout.Enabled = !_compareGeometryChb.Checked;
-                    _compareValuesChb.Checked = false;
                     // Export is offered only while a comparison is shown.
                     _exportComparisonBtn.Enabled = _compareGeometryChb.Checked;
 
@@ -493,8 +494,8 @@ namespace EvraRen.UI.Windows
                 {
                     // Mirrors CompareGeometryChb_CheckedChanged with the roles of the two boxes
                     // swapped.
+                    if (_compareValuesChb.Checked) _compareGeometryChb.Checked = false;
                     _transformControlsLayout.Enabled = !_compareValuesChb.Checked;
-                    _compareGeometryChb.Checked = false;
                     _exportComparisonBtn.Enabled = _compareValuesChb.Checked;
 
                     if (_compareValuesChb.Checked)

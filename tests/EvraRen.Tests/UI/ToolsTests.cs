@@ -91,23 +91,8 @@ namespace EvraRen.Tests.UI
 		[Test]
 		public void CadFeaValidationComparesTheSurfaceWithAnStlAndExportsIt()
 		{
-			// A stereo pair 30 mm apart sees a speckled plane at 300 mm; the STL lies 2 mm nearer.
-			const double Disparity = 30;
-			string calibration = Path.Combine(_env.Folder, "pair.xml");
-			string camera = "<Camera FocalLengthX=\"300\" FocalLengthY=\"300\" CenterX=\"80\" CenterY=\"60\" K1=\"0\" K2=\"0\" K3=\"0\" Rotation=\"1 0 0 0 1 0 0 0 1\" Translation=\"{0} 0 0\" />";
-			File.WriteAllText(calibration, "<CameraCalibration Type=\"Stereo\" ReprojectionError=\"0.05\">" +
-				string.Format(camera, 0) + string.Format(camera, -Disparity) + "</CameraCalibration>");
-			var left = DomainJobEnvironment.MakeImages(Path.Combine(_env.Folder, "left"), 2, 160, 120, (n, x, y) => DomainJobEnvironment.Speckle(x + 20 - n, y + 20));
-			var right = DomainJobEnvironment.MakeImages(Path.Combine(_env.Folder, "right"), 2, 160, 120, (n, x, y) => DomainJobEnvironment.Speckle(x + 20 + Disparity - n, y + 20));
-			var group = new SceneGroupConfig(SceneGroupConfigType.Stereo);
-			group.AddImportedCamera(string.Join(Environment.NewLine, left));
-			group.AddImportedCamera(string.Join(Environment.NewLine, right));
-			string project = MakeProject("stereo", group, 10, storage =>
-			{
-				var scene = (StereoSceneStorage)storage.SceneStorages[0];
-				scene.CameraCalibration = new StereoCameraCalibration(calibration);
-				AddGridArea(scene.CameraStorages[0].ReferenceData, 50, 30, 140, 90);
-			});
+			string project = MakeStereoPlaneProject();
+			// The STL lies 2 mm nearer.
 			string stl = Path.Combine(_env.Folder, "plane.stl");
 			File.WriteAllLines(stl, new[] { "solid plane",
 				"facet normal 0 0 1", "outer loop", "vertex -50 -50 -298", "vertex 80 -50 -298", "vertex 80 50 -298", "endloop", "endfacet",
@@ -121,6 +106,48 @@ namespace EvraRen.Tests.UI
 			StringAssert.Contains("MESSAGE [Info] Data exported", output);
 			Assert.IsTrue(File.Exists(csv), output);
 			StringAssert.Contains("steps left=0", output);
+		}
+
+		[Test]
+		public void CadFeaValidationComparesTheSurfaceAndItsValuesWithACsvModelOfPoints()
+		{
+			string project = MakeStereoPlaneProject();
+			// Points of the plane 2 mm nearer, every 5 mm, each with the value 0.25.
+			string model = Path.Combine(_env.Folder, "points.csv");
+			File.WriteAllLines(model, new[] { "X;Y;Z;dx" }.Concat(Enumerable.Range(0, 27 * 21)
+				.Select(i => (-50 + 5 * (i % 27)) + ";" + (-50 + 5 * (i / 27)) + ";-298;0.25")));
+			string csv = Path.Combine(_env.Folder, "comparison.csv");
+
+			string output = _program.Run("fea", model, csv, "/I:" + project);
+
+			StringAssert.Contains("CSV MODEL [CSV model] X;Y;Z;dx | -50;-50;-298;0.25", output);
+			StringAssert.Contains("IMPORTED [points.csv: dx] 0.250..0.250", output);
+			StringAssert.Contains("COMPARED [Area: Horizontal Displacement [mm] (Difference)] 0.750..0.750", output);
+			// Geometry checked after values: the values' box is unchecked, the geometry compared.
+			StringAssert.Contains("COMPARED [Area: Displacement along normal (mm)] 2.000..2.000", output);
+			StringAssert.Contains("MESSAGE [Info] Data exported", output);
+			StringAssert.Contains("steps left=0", output);
+		}
+
+		/// <summary>A stereo pair 30 mm apart sees a speckled plane at 300 mm, moved 1 px (1 mm) in frame 1.</summary>
+		private string MakeStereoPlaneProject()
+		{
+			const double Disparity = 30;
+			string calibration = Path.Combine(_env.Folder, "pair.xml");
+			string camera = "<Camera FocalLengthX=\"300\" FocalLengthY=\"300\" CenterX=\"80\" CenterY=\"60\" K1=\"0\" K2=\"0\" K3=\"0\" Rotation=\"1 0 0 0 1 0 0 0 1\" Translation=\"{0} 0 0\" />";
+			File.WriteAllText(calibration, "<CameraCalibration Type=\"Stereo\" ReprojectionError=\"0.05\">" +
+				string.Format(camera, 0) + string.Format(camera, -Disparity) + "</CameraCalibration>");
+			var left = DomainJobEnvironment.MakeImages(Path.Combine(_env.Folder, "left"), 2, 160, 120, (n, x, y) => DomainJobEnvironment.Speckle(x + 20 - n, y + 20));
+			var right = DomainJobEnvironment.MakeImages(Path.Combine(_env.Folder, "right"), 2, 160, 120, (n, x, y) => DomainJobEnvironment.Speckle(x + 20 + Disparity - n, y + 20));
+			var group = new SceneGroupConfig(SceneGroupConfigType.Stereo);
+			group.AddImportedCamera(string.Join(Environment.NewLine, left));
+			group.AddImportedCamera(string.Join(Environment.NewLine, right));
+			return MakeProject("stereo", group, 10, storage =>
+			{
+				var scene = (StereoSceneStorage)storage.SceneStorages[0];
+				scene.CameraCalibration = new StereoCameraCalibration(calibration);
+				AddGridArea(scene.CameraStorages[0].ReferenceData, 50, 30, 140, 90);
+			});
 		}
 
 		[Test]

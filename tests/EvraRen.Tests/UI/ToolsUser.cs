@@ -155,10 +155,10 @@ partial class User
 	}
 
 	/// <summary>
-	/// Tools > CAD/FEA validation on the marked frame: imports the STL, compares the geometry and
-	/// exports the comparison.
+	/// Tools > CAD/FEA validation on the marked frame: imports the STL (or the CSV model of points
+	/// with values, whose values it compares too), compares the geometry and exports the comparison.
 	/// </summary>
-	private string CadFeaValidation(string stl, string csv)
+	private string CadFeaValidation(string model, string csv)
 	{
 		// The tool compares the frame marked in the seek panel: the user marks the computed frame 1.
 		Control seek = null, seeker = null;
@@ -177,18 +177,37 @@ partial class User
 			Console.WriteLine("TOOL [" + Window("CadFeaValidationTool").Text + "]");
 			Click(Window("CadFeaValidationTool"), "_importBtn");
 		});
-		_steps.Enqueue(() => OnFileDialog(Field<FileDialog>(Window("CadFeaValidationTool"), "_loadModelDialog"), stl));
-		Step(() => Window("CadFeaValidationTool") != null && Field<CheckBox>(Window("CadFeaValidationTool"), "_compareGeometryChb").Enabled,
-			() => Field<CheckBox>(Window("CadFeaValidationTool"), "_compareGeometryChb").Checked = true);
-		Step(() => true, () =>
+		_steps.Enqueue(() => OnFileDialog(Field<FileDialog>(Window("CadFeaValidationTool"), "_loadModelDialog"), model));
+		// A CSV model of points: its settings dialog shows the file's first lines and takes the
+		// columns of X, Y, Z and of the values.
+		if (model.EndsWith(".csv"))
+			Step(() => Window("CsvModelSettingsDialog") != null, () =>
+			{
+				Form dialog = Window("CsvModelSettingsDialog");
+				Console.WriteLine("CSV MODEL [" + dialog.Text + "] " + string.Join(" | ", Field<TextBox>(dialog, "_preview").Lines.Take(2)));
+				Field<NumericUpDown>(dialog, "_positionColumn").Value = 0;
+				Field<NumericUpDown>(dialog, "_valuesColumn").Value = 3;
+				Shoot();
+				dialog.BeginInvoke(new Action(((Button)dialog.AcceptButton).PerformClick));
+			});
+		string[] comparisons = model.EndsWith(".csv") ? new[] { "_compareValuesChb", "_compareGeometryChb" } : new[] { "_compareGeometryChb" };
+		foreach (string comparison in comparisons)
 		{
-			Form tool = Window("CadFeaValidationTool");
-			object hud = Field<object>(tool, "_computedColorScaleHud");
-			Console.WriteLine("COMPARED [" + hud.GetType().GetProperty("Title").GetValue(hud) + "] " +
-				Convert.ToDouble(hud.GetType().GetProperty("MinValue").GetValue(hud)).ToString("0.000") + ".." +
-				Convert.ToDouble(hud.GetType().GetProperty("MaxValue").GetValue(hud)).ToString("0.000"));
-			Click(tool, "_exportComparisonBtn");
-		});
+			Step(() => Window("CadFeaValidationTool") != null && NoMessage() && Field<CheckBox>(Window("CadFeaValidationTool"), comparison).Enabled,
+				() => Field<CheckBox>(Window("CadFeaValidationTool"), comparison).Checked = true);
+			Step(() => true, () =>
+			{
+				Form tool = Window("CadFeaValidationTool");
+				foreach (string name in new[] { "_importedColorScaleHud", "_computedColorScaleHud" })
+				{
+					object hud = Field<object>(tool, name);
+					Console.WriteLine((name == "_computedColorScaleHud" ? "COMPARED [" : "IMPORTED [") + hud.GetType().GetProperty("Title").GetValue(hud) + "] " +
+						Convert.ToDouble(hud.GetType().GetProperty("MinValue").GetValue(hud)).ToString("0.000") + ".." +
+						Convert.ToDouble(hud.GetType().GetProperty("MaxValue").GetValue(hud)).ToString("0.000"));
+				}
+			});
+		}
+		Step(() => true, () => Click(Window("CadFeaValidationTool"), "_exportComparisonBtn"));
 		_steps.Enqueue(() => OnFileDialog(Field<FileDialog>(Window("CadFeaValidationTool"), "_exportFileDialog"), csv));
 		_steps.Enqueue(() => OnQuestion("OK"));
 		Step(() => NoMessage(), () => Window("CadFeaValidationTool").Close());
