@@ -143,6 +143,20 @@ namespace EvraRen.Tests.UI
 		}
 
 		[Test]
+		public void TheResultsStripsHelpExplainsTheColourOfEachShownResult()
+		{
+			using (var program = new ProgramRun())
+			{
+				string output = Run(program, _template, "legend");
+
+				StringAssert.Contains("GraphDataInfoDialog: [Graph data] LimeGreen: Value of a probe or area computed from the images, DarkOrange: ", output);
+				StringAssert.Contains("GraphDataInfoDialog: item Area Average Horizontal Displacement [mm] LimeGreen = Value of a probe or area computed from the images", output);
+				StringAssert.DoesNotContain("= unexplained", output);
+				StringAssert.Contains("graph data info closed", output);
+			}
+		}
+
+		[Test]
 		public void TheSceneSavesAVideoOfTheFramesAndTakesALineMarkerDetector()
 		{
 			using (var program = new ProgramRun())

@@ -10,9 +10,9 @@ partial class User
 {
 	/// <summary>
 	/// The dialog scenarios, each in the project given with /I: (its title names "job"): examples
-	/// &lt;url&gt;, graphs, results &lt;port&gt;, project, scene.
+	/// &lt;url&gt;, graphs, results &lt;port&gt;, project, scene, legend.
 	/// </summary>
-	private static readonly string[] DialogScenarios = { "examples", "graphs", "results", "project", "scene" };
+	private static readonly string[] DialogScenarios = { "examples", "graphs", "results", "project", "scene", "legend" };
 
 	private void DialogJobs(string scenario, string[] args)
 	{
@@ -23,8 +23,38 @@ partial class User
 		if (scenario == "results") { Filters(); IoOutputs(int.Parse(args[1])); }
 		if (scenario == "project") { CopyProject(); ChangePassword(); }
 		if (scenario == "scene") { SaveVideo(); MarkerDetector(); }
+		if (scenario == "legend") GraphDataInfo();
 		_steps.Enqueue(() => OnMain(main => { Shoot(); Menu(main, "_exitMenuItem"); }));
 		_steps.Enqueue(() => OnQuestion("Yes"));
+	}
+
+	/// <summary>
+	/// The results strip's Help: its info dialog explains the colour box of each result item shown.
+	/// </summary>
+	private void GraphDataInfo()
+	{
+		Control strip = null;
+		_steps.Enqueue(() => OnMain(main =>
+		{
+			strip = Field<Control>(main, "scrollableResultsDisplay1");
+			WaitFor(Field<Control>(strip, "_panel").Controls.Count > 0);
+			Click(main, strip, "_helpBtn");
+		}));
+		_steps.Enqueue(() => OnDialog("GraphDataInfoDialog", dialog =>
+		{
+			var table = AllControls(dialog).OfType<TableLayoutPanel>().First();
+			var legend = table.Controls.OfType<Panel>().ToDictionary(box => box.BackColor, box => table.GetControlFromPosition(1, table.GetRow(box)).Text);
+			Say(dialog, "[" + dialog.Text + "] " + string.Join(", ", legend.Select(item => item.Key.Name + ": " + item.Value)));
+			foreach (Control item in Field<Control>(strip, "_panel").Controls)
+			{
+				var color = (System.Drawing.Color)item.GetType().GetProperty("BoxColor").GetValue(item);
+				string text;
+				Say(dialog, "item " + item.GetType().GetProperty("Title").GetValue(item) + " " + color.Name + " = " + (legend.TryGetValue(color, out text) ? text : "unexplained"));
+			}
+			ShootAs("graphdatainfo");
+			Click(dialog, (Button)dialog.AcceptButton);
+		}));
+		_steps.Enqueue(() => Dialog("GraphDataInfoDialog") == null && OnMain(main => Say(main, "graph data info closed")));
 	}
 
 	/// <summary>Settings > Change password: an empty password is refused; Cancel keeps the old one.</summary>
