@@ -190,7 +190,7 @@ namespace EvraRen.UI.Windows
                 if (_addPoint.Checked && (e.Button == MouseButtons.Left) && !ModifierKeys.HasFlag(Keys.Shift))
                 {
                     int id = UniqueIdService.Instance.ProjectIdProvider.GetId(ProjectUniqueIdType.Marker);
-                    var position = _openGLCanvas.ConvertScreenToImagePoint((int) e.X, (int) e.Y);
+                    var position = e.Location;
                     _markersOverlays[_currentCameraIndex].CompositeMarkers.Add(
                         new CompositeMarker("p" + id, position, MarkerColor));
                     // The mm value starts as a default DoublePoint so that both lists keep one
