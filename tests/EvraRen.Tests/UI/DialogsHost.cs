@@ -10,21 +10,51 @@ partial class User
 {
 	/// <summary>
 	/// The dialog scenarios, each in the project given with /I: (its title names "job"): examples
-	/// &lt;url&gt;, graphs, results &lt;port&gt;, project, scene.
+	/// &lt;url&gt;, graphs, results &lt;port&gt;, project, scene, legend.
 	/// </summary>
-	private static readonly string[] DialogScenarios = { "examples", "graphs", "results", "project", "scene" };
+	private static readonly string[] DialogScenarios = { "examples", "graphs", "results", "project", "scene", "legend" };
 
 	private void DialogJobs(string scenario, string[] args)
 	{
 		EnterBehindTheCheck();
 		_steps.Enqueue(() => OnMain(main => { if (!main.Text.Contains("job")) throw new Exception("no project: " + main.Text); Console.WriteLine("MAIN [" + main.Text + "]"); }));
 		if (scenario == "examples") Examples(args[1]);
-		if (scenario == "graphs") { CustomSeries(); GraphConfigurator(); }
+		if (scenario == "graphs") { ShowOrHideSeries(); CustomSeries(); GraphConfigurator(); }
 		if (scenario == "results") { Filters(); IoOutputs(int.Parse(args[1])); }
 		if (scenario == "project") { CopyProject(); ChangePassword(); }
 		if (scenario == "scene") { SaveVideo(); MarkerDetector(); }
+		if (scenario == "legend") GraphDataInfo();
 		_steps.Enqueue(() => OnMain(main => { Shoot(); Menu(main, "_exitMenuItem"); }));
 		_steps.Enqueue(() => OnQuestion("Yes"));
+	}
+
+	/// <summary>
+	/// The results strip's Help: its info dialog explains the colour box of each result item shown.
+	/// </summary>
+	private void GraphDataInfo()
+	{
+		Control strip = null;
+		_steps.Enqueue(() => OnMain(main =>
+		{
+			strip = Field<Control>(main, "scrollableResultsDisplay1");
+			WaitFor(Field<Control>(strip, "_panel").Controls.Count > 0);
+			Click(main, strip, "_helpBtn");
+		}));
+		_steps.Enqueue(() => OnDialog("GraphDataInfoDialog", dialog =>
+		{
+			var table = AllControls(dialog).OfType<TableLayoutPanel>().First();
+			var legend = table.Controls.OfType<Panel>().ToDictionary(box => box.BackColor, box => table.GetControlFromPosition(1, table.GetRow(box)).Text);
+			Say(dialog, "[" + dialog.Text + "] " + string.Join(", ", legend.Select(item => item.Key.Name + ": " + item.Value)));
+			foreach (Control item in Field<Control>(strip, "_panel").Controls)
+			{
+				var color = (System.Drawing.Color)item.GetType().GetProperty("BoxColor").GetValue(item);
+				string text;
+				Say(dialog, "item " + item.GetType().GetProperty("Title").GetValue(item) + " " + color.Name + " = " + (legend.TryGetValue(color, out text) ? text : "unexplained"));
+			}
+			ShootAs("graphdatainfo");
+			Click(dialog, (Button)dialog.AcceptButton);
+		}));
+		_steps.Enqueue(() => Dialog("GraphDataInfoDialog") == null && OnMain(main => Say(main, "graph data info closed")));
 	}
 
 	/// <summary>Settings > Change password: an empty password is refused; Cancel keeps the old one.</summary>
@@ -140,6 +170,42 @@ partial class User
 	}
 
 	private static bool OnDialog(string typeName, Action<Form> act) { return OnFormNamed(typeName, act); }
+
+	/// <summary>
+	/// The area cross sections graph's Show or hide series: the first series unchecked, the graph
+	/// shows the others.
+	/// </summary>
+	private void ShowOrHideSeries()
+	{
+		Func<object[]> series = () =>
+		{
+			object model = Field<object>(Field<Control>(Field<Control>(Field<Control>(MainForm, "_graphsPanel"), "_areaCrossSectionGraph"), "Chart"), "_plotModel");
+			return ((System.Collections.IEnumerable)model.GetType().GetProperty("Series").GetValue(model)).Cast<object>().ToArray();
+		};
+		Func<string> shown = () => string.Join(",", series().Where(item => (bool)item.GetType().GetProperty("IsVisible").GetValue(item)).Select(item => item.GetType().GetProperty("Title").GetValue(item)));
+		_steps.Enqueue(() => OnMain(main =>
+		{
+			Control panel = Field<Control>(main, "_graphsPanel");
+			var tabs = Field<TabControl>(panel, "_graphsTabControl");
+			WaitFor(tabs.TabPages.Contains(Field<TabPage>(panel, "_areaCrossSectionTabPage")) && series().Length > 0);
+			tabs.SelectedTab = Field<TabPage>(panel, "_areaCrossSectionTabPage");
+			Say(main, "cross sections shown=" + shown());
+			var menu = Field<ContextMenuStrip>(panel, "_aggregatedContextMenu");
+			Say(main, "show or hide series available=" + TaggedItem(menu, "ShowOrHideGraphSeries").Available);
+			ContextMenuItem(panel, "_aggregatedContextMenu", "ShowOrHideGraphSeries");
+		}));
+		_steps.Enqueue(() => OnDialog("ShowOrHideGraphSeriesDialog", dialog =>
+		{
+			var list = Field<CheckedListBox>(dialog, "_seriesList");
+			Say(dialog, "[" + dialog.Text + "] " + string.Join(",", list.Items.Cast<object>().Select((item, i) => item + "=" + list.GetItemChecked(i))));
+			list.SetItemChecked(0, false);
+			ShootAs("showorhideseries");
+			Click(dialog, "_ok");
+		}));
+		// The dialog's flags are applied once its modal loop has returned.
+		_steps.Enqueue(() => Dialog("ShowOrHideGraphSeriesDialog") == null);
+		_steps.Enqueue(() => OnMain(main => { Say(main, "cross sections shown=" + shown()); ShootAs("crosssections"); }));
+	}
 
 	private void CustomSeries()
 	{
