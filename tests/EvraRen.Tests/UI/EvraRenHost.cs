@@ -227,7 +227,9 @@ partial class User
 				dialog.BeginInvoke(new Action(((Button)dialog.AcceptButton).PerformClick));
 				Console.WriteLine("PASSWORD SET");
 			}));
-			_steps.Enqueue(() => OnMain(main => { WaitFor(!Application.OpenForms.Cast<Form>().Any(form => form.GetType().Name == "ChangePasswordDialog")); Exit(main); }));
+			// The password is applied once the dialog's ShowModal has returned (Mono may run a tick
+			// while the closed dialog is still on the stack).
+			_steps.Enqueue(() => OnMain(main => { WaitFor(EvraRen.Utilities.DomainTools.SettingsLocator.Instance.GetSettings<EvraRen.Domain.DataTypes.Settings.SystemSettings>().ApplicationParameters.RequestPassword); Exit(main); }));
 			_steps.Enqueue(() => OnQuestion("Yes"));
 		}
 		else if (scenario == "login")
