@@ -221,8 +221,6 @@ namespace EvraRen.Domain.Repository
       {
         if (data[i] != null) { _sceneStorages[i].SetAllComputedData(index, data[i]); }
       }
-      // As the scenes' graph data, the merged graph data of the frame is built again.
-      lock (_graphDataLock) { _mergedGraphData[index] = null; }
 
       ComputedDataSet.SafeInvoke(this, new FramesEventArgs(index, frames));
 	  var testerParams = SettingsLocator.Instance.GetSettings<ComputationSettings>().LiveTestParameters;
@@ -242,7 +240,6 @@ namespace EvraRen.Domain.Repository
       {
         if (data[i] != null) { _sceneStorages[i].SetSceneComputedData(index, data[i]); }
       }
-      lock (_graphDataLock) { _mergedGraphData[index] = null; }
 
       PostProcessedDataSet.SafeInvoke(this, new FramesEventArgs(index, null));
     }
