@@ -25,7 +25,10 @@ partial class User
 		if (scenario == "scene") { SaveVideo(); MarkerDetector(); }
 		if (scenario == "legend") GraphDataInfo();
 		_steps.Enqueue(() => OnMain(main => { Shoot(); Menu(main, "_exitMenuItem"); }));
-		_steps.Enqueue(() => OnQuestion("Yes"));
+		// Under Mono the click now and then goes unseen after the graph dialogs' nested loops: with
+		// no question after 5 s, Exit is clicked again.
+		int waited = 0;
+		_steps.Enqueue(() => OnQuestion("Yes") || (++waited % 50 == 0 && OnMain(main => Menu(main, "_exitMenuItem")) && false));
 	}
 
 	/// <summary>
