@@ -122,7 +122,7 @@ namespace EvraRen.Tests.SSG
             var tabs = Find<TabControl>("_tabControl");
             CollectionAssert.AreEqual(new[] { "Introduction", "HW Selection", "SW Selection" },
                 tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
-            StringAssert.StartsWith("EvraRen [", _form.Text);
+            StringAssert.StartsWith("EvraRen [1.0 ", _form.Text);
 
             SelectTab(1);
             Assert.IsTrue(Find<CheckBox>("_sample1On").Visible);

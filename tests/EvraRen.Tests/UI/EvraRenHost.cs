@@ -197,7 +197,7 @@ partial class User
 			_steps.Enqueue(() => OnMain(main => Menu(main, "_aboutMenuItem")));
 			_steps.Enqueue(() => OnFormNamed("AboutDialog", about =>
 			{
-				Console.WriteLine("ABOUT [" + about.Text + "] " + Field<Label>(about, "_productName").Text + " " + Field<Label>(about, "_version").Text);
+				Console.WriteLine("ABOUT [" + about.Text + "] " + Field<Label>(about, "_productName").Text + " " + Field<Label>(about, "_version").Text + " restart=" + Field<Label>(about, "_pleaseRestartLbl").Visible);
 				about.Close();
 			}));
 			// Ctrl+Shift+R and Ctrl+Shift+T, which have no menu item.

@@ -110,7 +110,7 @@ namespace EvraRen.Tests.UI
 		[Test]
 		public void HelpAboutOpens()
 		{
-			StringAssert.IsMatch(@"ABOUT \[About\] EvraRen x64 Version [0-9]", _tourOutput);
+			StringAssert.IsMatch(@"ABOUT \[About\] EvraRen x64 Version [0-9.]+ restart=False", _tourOutput);
 		}
 
 		[Test]
