@@ -183,6 +183,7 @@ namespace EvraRen.Domain.DataTypes.Settings
       /// </summary>
       [LocalizedDisplayName(ResourceType.Settings, "activeCameraDevices")]
       [LocalizedDescription(ResourceType.Settings, "activeCameraDevicesDesc")]
+      [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.ExpandableObjectConverter))]
       public ActiveCameraDevices ActiveCameraDevices { get; set; }
 
       /// <summary>
@@ -190,6 +191,7 @@ namespace EvraRen.Domain.DataTypes.Settings
       /// </summary>
       [LocalizedDisplayName(ResourceType.Settings, "cameras")]
       [LocalizedDescription(ResourceType.Settings, "camerasDesc")]
+      [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.ExpandableObjectConverter))]
       public CameraParameters CameraParameters { get; set; }
 
       /// <summary>
@@ -197,6 +199,7 @@ namespace EvraRen.Domain.DataTypes.Settings
       /// </summary>
       [LocalizedDisplayName(ResourceType.Settings, "digitalSyncBox")]
       [LocalizedDescription(ResourceType.Settings, "digitalSyncBoxDesc")]
+      [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.ExpandableObjectConverter))]
       public SyncBoxParameters SyncBoxParameters { get; set; }
 
       /// <summary>
@@ -204,6 +207,7 @@ namespace EvraRen.Domain.DataTypes.Settings
       /// </summary>
       [LocalizedDisplayName(ResourceType.Settings, "testRig")]
       [LocalizedDescription(ResourceType.Settings, "testRigDesc")]
+      [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.ExpandableObjectConverter))]
       public TestRigParameters TestRigParameters { get; set; }
 
       /// <summary>
@@ -211,6 +215,7 @@ namespace EvraRen.Domain.DataTypes.Settings
       /// </summary>
       [LocalizedDisplayName(ResourceType.Settings, "usbRelay")]
       [LocalizedDescription(ResourceType.Settings, "usbRelayParamsDesc")]
+      [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.ExpandableObjectConverter))]
       public UsbRelayParameters UsbRelayParameters { get; set; }
 
       /// <summary>
@@ -218,6 +223,7 @@ namespace EvraRen.Domain.DataTypes.Settings
       /// </summary>
       [LocalizedDisplayName(ResourceType.Settings, "remotePresenter")]
       [LocalizedDescription(ResourceType.Settings, "remotePresenterDesc")]
+      [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.ExpandableObjectConverter))]
       public RemotePresenterParameters RemotePresenterParameters { get; set; }
 
       /// <summary>
@@ -225,6 +231,7 @@ namespace EvraRen.Domain.DataTypes.Settings
       /// </summary>
       [LocalizedDisplayName(ResourceType.Settings, "reportGeneration")]
       [LocalizedDescription(ResourceType.Settings, "reportGenerationDesc")]
+      [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.ExpandableObjectConverter))]
       public ReportGenerationParameters ReportGenerationParameters { get; set; }
 
       /// <summary>
@@ -232,6 +239,7 @@ namespace EvraRen.Domain.DataTypes.Settings
       /// </summary>
       [LocalizedDisplayName(ResourceType.Settings, "debugging")]
       [LocalizedDescription(ResourceType.Settings, "debuggingDesc")]
+      [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.ExpandableObjectConverter))]
       public DebuggingParameters DebuggingParameters { get; set; }
 
       /// <summary>
@@ -239,6 +247,7 @@ namespace EvraRen.Domain.DataTypes.Settings
       /// </summary>
       [LocalizedDisplayName(ResourceType.Settings, "examplesParameters")]
       [LocalizedDescription(ResourceType.Settings, "examplesParametersDesc")]
+      [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.ExpandableObjectConverter))]
       public ExamplesSettings ExamplesSettings { get; set; }
 
       /// <summary>
@@ -246,6 +255,7 @@ namespace EvraRen.Domain.DataTypes.Settings
       /// </summary>
       [LocalizedDisplayName(ResourceType.Settings, "applicationParameters")]
       [LocalizedDescription(ResourceType.Settings, "applicationParametersDesc")]
+      [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.ExpandableObjectConverter))]
       public ApplicationParameters ApplicationParameters { get; set; }
 
       /// <summary>

@@ -2,8 +2,10 @@
 // the licence check on the project the launcher opens (/I:). Compiled with EvraRenHost.cs.
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 
 partial class User
@@ -238,30 +240,85 @@ partial class User
 	}
 
 	/// <summary>
-	/// Settings > System: switches the (high-speed, else the given) fake cameras on and gives them
-	/// the folder of images they replay (the camera library reads them at the next start).
+	/// Settings > System, as a user: the [+] of Cameras, the fake camera image folder typed into its
+	/// value and Enter; the [+] of Active Camera Devices, a double click on the (high-speed, else the
+	/// given) fake cameras, which switches them on; Close (the camera library reads them at the next start).
 	/// </summary>
 	private string UseFakeCamera(string folder, string devices)
 	{
+		PropertyGrid grid = null;
 		Step(() => MainForm != null, () => Menu(MainForm, "_systemSettingsMenuItem"));
-		Step(() => Window("SettingsDialog") != null, () =>
+		Step(() => Window("SettingsDialog") != null && Plus(grid = AllOf(Window("SettingsDialog")).OfType<PropertyGrid>().First(item => item.SelectedObject != null), "CameraParameters") != null, () =>
 		{
-			Form dialog = Window("SettingsDialog");
-			PropertyGrid grid = AllOf(dialog).OfType<PropertyGrid>().First(item => item.SelectedObject != null);
-			foreach (string path in new[] { "ActiveCameraDevices." + devices + "=True", "CameraParameters.FakeCameraImageFolder=" + folder })
-			{
-				string[] names = path.Split('=')[0].Split('.');
-				object owner = grid.SelectedObject;
-				for (int i = 0; i < names.Length - 1; i++)
-					owner = System.ComponentModel.TypeDescriptor.GetProperties(owner)[names[i]].GetValue(owner);
-				var property = System.ComponentModel.TypeDescriptor.GetProperties(owner)[names[names.Length - 1]];
-				property.SetValue(owner, property.Converter.ConvertFromInvariantString(path.Substring(path.IndexOf('=') + 1)));
-				Console.WriteLine("SET " + property.DisplayName + " = " + property.GetValue(owner));
-			}
-			grid.Refresh();
-			Click(dialog, "_close");
+			ShootAs("systemsections");
+			ClickGrid(grid, Plus(grid, "CameraParameters").Value, 1);
+		});
+		Step(() => Row(grid, "FakeCameraImageFolder") != null, () => ClickGrid(grid, new Point(grid.Width * 3 / 4, RowY(grid, "FakeCameraImageFolder")), 1));
+		Step(() => grid.SelectedGridItem == Row(grid, "FakeCameraImageFolder") && AllOf(grid).OfType<TextBox>().Any(box => box.Visible), () =>
+		{
+			TextBox box = AllOf(grid).OfType<TextBox>().First(item => item.Visible);
+			box.Text = folder;
+			typeof(Control).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { Keys.Enter });
+		});
+		Step(() => folder.Equals(Row(grid, "FakeCameraImageFolder").Value) && Plus(grid, "ActiveCameraDevices") != null, () =>
+		{
+			Console.WriteLine("SET " + Row(grid, "FakeCameraImageFolder").Label + " = " + Row(grid, "FakeCameraImageFolder").Value);
+			ShootAs("systemcameras");
+			ClickGrid(grid, Plus(grid, "ActiveCameraDevices").Value, 1);
+		});
+		Step(() => Row(grid, devices) != null, () => ClickGrid(grid, new Point(grid.Width / 4, RowY(grid, devices)), 2));
+		Step(() => true.Equals(Row(grid, devices).Value), () =>
+		{
+			Console.WriteLine("SET " + Row(grid, devices).Label + " = " + Row(grid, devices).Value);
+			ShootAs("systemsettings");
+			Click(Window("SettingsDialog"), "_close");
 		});
 		return "SettingsDialog";
+	}
+
+	/// <summary>The grid's row of the property of that name, if shown (the rows of an expanded row follow it).</summary>
+	private static GridItem Row(PropertyGrid grid, string property)
+	{
+		return Rows(grid).FirstOrDefault(item => item.PropertyDescriptor != null && item.PropertyDescriptor.Name == property);
+	}
+
+	private static List<GridItem> Rows(PropertyGrid grid)
+	{
+		var rows = new List<GridItem>();
+		Action<GridItemCollection> add = null;
+		add = items => { foreach (GridItem item in items) { rows.Add(item); if (item.Expandable && item.Expanded) add(item.GridItems); } };
+		add(((GridItem)grid.GetType().GetProperty("RootGridItem", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(grid)).GridItems);
+		return rows;
+	}
+
+	/// <summary>The middle of the row's line in the grid's view.</summary>
+	private static int RowY(PropertyGrid grid, string property)
+	{
+		Control view = AllOf(grid).First(control => control.GetType().Name == "PropertyGridView");
+		return (Rows(grid).IndexOf(Row(grid, property)) - Field<ScrollBar>(view, "vbar").Value) * Field<int>(view, "row_height") + Field<int>(view, "row_height") / 2;
+	}
+
+	/// <summary>The middle of the [+] drawn before the collapsed row, or null while none is drawn.</summary>
+	private static Point? Plus(PropertyGrid grid, string property)
+	{
+		GridItem row = Row(grid, property);
+		var bounds = row == null || !row.Expandable || row.Expanded ? Rectangle.Empty : (Rectangle)row.GetType().GetProperty("PlusMinusBounds", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(row);
+		return bounds.IsEmpty ? (Point?)null : new Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
+	}
+
+	/// <summary>A click, or a double click, of the mouse at the point of the grid's view.</summary>
+	private static void ClickGrid(PropertyGrid grid, Point at, int clicks)
+	{
+		Control view = AllOf(grid).First(control => control.GetType().Name == "PropertyGridView");
+		Action<string, EventArgs> on = (handler, args) => typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { args.GetType() }, null).Invoke(view, new object[] { args });
+		for (int click = 1; click <= clicks; click++)
+		{
+			var mouse = new MouseEventArgs(MouseButtons.Left, click, at.X, at.Y, 0);
+			on("OnMouseDown", mouse);
+			on("OnMouseUp", mouse);
+			on(click == 1 ? "OnMouseClick" : "OnMouseDoubleClick", mouse);
+		}
+		if (clicks == 2) on("OnDoubleClick", EventArgs.Empty);
 	}
 
 	/// <summary>
