@@ -22,8 +22,11 @@ namespace EvraRen.Domain.Repository
         private object _dataLock = new object();
         private int _indexOfCachedFrameData = -1;
 
+        private List<FrameStorageData> _data;
+        // Saved as a copy taken under the data lock: a stopping live test saves the project while
+        // the recorder still adds frames.
         [DataMember(Name = "Data")]
-        private readonly List<FrameStorageData> _data;
+        private List<FrameStorageData> SavedData { get { lock (_dataLock) { return new List<FrameStorageData>(_data); } } set { _data = value; } }
         [DataMember(Name = "DeviceCameraInfos")]
         private readonly DeviceCameraInfo[][] _deviceCameraInfos;
         [DataMember(Name = "StorageIdMapping")]

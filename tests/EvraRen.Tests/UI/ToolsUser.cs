@@ -349,7 +349,9 @@ partial class User
 	{
 		NewLiveProject("_newRealtimeProjectMenuItem", project);
 		Form canvas = null;
-		Step(() => Window("NewProjectWizard") == null && MainForm != null && MainForm.Text.Contains(project) && Window("SceneCanvasForm") != null, () =>
+		// The scene window's title shows the frame size once the first live frame has set it.
+		Step(() => Window("NewProjectWizard") == null && MainForm != null && MainForm.Text.Contains(project) && Window("SceneCanvasForm") != null
+			&& Window("MonoSceneForm") != null && !Window("MonoSceneForm").Text.Contains(", 0x0 "), () =>
 		{
 			Console.WriteLine("MAIN [" + MainForm.Text + "]");
 			foreach (Form form in Application.OpenForms.Cast<Form>().Where(item => item.Visible))
@@ -363,7 +365,8 @@ partial class User
 			Control measurement = Field<Control>(MainForm, "_measurementPanel");
 			var run = Field<CheckBox>(measurement, "_runTest");
 			Console.WriteLine("RUN [" + run.Text + "] enabled=" + run.Enabled + " frames saved=" + Field<CheckBox>(measurement, "_framesSaved").Checked);
-			run.Checked = true;
+			// After the tick returns, as a click: a message that Run or Stop shows is modal.
+			MainForm.BeginInvoke(new Action(() => run.Checked = true));
 		});
 		DateTime started = DateTime.MaxValue;
 		Step(() => Field<CheckBox>(Field<Control>(MainForm, "_measurementPanel"), "_runTest").Text != "Run and not append", () =>
@@ -375,9 +378,12 @@ partial class User
 		Step(() => DateTime.Now > started.AddSeconds(2), () =>
 		{
 			Shoot();
-			Field<CheckBox>(Field<Control>(MainForm, "_measurementPanel"), "_runTest").Checked = false;
+			var run = Field<CheckBox>(Field<Control>(MainForm, "_measurementPanel"), "_runTest");
+			MainForm.BeginInvoke(new Action(() => run.Checked = false));
 		});
-		Step(() => Field<CheckBox>(Field<Control>(MainForm, "_measurementPanel"), "_runTest").Text == "Run and not append", () =>
+		// The seeker is enabled with the length of the recorded frames once the test has stopped.
+		Step(() => Field<CheckBox>(Field<Control>(MainForm, "_measurementPanel"), "_runTest").Text == "Run and not append"
+			&& Field<Control>(Field<Control>(MainForm, "_seekPanel"), "_frameSeeker").Enabled, () =>
 		{
 			Control seeker = Field<Control>(Field<Control>(MainForm, "_seekPanel"), "_frameSeeker");
 			Console.WriteLine("STOPPED frames 0.." + seeker.GetType().GetProperty("Max").GetValue(seeker));
