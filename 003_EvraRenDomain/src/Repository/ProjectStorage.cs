@@ -737,8 +737,8 @@ namespace EvraRen.Domain.Repository
         var primitives = GetReferencePrimitives();
         foreach (PrimitiveType type in Enum.GetValues(typeof(PrimitiveType)))
         {
-          // AOI primitives are skipped, so their counter is never reset here.
-          if (type != PrimitiveType.None && primitives.All(item => item.Type != type))
+          // Kinds with no id type (None, and the overlay kinds Circle and GaugeLine) are skipped.
+          if (ReferencePrimitiveBase.PrimitiveToUniqueIdTypeMap.ContainsKey(type) && primitives.All(item => item.Type != type))
           {
             var uniqueIdType = ReferencePrimitiveBase.PrimitiveToUniqueIdTypeMap[type];
             UniqueIdService.Instance.ProjectIdProvider.ResetUniqueIdTypeCounter(uniqueIdType);

@@ -3,6 +3,8 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using EvraRen.Domain.DataTypes;
+using EvraRen.Domain.DataTypes.Geometry;
+using EvraRen.Domain.DataTypes.Primitives;
 using EvraRen.Domain.DataTypes.ProjectInfo;
 using EvraRen.Domain.DataTypes.Settings;
 using EvraRen.Domain.Repository.Import;
@@ -140,6 +142,36 @@ namespace EvraRen.Tests.Domain
                 app.ProjectManager.OpenProject(examplePath, app.CameraLibrary);
                 Assert.AreEqual(2, app.ProjectManager.ProjectDomainServicesOrNull.ProjectStorage.FrameStorage.Count);
                 CollectionAssert.AreEqual(MadeImage(2), FramePixels(app, 1));
+            }
+        }
+
+        /// <summary>
+        /// Group operations > Clear all primitives, Import > Import probes and the Remote API's
+        /// CLEAR remove every primitive of the scene's reference data; ProjectStorage then starts
+        /// each emptied kind's ids over.
+        /// </summary>
+        [Test]
+        public void RemovingEveryPrimitiveEmptiesTheSceneAndStartsTheIdsOver()
+        {
+            var images = DomainEnvironment.MakeImages(Path.Combine(_env.Folder, "images"), 2, 1);
+            using (var app = StartServices())
+            {
+                var group = new SceneGroupConfig(SceneGroupConfigType.Mono);
+                group.AddImportedCamera(string.Join(Environment.NewLine, images));
+                app.ProjectManager.CreateImportedProject(Path.Combine(_env.Folder, "clear.dit"), new PresentationSettings(), new ComputationSettings(),
+                    new SceneSetup(new[] { group }), new FpsTimestampProvider(10), true, false);
+                var storage = app.ProjectManager.ProjectDomainServicesOrNull.ProjectStorage;
+                var refData = storage.SceneStorages[0].CameraStorages[0].ReferenceData;
+                var probe = ReferencePrimitiveBase.Create(PrimitiveType.PointProbe, new DoublePoint(20, 20));
+                refData.AddPrimitive(probe);
+                refData.PolygonalAreaModifier.AddPolygonComponent(PrimitiveType.GridArea, new DoublePoint(10, 10));
+                refData.PolygonalAreaModifier.MoveVertex(PrimitiveType.GridArea, -1, -1, new DoublePoint(50, 10));
+                refData.PolygonalAreaModifier.AddVertex(PrimitiveType.GridArea, -1, new DoublePoint(50, 40));
+
+                refData.RemoveEverything();
+
+                CollectionAssert.IsEmpty(storage.GetReferencePrimitives());
+                Assert.AreEqual(probe.Id, ReferencePrimitiveBase.Create(PrimitiveType.PointProbe, new DoublePoint(20, 20)).Id);
             }
         }
 
