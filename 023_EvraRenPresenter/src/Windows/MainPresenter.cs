@@ -17,6 +17,7 @@ using EvraRen.Domain.Repository;
 using EvraRen.Domain.Repository.Export;
 using EvraRen.Domain.Repository.Import;
 using EvraRen.Domain.Repository.Scenes;
+using EvraRen.Domain.Testers;
 using EvraRen.Domain.Workflow;
 using EvraRen.LicenseManager;
 using EvraRen.Presenter.Base;
@@ -159,7 +160,7 @@ namespace EvraRen.Presenter.Windows
             _ovc.VersionCheckFinished += OVC_NewVersionFound;
             _uiStateManager.UiStateChanged += UiStateManager_UiStateChanged;
             // TestRig is dereferenced directly here, while GetTestRigProjectArgs tests it for
-            // null. Opening the window therefore requires a test rig instance to exist.
+            // NullTestRig. Opening the window therefore requires a test rig instance to exist.
             _masterView.SetTestRigGroupAvailable(_appUiServices.TestRigManager.TestRig.GetIsConnected());
 
             _masterView.UpdateUIState();
@@ -1065,7 +1066,7 @@ namespace EvraRen.Presenter.Windows
             OpenedCameraSet opened = OpenedCameraSet.CreateForAllCameras(_appUiServices.CameraLibrary, cameraParams);
 
             // check for valid prerequisites
-            if (_appUiServices.TestRigManager.TestRig == null || opened == null)
+            if (_appUiServices.TestRigManager.TestRig is NullTestRig || opened == null)
             {
                 MessageReporter.ReportWarning(PresenterStrings.newTestRigControllerProjectWarning, true);
                 return null;

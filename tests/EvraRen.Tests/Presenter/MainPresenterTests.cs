@@ -10,6 +10,7 @@ using EvraRen.Domain.Workflow;
 using EvraRen.Presenter.Base;
 using EvraRen.Presenter.Dialogs.Views;
 using EvraRen.Presenter.Windows;
+using EvraRen.Presenter.Wizards.Views;
 using EvraRen.Tests.Domain;
 using EvraRen.Tests.PresenterBase;
 using NUnit.Framework;
@@ -65,6 +66,20 @@ namespace EvraRen.Tests.Presenter
                 Assert.AreEqual(3, storage.FrameStorage.Count);
                 Assert.IsTrue(storage.FrameStorage.CameraFrameFilesExist(2), "the copy holds its own images");
                 CollectionAssert.IsEmpty(env.Reporter.Warnings);
+            }
+        }
+
+        [Test]
+        [RequiresThread(ApartmentState.STA)]
+        public void NewTestingMachineProjectWithACameraAndNoTestRigWarnsAndMakesNoProject()
+        {
+            using (var env = new PresenterEnvironment(fakeCameraImages: 2))
+            {
+                var main = env.OpenMainWindow();
+
+                Assert.IsNull(main.GetNewProjectArgs(NewProjectType.TestingMachineController));
+
+                Assert.AreEqual(1, env.Reporter.Warnings.Count, "the author's warning that there is no test rig");
             }
         }
 
