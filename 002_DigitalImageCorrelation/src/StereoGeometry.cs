@@ -40,18 +40,23 @@ namespace DigitalImageCorrelation
 
 		/// <summary>
 		/// Pixels of the right image along the epipolar line of a left pixel, about one pixel apart:
-		/// the projections of the left pixel's ray at growing depths.
+		/// the projections of the left pixel's ray at growing depths. The ray is walked in the right
+		/// camera's undistorted pixels (a straight line); a point is kept, distorted, where the lens
+		/// model undistorts it back to the ray, so not where the radial polynomial folds.
 		/// </summary>
 		public IList<PointD> EpipolarCandidates(PointD left, int width, int height)
 		{
 			var ray = CalibrationMath.PixelToNormalized(m_calibration.Cameras[0], left);
+			var right = m_calibration.Cameras[1];
 			var candidates = new List<PointD>();
 			PointD? last = null;
 			double depth = 1, step = 0.01;
 			for (int tries = 0; tries < 200000 && depth < 1e8; tries++)
 			{
 				double next = depth * (1 + step);
-				var projected = Project(new PointD3D(ray.X * next, ray.Y * next, next), 1);
+				var c = m_calibration.Positions[1].Apply(new PointD3D(ray.X * next, ray.Y * next, next));
+				var projected = c.Z > 0 ? new PointD(right.CameraMatrix.FocalLengthX * c.X / c.Z + right.CameraMatrix.CenterX,
+					right.CameraMatrix.FocalLengthY * c.Y / c.Z + right.CameraMatrix.CenterY) : (PointD?)null;
 				if (projected.HasValue && last.HasValue)
 				{
 					double dx = projected.Value.X - last.Value.X, dy = projected.Value.Y - last.Value.Y;
@@ -71,9 +76,13 @@ namespace DigitalImageCorrelation
 				}
 				if (projected.HasValue)
 				{
-					var p = projected.Value;
-					if (p.X >= 0 && p.Y >= 0 && p.X <= width - 1 && p.Y <= height - 1) candidates.Add(p);
-					last = p;
+					var p = Distort(right, projected.Value);
+					if (p.X >= 0 && p.Y >= 0 && p.X <= width - 1 && p.Y <= height - 1)
+					{
+						var back = Undistort(right, p);
+						if (Math.Abs(back.X - projected.Value.X) + Math.Abs(back.Y - projected.Value.Y) < 0.1) candidates.Add(p);
+					}
+					last = projected;
 				}
 				depth = next;
 			}

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
+using CameraCalibration_NET;
 using DigitalImageCorrelation;
 using NUnit.Framework;
 using SharedCvTypes;
@@ -93,6 +94,55 @@ namespace EvraRen.Tests.DigitalImageCorrelation
 		static PointD3D ToPoint3D(PointD p)
 		{
 			return new PointD3D(p.X, p.Y, 0);
+		}
+
+		// The stereo calibration that the program computed from made chessboard views of the pair
+		// below: its lenses have radial distortion, which the pair has not.
+		const string CalibratedPair = @"<CameraCalibration Type=""Stereo"" ReprojectionError=""0.388"">
+  <Camera FocalLengthX=""500.72435712523543"" FocalLengthY=""500.63271154304221"" CenterX=""200.3893396730239"" CenterY=""147.36117683227573"" K1=""-0.14754894077219796"" K2=""2.8263936825994787"" K3=""0"" Rotation=""1 0 0 0 1 0 0 0 1"" Translation=""0 0 0"" />
+  <Camera FocalLengthX=""504.28748224778519"" FocalLengthY=""504.22877184310715"" CenterX=""201.25462572112576"" CenterY=""151.9893570119645"" K1=""0.061103337504414844"" K2=""-1.7569781167683067"" K3=""0"" Rotation=""0.9741585575103836 0.0012151796524786653 0.22586196706772227 0.0011074221936610074 0.99994781026984192 -0.010156296206454675 -0.22586252111710264 0.010143967417162794 0.97410637072121942"" Translation=""-59.522912587568015 0.252410148133023 9.0791128147837661"" />
+</CameraCalibration>";
+
+		/// <summary>
+		/// A speckled plane at Z = 260 mm moved by (frame, frame / 2) mm, seen by a camera at
+		/// x = -30 or 30 mm turned 6.6 degrees inward (f = 500 px, no distortion, 400x300).
+		/// </summary>
+		static DicImage PlaneImage(int camera, int frame)
+		{
+			double s = (camera == 0 ? 1 : -1) * Math.Sin(Math.Atan(30 / 260.0)), c = Math.Sqrt(1 - s * s);
+			return SpeckleImage.Create(400, 300, 4, (u, v) =>
+			{
+				double dx = (u - 200) / 500.0, dy = (v - 150) / 500.0, t = 260 / (c - s * dx);
+				return Tuple.Create(2 * ((camera == 0 ? -30 : 30) + t * (c * dx + s) - frame) + 200, 2 * (t * dy - frame / 2.0) + 150);
+			});
+		}
+
+		[Test]
+		public void StereoPointsAreFollowedWithDistortedCalibration()
+		{
+			string path = System.IO.Path.GetTempFileName();
+			System.IO.File.WriteAllText(path, CalibratedPair);
+			var calibration = StereoCalibrationInfo.Load(path);
+			System.IO.File.Delete(path);
+			var points = new[] { new PointD(200, 150), new PointD(150, 120), new PointD(260, 190) };
+
+			using (var options = new CorrelationOptions3D())
+			using (var correlator = new SequenceCorrelator3D(PlaneImage(0, 0), PlaneImage(1, 0), points, options, calibration, new CancellationToken(), null))
+			{
+				var moved = correlator.Compute(PlaneImage(0, 4), PlaneImage(1, 4), new CancellationToken());
+
+				for (int i = 0; i < points.Length; i++)
+				{
+					Assert.IsNotNull(correlator.ReferencePoints3D[i].Position, "point " + i + " not found in the right image");
+					Assert.IsNotNull(moved[i].Position, "point " + i + " lost");
+					var from = correlator.ReferencePoints3D[i].Position.Value;
+					var to = moved[i].Position.Value;
+					// (4, 2, 0) mm in the world is (3.97, 2.00, 0.46) mm in the left camera's frame.
+					Assert.AreEqual(3.97, to.X - from.X, 0.05);
+					Assert.AreEqual(2.00, to.Y - from.Y, 0.05);
+					Assert.AreEqual(0.46, to.Z - from.Z, 0.15);
+				}
+			}
 		}
 
 		[Test]
