@@ -97,6 +97,12 @@ namespace EvraRen.Presenter.Windows
             var indices = computedStereoGridArea.Triangles
                 .SelectMany(t => new[] {t.A, t.B, t.C})
                 .ToList();
+            // The vertices FeaModelData keeps: those of triangles whose three vertices have a
+            // valid 3D position and a value.
+            Func<int, bool> isKept = i => computedStereoGridArea.GridPoints[i].IsValid && values[i] != null;
+            var keptVertices = new HashSet<int>(computedStereoGridArea.Triangles
+                .Where(t => isKept(t.A) && isKept(t.B) && isKept(t.C))
+                .SelectMany(t => new[] {t.A, t.B, t.C}));
 
             _computedModel = new FeaModelData(computedStereoGridArea.GridPoints, indices, values)
             {
@@ -106,12 +112,12 @@ namespace EvraRen.Presenter.Windows
             using (var frames = ProjectStorageOrNull.FrameStorage.GetFrameData(dataIndex, stereoStorageWithIndex.Index))
             {
                 var frame = frames.First().GetValueOrNull();
-                // Texture coordinates are taken only for grid points that are valid and have a
-                // value, so they line up with the vertices the view draws. They are normalised to
-                // 0..1 by image size. Example: x=320 on a 640 px wide frame gives u=0.5. Without a
-                // frame every coordinate is (0,0).
+                // Texture coordinates are taken only for the vertices FeaModelData keeps, in the
+                // same order, so they line up with the vertices the view draws. They are normalised
+                // to 0..1 by image size. Example: x=320 on a 640 px wide frame gives u=0.5. Without
+                // a frame every coordinate is (0,0).
                 var texturePointsNormalized = computedMonoGridArea.GridPoints
-                    .Where((item, id) => item.IsValid && values[id] != null)
+                    .Where((item, id) => keptVertices.Contains(id))
                     .Select(item => frame == null
                         ? new PointF()
                         : new PointF((float)(item.X / frame.Width), (float)(item.Y / frame.Height)))

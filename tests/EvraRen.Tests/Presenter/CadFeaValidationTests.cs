@@ -14,6 +14,7 @@ using EvraRen.Domain.Repository.Import;
 using EvraRen.Domain.Repository.Scenes;
 using EvraRen.Domain.Workflow;
 using EvraRen.Presenter.Base;
+using EvraRen.Presenter.Windows;
 using EvraRen.Presenter.Windows.Views;
 using EvraRen.Tests.CameraCalibration;
 using EvraRen.Tests.Domain;
@@ -41,41 +42,7 @@ namespace EvraRen.Tests.Presenter
             using (var env = new PresenterEnvironment())
             {
                 var main = env.OpenMainWindow();
-                var left = new SyntheticCamera();
-                var right = new SyntheticCamera { Fx = 310, Fy = 310, Cx = 158, Cy = 122, K1 = -0.08, K2 = 0 };
-                // The right camera stands 40 mm to the right, turned 12.5 degrees towards the board.
-                var rightFromLeft = new SyntheticCamera.Pose(0, 12.5, -40 * Math.Cos(12.5 * Math.PI / 180), 0, 40 * Math.Sin(12.5 * Math.PI / 180));
-                var calibration = Calibrate(left, right, rightFromLeft);
-
-                // The speckled plane, twice (reference and one frame), seen by both cameras.
-                var plane = SyntheticCamera.Pose.Facing(5, 6, 28, 20, 180, 25, 0);
-                Func<double, double, bool> speckle = (x, y) => DomainJobEnvironment.Speckle(x * 1.5, y * 1.5) < 140;
-                var leftImages = Shoot(env.Folder, "left", left, plane, speckle);
-                var rightImages = Shoot(env.Folder, "right", right, Compose(rightFromLeft, plane), speckle);
-                var group = new SceneGroupConfig(SceneGroupConfigType.Stereo);
-                group.AddImportedCamera(string.Join(Environment.NewLine, leftImages));
-                group.AddImportedCamera(string.Join(Environment.NewLine, rightImages));
-                main.ImportFilesOrVideo(Path.Combine(env.Folder, "stereo.mpr"), new PresentationSettings(), UiEnvironment.ComputationSettings,
-                    new SceneSetup(new[] { group }), new FpsTimestampProvider(10), true, false);
-                var storage = (StereoSceneStorage)env.Project.ProjectStorage.SceneStorages.Single();
-                storage.CameraCalibration = calibration;
-
-                // A grid area over the middle of the left image, computed on both frames.
-                var areas = storage.CameraStorages[0].ReferenceData.PolygonalAreaModifier;
-                var vertices = new[] { new DoublePoint(110, 80), new DoublePoint(210, 80), new DoublePoint(210, 160), new DoublePoint(110, 160) };
-                areas.AddPolygonComponent(PrimitiveType.GridArea, vertices[0]);
-                foreach (var vertex in vertices.Skip(1))
-                {
-                    areas.MoveVertex(PrimitiveType.GridArea, -1, -1, vertex);
-                    areas.AddVertex(PrimitiveType.GridArea, -1, vertex);
-                }
-                areas.MoveVertex(PrimitiveType.GridArea, -1, -1, vertices[0]);
-                areas.RemoveVertex(PrimitiveType.GridArea, -1, -1);
-                var states = new System.Collections.Concurrent.BlockingCollection<DomainTestState>();
-                env.Project.TestManager.TestStateChanged += (s, e) => states.Add(e.TestState);
-                Assert.IsTrue(env.Project.TestManager.StartRecomputation(true));
-                UiEnvironment.PumpUntil(() => states.Contains(DomainTestState.RecomputeStopped), 120000);
-                env.Project.ProjectStorage.TimeSliceMark = 1;
+                OpenPlaneProject(env, main, Speckle);
 
                 var stl = Path.Combine(env.Folder, "plane.stl");
                 File.WriteAllText(stl, Square(-100, 100));
@@ -113,6 +80,90 @@ namespace EvraRen.Tests.Presenter
             }
         }
 
+        [Test]
+        [RequiresThread(ApartmentState.STA)]
+        public void AreaWithAPointLostAtTheMarkedFrameIsShownComparedAndExported()
+        {
+            using (var env = new PresenterEnvironment())
+            {
+                var main = env.OpenMainWindow();
+                // At the second frame the right camera sees a blank patch over one point of the area,
+                // next to a corner that is then in no whole triangle.
+                var storage = OpenPlaneProject(env, main, (x, y) => Speckle(x, y) && (Math.Abs(x - 20) > 7 || Math.Abs(y - 10) > 7));
+                Func<int, int> lost = frame => storage.ComputedData[frame].GetGridArea().GridPoints.Count(p => !p.IsValid);
+                Assert.That(lost(1), Is.GreaterThan(lost(0)), "a point is lost at the marked frame");
+
+                var stl = Path.Combine(env.Folder, "plane.stl");
+                File.WriteAllText(stl, Square(-100, 100));
+                var csv = Path.Combine(env.Folder, "comparison.csv");
+                CadFeaTestDialog tool = null;
+                env.Windows.Add<ICadFeaValidationToolView>(() => tool = new CadFeaTestDialog
+                {
+                    OnShow = presenter =>
+                    {
+                        presenter.ImportStlModel(stl);
+                        presenter.ComputeGeometryComparison();
+                        presenter.ExportComparison(csv, tool.Values.Select(v => (double?)v).ToArray(), tool.ValueDescription);
+                        return EnhancedDialogResult.OK;
+                    }
+                });
+                main.RunFeaAnalysisTool();
+
+                Assert.That(tool.Computed.Positions.Length, Is.GreaterThan(20));
+                Assert.AreEqual(tool.Computed.Positions.Length + 1, File.ReadAllLines(csv).Length);
+                CollectionAssert.IsEmpty(env.Reporter.Warnings);
+            }
+        }
+
+        private static bool Speckle(double x, double y)
+        {
+            return DomainJobEnvironment.Speckle(x * 1.5, y * 1.5) < 140;
+        }
+
+        /// <summary>
+        /// Opens a stereo project of the speckled plane seen by two made cameras (the right one sees
+        /// rightAtFrame1 at the second frame), computes a grid area over the middle of the left
+        /// image on both frames and marks the second frame.
+        /// </summary>
+        private static StereoSceneStorage OpenPlaneProject(PresenterEnvironment env, MainPresenter main, Func<double, double, bool> rightAtFrame1)
+        {
+            var left = new SyntheticCamera();
+            var right = new SyntheticCamera { Fx = 310, Fy = 310, Cx = 158, Cy = 122, K1 = -0.08, K2 = 0 };
+            // The right camera stands 40 mm to the right, turned 12.5 degrees towards the board.
+            var rightFromLeft = new SyntheticCamera.Pose(0, 12.5, -40 * Math.Cos(12.5 * Math.PI / 180), 0, 40 * Math.Sin(12.5 * Math.PI / 180));
+            var calibration = Calibrate(left, right, rightFromLeft);
+
+            // The speckled plane, twice (reference and one frame), seen by both cameras.
+            var plane = SyntheticCamera.Pose.Facing(5, 6, 28, 20, 180, 25, 0);
+            var leftImages = Shoot(env.Folder, "left", left, plane, Speckle, Speckle);
+            var rightImages = Shoot(env.Folder, "right", right, Compose(rightFromLeft, plane), Speckle, rightAtFrame1);
+            var group = new SceneGroupConfig(SceneGroupConfigType.Stereo);
+            group.AddImportedCamera(string.Join(Environment.NewLine, leftImages));
+            group.AddImportedCamera(string.Join(Environment.NewLine, rightImages));
+            main.ImportFilesOrVideo(Path.Combine(env.Folder, "stereo.mpr"), new PresentationSettings(), UiEnvironment.ComputationSettings,
+                new SceneSetup(new[] { group }), new FpsTimestampProvider(10), true, false);
+            var storage = (StereoSceneStorage)env.Project.ProjectStorage.SceneStorages.Single();
+            storage.CameraCalibration = calibration;
+
+            // A grid area over the middle of the left image, computed on both frames.
+            var areas = storage.CameraStorages[0].ReferenceData.PolygonalAreaModifier;
+            var vertices = new[] { new DoublePoint(110, 80), new DoublePoint(210, 80), new DoublePoint(210, 160), new DoublePoint(110, 160) };
+            areas.AddPolygonComponent(PrimitiveType.GridArea, vertices[0]);
+            foreach (var vertex in vertices.Skip(1))
+            {
+                areas.MoveVertex(PrimitiveType.GridArea, -1, -1, vertex);
+                areas.AddVertex(PrimitiveType.GridArea, -1, vertex);
+            }
+            areas.MoveVertex(PrimitiveType.GridArea, -1, -1, vertices[0]);
+            areas.RemoveVertex(PrimitiveType.GridArea, -1, -1);
+            var states = new System.Collections.Concurrent.BlockingCollection<DomainTestState>();
+            env.Project.TestManager.TestStateChanged += (s, e) => states.Add(e.TestState);
+            Assert.IsTrue(env.Project.TestManager.StartRecomputation(true));
+            UiEnvironment.PumpUntil(() => states.Contains(DomainTestState.RecomputeStopped), 120000);
+            env.Project.ProjectStorage.TimeSliceMark = 1;
+            return storage;
+        }
+
         private static StereoCameraCalibration Calibrate(SyntheticCamera left, SyntheticCamera right, SyntheticCamera.Pose rightFromLeft)
         {
             var chessboard = new CalibrationParameters
@@ -136,13 +187,13 @@ namespace EvraRen.Tests.Presenter
             }
         }
 
-        private static string[] Shoot(string folder, string name, SyntheticCamera camera, SyntheticCamera.Pose pose, Func<double, double, bool> isDark)
+        private static string[] Shoot(string folder, string name, SyntheticCamera camera, SyntheticCamera.Pose pose, params Func<double, double, bool>[] isDark)
         {
             Directory.CreateDirectory(Path.Combine(folder, name));
             return Enumerable.Range(1, 2).Select(i =>
             {
                 var path = Path.Combine(folder, name, i.ToString("000000") + ".png");
-                using (var image = camera.Draw(pose, isDark))
+                using (var image = camera.Draw(pose, isDark[i - 1]))
                     GrayScaleImageLoader.ImageToFile(path, image.Width, image.Height, image.Data, image.Width);
                 return path;
             }).ToArray();

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using EvraRen.Domain.Cameras;
@@ -346,11 +347,19 @@ namespace EvraRen.Tests.Presenter
 
         public void InitTransformationParams(DoublePoint translation, DoublePoint rotation, bool flipped) { }
         public void SetColorScheme(uint[] colorScale) { }
-        public void SetComputedPolygon(FeaModelData data, CameraFrameData frame, System.Drawing.PointF[] texCoords) { Computed = data; }
+        public void SetComputedPolygon(FeaModelData data, CameraFrameData frame, System.Drawing.PointF[] texCoords)
+        {
+            // As the real view: a value and a texture coordinate for each position.
+            if (data.Positions.Length != data.Values.Length || data.Positions.Length != texCoords.Length)
+                throw new ArgumentException("Lengths of data.Positions, data.Values and texCoords must match!");
+            Computed = data;
+        }
         public void SetImportedPolygon(FeaModelData data) { Imported = data; }
 
         public void UpdateValues(bool[] validityFlags, uint[] indices, double[] values, string description, bool hideImportedValues)
         {
+            if (values.Length != Computed.Positions.Length)
+                throw new ArgumentException("The number of values must match the number of nodes in the computed polygon!");
             Valid = validityFlags;
             Values = values;
             ValueDescription = description;
