@@ -146,16 +146,7 @@ namespace EvraRen.Tests.Presenter
             storage.CameraCalibration = calibration;
 
             // A grid area over the middle of the left image, computed on both frames.
-            var areas = storage.CameraStorages[0].ReferenceData.PolygonalAreaModifier;
-            var vertices = new[] { new DoublePoint(110, 80), new DoublePoint(210, 80), new DoublePoint(210, 160), new DoublePoint(110, 160) };
-            areas.AddPolygonComponent(PrimitiveType.GridArea, vertices[0]);
-            foreach (var vertex in vertices.Skip(1))
-            {
-                areas.MoveVertex(PrimitiveType.GridArea, -1, -1, vertex);
-                areas.AddVertex(PrimitiveType.GridArea, -1, vertex);
-            }
-            areas.MoveVertex(PrimitiveType.GridArea, -1, -1, vertices[0]);
-            areas.RemoveVertex(PrimitiveType.GridArea, -1, -1);
+            UI.ToolsTests.AddGridArea(storage.CameraStorages[0].ReferenceData, 110, 80, 210, 160);
             var states = new System.Collections.Concurrent.BlockingCollection<DomainTestState>();
             env.Project.TestManager.TestStateChanged += (s, e) => states.Add(e.TestState);
             Assert.IsTrue(env.Project.TestManager.StartRecomputation(true));

@@ -237,7 +237,7 @@ namespace EvraRen.Tests.UI
 			return path;
 		}
 
-		private static void AddGridArea(ReferenceTrackedData reference, double left, double top, double right, double bottom)
+		internal static void AddGridArea(ReferenceTrackedData reference, double left, double top, double right, double bottom)
 		{
 			var areas = reference.PolygonalAreaModifier;
 			var corners = new[] { new DoublePoint(left, top), new DoublePoint(right, top), new DoublePoint(right, bottom), new DoublePoint(left, bottom) };
