@@ -86,7 +86,8 @@ namespace EvraRen.Tests.UI
 				Copy(_example, basics, "");
 				File.Move(Path.Combine(basics, "Intro_v1.dit"), Path.Combine(basics, "Intro_v1.mpr"));
 				File.WriteAllText(Path.Combine(basics, "Data_Intro_v1", "notes.rtf"), @"{\rtf1\ansi A made example.\par}");
-				using (var server = new AutoindexServer(served))
+				// Each file takes a second, so the download's progress dialog stays up for the user to see.
+				using (var server = new AutoindexServer(served) { FileDelay = TimeSpan.FromSeconds(1) })
 				{
 					string output = Run(program, _template, "examples", new Uri(server.RootUri, "examples/").AbsoluteUri);
 

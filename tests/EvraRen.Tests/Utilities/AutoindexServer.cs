@@ -36,6 +36,9 @@ namespace EvraRen.Tests.Utilities
 
         public Uri RootUri { get; }
 
+        /// <summary>How long each file is held before it is sent, as over a slow line.</summary>
+        public TimeSpan FileDelay { get; set; }
+
         public void Dispose()
         {
             _listener.Close();
@@ -66,7 +69,10 @@ namespace EvraRen.Tests.Utilities
                     if (urlPath.EndsWith("/") && Directory.Exists(path))
                         body = Encoding.UTF8.GetBytes(Listing(urlPath, path));
                     else if (File.Exists(path))
+                    {
+                        Thread.Sleep(FileDelay);
                         body = File.ReadAllBytes(path);
+                    }
                     else
                     {
                         response.StatusCode = 404;
