@@ -50,13 +50,13 @@ namespace CameraCalibration_NET
 			m_native = null;
 		}
 
-		public unsafe int ImageCount => global::Module1.CamerasCalibratorCount((global::CameraCalibration.CamerasCalibrator *)m_native);
+		public unsafe int ImageCount => global::Module1.CamerasCalibratorCount((global::CameraCalibration.CamerasCalibrator *)GetNative());
 
 		public unsafe double[] ImageErrors {
 			get {
 				return global::Module1.DoubleArrayFromStd(
 					global::Module1.StdHpFromFe(
-						global::Module1.CamerasCalibratorGetError((global::CameraCalibration.CamerasCalibrator *)m_native),
+						global::Module1.CamerasCalibratorGetError((global::CameraCalibration.CamerasCalibrator *)GetNative()),
 						0uL));
 			}
 		}
