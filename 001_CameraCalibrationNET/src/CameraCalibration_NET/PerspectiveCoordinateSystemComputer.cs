@@ -90,7 +90,7 @@ namespace CameraCalibration_NET
 			m_native = null;
 		}
 
-		public unsafe double CoordSystemCornersDistance => global::Module1.PerspectiveComputerGetScale(m_native);
+		public unsafe double CoordSystemCornersDistance => global::Module1.PerspectiveComputerGetScale(GetNative());
 
 		[return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
 		public bool SetCoordSystemKeypoint(global::System.Drawing.PointF pt, PerspectiveCoordinateSystemComputer.KeypointType type)
