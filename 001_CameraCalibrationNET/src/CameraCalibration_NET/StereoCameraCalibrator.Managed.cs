@@ -24,7 +24,7 @@ namespace CameraCalibration_NET
 		/// </summary>
 		public unsafe double[] ImageErrors {
 			get {
-				var errors = (global::CameraCalibration.CamerasCalibrator *)m_native;
+				var errors = (global::CameraCalibration.CamerasCalibrator *)GetNative();
 				return global::Module1.DoubleArrayFromStd(global::Module1.StdHpFromFe(global::Module1.CamerasCalibratorGetError(errors), 0uL))
 					.Concat(global::Module1.DoubleArrayFromStd(global::Module1.StdHpFromFe(global::Module1.CamerasCalibratorGetError(errors), 1uL)))
 					.ToArray();

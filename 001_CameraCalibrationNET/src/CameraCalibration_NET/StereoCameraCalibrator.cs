@@ -40,7 +40,7 @@ namespace CameraCalibration_NET
 		/// The count comes from the native object viewed as CamerasCalibrator.
 		/// CameraCalibrator.ImageCount makes the same call.
 		/// </summary>
-		public unsafe int ImagePairCount => global::Module1.CamerasCalibratorCount((global::CameraCalibration.CamerasCalibrator *)m_native);
+		public unsafe int ImagePairCount => global::Module1.CamerasCalibratorCount((global::CameraCalibration.CamerasCalibrator *)GetNative());
 
 		[global::System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
 		protected virtual unsafe void Dispose(
