@@ -8,6 +8,7 @@ using PatternFinding;
 using Qualato.Geometry;
 using System;
 using System.Drawing;
+using System.Globalization;
 
 namespace EvraRen.Domain.Calibrations
 {
@@ -74,9 +75,9 @@ namespace EvraRen.Domain.Calibrations
 				if(substrings.Length < 3)
 					return null;
 
-				// Uses the current culture, so the decimal separator of the spacing depends on the
-				// machine's settings.
-				if(!int.TryParse(substrings[0], out width) || !int.TryParse(substrings[1], out height) || !double.TryParse(substrings[2], out spacing))
+				// Uses the invariant culture, so the decimal separator of the spacing does not depend
+				// on the machine's settings.
+				if(!int.TryParse(substrings[0], out width) || !int.TryParse(substrings[1], out height) || !double.TryParse(substrings[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out spacing))
 					return null;
 
 				return new GridParameters
