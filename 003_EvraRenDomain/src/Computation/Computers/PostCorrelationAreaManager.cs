@@ -136,7 +136,7 @@ namespace EvraRen.Domain.Computation.Computers
 						break;
 
 					case GraphDataValueType.EsigmaPValues:
-						stressArray = eyxij.Zip(eyxij, (sX, sY) =>
+						stressArray = exyij.Zip(eyxij, (sX, sY) =>
 						{
 							var intermediaryValue = sY + _poissonRatio * sX;
 							return _eMPaSlashOneMinusPoissonSquared * intermediaryValue * 0.01;
