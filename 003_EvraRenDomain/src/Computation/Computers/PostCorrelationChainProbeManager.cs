@@ -14,7 +14,7 @@ namespace EvraRen.Domain.Computation.Computers
 	{
 		private readonly bool _extendedGaugeMeasured;
 		private readonly int _gaugeSpan;
-		private int _longestGaugeIndex;
+		private int _longestGaugeIndex = -1;
 		/// <summary>
 		/// -1 means no extended gauge chosen yet, which forces a full search on the first pass.
 		/// </summary>
