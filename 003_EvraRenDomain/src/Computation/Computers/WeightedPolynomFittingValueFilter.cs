@@ -33,7 +33,7 @@ namespace EvraRen.Domain.Computation.Computers
             Matrix b = new Matrix(valTimePairs.Count, 1);
             for (int i = 0; i < valTimePairs.Count; i++)
             {
-                double weight = GetWeight(valTimePairs[i].Time - averageTime, maxDistance);
+                double weight = maxDistance > 0 ? GetWeight(valTimePairs[i].Time - averageTime, maxDistance) : 1.0;
                 for (int j = 0; j <= _degree; j++)
                 {
                     // Scaling a row and its value by the weight turns the plain least-squares
