@@ -341,6 +341,7 @@ namespace EvraRen.Domain.Computation
             CustomPoints = null;
             CustomOriginLeft = DoublePoint.Invalid;
             CustomOriginRight = DoublePoint.Invalid;
+            DeactivateCoordinateSystem();
 
             if (IsEnabled)
             {
