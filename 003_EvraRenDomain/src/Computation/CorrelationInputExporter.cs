@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using DigitalImageCorrelation;
@@ -74,7 +75,7 @@ namespace EvraRen.Domain.Computation
                     file.WriteLine();
                     file.Write("      ");
                     var p = points[i];
-                    file.Write("{0}, {1}, {2}", p.X, p.Y, p.Z);
+                    file.Write(String.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}", p.X, p.Y, p.Z));
                 }
                 file.WriteLine(" ]");
             }
@@ -117,7 +118,7 @@ namespace EvraRen.Domain.Computation
                 // The header line holds the point count, followed by one "X Y" line per point.
                 file.WriteLine(points.Count);
                 foreach (var p in points)
-                    file.WriteLine("{0} {1}", p.X.ToString(format), p.Y.ToString(format));
+                    file.WriteLine("{0} {1}", p.X.ToString(format, CultureInfo.InvariantCulture), p.Y.ToString(format, CultureInfo.InvariantCulture));
             }
 
             return tempFileName;
@@ -171,7 +172,7 @@ namespace EvraRen.Domain.Computation
                         file.WriteLine("         dt: d");
                         // Writes the 3x3 matrix row by row with the bottom-right element fixed at
                         // 1.
-                        string data = String.Format("{0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, 1", t.Sxx, t.Sxy, t.Tx, t.Syx, t.Syy, t.Ty, t.Px, t.Py);
+                        string data = String.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, 1", t.Sxx, t.Sxy, t.Tx, t.Syx, t.Syy, t.Ty, t.Px, t.Py);
                         file.WriteLine("         data: [ " + data + " ]");
                     }
                 }
