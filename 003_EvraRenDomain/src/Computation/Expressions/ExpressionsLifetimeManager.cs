@@ -90,7 +90,7 @@ namespace EvraRen.Domain.Computation.Expressions
 				throw new ArgumentException("Specified expression cannot be loaded.");
 
 			var unit = new CategorizedGraphPhysicalUnit(newExpression.Unit, newExpression.Category);
-			AddExpression(newExpression.Name, newExpression.ExprStr, newExpression.IsVariable, unit, isActive);
+			newExpression = AddExpression(newExpression.Name, newExpression.ExprStr, newExpression.IsVariable, unit, isActive);
 
 			string[] variables = newExpression.IsVariable ? new string[0] : GetAvailableVariableNames();
 			newExpression.Compile(_projectStorage, variables, true);
