@@ -92,6 +92,7 @@ namespace EvraRen.Domain.Computation.Expressions
 
 			// The compiled computer is shared with the source preset, not rebuilt.
 			_computer = expression._computer;
+			InitalErrorMessage = expression.InitalErrorMessage;
 			_manager = expression._manager;
 		}
 
