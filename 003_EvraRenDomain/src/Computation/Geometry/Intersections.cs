@@ -101,9 +101,9 @@ namespace EvraRen.Domain.Computation.Geometry
 
         private static double LinePointDistance(DoubleLineEquation line, PointF point)
         {
-            // Signed distance; points below the line give negative values, which always pass the
-            // length comparison in LineAndDatasetIntersection.
-            return (line.B*point.X - point.Y + line.A)/Math.Sqrt(line.B*line.B + 1);
+            // Unsigned distance, so points on either side of the line compare alike in
+            // LineAndDatasetIntersection.
+            return Math.Abs(line.B*point.X - point.Y + line.A)/Math.Sqrt(line.B*line.B + 1);
         }
 
         private static double LineSegmentLength(Tuple<PointF, PointF> lineSegment)
