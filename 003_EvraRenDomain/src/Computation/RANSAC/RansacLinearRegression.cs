@@ -27,6 +27,9 @@ namespace EvraRen.Domain.Computation.RANSAC
 
         protected override DoubleLineEquation? Fit(PointF[] data)
         {
+            // Points that all share one X define no line in this form.
+            if (data.Length > 1 && Array.TrueForAll(data, p => p.X == data[0].X))
+                return null;
             return LineFitting.FitLine(data);
         }
 
