@@ -225,7 +225,7 @@ namespace EvraRen.Domain.Computation.Trackers
             // The search range reaches only up to the measured line, so an edge is never found
             // past it; a seed on the wrong side gives range 0.
             var directionSign = detectingStart ? -1.0 : 1.0;
-            options.MaxDistanceFromCenter = Math.Max(0, (uint) Math.Floor(directionSign*line.SignedDistanceToPoint(initLocation)));
+            options.MaxDistanceFromCenter = (uint) Math.Max(0.0, Math.Floor(directionSign*line.SignedDistanceToPoint(initLocation)));
             var resultss = new SimpleEdgeDetector().Detect(image, options);
             if (!resultss.Any())
             {
