@@ -57,6 +57,9 @@ namespace EvraRen.Domain.Repository.Export
             // looping; with 30 and 10 the loop runs 10..30.
             CommonUtilities.SwapIfGreater(ref firstIndex, ref lastIndex);
 
+            if (firstIndex < 0)
+                return;
+
             // Prepare the CSV formatter taking decimal separator into the consideration
             var csvFormatter = new CsvFormatter
             {
@@ -159,6 +162,9 @@ namespace EvraRen.Domain.Repository.Export
             // The selected range may be given backwards, so the bounds are swapped into ascending
             // order.
             CommonUtilities.SwapIfGreater(ref firstIndex, ref lastIndex);
+
+            if (firstIndex < 0)
+                return;
 
             // Prepare the CSV formatter taking decimal separator into the consideration
             var csvFormatter = new CsvFormatter
