@@ -68,8 +68,12 @@ namespace EvraRen.Domain.Repository.Import
                     }
                     else
                     {
-                        // Lines too short for the column add no value, so later values shift up by
-                        // one position.
+                        // Lines too short for the column become NaN after the first line, to keep
+                        // the row positions.
+                        if (lineIndex > 0)
+                        {
+                            rawValues.Add(Double.NaN);
+                        }
                         missingColumn = true;
                     }
                     lineIndex++;
