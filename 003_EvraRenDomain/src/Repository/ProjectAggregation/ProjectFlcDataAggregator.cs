@@ -106,9 +106,9 @@ namespace EvraRen.Domain.Repository.ProjectAggregation
             if (e1Values != null && e2Values != null)
             {
                 var description = new FlcDataDescription(projectName, gridInfo.Name);
-                // Grid points get the current list size as group, so every grid point forms its
-                // own group unless a later path point happens to share that number.
-                var flcData = new FlcData(e1Values, e2Values, this._dataOfProjects.Count, description);
+                // Grid points get the number of projects already counted as group, so every grid
+                // point forms its own group, apart from the path points of other projects.
+                var flcData = new FlcData(e1Values, e2Values, this.AggregatedProjectCount, description);
                 this._dataOfProjects.Add(flcData);
             }
         }
