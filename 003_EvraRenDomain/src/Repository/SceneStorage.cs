@@ -436,7 +436,7 @@ namespace EvraRen.Domain.Repository
             if (_computedData.Any(item => item != null)) LockCoordinateSystemIfNeeded();
             // The graph cache is rebuilt after deserialization rather than read from the file,
             // with one empty slot per frame.
-            _computedGraphData = new GraphFrameData[dataLength].ToList();
+            _computedGraphData = new GraphFrameData[_computedData.Count].ToList();
 
             // Initialize extensometers
             if (LicenseManager.RegistrationManager.Instance.CurrentMapper.GetFeatureBool(LicensedBoolFeature.MainForm_ExtensometerCalibration))
