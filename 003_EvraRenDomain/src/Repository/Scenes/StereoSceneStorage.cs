@@ -172,6 +172,7 @@ namespace EvraRen.Domain.Repository.Scenes
             // The coordinate system is released and set to null first; afterwards its property
             // handler can no longer reach it.
             RemoveCoordinateSystemIfAny();
+            SettingsLocator.Instance.GetSettings<ComputationSettings>().PropertyChanged -= ComputationSettings_PropertyChanged;
             ReferenceDataAggregator.Dispose();
             base.Dispose();
         }
