@@ -87,6 +87,7 @@ namespace EvraRen.Domain.Workflow
         {
             _testManager.StopLiveTest(_testRigAutoStart, true);
             _timer.Stop();
+            _recordingPaused = true;
         }
 
         #endregion
