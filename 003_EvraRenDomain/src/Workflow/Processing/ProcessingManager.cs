@@ -239,9 +239,10 @@ namespace EvraRen.Domain.Workflow.Processing
 
         private void RecomputationFrameProvider_TaskFinished(object sender, EventArgs e)
         {
-            // Only the offline computer is reset here, even when the finished task was
-            // post-processing.
+            // Both the offline computer and the post-processor are reset here, so queued work of
+            // either kind of run is awaited.
             _offlineDataComputer.RequestReset();
+            _offlineDataPostProcessor.RequestReset();
             RecomputationRunning = false;
             RecomputationFinished.SafeInvoke(this);
         }
