@@ -133,7 +133,11 @@ namespace EvraRen.Domain.Workflow.Processing
                     lock (_delegateLock)
                     {
                         if (_asyncResult != null)
-                            _setDataDelegate.EndInvoke(_asyncResult);
+                        {
+                            IAsyncResult pending = _asyncResult;
+                            _asyncResult = null;
+                            _setDataDelegate.EndInvoke(pending);
+                        }
                         // The completion callback releases the frame data once the storage write
                         // is done.
                         _asyncResult = _setDataDelegate.BeginInvoke(
@@ -186,7 +190,11 @@ namespace EvraRen.Domain.Workflow.Processing
             lock (_delegateLock)
             {
                 if (_asyncResult != null)
-                    _setDataDelegate.EndInvoke(_asyncResult);
+                {
+                    IAsyncResult pending = _asyncResult;
+                    _asyncResult = null;
+                    _setDataDelegate.EndInvoke(pending);
+                }
                 _asyncResult = null;
             }
         }
