@@ -49,12 +49,17 @@ namespace EvraRen.Domain.Cameras.Devices
       _comParameters = comParameters;
 
       // in order to verify the device we need to open and close it
-      this.OpenCamera();
+      try
+      {
+        this.OpenCamera();
 
-      if (!this.VerifyDevice())
-        throw new InvalidOperationException("No valid AVT Camera Link camera found at specified port!");
-
-      this.CloseCamera();
+        if (!this.VerifyDevice())
+          throw new InvalidOperationException("No valid AVT Camera Link camera found at specified port!");
+      }
+      finally
+      {
+        this.CloseCamera();
+      }
     }
 
     public event EventHandler StartingOrStopping;
