@@ -236,9 +236,9 @@ namespace EvraRen.Domain.Cameras.Devices
 
         private void Camera_ConnectionLost(object sender, EventArgs e)
         {
-            // Thrown from the connection-lost event, so the exception surfaces on the thread that
-            // raises that event, not in the caller.
-            throw new BaslerCameraException("Basler camera - connection lost!");
+            // Runs on the thread that raises the connection-lost event, where nothing handles
+            // exceptions, so the loss is logged.
+            _log.Error("Basler camera - connection lost!");
         }
 
         protected override void Release()
