@@ -203,10 +203,10 @@ namespace EvraRen.Domain.Cameras.Devices.HighSpeed
             throw new PhotronCameraException("PDC_GetMemShutterSpeedFps failed!", retCode);
           }
 
-          // In playback the recorded shutter rate is returned as it stands, without the conversion
-          // to milliseconds and without Minimum or Maximum. This differs from the live branch
+          // In playback the recorded shutter rate is converted to milliseconds and returned
+          // without Minimum or Maximum. This differs from the live branch
           // below.
-          return new DecimalValueAndRange { Value = (decimal)currentFps };
+          return new DecimalValueAndRange { Value = (decimal)(1.0 / currentFps * 1000) };
         }
 
         if (PhotronSdk.PDC_GetShutterSpeedFps(_deviceNo, ChildNo, out currentFps, out retCode) != 1)
