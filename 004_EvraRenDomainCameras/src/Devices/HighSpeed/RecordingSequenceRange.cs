@@ -8,6 +8,7 @@ namespace EvraRen.Domain.Cameras.Devices.HighSpeed
     internal class RecordingSequenceRange
     {
         private int _start;
+        private int _frameCount;
 
         internal RecordingSequenceRange(int length)
         {
@@ -19,6 +20,7 @@ namespace EvraRen.Domain.Cameras.Devices.HighSpeed
             // Camera frames are numbered from 1, so a fresh range starts at 1.
             _start = 1;
             TotalLength = length;
+            _frameCount = length;
         }
 
         internal int TotalLength { get; private set; }
@@ -37,10 +39,10 @@ namespace EvraRen.Domain.Cameras.Devices.HighSpeed
 
             _start = start;
             // When the recording wraps, end is at or below start and the length is kept; otherwise
-            // the length becomes end.
+            // the length becomes the number of frames from start to end.
             if (end > start)
             {
-                TotalLength = end;
+                TotalLength = end - start + 1;
             }
         }
 
@@ -51,7 +53,7 @@ namespace EvraRen.Domain.Cameras.Devices.HighSpeed
                 throw new ArgumentOutOfRangeException(nameof(virtualFrameIndex));
             }
             // Example: start 900, length 1000, index 150 gives (150+899) mod 1000 + 1 = 50.
-            return ((virtualFrameIndex + _start - 1) % TotalLength) + 1;
+            return ((virtualFrameIndex + _start - 1) % _frameCount) + 1;
         }
     }
 }
