@@ -481,6 +481,8 @@ namespace EvraRen.Domain.Cameras.Devices
             }
             catch (FC2Exception)
             {
+                _preSynchronizationFps = null;
+                throw;
             }
 
             CameraPropertyInfo delayInfo = _camera.GetTriggerDelayInfo();
