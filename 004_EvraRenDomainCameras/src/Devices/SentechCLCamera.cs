@@ -64,8 +64,14 @@ namespace EvraRen.Domain.Cameras.Devices
 
 			// Opening sends a read, so construction throws if the port or camera does not answer
 			// within the timeout.
-			this.OpenCamera(); // Test camera
-			this.CloseCamera();
+			try
+			{
+				this.OpenCamera(); // Test camera
+			}
+			finally
+			{
+				this.CloseCamera();
+			}
 		}
 
 		public DeviceCameraInfo DeviceCameraInfo
