@@ -235,7 +235,11 @@ namespace EvraRen.Domain.Cameras.Devices
 
 			_openedCamera = new XCamera(_connectionString);
 			if (!_openedCamera.Initialised)
+			{
+				_openedCamera.Close();
+				_openedCamera = null;
 				throw new InvalidOperationException("Failed to initialize camera " + _cameraName);
+			}
 
 			_grabber = new XenicsCameraGrabber(_openedCamera);
 			_grabber.IdentifiedProgressChanged += GrabberOnIdentifiedProgressChanged;
@@ -324,12 +328,12 @@ namespace EvraRen.Domain.Cameras.Devices
 
 		protected override void Release()
 		{
+			if (this.IsRunning) RequestStop();
+			if (this.IsOpen) CloseCamera();
 			if (_grabber != null)
 			{
 				_grabber.Dispose();
 			}
-			if (this.IsRunning) RequestStop();
-			if (this.IsOpen) CloseCamera();
 		}
 
 		#endregion
