@@ -57,6 +57,10 @@ namespace EvraRen.Domain.Cameras.Tools
         }
       }
 
+      if (count == 0) {
+        return currentExposureMs;
+      }
+
       var avg = sum / count;
 
       // This branch scales the exposure by 100, for example 5 ms becomes 500 ms, before clamping.
