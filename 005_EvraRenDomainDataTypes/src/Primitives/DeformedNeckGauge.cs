@@ -359,10 +359,10 @@ namespace EvraRen.Domain.DataTypes.Primitives
                     .GetWidthGraphDataUnits(DoublePoint.Invalid, DoublePoint.Invalid, refInfo,
                         DoubleLine.Invalid, sectionSelector, null));
             }
-            // GetWidthLineDistanceData indexes WidthLines directly. It is only safe here because
-            // SelectedWidthLineId is either negative or checked against allWidthData, which has
-            // the same length as WidthLines.
-            returnList.AddRange(GetWidthLineDistanceData(refInfo, SelectedWidthLineId, sectionSelector));
+            // GetWidthLineDistanceData indexes WidthLines directly. An id at or past allWidthData,
+            // which has the same length as WidthLines, is passed as -1 instead.
+            returnList.AddRange(GetWidthLineDistanceData(refInfo,
+                SelectedWidthLineId < allWidthData.Length ? SelectedWidthLineId : -1, sectionSelector));
             return returnList;
         }
 
