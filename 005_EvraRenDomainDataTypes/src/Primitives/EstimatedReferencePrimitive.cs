@@ -47,12 +47,12 @@ namespace EvraRen.Domain.DataTypes.Primitives
         }
 
         /// <summary>
-        /// Writes to this instance's own array rather than CommonSource, so on a decorator it does
-        /// not reach the estimates that Estimates returns.
+        /// Writes through CommonSource, so on a decorator it reaches the estimates that Estimates
+        /// returns.
         /// </summary>
         public void SetEstimate(int index, PerspectiveTransformMatrix? value)
         {
-            _estimates[index] = value;
+            CommonSource._estimates[index] = value;
         }
 
 
