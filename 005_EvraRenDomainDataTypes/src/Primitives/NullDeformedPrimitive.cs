@@ -15,11 +15,13 @@ namespace EvraRen.Domain.DataTypes.Primitives
     {
         public NullDeformedPrimitive(PrimitiveType type)
         {
-            Type = type;
+            _type = type;
         }
 
         [DataMember(Name ="T")]
-        public override PrimitiveType Type { get; }
+        private PrimitiveType _type;
+
+        public override PrimitiveType Type { get { return _type; } }
 
         public override bool IsValid { get { return false; } } 
 
