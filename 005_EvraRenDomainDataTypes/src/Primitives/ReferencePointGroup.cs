@@ -109,13 +109,13 @@ namespace EvraRen.Domain.DataTypes.Primitives
             _points.RemoveAt(index);
             if (!IsDecorator)
             {
-                // After removal the estimates are copied by index, so the estimate for the removed
-                // point is lost and all later points take the estimate of the point before them.
+                // After removal the estimates are copied by index, skipping the estimate of the
+                // removed point, so every remaining point keeps its own estimate.
                 PerspectiveTransformMatrix?[] estimates = Estimates.ToArray();
                 ReinitEstimates(_points.Count);
                 for (int id = 0; id < _points.Count; id++)
                 {
-                    SetEstimate(id, estimates[id]);
+                    SetEstimate(id, estimates[id < index ? id : id + 1]);
                 }
             }
         }
