@@ -77,7 +77,7 @@ namespace EvraRen.Domain.DataTypes.Primitives
         {
             CommonSource._includedPolygons.Add(includedPolygon);
 
-            if (SectorsIndependent)
+            if (CommonSource._sectorsIndependent)
             {
                 CommonSource._gridDensities.Add(CommonSource._gridDensities.Last());
             }
@@ -93,7 +93,7 @@ namespace EvraRen.Domain.DataTypes.Primitives
         {
             CommonSource._includedPolygons.RemoveAt(index);
 
-            if (SectorsIndependent)
+            if (CommonSource._sectorsIndependent)
             {
                 CommonSource._gridDensities.RemoveAt(index);
             }
@@ -103,12 +103,12 @@ namespace EvraRen.Domain.DataTypes.Primitives
 
         public List<PolygonComponent> ExcludedPolygons
         {
-            get { return _excludedPolygons; }
+            get { return CommonSource._excludedPolygons; }
         }
 
         public DoublePoint[] GridPoints
         {
-            get { return _gridPoints; }
+            get { return CommonSource._gridPoints; }
         }
 
         [DataMember(EmitDefaultValue = false)]
@@ -196,14 +196,13 @@ namespace EvraRen.Domain.DataTypes.Primitives
         }
 
         /// <summary>
-        /// In shared mode sectorIndex is ignored. Single() throws if the list does not hold exactly
-        /// one entry.
+        /// In shared mode sectorIndex is ignored and the first entry is returned.
         /// </summary>
         public int GetGridDensity(int sectorIndex)
         {
             if (!SectorsIndependent)
             {
-                return CommonSource._gridDensities.Single();
+                return CommonSource._gridDensities[0];
             }
 
             return CommonSource._gridDensities[sectorIndex];
