@@ -48,9 +48,9 @@ namespace EvraRen.Domain.DataTypes.Primitives
             : base(primitiveToDecorate)
         {
             Line = primitiveToDecorate.Line;
-            // Only the divider count is copied; the new array holds default points, and a
+            // The divider points are copied into a new array, and a
             // decorator does not reinitialise estimates.
-            Dividers = new DoublePoint[primitiveToDecorate.Dividers.Length];
+            Dividers = (DoublePoint[])primitiveToDecorate.Dividers.Clone();
         }
 
         #endregion
