@@ -306,7 +306,7 @@ namespace EvraRen.Domain.DataTypes.Regression
             return FlcAnalysisResult.FailedToComputeCrackPosition;
          }
 
-         List<RegressionPoint> regressionData = GetRegressionData(data, from: startPositionIndex, to: endPositionIndex, iStrain: 1);
+         List<RegressionPoint> regressionData = GetRegressionData(data, from: indexOfMax - CrackEstimationRadiusPts, to: indexOfMax + CrackEstimationRadiusPts, iStrain: 1);
          if (regressionData == null)
          {
             return FlcAnalysisResult.FailedToComputeCrackPosition;
@@ -461,6 +461,10 @@ namespace EvraRen.Domain.DataTypes.Regression
          if (Math.Abs(maxIndex - maxIndexWithBiggerInterval) < CrackEstimationRadiusPts)
          {
             innerEdge = maxIndex;
+            if (data.MinorTrueStrains[innerEdge] == null)
+            {
+               return FlcAnalysisResult.FailedToFindInnerBoundaryForRegression;
+            }
          }
          else
          {
