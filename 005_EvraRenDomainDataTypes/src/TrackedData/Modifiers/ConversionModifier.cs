@@ -371,9 +371,9 @@ namespace EvraRen.Domain.DataTypes.TrackedData.Modifiers
                             lineIsHorizontal ? xDifference : yDifference);
                         newPrimitive.LineIsHorizontal = lineIsHorizontal;
                         // Fixed flags are copied from the original start and end. When the points
-                        // are swapped, they no longer sit on the same physical points.
-                        newPrimitive.IsStartPointFixed = tmp.IsStartPointFixed;
-                        newPrimitive.IsEndPointFixed = tmp.IsEndPointFixed;
+                        // are swapped, the flags are swapped with them.
+                        newPrimitive.IsStartPointFixed = isStartingPointFirst ? tmp.IsStartPointFixed : tmp.IsEndPointFixed;
+                        newPrimitive.IsEndPointFixed = isStartingPointFirst ? tmp.IsEndPointFixed : tmp.IsStartPointFixed;
                         
                         ReferenceData.AddPrimitive(newPrimitive);
                         ReferenceData.RemovePrimitive(type, primitiveIndex);
