@@ -123,6 +123,8 @@ namespace EvraRen.Domain.DataTypes.TrackedData.Modifiers
 			if (idStart == idEnd || idStart >= points.Length || idEnd >= points.Length)
 				return;
 
+			var firstEstimate = points[idStart].Estimates.Single();
+			var secondEstimate = points[idEnd].Estimates.Single();
 			ReferenceData.SetComplexOperationInProgress(true);
 			var first = points[idStart];
 			var second = points[idEnd];
@@ -137,8 +139,8 @@ namespace EvraRen.Domain.DataTypes.TrackedData.Modifiers
 			var p = (ReferenceLineProbe)ReferencePrimitiveBase.Create(PrimitiveType.LineProbe, first.Position, second.Position);
 			// Single() requires each point probe to hold exactly one estimate; otherwise it
 			// throws.
-			p.SetEstimate(0, first.Estimates.Single());
-			p.SetEstimate(1, second.Estimates.Single());
+			p.SetEstimate(0, firstEstimate);
+			p.SetEstimate(1, secondEstimate);
 			ReferenceData.AddPrimitive(p);
 			ReferenceData.SetComplexOperationInProgress(false);
 			Array.IndexOf(ReferenceData.AllPrimitives.OfType<ReferenceLineProbe>().ToArray(), p);
@@ -184,6 +186,13 @@ namespace EvraRen.Domain.DataTypes.TrackedData.Modifiers
 					return false;
 			}
 			
+			var newArea = areaPrimitive == null || !areaPrimitive.UserDefinedGridPoints
+				? (ReferencePolygonalArea) ReferencePrimitiveBase.Create(areaType, new DoublePoint(), new DoublePoint())
+				: null;
+			var probeEstimates = newArea == null || newArea is ReferenceGridArea
+				? points.Select(item => item.Estimates.Single()).ToArray()
+				: null;
+
 			ReferenceData.SetComplexOperationInProgress(true);
 
 			// Starts at the extremes so the first probe sets every bound; with no probes they stay
@@ -214,12 +223,12 @@ namespace EvraRen.Domain.DataTypes.TrackedData.Modifiers
 
 			if (areaPrimitive == null)
 			{
-				areaPrimitive = (ReferencePolygonalArea) ReferencePrimitiveBase.Create(areaType, new DoublePoint(), new DoublePoint());
+				areaPrimitive = newArea;
 				areaPrimitive.UserDefinedGridPoints = true;
 				var grid = areaPrimitive as ReferenceGridArea;
 
 				if (grid != null)
-					grid.GridPointEstimates = points.Select(item => item.Estimates.Single()).ToArray();
+					grid.GridPointEstimates = probeEstimates;
 				
 				ReferenceData.AddPrimitive(areaPrimitive);
 				// The area's polygon is the axis-aligned bounding rectangle of the probes, corners
@@ -293,7 +302,7 @@ namespace EvraRen.Domain.DataTypes.TrackedData.Modifiers
 						_polygonalAreaModifier.RemoveVertex(areaType, 0, 0);
 				}
 
-				var newPoints = points.Select(item => item.Estimates.Single()).ToArray();
+				var newPoints = probeEstimates;
 				var newPointPos = points.Select(p => p.Position).ToArray();
 				var grid = areaPrimitive as ReferenceGridArea;
 				if (grid != null)
