@@ -83,13 +83,15 @@ namespace EvraRen.Domain.DataTypes.TrackedData.Modifiers
             if (width < _neckGaugeInitializer.MinimumSize)
             {
                 width = _neckGaugeInitializer.MinimumSize;
-                resizedLine = new DoubleLine(new DoublePoint(neckGauge.Rectangle.Center.X - width * 0.5, resizedLine.StartPoint.Y),
+                if (neckGauge.LineIsHorizontal)
+                    resizedLine = new DoubleLine(new DoublePoint(neckGauge.Rectangle.Center.X - width * 0.5, resizedLine.StartPoint.Y),
                     new DoublePoint(neckGauge.Rectangle.Center.X + width * 0.5, resizedLine.EndPoint.Y));
             }
             if (height < _neckGaugeInitializer.MinimumSize)
             {
                 height = _neckGaugeInitializer.MinimumSize;
-                resizedLine = new DoubleLine(new DoublePoint(resizedLine.StartPoint.X, neckGauge.Rectangle.Center.Y - height * 0.5),
+                if (!neckGauge.LineIsHorizontal)
+                    resizedLine = new DoubleLine(new DoublePoint(resizedLine.StartPoint.X, neckGauge.Rectangle.Center.Y - height * 0.5),
                     new DoublePoint(resizedLine.EndPoint.X, neckGauge.Rectangle.Center.Y + height * 0.5));
             }
 
