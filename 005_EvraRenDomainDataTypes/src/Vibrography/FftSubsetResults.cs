@@ -128,9 +128,12 @@ namespace EvraRen.Domain.DataTypes.Vibrography
             for (int i = 0; i < binCount; i++)
             {
                 freq[i] = ranges[i] - step / 2;
-                // A bin with no samples divides 0 by 0 and yields NaN for amplitude and phase.
-                ampl[i] = ampl[i] / count[i];
-                phase[i] = phase[i] / count[i];
+                // A bin with no samples keeps zero amplitude and phase.
+                if (count[i] > 0)
+                {
+                    ampl[i] = ampl[i] / count[i];
+                    phase[i] = phase[i] / count[i];
+                }
             }
 
             return new FftResults(freq, ampl, phase, freq.Min(), freq.Max(), step);
