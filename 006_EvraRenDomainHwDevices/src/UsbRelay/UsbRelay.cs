@@ -92,15 +92,27 @@ namespace EvraRen.Domain.HwDevices.UsbRelay
         {
             if (_communication != null)
             {
-                if (_communication.IsOpen)
+                try
                 {
-                    // Outputs are switched off before the device is released, so the relay is not
-                    // left on.
-                    _communication.SetStateToAllOutputs(false);
+                    if (_communication.IsOpen)
+                    {
+                        // Outputs are switched off before the device is released, so the relay is not
+                        // left on.
+                        _communication.SetStateToAllOutputs(false);
+                    }
                 }
-                _communication.ReleaseDeviceIfAny();
-                // Null makes IsOpen false and a repeated Dispose a no-op.
-                _communication = null;
+                finally
+                {
+                    try
+                    {
+                        _communication.ReleaseDeviceIfAny();
+                    }
+                    finally
+                    {
+                        // Null makes IsOpen false and a repeated Dispose a no-op.
+                        _communication = null;
+                    }
+                }
             }
         }
 
