@@ -71,6 +71,7 @@ namespace EvraRen.Domain.Testers
             }
             catch (FaultException<TestRigFault> ex)
             {
+                testRigOrNull = null;
                 encounteredErrors.Add(ex.Detail.LocalizedMessage);
                 // This catch must stay before the general catch, or the fault detail would be
                 // lost.
@@ -78,6 +79,7 @@ namespace EvraRen.Domain.Testers
             }
             catch (Exception ex)
             {
+                testRigOrNull = null;
                 encounteredErrors.Add(Strings.testRigInitFailed);
                 _log.Error("Failed to create input ITestRig device!", ex);
             }
