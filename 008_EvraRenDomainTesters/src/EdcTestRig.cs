@@ -55,11 +55,10 @@ namespace EvraRen.Domain.Testers
                     [DoPE.SENSOR.USER7] = 1
                 };
                 var result = _edc.Setup.SelSetup((DoPE.SETUP_NUMBER)pars.SetupNumber, scale, ref _tan, ref _tan);
-                // On a failed setup the method returns without handlers, display or timer, so the
-                // object exists but data never arrives.
+                // On a failed setup initialization is aborted with a fault.
                 if (!IsEdcOk(result))
                 {
-                    return;
+                    throw new FaultException<TestRigFault>(new TestRigFault(TesterTypes.doliEdc + " " + TesterTypes.initFailed), result.ToString());
                 }
                 // Register event handlers
                 _edc.Eh.OnLineHdlr += OnLine;
@@ -459,8 +458,8 @@ namespace EvraRen.Domain.Testers
         /// </summary>
         private void UpdateRMCDisplay()
         {
-            // One local copy is taken so the clamping below works on a single sample; this assumes
-            // SensorData is a class.
+            // One local copy is taken so the clamping below works on a single sample without
+            // changing the shared snapshot.
             var lastData = _lastSensorData;
 
             if (lastData.ForceN != null)
