@@ -41,9 +41,10 @@ namespace EvraRen.Domain.Testers
     }
 
     /// <summary>
-    /// Not marked DataContract, unlike the other shapes, so it is not serialized through the same
-    /// member rules.
+    /// Marked DataContract like the other shapes, so it is serialized through the same member
+    /// rules.
     /// </summary>
+    [DataContract]
     public class CustomSpecimen : SpecimenBase
     {
         public CustomSpecimen()
