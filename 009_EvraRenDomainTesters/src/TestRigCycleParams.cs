@@ -79,8 +79,8 @@ namespace EvraRen.Domain.Testers
         /// Starts at 1.0 so that even a path that skips the constructor never holds the rejected
         /// zero value.
         /// </summary>
+        [DataMember(Name = "Frequency")]
         private double _frequency = 1.0;
-        [DataMember]
         [LocalizedDisplayName("CycleFrequency")]
         [LocalizedDescription("CycleFrequencyDesc")]
         public double Frequency
