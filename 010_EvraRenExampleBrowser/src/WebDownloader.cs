@@ -312,11 +312,11 @@ namespace EvraRen.ExampleBrowser
             // queue is advanced.
             this.DownloadFileFinished.SafeInvoke(this);
 
-            // If cancelling download is false
-            if (!e.Cancelled)
+            // If cancelling download is false and the download did not fail
+            if (!e.Cancelled && e.Error == null)
             {
                 // This is the QueueItem passed as user state in DequeueAndDownloadFileAsync. The
-                // server timestamp is applied only after a download that was not cancelled.
+                // server timestamp is applied only after a download that was neither cancelled nor failed.
                 var queueItem = e.UserState as QueueItem;
                 if (queueItem != null)
                 {
@@ -336,6 +336,7 @@ namespace EvraRen.ExampleBrowser
             if (e.Error != null)
             {
                 _log.Error(@"[WebDownloader] Download file failed!", e.Error);
+                this._downloadQueue.Clear();
             }
 
             // Notify user all files in queue have been downloaded or error has been thrown.
