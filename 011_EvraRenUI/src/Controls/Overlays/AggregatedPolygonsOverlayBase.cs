@@ -275,7 +275,7 @@ namespace EvraRen.UI.Controls.Overlays
                 return;
             }
 
-            var vertices = ((PolygonComponent)((MonoAreaOverlay)sender).ColoredPolygons[e.PolygonId]).Nodes.Select(node => new DoublePoint(node.Position)).ToArray();
+            var vertices = ((PolygonComponent)((MonoAreaOverlay)sender).ColoredPolygons[e.PolygonId]).Nodes.Select(node => (DoublePoint)ConvertMmToPxIfNeeded(node.Position)).ToArray();
             _refDataPx.PolygonalAreaModifier.MoveVertices(_primitiveType, pId, vertices);
         }
 
