@@ -628,7 +628,7 @@ namespace EvraRen.UI.Controls
             // LogGraphBaseValue, because zero cannot be placed on a log axis.
             _graphAmplitude.BaseValue = isDecibelsAxis ? LowestDecibelValue : isLogAxis ? LogGraphBaseValue : 0;
             _graphAmplitude.SetAxisXType(IsOctaveAnalysisEnabled ? AxisType.Category : AxisType.Linear);
-            if (IsOctaveAnalysisEnabled)
+            if (IsOctaveAnalysisEnabled && _frequencyOctaveValues != null)
             {
                 _graphAmplitude.AddAxisXCustomLabels(_frequencyOctaveValues.Select(item => item.ToStringInUI()).ToArray());
             }
@@ -657,7 +657,7 @@ namespace EvraRen.UI.Controls
             var yAxisTitle = UiStrings.powerStr + " [" + units + "^2/Hz]";
             _graphPower.SetAxisTitles(xAxisTitle, yAxisTitle);
             _graphPower.SetAxisXType(IsOctaveAnalysisEnabled ? AxisType.Category : AxisType.Linear);
-            if (IsOctaveAnalysisEnabled)
+            if (IsOctaveAnalysisEnabled && _frequencyOctaveValues != null)
             {
                 _graphPower.AddAxisXCustomLabels(_frequencyOctaveValues.Select(item => item.ToStringInUI()).ToArray());
             }
@@ -670,7 +670,7 @@ namespace EvraRen.UI.Controls
             var yAxisTitle = UiStrings.energyStr + " [" + units + "^2/Hz^2]";
             _graphEnergy.SetAxisTitles(xAxisTitle, yAxisTitle);
             _graphEnergy.SetAxisXType(IsOctaveAnalysisEnabled ? AxisType.Category : AxisType.Linear);
-            if (IsOctaveAnalysisEnabled)
+            if (IsOctaveAnalysisEnabled && _frequencyOctaveValues != null)
             {
                 _graphEnergy.AddAxisXCustomLabels(_frequencyOctaveValues.Select(item => item.ToStringInUI()).ToArray());
             }
@@ -706,8 +706,9 @@ namespace EvraRen.UI.Controls
         private double GetPickerFrequnecy(double frequency)
         {
             double retVal = frequency;
-            if (IsOctaveAnalysisEnabled)
+            if (IsOctaveAnalysisEnabled && _frequencyOctaveValues != null)
             {
+                retVal = _frequencyOctaveValues.Length - 1;
                 for (int i = 0; i < _frequencyOctaveValues.Length - 1; i++)
                 {
                     var curFreq = _frequencyOctaveValues[i];
