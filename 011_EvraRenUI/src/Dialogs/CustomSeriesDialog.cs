@@ -168,10 +168,10 @@ namespace EvraRen.UI.Dialogs
             {
                 // A selection start points after the character to its left, so step back onto that
                 // character first.
-                if (idx > 0) --idx;
+                --idx;
             }
 
-            while (backwards ? idx > 0 : idx < text.Length)
+            while (idx >= 0 && idx < text.Length)
             {
                 if (text[idx] == '(') ++openParen;
                 else if (text[idx] == ')') --openParen;
@@ -199,7 +199,7 @@ namespace EvraRen.UI.Dialogs
                 else ++idx;
             }
             // Restore to invalid character boundary
-            if (backwards && idx >  0 && idx < text.Length) ++idx;
+            if (backwards && idx < text.Length) ++idx;
             return idx;
         }
 
