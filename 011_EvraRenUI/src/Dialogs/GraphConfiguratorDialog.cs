@@ -212,7 +212,7 @@ namespace EvraRen.UI.Dialogs
             {
                 --previousSelectedIndex;
             }
-            UpdateSelectedPreset(Presenter.Value.GraphPresets[previousSelectedIndex]);
+            UpdateSelectedPreset(previousSelectedIndex >= 0 ? Presenter.Value.GraphPresets[previousSelectedIndex] : null);
         }
 
         private void GraphPresetSelectionChanged(object sender, System.EventArgs e)
