@@ -292,13 +292,13 @@ namespace EvraRen.UI.Panels
 
         private void RenameProjectBtn_Click(object sender, EventArgs e)
         {
-            if (_projectNodes.Count > 0)
+            if (ActiveProjectIndex != -1)
                 EnableProjectLabelEdit();
         }
 
         private void DeleteProjectBtn_Click(object sender, EventArgs e)
         {
-            if (_projectNodes.Count < 1)
+            if (ActiveProjectIndex == -1)
                 return;
 
             var answer = MessageBox.Show(
