@@ -44,7 +44,10 @@ namespace EvraRen.UI.Panels
                 _availableValues.Items.Add(channelName);
 
             if (availableValues.Count == 1) // auto select when there is only one option
+            {
                 _selectedValues.Items.Add(availableValues[0]);
+                _availableValues.Items.Remove(availableValues[0]);
+            }
         }
 
         /// <summary>
