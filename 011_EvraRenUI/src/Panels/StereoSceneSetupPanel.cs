@@ -109,6 +109,7 @@ namespace EvraRen.UI.Panels
                     Presenter.Value.EnableCoordinateSystem = _customCoordSystem.Checked;
                     _detectCoordSystem.Enabled = _customCoordSystem.Checked;
                     _motionRemoval.Enabled = _customCoordSystem.Checked;
+                    UpdateControlsEnabled();
                 });
             };
 
