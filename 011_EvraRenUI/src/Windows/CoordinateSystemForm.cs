@@ -649,8 +649,6 @@ namespace EvraRen.UI.Windows
                 // unshifted base is kept.
                 if (keypoints.AreReference)
                 {
-                    _planeOffsetMm.Value = 0.0M;
-                    UpdateControlsEnabled();
                     _origCoordinates[cameraIndex].Clear();
                 }
                 _realCoordinates[cameraIndex].Clear();
@@ -684,6 +682,11 @@ namespace EvraRen.UI.Windows
                         _originXmm.SetValueSafely((decimal) position.X);
                         _originYmm.SetValueSafely((decimal) position.Y);
                     }
+                }
+                if (keypoints.AreReference)
+                {
+                    _planeOffsetMm.Value = 0.0M;
+                    UpdateControlsEnabled();
                 }
                 _openGLCanvas.Refresh();
             });
