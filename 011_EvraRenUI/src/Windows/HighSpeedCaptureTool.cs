@@ -218,8 +218,15 @@ namespace EvraRen.UI.Windows
             {
                 Link.RunEventHandler(() =>
                 {
-                    _triggerChb.Checked = true;
-                    Presenter.Value.TriggerRecording();
+                    if (_triggerChb.Checked)
+                    {
+                        _triggerChb.AutoCheck = false;
+                        Presenter.Value.TriggerRecording();
+                    }
+                    else
+                    {
+                        _triggerChb.AutoCheck = true;
+                    }
                 });
             };
 
@@ -475,8 +482,8 @@ namespace EvraRen.UI.Windows
             set
             {
                 _cameraCount = value;
-                InitCameraCombobox(_cameraCount);
                 PrepareFrameRanges(_cameraCount);
+                InitCameraCombobox(_cameraCount);
             }
         }
 
