@@ -10,8 +10,8 @@ namespace EvraRen.UI.Wizards.Controls
     public partial class CameraPreview : UserControl
     {
         /// <summary>
-        /// Created lazily by the first SetImage and reused for later frames, so its size stays that
-        /// of the first frame.
+        /// Created lazily by the first SetImage and reused for later frames of the same size; a
+        /// frame of another size replaces it.
         /// </summary>
         private Bitmap _grayscaleBitmap;
 
@@ -145,13 +145,20 @@ namespace EvraRen.UI.Wizards.Controls
                 return;
             }
 
-            if (_grayscaleBitmap == null)
+            if (_grayscaleBitmap == null
+                || _grayscaleBitmap.Width != cameraFrameData.Width
+                || _grayscaleBitmap.Height != cameraFrameData.Height)
             {
+                if (_grayscaleBitmap != null)
+                {
+                    _pictureBox.Image = null;
+                    _grayscaleBitmap.Dispose();
+                }
+
                 _grayscaleBitmap = CameraFrameData.CreateBitmap(cameraFrameData.Width, cameraFrameData.Height);
             }
             
-            // Only the width is passed, so a later frame whose size differs from the first one is
-            // copied into the bitmap that was already created.
+            // Only the width is passed; the bitmap above always matches the size of this frame.
             CameraFrameData.CopyDataToBitmap(cameraFrameData.Width, cameraFrameData.Data, _grayscaleBitmap);
             _pictureBox.Image = _grayscaleBitmap;
         }
