@@ -74,7 +74,7 @@ namespace EvraRen.Utilities
             {
                 // _taskFinished starts true so the first start is allowed; the worker sets it
                 // false when it takes the request.
-                if (!_taskFinished)
+                if (!_taskFinished || _startRequested)
                 {
                     throw new NotSupportedException("Cannot start another job as the previous one has not finished.");
                 }
