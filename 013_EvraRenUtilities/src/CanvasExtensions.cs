@@ -27,7 +27,7 @@ namespace EvraRen.Utilities
         public static void TrimExcess<T>(this IList<T> collection, int count) where T : IDisposable
         {
             // fast exits
-            if (collection.Count == count)
+            if (collection.Count <= count)
                 return;
 
             // optimized version for List - in order not the get the last element
