@@ -57,9 +57,10 @@ namespace EvraRen.Utilities.DomainTools
         public void ReadXml(XmlReader reader)
         {
             // An empty element such as <SerializableDictionary/> has no children and no end tag.
-            // Reading further would consume the nodes that follow it.
+            // Only the element itself is consumed, so the nodes that follow it are left in place.
             if (reader.IsEmptyElement)
             {
+                reader.Read();
                 return;
             }
 
@@ -69,9 +70,9 @@ namespace EvraRen.Utilities.DomainTools
                 throw new System.InvalidOperationException();
             }
 
-            // Stops at the closing tag named after the runtime class, so the wrapping element must
-            // carry that name for the loop to end there.
-            while (reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.LocalName == GetType().Name))
+            // Stops at the closing tag of the wrapping element, whatever name it carries.
+            var depth = reader.Depth;
+            while (reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth))
             {
                 // Nodes without a Key attribute, such as whitespace or end tags, are skipped.
                 var key = reader[XmlKeyAttribute];
@@ -89,6 +90,11 @@ namespace EvraRen.Utilities.DomainTools
                     // The indexer is used, so a duplicate key keeps the last value read.
                     this[val] = intVal;
                 }
+            }
+
+            if (reader.NodeType == XmlNodeType.EndElement)
+            {
+                reader.ReadEndElement();
             }
         }
 
