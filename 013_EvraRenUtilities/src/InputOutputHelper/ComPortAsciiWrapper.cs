@@ -110,7 +110,7 @@ namespace EvraRen.Utilities.InputOutputHelper
             else
             {
                 _msgBuffer += ReadString();
-                if (_receivedMessageDelimiters == null)
+                if (_receivedMessageDelimiters == null || _receivedMessageDelimiters.Length == 0)
                 {
                     // If message is not terminated by delimiter pass buffer as is, user has to figure out by himself if message is complete
                     MessageReceived.SafeInvoke(this, new MsgReceivedEventArgs<string>(_msgBuffer));
