@@ -81,12 +81,22 @@ namespace EvraRen.Utilities.InputOutputHelper
 
         private string ReadString()
         {
-            if (_port == null)
+            var port = _port;
+            if (port == null)
             {
                 return string.Empty;
             }
 
-            var data = _port.ReadExisting();
+            string data;
+            try
+            {
+                data = port.ReadExisting();
+            }
+            catch (InvalidOperationException)
+            {
+                // The port was closed or disposed while the callback was running.
+                return string.Empty;
+            }
             if (_logger != null)
             {
                 _logger.LogInput(data);

@@ -34,9 +34,24 @@ namespace EvraRen.Utilities.InputOutputHelper
 
         protected override void OnDataReceived()
         {
-            var dataLen = _port.BytesToRead;
-            var data = new byte[dataLen];
-            _port.Read(data, 0, data.Length);
+            var port = _port;
+            if (port == null)
+            {
+                return;
+            }
+
+            byte[] data;
+            try
+            {
+                var dataLen = port.BytesToRead;
+                data = new byte[dataLen];
+                port.Read(data, 0, data.Length);
+            }
+            catch (InvalidOperationException)
+            {
+                // The port was closed or disposed while the callback was running.
+                return;
+            }
 
             foreach (var val in data)
             {
