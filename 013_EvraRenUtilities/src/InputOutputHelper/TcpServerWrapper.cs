@@ -135,12 +135,13 @@ namespace EvraRen.Utilities.InputOutputHelper
         {
             // The next AcceptTcpClient is reached only after the current client's Read returns 0
             // or throws.
-            while (!_closeRequsted)
+            while (!_closeRequsted && _loopingThread == Thread.CurrentThread)
             {
                 try
                 {
                     // waits for a client.
                     var client = _server.AcceptTcpClient();
+                    _msgBuffer = "";
                     // A newly accepted client replaces the previous one. Its stream becomes the
                     // one SendMessage writes to.
                     if (!Equals(_activeClient, client))
