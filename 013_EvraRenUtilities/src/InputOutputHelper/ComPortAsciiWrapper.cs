@@ -164,10 +164,10 @@ namespace EvraRen.Utilities.InputOutputHelper
                 {
                     return;
                 }
-            }
 
-            _deviceResponse = response;
-            _responseReceived.Set();
+                _deviceResponse = response;
+                _responseReceived.Set();
+            }
         }
 
         public string GetResponseForMessage(string message, string expectedAnswerPrefix)

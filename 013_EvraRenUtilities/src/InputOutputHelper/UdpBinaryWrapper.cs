@@ -165,8 +165,14 @@ namespace EvraRen.Utilities.InputOutputHelper
                 }
                 catch (Exception ex)
                 {
-                    _log.Info("UDP listening loop terminated: " + ex.Message);
-                    break;
+                    if (ex is ObjectDisposedException || !ReferenceEquals(_client, udpClient))
+                    {
+                        _log.Info("UDP listening loop terminated: " + ex.Message);
+                        break;
+                    }
+
+                    _log.Info("UDP receive error, listening continues: " + ex.Message);
+                    continue;
                 }
 
                 // Empty datagrams are skipped, neither matched nor raised.
@@ -198,11 +204,11 @@ namespace EvraRen.Utilities.InputOutputHelper
                 {
                     return;
                 }
-            }
 
-            // Set outside the lock; the waiter reads _deviceResponse after the event fires.
-            _deviceResponse = response;
-            _manualResetEvent.Set();
+                // Set inside the lock; the waiter reads _deviceResponse after the event fires.
+                _deviceResponse = response;
+                _manualResetEvent.Set();
+            }
         }
     }
 }
