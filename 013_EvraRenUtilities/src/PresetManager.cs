@@ -108,7 +108,10 @@ namespace EvraRen.Utilities
             {
                 // in this case the old archive file should be deleted and a new one will be created !
                 FileManager.DeleteFile(GetFilePath(originalPreset));
-                newPreset.Name = GetUniqueName(newPreset.Name);
+                if (!string.Equals(newPreset.Name, originalPreset.Name, StringComparison.OrdinalIgnoreCase) || IsReservedName(newPreset.Name))
+                {
+                    newPreset.Name = GetUniqueName(newPreset.Name);
+                }
             }
 
             // The same instance stays in the list, so references callers already hold stay valid.
