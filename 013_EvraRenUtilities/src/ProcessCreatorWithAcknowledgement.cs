@@ -32,6 +32,15 @@ namespace EvraRen.Utilities
 
             if (!processInitialized)
             {
+                try
+                {
+                    if (!process.HasExited)
+                        process.Kill();
+                }
+                catch (InvalidOperationException)
+                {
+                    // The process has already exited.
+                }
                 // Disposing releases this process object only; it does not end the process.
                 process.Dispose();
                 return null;
