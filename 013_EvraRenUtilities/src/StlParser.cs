@@ -125,6 +125,7 @@ namespace EvraRen.Utilities
                     writer.WriteLine("solid " + StlTrimmedName);
                     foreach (Triangle3dFace stl in Triangle3dFaces)
                         stl.SaveAsASCII(writer);
+                    writer.WriteLine("endsolid " + StlTrimmedName);
                 }
             }
         }
