@@ -34,7 +34,7 @@ namespace EvraRen.Utilities
         /// Base-10 exponent of |x|, rounded down: 1235000000 gives 9, 0.05 gives -2. Zero gives
         /// negative infinity.
         /// </summary>
-        private static readonly Func<double, double> Exponent = x => Math.Floor(Math.Log(Math.Abs(x), 10));
+        private static readonly Func<double, double> Exponent = x => Math.Floor(Math.Log10(Math.Abs(x)));
         /// <summary>
         /// Scales x into [1,10) with its sign kept: 1235000000 becomes 1.235.
         /// </summary>
