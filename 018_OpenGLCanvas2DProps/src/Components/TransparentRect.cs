@@ -130,7 +130,9 @@ namespace OpenGLCanvas2DProps.Components
                 float distY = oldLocation.Y - newLocation.Y;
                 if ( !symmetricHeight ) // Symmetric height is not enabled
                 {
+                    float oldHeight = Height;
                     Height = Math.Max( Math.Max( Height + distY, 5 ), minHeight );
+                    distY = Height - oldHeight;
                     Position = new PointF( Position.X, Position.Y - ( Height != 0 ? distY / 2 : distY ) ); // center on height change                            
                 }
                 else // Symmetric height is enabled
@@ -143,7 +145,9 @@ namespace OpenGLCanvas2DProps.Components
                 float distY = oldLocation.Y - newLocation.Y;
                 if ( !symmetricHeight ) // Symmetric height is not enabled
                 {
+                    float oldHeight = Height;
                     Height = Math.Max( Math.Max( Height - distY, 5 ), minHeight );
+                    distY = oldHeight - Height;
                     Position = new PointF( Position.X, Position.Y - ( Height != 0 ? distY / 2 : distY ) ); // center on height change
                 }
                 else // Symmetric height is enabled
@@ -158,7 +162,9 @@ namespace OpenGLCanvas2DProps.Components
                 float distX = oldLocation.X - newLocation.X;
                 if ( !symmetricWidth ) // Symmetric width is not enabled
                 {
+                    float oldWidth = Width;
                     Width = Math.Max( Math.Max( Width + distX, 5 ), minWidth );
+                    distX = Width - oldWidth;
                     Position = new PointF( Position.X - ( Width != 0 ? distX / 2 : distX ), Position.Y ); // center on width change                    
                 }
                 else
@@ -171,7 +177,9 @@ namespace OpenGLCanvas2DProps.Components
                 float distX = oldLocation.X - newLocation.X;
                 if ( !symmetricWidth ) // Symmetric width is not enabled
                 {
+                    float oldWidth = Width;
                     Width = Math.Max( Math.Max( Width - distX, 5 ), minWidth );
+                    distX = oldWidth - Width;
                     Position = new PointF( Position.X - ( Width != 0 ? distX / 2 : distX ), Position.Y ); // center on width change
                 }
                 else
