@@ -367,7 +367,7 @@ namespace OpenGLCanvas3DLib
                     uZ=u.Z;
                     // t is the cross product u x ve, so ve, u and t are mutually perpendicular.
                     // For ve = (1,0,0), u = (0,0,1) and t = (0,1,0).
-                    PointF3D t=new PointF3D(uZ*veY-uY*veZ,uX*veZ-uZ*veX,uY*veX-uX*veY);
+                    PointF3D t=new PointF3D(uY*veZ-uZ*veY,uZ*veX-uX*veZ,uX*veY-uY*veX);
 
                     // The apex sits 3 model units along the direction and the four base corners
                     // sit 1 unit out, so the tip is three times as long as its half-width before
