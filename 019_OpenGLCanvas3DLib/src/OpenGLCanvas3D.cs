@@ -281,10 +281,10 @@ namespace OpenGLCanvas3DLib
         public virtual PointF GetWindowCoords(PointF3D pointInNDC)
         {
             // Maps NDC from -1..1 to 0..size; e.g. X = 0 on a 400 pixel wide canvas gives 200. Y
-            // is not flipped, so NDC -1 maps to the top row.
+            // is flipped because window Y grows downward, so NDC +1 maps to the top row.
             PointF point = new PointF(
                 (float)(Width * (pointInNDC.X * 0.5 + 0.5)),
-                (float)(Height * (pointInNDC.Y * 0.5 + 0.5)));
+                (float)(Height * (0.5 - pointInNDC.Y * 0.5)));
 
             return point;
         }
