@@ -209,6 +209,7 @@ namespace EvraRen.Presenter.Panels
         return;
       }
       var coordSystem = stereoSceneStorage.CoordinateSystem.Value;
+      var oldCustomPoints = coordSystem.CustomPoints;
       // A system defined by custom points is disabled while new coordinates are being entered.
       if (coordSystem.IsDefinedByCustomPoints)
       {
@@ -236,6 +237,13 @@ namespace EvraRen.Presenter.Panels
             item => probeNames.Any(name => name == item.Name) && item.Coordinates.IsValid).ToArray();
 
           Define3DCoordinateSystem(validCoordinateData);
+        }
+
+        // A cancelled dialog or too few coordinates defines no new system, so the disabled one is
+        // defined again from its own points.
+        if (oldCustomPoints != null && !coordSystem.IsDefinedByCustomPoints)
+        {
+          Define3DCoordinateSystem(oldCustomPoints.Names.Select((name, i) => new NameCoordinatesPair(name, oldCustomPoints.PointsMm[i])).ToArray());
         }
       }
     }
