@@ -123,6 +123,7 @@ namespace EvraRen.Presenter.Panels
             // The handler is detached before the reference is disposed, so no change event reaches
             // this presenter after close.
             this._coordinateSystem3D.Value.PropertyChanged -= new TypeSafePropertyChangedEventHandler<CoordSystem3DPropertyName>(this.CoordinateSystem3D_PropertyChanged);
+            this._stereoStorage.CameraCalibrationChanged -= new EventHandler(this.StereoStorage_CameraCalibrationChanged);
             this._coordinateSystem3D.Dispose();
             base.OnWindowClose();
         }
