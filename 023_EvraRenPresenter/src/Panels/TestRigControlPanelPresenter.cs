@@ -156,7 +156,7 @@ namespace EvraRen.Presenter.Panels
         public void StopFreeRun() {
             _testRigManager.StopTestRigAndReturnToOrigin();
             // Controls stay disabled while a live test runs, even after the free run stops.
-            _masterView.EnableUiControls(IsConnected && !TestManagerOrNull.LiveTestRunning);
+            _masterView.EnableUiControls(IsConnected && (TestManagerOrNull == null || !TestManagerOrNull.LiveTestRunning));
         }
 
         public void HaltTheMachine() {
