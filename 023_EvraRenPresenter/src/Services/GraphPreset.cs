@@ -345,10 +345,10 @@ namespace EvraRen.Presenter.Services
 
         public override int GetHashCode()
         {
-            // SeriesDefinitions contributes the list reference hash, so two presets that Equals
-            // calls equal can still give different hash codes.
+            // SeriesDefinitions contributes the hashes of its items in order, matching the
+            // SequenceEqual comparison in Equals.
             return 3 + 5 * Name.GetHashCode()
-					 + 7 * SeriesDefinitions.GetHashCode()
+					 + 7 * SeriesDefinitions.Aggregate(17, (hash, item) => unchecked(hash * 31 + item.GetHashCode()))
 					 + 11 * AxisXUnit.GetHashCode()
 					 + 13 * AxisYUnit.GetHashCode()
 					 + 17 * AxisXCategory.GetHashCode()
