@@ -252,6 +252,7 @@ namespace EvraRen.Presenter.Windows
                         return;
                     }
                     _importedModel = new FeaModelData(parser);
+                    _correspondences = null;
                     _masterView.SetImportedPolygon(_importedModel);
                 });
         }
@@ -266,6 +267,7 @@ namespace EvraRen.Presenter.Windows
                         var parser = new VtkParser();
                         var model = parser.Parse(path);
                         _importedModel = new FeaModelData(model);
+                        _correspondences = null;
                         _masterView.SetImportedPolygon(_importedModel);
                     }
                     catch (Exception)
