@@ -215,9 +215,10 @@ namespace EvraRen.Presenter.Windows
             var testRunning     = TestManager.LiveTestRunning;
             var isReference     = frameIndex == ProjectStorage.ReferenceFrameIndexOrNegative;
             var discardedIndex  = ProjectStorage.NumberOfDiscardedFrames;
-            // With discarded frames the title is pinned to the last kept frame. Example: 5
-            // discarded gives frame index 4 and a total of 5, whatever frame is shown.
-            var actualFrameIdx  = discardedIndex == 0 ? frameIndex : discardedIndex - 1;
+            // With discarded frames only the first frame and the latest one are kept, so any frame
+            // but the first is titled as the latest. Example: 5 discarded gives frame index 4 and
+            // a total of 5 for the latest frame, and frame index 0 for the first.
+            var actualFrameIdx  = discardedIndex == 0 || frameIndex == 0 ? frameIndex : discardedIndex - 1;
             var totalFrameCount = discardedIndex == 0 ? ProjectStorage.FrameStorage.Count : discardedIndex;
 
             var totalBatchCount = ProjectStorage.FrameStorage.BatchCount;
@@ -225,14 +226,14 @@ namespace EvraRen.Presenter.Windows
 
             // Saved file names are shown only when the camera is not running, no live test runs
             // and a real frame is chosen; otherwise the title shows the frame rate.
-            var savedImagesAvailable = SceneCameraOrNull?.IsRunning != true && !testRunning && actualFrameIdx >= 0;
+            var savedImagesAvailable = SceneCameraOrNull?.IsRunning != true && !testRunning && frameIndex >= 0;
             var savedImagesLocal = false;
             string[] savedImagesFileNames = { };
 
             if (savedImagesAvailable)
             {
                 var cameraFrameIndices = ProjectStorage.FrameStorage.GetCameraFrameIndices(_sceneIndex);
-                var cameraFramePaths = ProjectStorage.FrameStorage.GetFullFramePaths(actualFrameIdx);
+                var cameraFramePaths = ProjectStorage.FrameStorage.GetFullFramePaths(frameIndex);
 
                 // With no stored paths for the frame, the title falls back to the not-saved text.
                 if (cameraFramePaths != null)
