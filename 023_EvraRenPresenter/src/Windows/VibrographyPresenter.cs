@@ -111,12 +111,10 @@ namespace EvraRen.Presenter.Windows
 			/***** COLLECT RAW DATA *****/
 
 			GraphFrameData[] subsetOfGraphData = GetSubsetOfGraphData(subsetStart, subsetEnd);
-			// Units that are disabled in a frame are dropped here, before the index is attached
-			// below. After a dropped frame, the indices of later values no longer match their
-			// frames.
+			// Units that are disabled in a frame yield null here, so every value keeps the index
+			// of its frame. The nulls are dropped below, after the index is attached.
 			IEnumerable<double?> yData = subsetOfGraphData.Select(item => item.GetEnabledGraphDataUnit(dataUnit.SeriesName))
-				.Where(item => item != null)
-				.Select(item => item.DataValue);
+				.Select(item => item != null ? item.DataValue : (double?)null);
 
 			IFrameStorage frameStorage = ProjectStorageOrNull.FrameStorage;
 			PointD[] dataPoints = yData
