@@ -125,6 +125,14 @@ namespace EvraRen.Presenter.Base.Services.IO
                     Id) as TestRigOutputServiceValues;
             if (values != null)
             {
+                var testRig = _testRigManager.ControlableTestRigOrNull;
+                if (testRig == null)
+                {
+                    _log.Warn("Test Rig output service stopped sending. Test Rig is not connected.");
+                    ChangeServiceState(ServiceState.Error, PresenterBaseStrings.testRigOutputServiceStartError);
+                    _isRunning = false;
+                    return;
+                }
                 GraphFrameData graphDataMm = ProjectStorageOrNull.GetGraphData(e.Index);
                 foreach (TestRigUserValue trv in values.GetAllTestRigUserValues())
                 {
@@ -141,7 +149,7 @@ namespace EvraRen.Presenter.Base.Services.IO
                         {
                             try
                             {
-                                _testRigManager.ControlableTestRigOrNull.SetValue(gdu.DataValue.Value, trv.SensorType);
+                                testRig.SetValue(gdu.DataValue.Value, trv.SensorType);
                                 _dataCounter++;
                             }
                             catch (FaultException<TestRigFault> ex)
