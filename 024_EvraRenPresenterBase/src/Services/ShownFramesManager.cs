@@ -302,6 +302,7 @@ namespace EvraRen.Presenter.Base.Services
                 }
                 // Raised outside the lock so handlers can call the getters above, which take the
                 // same lock, without blocking.
+                UpdateDomainObjectsOnUiThread(_lastEmittedEvent.Frames);
                 ShownFrames.SafeInvoke(this, _lastEmittedEvent);
             }
             else
