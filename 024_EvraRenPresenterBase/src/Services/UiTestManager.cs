@@ -402,7 +402,12 @@ namespace EvraRen.Presenter.Base.Services
                 FinalizeVideoSaving();
 
                 _messageReporter.ReportInfoSilent(PresenterBaseStrings.videoSequenceExportedto + saveVideoInfo.VideoFilePath, true);
-            });
+            }).ContinueWith(t =>
+            {
+                // return to the original mode and report why the sequence was not completed
+                FinalizeVideoSaving();
+                _messageReporter.ReportError(PresenterBaseStrings.failedToExportError, t.Exception.GetBaseException());
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
         public void StopVideoSequence()
