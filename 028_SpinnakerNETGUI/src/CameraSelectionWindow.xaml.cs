@@ -69,7 +69,7 @@ namespace SpinnakerNET.GUI
 
         ~CameraSelectionWindow()
         {
-            Dispose();
+            Dispose(false);
             _camSelCtrl = null;
         }
 
