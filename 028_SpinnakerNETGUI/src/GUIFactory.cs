@@ -110,6 +110,7 @@ namespace SpinnakerNET.GUI
 				else
 				{
 					string GUIXML = ((IManagedCameraBase)_camera).GetGuiXml();
+					_retrievedXmlFromCamera = false;
 					if (GUIXML != null && GUIXML.Length > 0)
 					{
 						_xmlRoot = System.Xml.Linq.XElement.Parse(GUIXML);
@@ -173,6 +174,7 @@ namespace SpinnakerNET.GUI
 		/// </summary>
 		public void DisconnectGUILibrary()
 		{
+			UnregisterInterfaceEvents();
 			_connected = false;
 			_camera = null;
 			if (_xmlParser != null)
