@@ -19,7 +19,8 @@ namespace SpinnakerNET.GUI
         /// Guards SaveSettings while InitializeComponent runs.
         /// </summary>
         bool _intializing = false;
-        public bool DoNotShowOryxInfo { get; set; } // Do Not Show; This confusing name is required for proper binding
+        public static readonly DependencyProperty DoNotShowOryxInfoProperty = DependencyProperty.Register("DoNotShowOryxInfo", typeof(bool), typeof(OryxInfoWindow), new PropertyMetadata(false));
+        public bool DoNotShowOryxInfo { get { return (bool)GetValue(DoNotShowOryxInfoProperty); } set { SetValue(DoNotShowOryxInfoProperty, value); } } // Do Not Show; This confusing name is required for proper binding
 
         public OryxInfoWindow()
         {
