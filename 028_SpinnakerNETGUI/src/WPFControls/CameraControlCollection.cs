@@ -47,9 +47,9 @@ namespace SpinnakerNET.GUI.WPFControls
             try
             {
                 // Matching is by ControlID, not by reference. First throws when nothing matches,
-                // so false comes from the catch; a control whose ID is null makes Equals throw and
-                // also gives false.
-                item = this.First(x => x.GetControlID().Equals(control.GetControlID()));
+                // so false comes from the catch; a control whose ID is null is skipped and never
+                // matches.
+                item = this.First(x => x.GetControlID() != null && x.GetControlID().Equals(control.GetControlID()));
                 if (item != null)
                 {
                     return true;
@@ -74,7 +74,7 @@ namespace SpinnakerNET.GUI.WPFControls
             // First throws InvalidOperationException when no control has this ID; the caller has
             // to handle it.
             BaseClass item = (from x in this
-                              where x.GetControlID().Equals(name)
+                              where x.GetControlID() != null && x.GetControlID().Equals(name)
                               select x).First<BaseClass>();
             return item;
         }
@@ -88,10 +88,10 @@ namespace SpinnakerNET.GUI.WPFControls
         {
             try
             {
-                // Returns an empty list when nothing matches; null only when a control's node name
-                // is null and Equals throws.
+                // Returns an empty list when nothing matches; a control whose node name is null
+                // is skipped.
                 List<BaseClass> item = (from x in this
-                                        where x.GetNodeToControl().Equals(nodeName)
+                                        where x.GetNodeToControl() != null && x.GetNodeToControl().Equals(nodeName)
                                         select x).ToList<BaseClass>();
                 return item;
             }
