@@ -1168,7 +1168,7 @@ namespace SpinnakerNET.GUI.WPFControls
                 if (CurrentSelectedItem != null)
                 {
                     bool deviceFound = false;
-                    foreach (var child in _sortedChildren)
+                    foreach (var child in _root.GetAllChildren())
                     {
                         // Matching is by serial, not by object identity, because every refresh
                         // builds new DeviceRecord objects. Empty serials are excluded so that
@@ -1179,7 +1179,7 @@ namespace SpinnakerNET.GUI.WPFControls
                             deviceFound = true;
                         }
                     }
-                    // The selection is cleared only when no listed top-level child has the same
+                    // The selection is cleared only when no listed row has the same
                     // serial. A device present after the rescan keeps the old record object as the
                     // current selection.
                     if (!deviceFound)
@@ -1833,7 +1833,7 @@ namespace SpinnakerNET.GUI.WPFControls
                     // sends the device to the "Unknown U3V Devices" group instead.
                     if (adapterID.Length > 0)
                     {
-                        foreach (DeviceRecord adapterRecord in _adapterList)
+                        foreach (DeviceRecord adapterRecord in extraAdapterRecordList)
                         {
                             if (!adapterRecord.IsUSBAdapter)
                             {
@@ -3213,9 +3213,8 @@ namespace SpinnakerNET.GUI.WPFControls
                     args.IsFinished = true;
                     args.IsSuccessful = success;
                     args.ErrorMessage = _firmwareUpdateMessage;
-                    // The finished event reports the camera of the current selection, not of the
-                    // device that was updated.
-                    args.Camera = CurrentSelectedItem.CameraObject;
+                    // The finished event reports the camera of the device that was updated.
+                    args.Camera = _deviceSelectedForUpdate.CameraObject;
                     OnDeviceFirmwareUpdateFinished(this, args);
                 }
             }), DispatcherPriority.Normal);
