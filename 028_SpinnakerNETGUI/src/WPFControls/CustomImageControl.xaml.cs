@@ -91,6 +91,19 @@ namespace SpinnakerNET.GUI.WPFControls
 
             _nodeMap = map;
 
+            // A previous preview, its buttons and its text overlay are released and taken out of
+            // the layout before new ones are added.
+            if (_control != null)
+            {
+                _control.UnInitializePage();
+                _control.OnUpdateImageTextInformation -= OnUpdateImageTextInformation;
+                _control.OnUpdateMaxImageSizeButton -= OnUpdateMaxImageSizeButton;
+                _control.OnUpdateCenterROIButton -= OnUpdateCenterROIButton;
+                rootLayout.Children.Remove(_control);
+                rootLayout.Children.Remove(sp_text);
+                rootLayout.Children.Remove(_centerRoi.Parent as UIElement);
+            }
+
 
             // The handlers are subscribed before _control.Connect runs, so the first updates from
             // the preview already reach the buttons and text.
