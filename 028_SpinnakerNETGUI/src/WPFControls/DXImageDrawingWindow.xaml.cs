@@ -1900,12 +1900,15 @@ namespace SpinnakerNET.GUI.WPFControls
                             return;
                     }
                     // Formats other than PGM and RAW are saved from a BGRa8 conversion.
+                    IManagedImage imageToSave = tempRawImage;
                     if (!isPGMSave)
                     {
-                        tempRawImage.Convert(PixelFormatEnums.BGRa8);
+                        imageToSave = tempRawImage.Convert(PixelFormatEnums.BGRa8);
                     }
 
-                    tempRawImage.Save(_saveImageDialog.FileName);
+                    imageToSave.Save(_saveImageDialog.FileName);
+                    if (imageToSave != tempRawImage)
+                        imageToSave.Dispose();
                     tempRawImage.Dispose();
                 }
             }
@@ -2018,6 +2021,7 @@ namespace SpinnakerNET.GUI.WPFControls
                 {
                     StopCapture();
                 }));
+                return;
             }
 
             Notice(log, string.Format("{0}End Acquisition.", _serialNumber));
