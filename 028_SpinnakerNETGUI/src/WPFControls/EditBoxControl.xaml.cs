@@ -33,6 +33,7 @@ namespace SpinnakerNET.GUI.WPFControls
         private double _increment;
 
         private double _oldValue = 0.0;
+        private string _oldStringValue = null;
 
         bool _textChanged = false;
 
@@ -1131,8 +1132,13 @@ namespace SpinnakerNET.GUI.WPFControls
 
         public void BeginEdit()
         {
-            // Only numeric text is remembered; with text such as "N/A" or a string value the
-            // previous number stays as the revert value.
+            // For numeric nodes only numeric text is remembered; with text such as "N/A" the
+            // previous number stays as the revert value. String nodes keep their text.
+            if (_stringNode != null)
+            {
+                _oldStringValue = editbox.Text;
+            }
+
             double resultValue = 0;
             if (Double.TryParse(editbox.Text, out resultValue))
             {
@@ -1142,8 +1148,13 @@ namespace SpinnakerNET.GUI.WPFControls
 
         public void CancelEdit()
         {
-            // The revert value is always a number, so cancelling an edit of a string node shows
-            // the last parsed number or 0.
+            // String nodes revert to the text remembered when editing began; other nodes revert
+            // to the last parsed number.
+            if (_stringNode != null && _oldStringValue != null)
+            {
+                editbox.Text = _oldStringValue;
+                return;
+            }
             editbox.Text = _oldValue.ToString();
         }
 
