@@ -463,6 +463,7 @@ namespace SpinnakerNET.GUI.WPFControls
                     }
 
                     log.Debug(String.Format("{0}Viewer Parser Starting", FormatedSerialNumber));
+                    _useDefaultStatusBar = false;
                     _viewerParser = new ViewerParser(camera, _nodeMap, null, null, InputXml);
                     _viewerParser.UICreationCompletedEventCallback += parser_UICreationCompletedEventCallback;
                     // Parsing completes asynchronously through
@@ -619,6 +620,7 @@ namespace SpinnakerNET.GUI.WPFControls
                 DisableControls();
 
                 _isConnected = false;
+                _isGrabbingImages = false;
                 _camera = null;
 
                 base.Disconnect();
