@@ -367,6 +367,7 @@ namespace SpinnakerNET.GUI.WPFControls
         private void _updateWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // Cancelled means the node read failed; reading e.Result then would throw.
+            _isUpdating = false;
             if (e.Cancelled) return;
             
             // The control may have been disconnected while the worker ran.
