@@ -1242,7 +1242,8 @@ namespace SpinnakerNET.GUI.WPFControls
                 {
                     double tmpdoubval = 0;
 
-                    if (double.TryParse(editbox.Text, out tmpdoubval))
+                    // While the box has keyboard focus the text is only committed on Return or focus loss.
+                    if (!editbox.IsKeyboardFocusWithin && double.TryParse(editbox.Text, out tmpdoubval))
                     {
                         CurrentValue = (tmpdoubval);
                         SyncSpinnerValue();
@@ -1636,6 +1637,8 @@ namespace SpinnakerNET.GUI.WPFControls
         /// <param name="e">event args</param>
         private void editbox_LostFocus(object sender, RoutedEventArgs e)
         {
+            _editStarted = false;
+
             if (!CheckValueBounds(editbox.Text))
             {
                 CancelEdit();
@@ -1760,6 +1763,7 @@ namespace SpinnakerNET.GUI.WPFControls
                             // of movement until the value divides by Increment. This grid counts
                             // from zero, not from Min. Example: Increment 4, current value 8:
                             // target 10 becomes 12, and target 6 becomes 4.
+                            received_value = Math.Round(received_value);
                             while (!(received_value % _integerNode.Increment == 0))
                             {
                                 if (received_value < check_value)
@@ -2211,6 +2215,7 @@ namespace SpinnakerNET.GUI.WPFControls
         private void editbox_GotFocus(object sender, RoutedEventArgs e)
         {
             // Focus selects all the text so typing replaces it, and it starts an edit.
+            _editStarted = true;
             editbox.SelectAll();
             BeginEdit();
         }
