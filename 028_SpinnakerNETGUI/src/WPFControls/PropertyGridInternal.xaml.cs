@@ -610,7 +610,7 @@ namespace SpinnakerNET.GUI.WPFControls
 
             if (root == null) { return pollingStatus; }
 
-            string pollingEnabled = root.Attribute("PollingEnable").Value.ToString();
+            string pollingEnabled = (string)root.Attribute("PollingEnable");
             Boolean.TryParse(pollingEnabled, out pollingStatus);
 
             return pollingStatus;
@@ -671,7 +671,7 @@ namespace SpinnakerNET.GUI.WPFControls
 
             if (root == null) { return K_Polling_Frequency; }
 
-            string pollingFrequency = root.Attribute("PollingFrequency").Value.ToString();
+            string pollingFrequency = (string)root.Attribute("PollingFrequency");
             if (Int32.TryParse(pollingFrequency, out frequency))
             {
                 return frequency;
