@@ -1297,17 +1297,24 @@ namespace SpinnakerNET.GUI.WPFControls
         /// </summary>
         private void SetValueToLowerNode()
         {
-            // Writes happen only through the float node. When no float node is held, a slider
+            // Writes go through the float or integer node. When neither is held, a slider
             // change is not sent to the device.
-            if (_lowerLimitFloatNode == null)
+            if (_lowerLimitFloatNode == null && _lowerLimitIntegerNode == null)
                 return;
 
             try
             {
-                LogNodeUpdateAction(log, _lowerLimitFloatNode, LowerValue.ToString());
                 // A rejected write is swallowed. The re-read below then puts the displayed value
                 // back to what the device really holds.
-                _lowerLimitFloatNode.Value = LowerValue;
+                if (_nodeType == typeof(Integer) && _lowerLimitIntegerNode != null)
+                {
+                    _lowerLimitIntegerNode.Value = (long)Math.Round(LowerValue);
+                }
+                else if (_lowerLimitFloatNode != null)
+                {
+                    LogNodeUpdateAction(log, _lowerLimitFloatNode, LowerValue.ToString());
+                    _lowerLimitFloatNode.Value = LowerValue;
+                }
             }
             catch (Exception)
             {
@@ -1327,15 +1334,22 @@ namespace SpinnakerNET.GUI.WPFControls
         /// </summary>
         private void SetValueToUpperNode()
         {
-            if (_upperLimitFloatNode == null)
+            if (_upperLimitFloatNode == null && _upperLimitIntegerNode == null)
                 return;
 
             try
             {
-                LogNodeUpdateAction(log, _upperLimitFloatNode, UpperValue.ToString());
                 // As with the lower limit, a failed write is swallowed, and the re-read below
                 // restores the display from the device.
-                _upperLimitFloatNode.Value = UpperValue;
+                if (_nodeType == typeof(Integer) && _upperLimitIntegerNode != null)
+                {
+                    _upperLimitIntegerNode.Value = (long)Math.Round(UpperValue);
+                }
+                else if (_upperLimitFloatNode != null)
+                {
+                    LogNodeUpdateAction(log, _upperLimitFloatNode, UpperValue.ToString());
+                    _upperLimitFloatNode.Value = UpperValue;
+                }
             }
             catch (Exception)
             {
