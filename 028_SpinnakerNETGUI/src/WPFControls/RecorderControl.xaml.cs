@@ -388,7 +388,10 @@ namespace SpinnakerNET.GUI.WPFControls
             // wakes, so frames that arrive while a save is running are overwritten, not queued.
             if (!_bufferIncomingImages)
             {
-                _image.DeepCopy(image);
+                lock (_image)
+                {
+                    _image.DeepCopy(image);
+                }
             }
             else
             {
@@ -718,6 +721,7 @@ namespace SpinnakerNET.GUI.WPFControls
                         // anything.
                         if (recorderThreadStartHelper.BufferImages == true)
                         {
+                            imageToSave = null;
                             if (Monitor.TryEnter(this, 100))
                             {
                                 // Lock threads to avoid race conditions!
@@ -736,7 +740,7 @@ namespace SpinnakerNET.GUI.WPFControls
                                 }
                             }
                         }
-                        else
+                        else lock (_image)
                         {
                             // In streaming mode a dropped interval frame sets imageToSave to null,
                             // so a fresh image is created before the next copy.
@@ -934,6 +938,7 @@ namespace SpinnakerNET.GUI.WPFControls
                     }
                     if (recorderThreadStartHelper.BufferImages == true)
                     {
+                        imageToSave = null;
                         if (Monitor.TryEnter(this, 100))
                         {
                             // Lock threads to avoid race conditions!
@@ -952,7 +957,7 @@ namespace SpinnakerNET.GUI.WPFControls
                             }
                         }
                     }
-                    else
+                    else lock (_image)
                     {
                         if (imageToSave == null)
                         {
