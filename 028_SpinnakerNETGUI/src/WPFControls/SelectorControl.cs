@@ -237,8 +237,7 @@ namespace SpinnakerNET.GUI.WPFControls
                     itemContainer.Children.Add(checkbox);
 
                     // The list is created only when the first box is added. If every entry is
-                    // skipped it stays null, and UpdateControlStatus would then fail on the
-                    // foreach.
+                    // skipped it stays null, and UpdateControlStatus then does nothing.
                     if (_checkboxes == null)
                     {
                         _checkboxes = new List<CheckBox>();
@@ -461,6 +460,11 @@ namespace SpinnakerNET.GUI.WPFControls
         /// </summary>
         private void UpdateControlStatus(INode nodeChanged = null)
         {
+            if (_checkboxes == null)
+            {
+                return;
+            }
+
             // Refreshing means stepping the camera's entry node through every entry, so the entry
             // must be writable as well as readable. Each step fires the node's Updated event, and
             // _skipCallback stays true until the end of this method so those events do not start
