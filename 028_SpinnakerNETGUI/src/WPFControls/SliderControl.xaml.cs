@@ -1095,7 +1095,7 @@ namespace SpinnakerNET.GUI.WPFControls
 
                             try
                             {
-                                long.TryParse(convertedInput, out intValue);
+                                success = long.TryParse(convertedInput, out intValue);
                             }
                             catch
                             {
@@ -1106,8 +1106,7 @@ namespace SpinnakerNET.GUI.WPFControls
                             {
                                 try
                                 {
-                                    long.TryParse(input, out intValue);
-                                    success = true;
+                                    success = long.TryParse(input, out intValue);
                                 }
                                 catch
                                 {
@@ -1615,7 +1614,7 @@ namespace SpinnakerNET.GUI.WPFControls
                                         // step below Max. Example: Min 0, Max 10, Increment 4,
                                         // current 4, request 9 → 10 triggers this, then 9 → 8 is
                                         // kept.
-                                        calculatedValue--;
+                                        calculatedValue = Math.Floor(calculatedValue - 1);
                                         while (((calculatedValue - currentMin) % this.IncrementSmall) != 0)
                                         {
                                             calculatedValue--;
