@@ -286,6 +286,10 @@ namespace SpinnakerNET.GUI.WPFControls
                 try
                 {
                     rawImageMutexAcquired = _rawImageMutex.WaitOne(1000);
+                    if (!rawImageMutexAcquired)
+                    {
+                        return null;
+                    }
                     IManagedImage copiedRawImage = new ManagedImage();
                     copiedRawImage.DeepCopy(_rawImage);
                     return copiedRawImage;
@@ -693,7 +697,7 @@ namespace SpinnakerNET.GUI.WPFControls
                                     var pixelIndex = (int)Math.Floor(_cursorPosition.Y) * (int)_rawImage.Stride + (int)Math.Floor(_cursorPosition.X) * (int)bytesPerPixel;
 
                                     // Collect pixel data
-                                    var pixelData = new byte[4];
+                                    var pixelData = new byte[Math.Max(4u, bytesPerPixel)];
                                     for (var index = 0; index < bytesPerPixel; index++)
                                     {
                                         pixelData[index] = _rawImage.NativeData[pixelIndex + index];
