@@ -82,6 +82,10 @@ namespace SpinnakerNET.GUI.WinFormControls
         /// </summary>
         private bool _busy = false;
         /// <summary>
+        /// Guards the _busy check and image copy against the worker starting a pass.
+        /// </summary>
+        private readonly object _imageLock = new object();
+        /// <summary>
         /// The worker loop runs while this is true. Cleanup clears it, and the loop exits after its
         /// next wake-up.
         /// </summary>
@@ -270,6 +274,7 @@ namespace SpinnakerNET.GUI.WinFormControls
         public void UpdateCameraImage(IManagedImage rawimage, Bitmap bitmap)
         {
             // Frames that arrive while a pass is running are dropped, not queued.
+            lock (_imageLock)
             if (!_busy)
             {
                 try
@@ -327,7 +332,10 @@ namespace SpinnakerNET.GUI.WinFormControls
                     // scope.
                     using (new SingleGlobalInstance(1000))
                     {
-                        _busy = true;
+                        lock (_imageLock)
+                        {
+                            _busy = true;
+                        }
                         // The throttle window is measured from the start of a pass, not from its
                         // end.
                         _stopwatch.Restart();
