@@ -191,8 +191,8 @@ namespace SpinnakerNET.GUI.WinFormControls
                   else if (p.GetItem().InterfaceType == PropertySpec.NodeType.IInteger)
                   {
                      IInteger intnode = p.GetItem().NodeMap.GetNode<IInteger>(p.GetItem().InternalName);
-                     fl.trackBar1.Minimum = (int)(intnode.Min);
-                     fl.trackBar1.Maximum = (int)(intnode.Max);
+                     fl.trackBar1.Minimum = (int)Math.Max(intnode.Min, int.MinValue);
+                     fl.trackBar1.Maximum = (int)Math.Min(intnode.Max, int.MaxValue);
                      fl.Min = fl.trackBar1.Minimum;
                      fl.Max = fl.trackBar1.Maximum;
                      fl.INodeType = NodeType.IIntegerNode;
