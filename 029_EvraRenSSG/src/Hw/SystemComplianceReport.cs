@@ -83,9 +83,9 @@ namespace EvraRen.SSG.Hw
 
         public ComplianceGroup GetComplianceGroup()
         {
-            // Restrictions take precedence, so this group is returned even when resolution fails
-            // or no common frame rate exists.
-            if (SystemRestrictionsApply)
+            // Restrictions only matter for a layout that is otherwise compliant, so this group
+            // requires resolution compliance and a common frame rate.
+            if (SystemRestrictionsApply && ResolutionIsStandardCompliant && Layout.GetMaximalCommonFps() > 0)
                 return ComplianceGroup.CompliantButSystemRestrictionsApply;
             if (ResolutionIsStandardCompliant)
             {
