@@ -87,8 +87,8 @@ namespace EvraRen.UI.Base.Controls.ContextMenus
         {
             if (comboBox == null) throw new ArgumentNullException("comboBox");
 
-            // A picked list entry wins over the edit text. Text that does not convert gives null.
-            return StringConversions.ConvertToNullable<double>((comboBox.SelectedItem as string) ?? comboBox.Text);
+            // The box text holds a picked list entry or the typed value. Text that does not convert gives null.
+            return StringConversions.ConvertToNullable<double>(comboBox.Text);
         }
 
         /// <summary>
