@@ -218,7 +218,8 @@ namespace EvraRen.UI.Base.Controls.Overlays
                 }
                 else
                 {
-                    var pointMm = _coordinateSystem.ConvertPxToMm(_canvasSize * 0.5);
+                    var pointMm = _coordinateSystem.ConvertPxToMm(new DoublePoint(_canvasTopLeft.X + _canvasSize.X * 0.5,
+                        _canvasTopLeft.Y + _canvasSize.Y * 0.5));
                     originMm = new DoublePoint(Math.Floor(pointMm.X / stepMm) * stepMm,
                         Math.Floor(pointMm.Y / stepMm) * stepMm);
                 }
