@@ -147,9 +147,9 @@ namespace EvraRen.UI.Base.Controls.Overlays
 
             // Sample spacing in mm: the smaller frame dimension is split into QualityFactor steps
             // and converted with the px-to-mm ratio. Integer division happens first, so 1920x1080
-            // gives 1080 / 100 = 10 px, then times the ratio; frames under 100 px in both
-            // dimensions give a step of zero.
-            double savedStepSize = Math.Min(FrameResolution.Width, FrameResolution.Height) / QualityFactor * coordSystem.PxToMmRatio;
+            // gives 1080 / 100 = 10 px, then times the ratio; frames whose smaller dimension is
+            // under 100 px use a step of one pixel.
+            double savedStepSize = Math.Max(1, Math.Min(FrameResolution.Width, FrameResolution.Height) / QualityFactor) * coordSystem.PxToMmRatio;
 
             int startX = (FrameResolution.Width + 1) / 2, startY = (FrameResolution.Height + 1) / 2;
             DoublePoint startPointMm = coordSystem.ConvertPxToMm(new DoublePoint(startX, startY));
