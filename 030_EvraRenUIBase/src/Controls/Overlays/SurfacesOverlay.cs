@@ -256,7 +256,8 @@ namespace EvraRen.UI.Base.Controls.Overlays
 				// Change the position of the entire area, evaluated all at once.
 				//
 				var vertices =
-					Overlay.ColoredPolygons[e.PolygonId].Nodes.Select(node => new DoublePoint(node.Position))
+					Overlay.ColoredPolygons[e.PolygonId].Nodes
+						.Select(node => ConvertMmToPxIfNeeded((DoublePoint)node.Position, null))
 						.ToArray();
 				_refDataPx.PolygonalAreaModifier.MoveVertices(_primitiveType, e.PolygonId, vertices);
 			}
