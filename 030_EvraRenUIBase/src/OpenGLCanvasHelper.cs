@@ -129,15 +129,15 @@ namespace EvraRen.UI.Base {
                 // The slot is freed both when this frame already has an entry and when the texture
                 // just returned by the manager is already cached under another frame. Either way,
                 // the dictionary holds no duplicate key and no duplicate texture.
-                var toBeRemoved = _frameTextures.FirstOrDefault(item => item.Key == cameraFrameData || item.Value == texture);
-                // A KeyValuePair cannot be null, so "not found" is detected by comparing it with
-                // its default value.
-                if (!toBeRemoved.Equals(default(KeyValuePair<CameraFrameData, CountedRef<ManagedTexture>>))) {
-                    toBeRemoved.Key.Disposing -= cameraFrameData_Disposing;
+                var toBeRemoved = _frameTextures.Where(item => item.Key == cameraFrameData || item.Value == texture).ToList();
+                // The two matches may sit under different frames, so every matching entry is
+                // removed.
+                foreach (var removed in toBeRemoved) {
+                    removed.Key.Disposing -= cameraFrameData_Disposing;
                     // The displaced entry is disposed before the new one is added, which releases
                     // the reference the cache held on it.
-                    toBeRemoved.Value.Dispose();
-                    _frameTextures.Remove(toBeRemoved.Key);
+                    removed.Value.Dispose();
+                    _frameTextures.Remove(removed.Key);
                 }
                 _frameTextures.Add(cameraFrameData, texture);
                 // The texture is released when the frame is disposed, which keeps textures from
