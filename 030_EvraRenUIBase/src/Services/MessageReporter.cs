@@ -210,6 +210,8 @@ namespace EvraRen.UI.Base.Services
       Application.UseWaitCursor = true;
       Cursor.Current = Cursors.WaitCursor;
 
+      try
+      {
       // All of the blocking work runs on the UI thread of the governing control, so the progress
       // dialog and the pending-report flush happen there too.
       _governingControl.InvokeIfRequired(() =>
@@ -218,27 +220,35 @@ namespace EvraRen.UI.Base.Services
         // and queued reports wait until the outermost one has finished.
         _blockingOps++;
         _backgroundDialogService.Show(infoMessage);
-        // If the operation throws, Hide, the decrement and the flush below are skipped, so the
-        // dialog stays shown, the counter stays above zero and later reports keep being queued.
-        blockingOperation();
-        _backgroundDialogService.Hide();
-        _blockingOps--;
-
-        // Only the outermost operation flushes, e.g. with two nested operations the counter goes
-        // 1, 2, 1, 0 and the queue is replayed once, at 0.
-        if (_blockingOps == 0)
+        // If the operation throws, Hide, the decrement and the flush below still run.
+        try
         {
-          // Replayed reports run in the order they were queued; each one is a modal box, so they
-          // appear one after another.
-          _pendingReports.ForEach(report => report());
-          _pendingReports.Clear();
+          blockingOperation();
+        }
+        finally
+        {
+          _backgroundDialogService.Hide();
+          _blockingOps--;
+
+          // Only the outermost operation flushes, e.g. with two nested operations the counter goes
+          // 1, 2, 1, 0 and the queue is replayed once, at 0.
+          if (_blockingOps == 0)
+          {
+            // Replayed reports run in the order they were queued; each one is a modal box, so they
+            // appear one after another.
+            _pendingReports.ForEach(report => report());
+            _pendingReports.Clear();
+          }
         }
       });
-
+      }
+      finally
+      {
       // The wait cursor is reset only after InvokeIfRequired returns, which covers the whole
       // operation.
       Application.UseWaitCursor = false;
       Cursor.Current = Cursors.Default;
+      }
     }
 
     /// <summary>
