@@ -55,7 +55,7 @@ namespace EvraRen.UI.Charts.Annotations {
                 _lineAnnotation.StrokeThickness = value ? LineThickness : 0;
                 // The label is shown only while the line is visible and ShowText is set.
                 UpdateText(Position);
-                _lineAnnotation.PlotModel.InvalidatePlot(false);
+                if (_lineAnnotation.PlotModel != null) _lineAnnotation.PlotModel.InvalidatePlot(false);
             }
         }
 
