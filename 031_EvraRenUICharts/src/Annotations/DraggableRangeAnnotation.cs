@@ -176,18 +176,24 @@ namespace EvraRen.UI.Charts.Annotations {
         }
 
         /// <summary>
-        /// Returns the smallest of the per-series nearest values. With no data series the result
-        /// stays double.MaxValue. A series with no points makes FindNearestIndex throw, because
+        /// Returns the closest of the per-series nearest values. With no data series the result
+        /// stays the given value. Series with no points are skipped, because
         /// Aggregate on an empty list throws.
         /// </summary>
         private double SnapToNearest(double value, Func<DataPoint,double> selectValue) {
-            var nearestValue = double.MaxValue;
+            var nearestValue = value;
+            var nearestDistance = double.MaxValue;
             foreach (var series in _annotation.PlotModel.Series.OfType<DataPointSeries>()) {
+                if (series.Points.Count == 0) {
+                    continue;
+                }
                 var index = FindNearestIndex(series.Points.Select(selectValue).ToList(), value);
                 // Example: for a search value of 5, series A nearest at 4.8 and series B nearest
-                // at 5.1, the result is 4.8. It is the smaller value, not the closer one.
-                if (selectValue.Invoke(series.Points[index]) < nearestValue) {
-                    nearestValue = selectValue.Invoke(series.Points[index]);
+                // at 5.1, the result is 5.1. It is the closer value, not the smaller one.
+                var candidate = selectValue.Invoke(series.Points[index]);
+                if (Math.Abs(candidate - value) < nearestDistance) {
+                    nearestDistance = Math.Abs(candidate - value);
+                    nearestValue = candidate;
                 }
             }
             return nearestValue;
