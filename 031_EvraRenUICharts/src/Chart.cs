@@ -241,6 +241,7 @@ namespace EvraRen.UI.Charts
                     using (MemoryStream ms = new MemoryStream())
                     {
                         ExportChartToPngStream(ms, graphImageDialog.ImageParameters);
+                        ms.Position = 0;
 
                         // The image is decoded from the stream while it is still open, because
                         // GDI+ needs the stream to stay alive for the life of the image.
