@@ -210,7 +210,10 @@ namespace EvraRen.UI.Charts
             _series.YAxisKey = _yAxis.Key;
             _series.TrackerFormatString = "{0}\n{1}: {2:0.###}\n{3}: {4:0.###}\n";
 
-            _plotModel.Series.Add(_series);
+            if (!_plotModel.Series.Contains(_series))
+            {
+                _plotModel.Series.Add(_series);
+            }
 
             if (_series.Data != null)
             {
