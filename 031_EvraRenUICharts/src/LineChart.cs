@@ -178,9 +178,8 @@ namespace EvraRen.UI.Charts
 				bool visible = IsSeriesVisible(series, visibilityFlags);
 
 				series.IsVisible = visible;
-				// Keeps the series' highlight in the annotations only while the series is visible.
-				var highlightingAnnotation = _highlightedPoints.FirstOrDefault(item => item.Tag == series);
-				if (highlightingAnnotation != null)
+				// Keeps the series' highlights in the annotations only while the series is visible.
+				foreach (var highlightingAnnotation in _highlightedPoints.Where(item => item.Tag == series))
 				{
 					bool annotationIsAdded = _plotModel.Annotations.Contains(highlightingAnnotation);
 
