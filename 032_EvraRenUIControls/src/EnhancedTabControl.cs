@@ -60,10 +60,11 @@ namespace EvraRen.UI.Controls
 			// The page is only registered here, not added to TabPages; it appears once it is shown
 			// by name or text.
 			var newTab = new EnhancedTabPage(tabPage) { IsTabHidden = true };
-			_allTabs.Add(newTab);
-			// The sort covers every tab, including those added through Controls; tabs with equal
-			// text keep their insertion order.
-			_allTabs = _allTabs.OrderBy(item => item.TabPage.Text).ToList();
+			// Existing tabs keep their order; the new tab goes before the first tab whose text
+			// sorts after it, so it follows tabs with equal text.
+			var insertIndex = _allTabs.FindIndex(item => Comparer<string>.Default.Compare(item.TabPage.Text, tabPage.Text) > 0);
+			if (insertIndex < 0) insertIndex = _allTabs.Count;
+			_allTabs.Insert(insertIndex, newTab);
 		}
 
 		/// <summary>
