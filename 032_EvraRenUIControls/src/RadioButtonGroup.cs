@@ -70,7 +70,7 @@ namespace EvraRen.UI.Controls
 
             for (int i = 0; i < _buttons.Length; i++ )
             {
-                if (_buttons[i] == sender)
+                if (_buttons[i] == sender && _buttons[i].Checked)
                 {
                     SelectedIndex = i;
                 }
