@@ -60,6 +60,11 @@ namespace EvraRen.UI.Controls
                 // in their setters compares against Min; clamping first would throw.
                 _min = value;
 
+                if (RangeEnd < _min)
+                {
+                    RangeEnd = _min;
+                }
+
                 // With the start thumb hidden, the range always starts at the minimum.
                 if (!ShowRangeStart)
                 {
@@ -104,6 +109,11 @@ namespace EvraRen.UI.Controls
                 // Mirrors Min: the new maximum is stored first so the clamping setters below
                 // accept the clamped values.
                 _max = value;
+
+                if (RangeStart > _max)
+                {
+                    RangeStart = _max;
+                }
 
                 // With the end thumb hidden, the range always ends at the maximum.
                 if(!ShowRangeEnd)
@@ -317,10 +327,18 @@ namespace EvraRen.UI.Controls
                         delta = Math.Min(Max, RangeEnd + delta) - RangeEnd;
                     }
 
-                    // RangeStart is moved before RangeEnd; with crossing disabled a large positive
-                    // shift is clamped by the old RangeEnd, so this order matters.
-                    RangeStart += delta;
-                    RangeEnd += delta;
+                    // The leading boundary is moved first; with crossing disabled the other boundary
+                    // would otherwise be clamped by its old value, so this order matters.
+                    if (delta > 0)
+                    {
+                        RangeEnd += delta;
+                        RangeStart += delta;
+                    }
+                    else
+                    {
+                        RangeStart += delta;
+                        RangeEnd += delta;
+                    }
                     value = RangeStart + selectionRange / 2;                    
                 }
 
