@@ -1,7 +1,10 @@
 using System;
+using System.IO;
 using System.Linq;
 using EvraRen.Domain.Computation.Expressions;
+using EvraRen.Domain.DataTypes;
 using EvraRen.Domain.DataTypes.GraphData;
+using EvraRen.LicenseManager;
 using NUnit.Framework;
 
 namespace EvraRen.Tests.Domain
@@ -87,6 +90,29 @@ namespace EvraRen.Tests.Domain
             finally
             {
                 _manager.DeleteExpression(variable);
+            }
+        }
+
+        /// <summary>An imported active formula gives its values, as the one it was saved from.</summary>
+        [Test]
+        public void ImportedFormulaGivesItsValues()
+        {
+            Update("2*#FrameRelativeTimeSeconds#+1");
+            string folder = new AppFilePaths(RegistrationManager.Instance.CurrentMapper).ExpressionsFolder;
+            string file = Path.Combine(Path.GetTempPath(), "h003c_imp_" + Guid.NewGuid().ToString("N") + ".mxp");
+            File.Copy(Path.Combine(folder, _expression.Name + ".mxp"), file);
+            ValueExpression imported = null;
+            try
+            {
+                imported = _manager.ImportExpression(file, true);
+                _project.Storage.InvalidateExternalGraphData();
+                Assert.AreEqual(1.4, _project.Storage.GetGraphData(2).GetExpressionGraphDataUnit(imported.Name).DataValue.Value, 1e-9);
+            }
+            finally
+            {
+                File.Delete(file);
+                if (imported != null)
+                    _manager.DeleteExpression(imported);
             }
         }
 
