@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Xml.Serialization;
 using EvraRen.Domain.DataTypes.Geometry;
 using NUnit.Framework;
@@ -54,6 +55,15 @@ namespace EvraRen.Domain.Computation.Geometry.Tests
         {
             // A null dataset must throw before any geometry is computed.
             Assert.Throws<ArgumentNullException>(() => Intersections.LineAndDatasetIntersection(new DoubleLineEquation(), null));
+        }
+
+        /// <summary>A dataset crossing y = 0 upwards, far above it, then back: only the first crossing counts.</summary>
+        [Test]
+        public void LineAndDatasetIntersection_StopsAboveTheLine()
+        {
+            var dataset = new[] { new PointF(0, -1), new PointF(1, 1), new PointF(2, 10), new PointF(3, 10), new PointF(4, -1) };
+            var result = Intersections.LineAndDatasetIntersection(new DoubleLineEquation(0, 0), dataset);
+            Assert.AreEqual(0.5, result.X, 1e-6);
         }
 
         [Test]
