@@ -104,6 +104,23 @@ namespace EvraRen.Tests.Domain
         }
 
         [Test]
+        public void ShortCsvLineKeepsLaterSamplesOnTheirFrames()
+        {
+            using (var project = new JobProject(4, 10))
+            {
+                // The second sample's line lacks the load column.
+                var path = Path.Combine(project.Folder, "short.csv");
+                File.WriteAllLines(path, new[] { "time;load", "0;0", "0.05", "0.1;20", "0.15;30" });
+                var importer = new MeasuredDataImporter(project.Storage.FrameStorage, MeasuredQuantityType.TestRigLoadN);
+                importer.LoadCsvFile(path, 1, new CsvFormatter());
+                importer.ImportData(new MeasuredDataImportParams { MeasuredDataStartIndex = 0, MeasuredDataEndIndex = 3, ImportedDataStartIndex = 0, ImportedDataEndIndex = 3 });
+                project.Storage.InvalidateMeasuredGraphData();
+
+                Assert.That(Loads(project), Is.EqualTo(new double?[] { 0, null, 20, 30 }));
+            }
+        }
+
+        [Test]
         public void MeasuredDataImportMapsRangesAndRefusesEmptyOnes()
         {
             using (var project = new JobProject(4, 10))
