@@ -137,6 +137,19 @@ namespace EvraRen.Tests.Domain
         }
 
         /// <summary>
+        /// The neck tracker fits the section starts line through two samples per section, which
+        /// share X; a random pair of those defines no line and is skipped, not fatal.
+        /// </summary>
+        [Test]
+        public void RobustLineFitSkipsPairsSharingX()
+        {
+            var points = Enumerable.Range(0, 5).SelectMany(i => new[] { new System.Drawing.PointF(i, 10 + 0.5f * i), new System.Drawing.PointF(i, 10.2f + 0.5f * i) }).ToArray();
+            var line = new EvraRen.Domain.Computation.RANSAC.RansacLinearRegression(1).Compute(points, points.Length / 2 + 1);
+            Assert.AreEqual(0.5, line.Value.B, 0.05);
+            Assert.AreEqual(10.1, line.Value.A, 0.1);
+        }
+
+        /// <summary>
         /// Marker detection works on the frame last shown: before any is shown it finds nothing;
         /// with pairing on, two markers become one line probe from marker to marker.
         /// </summary>
