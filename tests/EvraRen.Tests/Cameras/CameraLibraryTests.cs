@@ -193,6 +193,19 @@ namespace EvraRen.Tests.Cameras
         }
 
         [Test]
+        public void HighSpeedRecordingNotStartingAtFrameOneHasItsOwnLengthAndEndFrame()
+        {
+            const System.Reflection.BindingFlags Internal = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            var type = typeof(CameraLibrary).Assembly.GetType("EvraRen.Domain.Cameras.Devices.HighSpeed.RecordingSequenceRange");
+            var range = Activator.CreateInstance(type, Internal, null, new object[] { 100 }, null);
+
+            type.GetMethod("AdjustStartEnd", Internal).Invoke(range, new object[] { 5, 54 });
+
+            Assert.AreEqual(50, type.GetProperty("TotalLength", Internal).GetValue(range), "frames 5..54");
+            Assert.AreEqual(54, type.GetMethod("VirtualFrameToReal", Internal).Invoke(range, new object[] { 49 }));
+        }
+
+        [Test]
         public void FolderWithOneImageIsRefusedWithTheFakesMessage()
         {
             MakeImages(_root, 0, 1);
