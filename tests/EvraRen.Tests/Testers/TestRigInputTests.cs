@@ -165,5 +165,25 @@ namespace EvraRen.Tests.Testers
 				SimulatedControllers.Remove(5);
 			}
 		}
+
+		[Test]
+		public void APresetStoredWithAZeroCycleFrequencyLoadsWithTheDefaultFrequency()
+		{
+			var file = Path.Combine(Path.GetTempPath(), "evraren-zero-" + Guid.NewGuid().ToString("N") + ".preset");
+			try
+			{
+				EvraRen.Utilities.ObjectSerializer<TestRigPreset>.Serialize(file, new TestRigPreset { Name = "zero" });
+				File.WriteAllText(file, File.ReadAllText(file).Replace("<Frequency>1</Frequency>", "<Frequency>0</Frequency>"));
+
+				TestRigPreset loaded = TestRigPresetManager.Instance.LoadFromFile(file);
+
+				Assert.IsNotNull(loaded, "the preset is not lost");
+				Assert.AreEqual(1.0, loaded.CycleParameters.Frequency);
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
 	}
 }
