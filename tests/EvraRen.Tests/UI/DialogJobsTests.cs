@@ -123,6 +123,19 @@ namespace EvraRen.Tests.UI
 		}
 
 		[Test]
+		public void AFunctionClickedInACustomSeriesExpressionWrapsOnlyTheTokenAtTheCaret()
+		{
+			using (var program = new ProgramRun())
+			{
+				string output = Run(program, _template, "graphs");
+
+				// -abs(4), not abs(-4): the sign before the token stays outside the call.
+				StringAssert.Contains("CustomSeriesDialog: abs at 2 of -4: -abs(4)", output);
+				StringAssert.Contains("CustomSeriesDialog: abs at 0 of -4: abs()-4", output);
+			}
+		}
+
+		[Test]
 		public void AValueFilterAndAnIOServicesOutputAreAddedAndAnEmptyFilterNameIsRefused()
 		{
 			using (var program = new ProgramRun())

@@ -224,6 +224,15 @@ partial class User
 		_steps.Enqueue(() => OnDialog("CustomSeriesDialog", dialog =>
 		{
 			Say(dialog, "created series=" + Field<ListBox>(dialog, "_activeSeriesList").Items.Count);
+			// The abs button wraps the token at the caret: the 4 after "-", nothing before the "-".
+			var expression = Field<TextBox>(dialog, "_expressionTxt");
+			foreach (int caret in new[] { 2, 0 })
+			{
+				expression.Text = "-4";
+				expression.Select(caret, 0);
+				typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Field<Control>(Field<Control>(dialog, "_calculatorPanel"), "_abs"), new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+				Say(dialog, "abs at " + caret + " of -4: " + expression.Text);
+			}
 			Field<TextBox>(dialog, "_nameTxt").Text = "";
 			Say(dialog, "empty name: close enabled=" + Field<Button>(dialog, "_closeBtn").Enabled);
 			Field<TextBox>(dialog, "_nameTxt").Text = "doubled";
