@@ -78,6 +78,16 @@ namespace EvraRen.Tests.Utilities
             Assert.IsNull(loaded.Values);
         }
 
+        [Test]
+        public void TrimExcessKeepsAListShorterThanTheCount()
+        {
+            var items = new List<MemoryStream> { new MemoryStream(), new MemoryStream() };
+            items.TrimExcess(3);
+            Assert.AreEqual(2, items.Count);
+            items.TrimExcess(1);
+            Assert.AreEqual(1, items.Count);
+        }
+
         private sealed class CountingSettings : IStorableSettings
         {
             public int Value;
