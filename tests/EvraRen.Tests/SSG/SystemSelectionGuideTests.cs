@@ -263,5 +263,16 @@ namespace EvraRen.Tests.SSG
                 Assert.GreaterOrEqual(report.Layout.FoVs.Max(f => f.Max), scene.GetMaxPositionMm());
             }
         }
+
+        [Test]
+        public void SystemConfigurator_RestrictedCameraFallingShortOfResolutionIsNotCompliant()
+        {
+            // MEVIX 200-1 is made for grade 1, so under grade 0.5 it is restricted, and its
+            // 0.77 um fall short of the 0.5 um limit.
+            var scene = SpecimenScene.CreateAlignedSpecimens(new[] { new TestSpecimen(50, 20, 10) }, 0);
+            var report = new SystemConfigurator(TestingNorm.GetByName("0.5"), scene).CreateConfigurations(false)
+                .Single(r => r.Layout.Cameras.Count == 1 && r.Layout.Cameras[0].Name == "MEVIX 200-1");
+            Assert.AreEqual(SystemComplianceReport.ComplianceGroup.ResolutionIsNotCompliant, report.GetComplianceGroup());
+        }
     }
 }
