@@ -231,6 +231,20 @@ namespace EvraRen.Tests.UIControls
         }
 
         [Test]
+        public void RangeSlider_ValueDragsTheRangeByMoreThanItsWidth()
+        {
+            using (var slider = new RangeSlider { IsRangeDefinedBySlider = true })
+            {
+                slider.RangeEnd = 40;
+                slider.RangeStart = 20;
+
+                slider.Value = 70;
+
+                Assert.That(new[] { slider.RangeStart, slider.RangeEnd, slider.Value }, Is.EqualTo(new[] { 60, 80, 70 }));
+            }
+        }
+
+        [Test]
         public void MutualGroupProbeButtons_ClickChecksOnlyTheClickedButton()
         {
             var a = new ToolStripButton("a") { CheckOnClick = true };
