@@ -299,6 +299,24 @@ namespace EvraRen.Tests.Charts
         }
 
         [Test]
+        public void DraggableRange_SnapsToTheClosestPointOfAllSeries()
+        {
+            var model = new PlotModel();
+            var first = new LineSeries();
+            first.Points.Add(new DataPoint(4.8, 0));
+            var second = new LineSeries();
+            second.Points.Add(new DataPoint(5.1, 0));
+            model.Series.Add(first);
+            model.Series.Add(second);
+            var range = new DraggableRangeAnnotation { Snap = true };
+            model.Annotations.Add(range.Annotation);
+
+            range.MaximumX = 5;
+
+            Assert.That(range.MaximumX, Is.EqualTo(5.1));
+        }
+
+        [Test]
         public void ChartRealtimeService_KeepsItsFifoHistory_AndReplaysIt()
         {
             var chart = Show(new TestLineChart());
