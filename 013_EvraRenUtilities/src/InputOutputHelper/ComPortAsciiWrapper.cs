@@ -81,12 +81,22 @@ namespace EvraRen.Utilities.InputOutputHelper
 
         private string ReadString()
         {
-            if (_port == null)
+            var port = _port;
+            if (port == null)
             {
                 return string.Empty;
             }
 
-            var data = _port.ReadExisting();
+            string data;
+            try
+            {
+                data = port.ReadExisting();
+            }
+            catch (InvalidOperationException)
+            {
+                // The port was closed or disposed while the callback was running.
+                return string.Empty;
+            }
             if (_logger != null)
             {
                 _logger.LogInput(data);
@@ -110,7 +120,7 @@ namespace EvraRen.Utilities.InputOutputHelper
             else
             {
                 _msgBuffer += ReadString();
-                if (_receivedMessageDelimiters == null)
+                if (_receivedMessageDelimiters == null || _receivedMessageDelimiters.Length == 0)
                 {
                     // If message is not terminated by delimiter pass buffer as is, user has to figure out by himself if message is complete
                     MessageReceived.SafeInvoke(this, new MsgReceivedEventArgs<string>(_msgBuffer));
@@ -154,10 +164,10 @@ namespace EvraRen.Utilities.InputOutputHelper
                 {
                     return;
                 }
-            }
 
-            _deviceResponse = response;
-            _responseReceived.Set();
+                _deviceResponse = response;
+                _responseReceived.Set();
+            }
         }
 
         public string GetResponseForMessage(string message, string expectedAnswerPrefix)
