@@ -124,17 +124,7 @@ namespace DigitalImageCorrelation
         BiotStrain = 5,
         TrueStrain = 6,
         AlmansiStrain = 7,
-        /// <summary>
-        /// The names callers use: the deformation tensors (DeformationYy is the right one, built
-        /// on the reference state) and the four strains built on the reference state.
-        /// </summary>
-        DeformationXx = LeftCauchyGreenDeformation_B,
-        DeformationYx = CauchyFingerDeformation_c,
-        DeformationYy = RightCauchyGreenDeformation_C,
-        RightAngleXx = LagrangianFiniteStrain_E,
-        RightAngleXy = BiotStrain,
-        RightAngleXz = TrueStrain,
-        RightAngleYz = AlmansiStrain,
+
     }
 
     public enum CorrelationLossGuard

@@ -10,9 +10,9 @@ namespace EvraRen.Domain.DataTypes
 		public static  bool IsDeformation(this TensorType tensorType)
 		{
 			return
-				tensorType == TensorType.DeformationXx ||
-				tensorType == TensorType.DeformationYx ||
-				tensorType == TensorType.DeformationYy;
+				tensorType == TensorType.LeftCauchyGreenDeformation_B ||
+				tensorType == TensorType.CauchyFingerDeformation_c ||
+				tensorType == TensorType.RightCauchyGreenDeformation_C;
 		}
 
 		/// <summary>
@@ -21,11 +21,11 @@ namespace EvraRen.Domain.DataTypes
 		public static bool IsRight(this TensorType tensorType)
 		{
 			return
-				tensorType == TensorType.RightAngleXx ||
-				tensorType == TensorType.RightAngleXy ||
-				tensorType == TensorType.RightAngleXz ||
-				tensorType == TensorType.DeformationYy ||
-				tensorType == TensorType.RightAngleYz;
+				tensorType == TensorType.LagrangianFiniteStrain_E ||
+				tensorType == TensorType.BiotStrain ||
+				tensorType == TensorType.TrueStrain ||
+				tensorType == TensorType.RightCauchyGreenDeformation_C ||
+				tensorType == TensorType.AlmansiStrain;
 		}
 	}
 }
