@@ -1,211 +1,75 @@
-using System;
 using System.ComponentModel;
 using EvraRen.Utilities;
 
 namespace EvraRen.Domain.Cameras
 {
-    // Common camera parameters
-    
-    #region EthernetCameraParameters
-    
-    public class EthernetCameraParameters : MemberwiseEqualityAndClonableObject
+    /// <summary>
+    /// Per-camera settings shown in a property grid; each sub-parameter object is created up front
+    /// so the expandable editors never meet null.
+    /// </summary>
+    public class CameraParameters : MemberwiseEqualityAndClonableObject
     {
-        public EthernetCameraParameters()
+        public CameraParameters()
         {
-            // 1500 bytes is the standard Ethernet MTU.
-            NetworkPacketSizeMTU = 1500;
+            SlaveCameraTriggerParameters = new SlaveCameraTriggerParameters();
+            MasterCameraTriggerParameters = new MasterCameraTriggerParameters();
+            EthernetCameraParameters = new EthernetCameraParameters();
+            DirectShowCameraParameters = new DirectShowCameraParameters();
+            IDSCameraParameters = new IDSCameraParameters();
+            CameraDisplayParameters = new CameraDisplayParameters();
+            // Buffer holds one frame by default; any other value is left to callers, as no range
+            // check is made here.
+            CameraFrameInputBufferSize = 1;
         }
 
-        [LocalizedDisplayName("networkPacketSizeMTU")]
-        [LocalizedDescription("networkPacketSizeMTUDesc")]
-        public uint NetworkPacketSizeMTU { get; set; }
-    }
+        #region Sub-parameters
 
-    #endregion
+        [LocalizedDisplayName("slaveCameraTriggerParameters")]
+        [LocalizedDescription("slaveCameraTriggerParametersDesc")]
+        [TypeConverter(typeof(ExpandableObjectConverter))]
+        public SlaveCameraTriggerParameters SlaveCameraTriggerParameters { get; set; }
 
-    #region SlaveCameraTriggerParameters
+        [LocalizedDisplayName("masterCameraTriggerParameters")]
+        [LocalizedDescription("masterCameraTriggerParametersDesc")]
+        [TypeConverter(typeof(ExpandableObjectConverter))]
+        public MasterCameraTriggerParameters MasterCameraTriggerParameters { get; set; }
 
-    public class SlaveCameraTriggerParameters : MemberwiseEqualityAndClonableObject
-    {
-        /// <summary>
-        /// Defaults are input pin 0 and rising edge. Mode and CameraLinkSignalInput keep their enum
-        /// default values.
-        /// </summary>
-        public SlaveCameraTriggerParameters()
-        {
-            InputPinNumber = 0;
-            RisingNotFalling = true;
-        }
+        [LocalizedDisplayName("ethernetCameraParameters")]
+        [LocalizedDescription("ethernetCameraParametersDesc")]
+        [TypeConverter(typeof(ExpandableObjectConverter))]
+        public EthernetCameraParameters EthernetCameraParameters { get; set; }
 
-        [LocalizedDisplayName("slaveCameraPinNumber")]
-        [LocalizedDescription("slaveCameraPinNumberDescV2")]
-        public int InputPinNumber { get; set; }
+        [LocalizedDisplayName("directShowCameraParameters")]
+        [LocalizedDescription("directShowCameraParametersDesc")]
+        [TypeConverter(typeof(ExpandableObjectConverter))]
+        public DirectShowCameraParameters DirectShowCameraParameters { get; set; }
 
-        /// <summary>
-        /// True selects the rising edge and false the falling edge. The converter shows this in the
-        /// editor.
-        /// </summary>
-        [LocalizedDisplayName("slaveCameraInputPinPolarity")]
-        [LocalizedDescription("slaveCameraInputPinPolarityDesc")]
-        [TypeConverter(typeof(RisingFallingBooleanConverter))]
-        public bool RisingNotFalling { get; set; }
+        [LocalizedDisplayName("idsCameraParameters")]
+        [LocalizedDescription("idsCameraParametersDesc")]
+        [TypeConverter(typeof(ExpandableObjectConverter))]
+        public IDSCameraParameters IDSCameraParameters { get; set; }
 
-        [LocalizedDisplayName("slaveCameraMode")]
-        [LocalizedDescription("slaveCameraModeDesc")]
-        public CameraTriggerMode Mode { get; set; }
+        [LocalizedDisplayName("cameraDisplayParameters")]
+        [LocalizedDescription("cameraDisplayParametersDesc")]
+        [TypeConverter(typeof(ExpandableObjectConverter))]
+        public CameraDisplayParameters CameraDisplayParameters { get; set; }
 
-        [LocalizedDisplayName("slaveCameraClSignalInput")]
-        [LocalizedDescription("slaveCameraClSignalInputDesc")]
-        public ClInputConnectorType CameraLinkSignalInput { get; set; }
+        #endregion Sub-parameters
 
-        [LocalizedDisplayName("slaveCameraEmitSwTrigger")]
-        [LocalizedDescription("slaveCameraEmitSwTriggerDesc")]
+        [LocalizedDisplayName("systemTimestampCorrectionEnabled")]
+        [LocalizedDescription("systemTimestampCorrectionEnabledDesc")]
         [TypeConverter(typeof(YesNoBooleanConverter))]
-        public bool EmitSwTriggerToHighspeedCameras { get; set; }
-    }
+        public bool SystemTimestampCorrectionEnabled { get; set; }
 
-    #endregion
+        [LocalizedDisplayName("cameraFrameInputBufferSize")]
+        [LocalizedDescription("cameraFrameInputBufferSizeDesc")]
+        public int CameraFrameInputBufferSize { get; set; }
 
-    #region MasterCameraTriggerParameters
-
-    public class MasterCameraTriggerParameters : MemberwiseEqualityAndClonableObject
-    {
         /// <summary>
-        /// The default duty cycle is 50 percent. Pin number and duty cycle are not range-checked in
-        /// this class.
+        /// The folder whose numbered images the fake cameras replay; empty means no fake camera.
         /// </summary>
-        public MasterCameraTriggerParameters()
-        {
-            PinNumber = 0;
-            PinPolarity = false;
-            PwmDutyCyclePercent = 50.0;
-        }
-
-        [LocalizedDisplayName("outputPinNumber")]
-        [LocalizedDescription("outputPinNumberDescV2")]
-        public int PinNumber { get; set; }
-
-        [LocalizedDisplayName("outputPinPolarity")]
-        [LocalizedDescription("outputPinPolarityDesc")]
-        [TypeConverter(typeof(InvertedNotInvertedBooleanConverter))]
-        public bool PinPolarity { get; set; }
-
-        [LocalizedDisplayName("pwmDutyCyclePercent")]
-        [LocalizedDescription("pwmDutyCyclePercentDesc")]
-        public double PwmDutyCyclePercent { get; set; }
+        [DisplayName("Fake camera image folder")]
+        [Description("Folder of numbered images (000001.tif, 000002.tif, ...) that fake cameras replay. Each sub-folder holding images is one camera. Empty means none.")]
+        public string FakeCameraImageFolder { get; set; }
     }
-
-    #endregion
-
-    #region DirectShowCameraParameters
-
-    public class DirectShowCameraParameters : MemberwiseEqualityAndClonableObject
-    {
-        /// <summary>
-        /// Defaults to 640 × 480. Neither dimension is validated here.
-        /// </summary>
-        public DirectShowCameraParameters()
-        {
-            UseMaxResolution = true;
-            DefaultWidth = 640;
-            DefaultHeight = 480;
-        }
-
-        [LocalizedDisplayName("useMaxResolution")]
-        [LocalizedDescription("useMaxResolutionDesc")]
-        [TypeConverter(typeof(YesNoBooleanConverter))]
-        public bool UseMaxResolution { get; set; }
-
-        [LocalizedDisplayName("defaultWidth")]
-        [LocalizedDescription("defaultWidthDesc")]
-        public int DefaultWidth { get; set; }
-
-        [LocalizedDisplayName("defaultHeight")]
-        [LocalizedDescription("defaultHeightDesc")]
-        public int DefaultHeight { get; set; }
-    }
-
-    #endregion
-
-    #region IDSCameraParameters
-
-    public class IDSCameraParameters : MemberwiseEqualityAndClonableObject
-    {
-        private double _maximumFPSLimitPercent;
-        private double _synchronizationFpsLimitPercent;
-        private int _pixelClockTestingPeriodMs;
-        private int _fallbackPixelClockMHz;
-        
-        /// <summary>
-        /// Defaults go through the validating setters, so any new default must stay within the
-        /// setter's range or construction throws.
-        /// </summary>
-        public IDSCameraParameters()
-        {
-            MaximumFPSLimitPercent = 98.0;
-            SynchronizationFpsLimitPercent = 100.0;
-            UseOptimalPixelClock = true;
-            PixelClockTestingPeriodMs = 5000;
-            FallbackPixelClockMHz = 384;
-        }
-
-        [LocalizedDisplayName("maximumFPSLimit")]
-        [LocalizedDescription("maximumFPSLimitDesc")]
-        public double MaximumFPSLimitPercent
-        {
-            get { return _maximumFPSLimitPercent; }
-            set
-            {
-                // Valid range is (0, 100]: zero is rejected and 100 is allowed.
-                if (value <= 0 || value > 100) throw new ArgumentOutOfRangeException("value");
-                _maximumFPSLimitPercent = value;
-            }
-        }
-
-        [LocalizedDisplayName("synchronizationFpsLimit")]
-        [LocalizedDescription("synchronizationFpsLimitDesc")]
-        public double SynchronizationFpsLimitPercent
-        {
-            get { return _synchronizationFpsLimitPercent; }
-            set
-            {
-                // Valid range is [0, 100], so zero is allowed here, unlike MaximumFPSLimitPercent.
-                if (value < 0 || value > 100) throw new ArgumentOutOfRangeException("value");
-                _synchronizationFpsLimitPercent = value;
-            }
-        }
-
-        [LocalizedDisplayName("useOptimalPixelClock")]
-        [LocalizedDescription("useOptimalPixelClockDesc")]
-        [TypeConverter(typeof(YesNoBooleanConverter))]
-        public bool UseOptimalPixelClock { get; set; }
-
-        [LocalizedDisplayName("pixelClockTestingPeriod")]
-        [LocalizedDescription("pixelClockTestingPeriodDesc")]
-        public int PixelClockTestingPeriodMs
-        {
-            get { return _pixelClockTestingPeriodMs; }
-            set
-            {
-                // Valid range is 4000 to 20000 ms inclusive.
-                if (value < 4000 || value > 20000) throw new ArgumentOutOfRangeException("value");
-                _pixelClockTestingPeriodMs = value;
-            }
-        }
-
-        [LocalizedDisplayName("fallbackPixelClockMHz")]
-        [LocalizedDescription("fallbackPixelClockMHzDesc")]
-        public int FallbackPixelClockMHz
-        {
-            get { return _fallbackPixelClockMHz; }
-            set
-            {
-                // Must be positive.
-                if (value <= 0) throw new ArgumentOutOfRangeException("value");
-                _fallbackPixelClockMHz = value;
-            }
-        }
-    }
-
-    #endregion
 }
