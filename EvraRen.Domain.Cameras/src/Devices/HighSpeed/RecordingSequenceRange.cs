@@ -8,7 +8,7 @@ namespace EvraRen.Domain.Cameras.Devices.HighSpeed
     internal class RecordingSequenceRange
     {
         private int _start;
-        private int _frameCount;
+        private readonly int _frameCount;
 
         internal RecordingSequenceRange(int length)
         {

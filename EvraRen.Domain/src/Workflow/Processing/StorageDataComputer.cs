@@ -195,7 +195,6 @@ namespace EvraRen.Domain.Workflow.Processing
                     _asyncResult = null;
                     _setDataDelegate.EndInvoke(pending);
                 }
-                _asyncResult = null;
             }
         }
 
