@@ -283,8 +283,8 @@ namespace EvraRen.Domain.DataTypes.Primitives
 
         /// <summary>
         /// The default name is derived from type and id and also serves as the key for user
-        /// aliases, so changing a prefix drops the existing aliases. Crack probes share the "C"
-        /// prefix with calibration probes, and strain gauges share "S" with surfaces.
+        /// aliases, so changing a prefix drops the existing aliases. Strain gauges share "S" with
+        /// surfaces, which add underscores rather than a number.
         /// </summary>
         internal string GetDefaultName()
         {
@@ -335,7 +335,7 @@ namespace EvraRen.Domain.DataTypes.Primitives
                     result = "G" + Id;
                     break;
                 case PrimitiveType.CrackProbe:
-                    result = "C" + Id;
+                    result = "Cr" + Id;
                     break;
                 case PrimitiveType.CrackDetectionConstraint:
                     // Constraints have no display name, so they all share the empty alias key.
