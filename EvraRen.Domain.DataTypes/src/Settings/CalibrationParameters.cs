@@ -38,10 +38,6 @@ namespace EvraRen.Domain.DataTypes.Settings
         private int _gridWidth;
         private int _gridHeight;
         private int _radialDistortions;
-        /// <summary>
-        /// This value is never serialized because its property has no DataMember, so a loaded
-        /// object keeps the null set in SetDefaults.
-        /// </summary>
         private double? _gridNullableUnitDistanceMm;
 
         public CalibrationParameters()
@@ -93,6 +89,7 @@ namespace EvraRen.Domain.DataTypes.Settings
             }
         }
 
+        [DataMember]
         [ReadOnly(true)]
         [LocalizedDisplayName(ResourceType.Settings, "CalibrationGridParameters_gridUnitDistance")]
         [LocalizedDescription(ResourceType.Settings, "CalibrationGridParameters_gridUnitDistanceMmDesc")]
