@@ -116,8 +116,8 @@ namespace EvraRen.Presenter.Windows
 
         private void CoordinateSystem_PropertyChanged(object sender, PerspCoordSystemPropertyName name)
         {
-            // Only the active flag updates the status; the calibration set by LoadCalibration is
-            // on the storage's system and does not pass through this handler.
+            // Raised both for the active flag and for a new calibration; the local copy refers to
+            // the storage's system, so a calibration set by LoadCalibration passes through here.
             if (name == PerspCoordSystemPropertyName.CameraCalibration)
             {
                 _monoSceneView.SetCameraCalibrationStatus(_coordinateSystem.Value.CameraCalibration != null, 
