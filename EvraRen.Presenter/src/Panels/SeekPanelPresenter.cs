@@ -283,11 +283,6 @@ namespace EvraRen.Presenter.Panels
 
         public void PlayerStopAndSeekToReference()
         {
-            // Does nothing unless playback is running, so it never seeks to the reference when
-            // idle.
-            if (!_timer.IsRunning)
-                return;
-
             PlayerStop();
             SeekToReference();
         }
