@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
+using EvraRen.Domain.DataTypes.Geometry;
+using EvraRen.Domain.DataTypes.Primitives;
 using EvraRen.Domain.DataTypes.Settings;
+using EvraRen.Utilities;
 using EvraRen.Utilities.DomainTools;
 using NUnit.Framework;
 
@@ -64,6 +67,36 @@ namespace EvraRen.Tests.DataTypes
             CollectionAssert.AreEqual(new[] { SystemSettingPropertyName.DebuggingParameters }, systemChanges);
             CollectionAssert.AreEqual(new[] { ComputationSettingPropertyName.CorrelationParameters }, computationChanges);
             CollectionAssert.AreEqual(new[] { PresentationSettingPropertyName.PostProcessingParameters }, presentationChanges);
+        }
+
+        [Test]
+        public void TheGridUnitDistanceIsStoredWithTheProjectSettings()
+        {
+            var computation = new ComputationSettings();
+            computation.CalibrationParameters.GridNullableUnitDistanceMm = 2.5;
+
+            var path = Path.GetTempFileName();
+            ObjectSerializer<ComputationSettings>.Serialize(path, computation);
+            var copy = ObjectSerializer<ComputationSettings>.DeserializeFromFile(path);
+            File.Delete(path);
+
+            Assert.AreEqual(2.5, copy.CalibrationParameters.GridNullableUnitDistanceMm);
+        }
+
+        [Test]
+        public void RenamingACrackProbeLeavesTheCalibrationProbeOfTheSameIdAlone()
+        {
+            SettingsLocator.Instance.RegisterSettings(new PresentationSettings());
+            UniqueIdService.Instance.ProjectIdProvider.ResetUniqueIdTypeCounter(ProjectUniqueIdType.CalibrationProbe);
+            UniqueIdService.Instance.ProjectIdProvider.ResetUniqueIdTypeCounter(ProjectUniqueIdType.CrackProbe);
+            var calibration = ReferencePrimitiveBase.Create(PrimitiveType.CalibrationProbe, new DoublePoint(1, 1));
+            var crack = ReferencePrimitiveBase.Create(PrimitiveType.CrackProbe, new DoublePoint(0, 0), new DoublePoint(5, 0));
+            var calibrationName = calibration.Name;
+
+            crack.Name = "Notch";
+
+            Assert.AreEqual("Notch", crack.Name);
+            Assert.AreEqual(calibrationName, calibration.Name);
         }
     }
 }
