@@ -99,9 +99,9 @@ namespace EvraRen.UI.Charts.Services
 
 			lock (_lockObject)
 			{
-				// The limit is checked against the chart's total of defined points over all
-				// series, not against this series' queue length.
-				if (_chart.GetTotalPoints() >= _historySize)
+				// The limit is checked against this series' queue length; an empty queue has
+				// nothing to drop.
+				if (seriesHistory.Count > 0 && seriesHistory.Count >= _historySize)
 				{
 					seriesHistory.Dequeue();
 				}
