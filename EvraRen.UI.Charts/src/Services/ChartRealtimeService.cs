@@ -95,10 +95,9 @@ namespace EvraRen.UI.Charts.Services
 		/// <param name="y">Y value of the point.</param>
 		public void PushPointToHistory(string seriesName, double x, double y)
 		{
-			var seriesHistory = GetSeriesHistory(seriesName);
-
 			lock (_lockObject)
 			{
+				var seriesHistory = GetSeriesHistory(seriesName);
 				// The limit is checked against this series' queue length; an empty queue has
 				// nothing to drop.
 				if (seriesHistory.Count > 0 && seriesHistory.Count >= _historySize)
