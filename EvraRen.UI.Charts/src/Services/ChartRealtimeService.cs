@@ -131,7 +131,10 @@ namespace EvraRen.UI.Charts.Services
 		public void Clear()
 		{
 			// Histories are dropped too, so a later Invalidate redraws nothing.
-			_seriesHistories.Clear();
+			lock (_lockObject)
+			{
+				_seriesHistories.Clear();
+			}
 			_chart.Clear();
 		}
 
