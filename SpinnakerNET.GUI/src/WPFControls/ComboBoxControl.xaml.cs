@@ -660,8 +660,7 @@ namespace SpinnakerNET.GUI.WPFControls
                     // Here we attempt to apply the function to the node. If it doesn't work, an exception will be thrown.
                     _enumNode.Value = (EnumValue)CurrentlySelectedEntry.Value;
 
-                    // If the write throws, this line is skipped and _skipCallback stays true, so
-                    // later device callbacks are ignored until a completed update resets it.
+                    // If the write throws, the catch below lowers _skipCallback instead.
                     _skipCallback = false;
 
                     // Controls that depend on this setting are refreshed after the write, because
@@ -678,6 +677,7 @@ namespace SpinnakerNET.GUI.WPFControls
             }
             catch (Exception thrown)
             {
+                _skipCallback = false;
                 // Any failure while writing, including a value the device rejects, reaches the
                 // caller as a new Exception that carries only the message of the original.
                 throw new Exception(string.Format("There was a problem updating {0} node. {1}", _propertyToControl, thrown.Message));
