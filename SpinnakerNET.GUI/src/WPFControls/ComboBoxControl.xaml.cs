@@ -678,9 +678,10 @@ namespace SpinnakerNET.GUI.WPFControls
             catch (Exception thrown)
             {
                 _skipCallback = false;
-                // Any failure while writing, including a value the device rejects, reaches the
-                // caller as a new Exception that carries only the message of the original.
-                throw new Exception(string.Format("There was a problem updating {0} node. {1}", _propertyToControl, thrown.Message));
+                // Any failure while writing, including a value the device rejects, is logged, and
+                // the selection goes back to the node's current value.
+                log.Debug(string.Format("There was a problem updating {0} node. {1}", _propertyToControl, thrown.Message));
+                UpdateControlStatus();
             }
         }
 
