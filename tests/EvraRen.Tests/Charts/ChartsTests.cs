@@ -342,6 +342,20 @@ namespace EvraRen.Tests.Charts
         }
 
         [Test]
+        public void ChartRealtimeService_LimitsEachSeriesHistoryOnItsOwn()
+        {
+            var chart = Show(new TestLineChart());
+            var service = new ChartRealtimeService(chart);
+            service.SetHistorySize(2);
+            for (int i = 1; i <= 3; i++)
+                service.PushPointToHistory("live", i, i * 10);
+            service.Invalidate();
+            service.PushPointToHistory("other", 1, 1);
+            service.Invalidate();
+            Assert.That(chart.GetTotalPoints(), Is.EqualTo(3));
+        }
+
+        [Test]
         public void AcquireDisplayedImage_WritesAPdfOfTheChart()
         {
             var chart = Show(new TestLineChart());
