@@ -95,13 +95,12 @@ namespace EvraRen.UI.Charts.Services
 		/// <param name="y">Y value of the point.</param>
 		public void PushPointToHistory(string seriesName, double x, double y)
 		{
-			var seriesHistory = GetSeriesHistory(seriesName);
-
 			lock (_lockObject)
 			{
-				// The limit is checked against the chart's total of defined points over all
-				// series, not against this series' queue length.
-				if (_chart.GetTotalPoints() >= _historySize)
+				var seriesHistory = GetSeriesHistory(seriesName);
+				// The limit is checked against this series' queue length; an empty queue has
+				// nothing to drop.
+				if (seriesHistory.Count > 0 && seriesHistory.Count >= _historySize)
 				{
 					seriesHistory.Dequeue();
 				}
@@ -132,7 +131,10 @@ namespace EvraRen.UI.Charts.Services
 		public void Clear()
 		{
 			// Histories are dropped too, so a later Invalidate redraws nothing.
-			_seriesHistories.Clear();
+			lock (_lockObject)
+			{
+				_seriesHistories.Clear();
+			}
 			_chart.Clear();
 		}
 
