@@ -570,36 +570,46 @@ namespace EvraRen.Domain.Cameras.Devices
 
 			_log.Info("IDSCamera: Initializing optimal pixel clock...");
 
-			var status = _camera.Timing.Optimal(_idsCameraParameters.PixelClockTestingPeriodMs, out pixelClock, out newFps);
-			if (status == Status.Success)
+			// A failed search or fallback is logged, and the requested acquisition parameters are
+			// still restored below, so capture can start.
+			Status status;
+			try
 			{
-				_log.Info("IDSCamera: Optimal pixel clock initialized successfully.");
+				status = _camera.Timing.Optimal(_idsCameraParameters.PixelClockTestingPeriodMs, out pixelClock, out newFps);
+				if (status == Status.Success)
+				{
+					_log.Info("IDSCamera: Optimal pixel clock initialized successfully.");
+				}
+				else if (status == Status.NotSupported)
+				{
+					Range<int> pixelClockRange;
+					status = _camera.Timing.PixelClock.GetRange(out pixelClockRange);
+					if (status != Status.Success)
+						throw new IDSCameraException("IDSCamera: Timing.PixelClock.GetRange() failed!", status);
+
+					// The fallback clock is clamped into the camera range. Then the last listed clock
+					// at or above it is chosen; Last throws if none is.
+					var pixelClockClipped = Math.Min(Math.Max(_idsCameraParameters.FallbackPixelClockMHz, pixelClockRange.Minimum), pixelClockRange.Maximum);
+
+					int[] pixelClocks;
+					status = _camera.Timing.PixelClock.GetList(out pixelClocks);
+					if (status != Status.Success)
+						throw new IDSCameraException("IDSCamera: Timing.PixelClock.GetList() failed!", status);
+
+					status = _camera.Timing.PixelClock.Set(pixelClocks.Last(value => (pixelClockClipped <= value)));
+					if (status != Status.Success)
+						throw new IDSCameraException("IDSCamera: Timing.PixelClock.Set() failed!", status);
+
+					_log.Info("IDSCamera: Optimal pixel clock is not supported, using a fallback value instead.");
+				}
+				else
+				{
+					throw new IDSCameraException("IDSCamera: Optimal() failed!", status); ;
+				}
 			}
-			else if (status == Status.NotSupported)
+			catch (IDSCameraException e)
 			{
-				Range<int> pixelClockRange;
-				status = _camera.Timing.PixelClock.GetRange(out pixelClockRange);
-				if (status != Status.Success)
-					throw new IDSCameraException("IDSCamera: Timing.PixelClock.GetRange() failed!", status);
-
-				// The fallback clock is clamped into the camera range. Then the last listed clock
-				// at or above it is chosen; Last throws if none is.
-				var pixelClockClipped = Math.Min(Math.Max(_idsCameraParameters.FallbackPixelClockMHz, pixelClockRange.Minimum), pixelClockRange.Maximum);
-
-				int[] pixelClocks;
-				status = _camera.Timing.PixelClock.GetList(out pixelClocks);
-				if (status != Status.Success)
-					throw new IDSCameraException("IDSCamera: Timing.PixelClock.GetList() failed!", status);
-
-				status = _camera.Timing.PixelClock.Set(pixelClocks.Last(value => (pixelClockClipped <= value)));
-				if (status != Status.Success)
-					throw new IDSCameraException("IDSCamera: Timing.PixelClock.Set() failed!", status);
-
-				_log.Info("IDSCamera: Optimal pixel clock is not supported, using a fallback value instead.");
-			}
-			else
-			{
-				throw new IDSCameraException("IDSCamera: Optimal() failed!", status); ;
+				_log.Error("IDSCamera: Pixel clock initialization failed!", e);
 			}
 
 			// Everything requested during tuning is applied now: AOI, trigger mode and capture.
