@@ -369,9 +369,9 @@ namespace EvraRen.Domain.Cameras
                             _composingBuffer = null;
                         }
                     }
-                    // Whether sent, dropped, or still waiting on non-essential frames, a buffer
-                    // that reached this point is discarded, so the next frame starts a fresh set.
-                    if (_composingBuffer != null)
+                    // A complete set the queue had no room for is discarded, so the next frame
+                    // starts a fresh set. A set still waiting on non-essential frames is kept.
+                    if (_composingBuffer != null && (!_waitForNonEssentials || _bufferConfig.HaveAllFramesOfType(false, _composingBuffer)))
                     {
                         _composingBuffer.Dispose();
                         _composingBuffer = null;
