@@ -35,12 +35,12 @@ namespace EvraRen.Domain.Cameras.Devices
             double frameReadyTimestamp = PerfCounter.Instance.Seconds;
             DateTime frameReadyDateTime = DateTime.Now;
 
-            // Frames still in flight after stop are dropped rather than delivered.
-            if (!IsRunning) return;
             // Disposing the event data hands the request buffer back to the driver, so the pixel
             // pointer is only valid inside this block.
             using (RequestReadyEventData d = e.data)
             {
+                // Frames still in flight after stop are dropped rather than delivered.
+                if (!IsRunning) return;
                 // Failed or incomplete requests are skipped silently; no frame event is raised for
                 // them.
                 if (!d.request.isOK) return;
