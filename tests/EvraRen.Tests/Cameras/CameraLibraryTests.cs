@@ -206,6 +206,28 @@ namespace EvraRen.Tests.Cameras
         }
 
         [Test]
+        public void SetWaitingForANonEssentialFrameIsSentWhenThatFrameComes()
+        {
+            const System.Reflection.BindingFlags Internal = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            var cameras = new IPhysicalCamera[] { new NullCamera(), new NullCamera() };
+            var fire = typeof(CameraBase).GetMethod("FireNewFrameEvent", Internal);
+            var sets = new BlockingCollection<int>();
+            using (var source = (MultiFrameSource)Activator.CreateInstance(typeof(MultiFrameSource), Internal, null, new object[] { cameras, new[] { true, false }, 2, true }, null))
+            {
+                source.NewFrame += (sender, e) => sets.Add(e.Info.FrameId);
+                // The essential camera delivers first, the non-essential one after it.
+                foreach (var camera in cameras)
+                {
+                    fire.Invoke(camera, new object[] { new CameraSingleFrameEventArgs(new CameraFrameInfo(1, DateTime.Now, 0), null) });
+                }
+
+                int id;
+                Assert.IsTrue(sets.TryTake(out id, 5000), "the set was dropped");
+                Assert.AreEqual(1, id);
+            }
+        }
+
+        [Test]
         public void FolderWithOneImageIsRefusedWithTheFakesMessage()
         {
             MakeImages(_root, 0, 1);
