@@ -31,6 +31,10 @@ namespace EvraRen.Domain.Computation.Computers
             if (frames == null)
                 throw new ArgumentNullException("frames");
             LegacyContract.Requires<ArgumentException>(frames.Count == 1);
+            // With no reference points the base built no correlator and read no options, so there
+            // is nothing to move.
+            if (ComputedImagePoints[0].Length == 0)
+                return;
 
             ReInitCorrelator(frames[0]);
         }
