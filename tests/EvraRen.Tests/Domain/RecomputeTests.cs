@@ -114,6 +114,33 @@ namespace EvraRen.Tests.Domain
         }
 
         /// <summary>
+        /// A PIV field with no grid points has nothing to follow; the probe beside it is still
+        /// followed and the recomputation ends without a failure.
+        /// </summary>
+        [Test]
+        public void PivFieldWithoutGridPointsDoesNotFailTheRecomputation()
+        {
+            var images = DomainJobEnvironment.MakeImages(Path.Combine(_env.Folder, "images"), 2, Width, Height, Deformed);
+            using (var app = ImportProject(_env, "piv", images))
+            {
+                var project = app.ProjectManager.ProjectDomainServicesOrNull;
+                var scene = project.ProjectStorage.SceneStorages.Single();
+                var refData = scene.CameraStorages[0].ReferenceData;
+                var probeAt = new DoublePoint(70, 60);
+                refData.AddPrimitive(ReferencePrimitiveBase.Create(PrimitiveType.PointProbe, probeAt));
+                refData.AddPrimitive(ReferencePrimitiveBase.Create(PrimitiveType.PivField));
+                var failures = 0;
+                project.TestManager.ComputationFailedAsync += (s, e) => failures++;
+
+                Recompute(project);
+
+                Assert.AreEqual(0, failures);
+                Assert.AreEqual(ShiftX + Stretch * (probeAt.X - CentreX),
+                    Value(scene.GetGraphData(1), refData.GetPointProbes().Single().Name, GraphDataValueType.DisplacementInX), 0.05);
+            }
+        }
+
+        /// <summary>
         /// A probe whose pattern is gone from the second image (the specimen swapped for another)
         /// is lost there: no displacement, the scene reports that nothing was computed, and the
         /// recomputation still ends as usual.
