@@ -86,6 +86,7 @@ namespace EvraRen.Tests.DataTypes
         [Test]
         public void RenamingACrackProbeLeavesTheCalibrationProbeOfTheSameIdAlone()
         {
+            SettingsLocator.Instance.RegisterSettings(new ComputationSettings());
             SettingsLocator.Instance.RegisterSettings(new PresentationSettings());
             UniqueIdService.Instance.ProjectIdProvider.ResetUniqueIdTypeCounter(ProjectUniqueIdType.CalibrationProbe);
             UniqueIdService.Instance.ProjectIdProvider.ResetUniqueIdTypeCounter(ProjectUniqueIdType.CrackProbe);
