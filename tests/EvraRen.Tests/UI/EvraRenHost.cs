@@ -159,6 +159,22 @@ partial class User
 				ReportWindow(main);
 				Shoot();
 			}));
+			// The seeker moved to a later frame; Stop, with nothing playing, goes back to the reference.
+			Control seeker = null;
+			PropertyInfo seekerValue = null;
+			_steps.Enqueue(() => OnMain(main =>
+			{
+				Control seekPanel = AllControls(main).First(control => control.GetType().Name == "SeekPanel");
+				seeker = Field<Control>(seekPanel, "_frameSeeker");
+				seekerValue = seeker.GetType().GetProperty("Value");
+				seekerValue.SetValue(seeker, 3);
+				main.BeginInvoke(new Action(Field<ToolStripItem>(seekPanel, "_playerStop").PerformClick));
+			}));
+			_steps.Enqueue(() => OnMain(main =>
+			{
+				WaitFor((int)seekerValue.GetValue(seeker) != 3);
+				Console.WriteLine("STOPPED AT FRAME " + seekerValue.GetValue(seeker));
+			}));
 			DateTime saved = DateTime.MinValue;
 			_steps.Enqueue(() => OnMain(main => { saved = File.GetLastWriteTimeUtc(project); Menu(main, "_saveMenuItem"); }));
 			_steps.Enqueue(() => OnMain(main =>

@@ -83,6 +83,12 @@ namespace EvraRen.Tests.UI
 		}
 
 		[Test]
+		public void StopSeeksBackToTheReferenceFrameWithNothingPlaying()
+		{
+			StringAssert.Contains("STOPPED AT FRAME 0", _tourOutput);
+		}
+
+		[Test]
 		public void SaveCloseAndLoadTheProject()
 		{
 			StringAssert.Contains("SAVED made.mpr", _tourOutput);
