@@ -154,8 +154,8 @@ namespace EvraRen.UI.Windows {
       Link.RunBlocking(() => {
         ListViewItem listViewItem = new ListViewItem(new[] {
           info.FrameId.ToString(),
-          info.Time.ToLongTimeString(),
           info.Description,
+          info.Time.ToLongTimeString(),
           info.ErrorPx.ToStringInUI(),
           info.SpacingMm.ToStringInUI()
         }) { Checked = true };
