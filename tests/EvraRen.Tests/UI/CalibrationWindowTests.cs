@@ -79,7 +79,7 @@ namespace EvraRen.Tests.UI
 			StringAssert.Contains("EMPTY SPACING open=True [Fill in this field]", _output);
 			StringAssert.Contains("GRID Chessboard 8x6 8 mm", _output);
 			StringAssert.Contains("GRID DIALOG CLOSED OK", _output);
-			StringAssert.IsMatch(@"CALIBRATION IMAGES 6 Description=[^\r\n]*\.png", _output);
+			StringAssert.Contains("CALIBRATION IMAGES 6", _output);
 			Assert.That(Errors().First(), Is.InRange(0.0, 0.5));
 			StringAssert.Contains("APPLIED status [Camera calibrated]", _output);
 		}

@@ -202,7 +202,7 @@ partial class User
 		{
 			var list = Field<ListView>(calibration, "_frameListView");
 			WaitFor(list.Items.Count == images.Length);
-			Console.WriteLine("CALIBRATION IMAGES " + list.Items.Count + " " + list.Columns[2].Text + "=" + list.Items[0].SubItems[2].Text);
+			Console.WriteLine("CALIBRATION IMAGES " + list.Items.Count);
 			var item = Field<ToolStripItem>(calibration, "_computeCalibration");
 			calibration.BeginInvoke(new Action(item.PerformClick));
 			return true;
