@@ -83,7 +83,18 @@ namespace EvraRen.Tests.Domain
         public void Dispose()
         {
             RegistrationManager.DisposeInstance();
+            ForgetDisposedInstance<RegistrationManager>();
             try { Directory.Delete(Folder, true); } catch (IOException) { }
+        }
+
+        /// <summary>
+        /// A stale pointer that Mono's conservative collector still finds on a pool thread's stack
+        /// can keep a disposed single instance reachable; the next test's must not take it for a
+        /// live one.
+        /// </summary>
+        internal static void ForgetDisposedInstance<T>() where T : class
+        {
+            ((WeakReference)typeof(EvraRen.Utilities.SingleInstanceClass<T>).GetField("LiveInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Target = null;
         }
     }
 }

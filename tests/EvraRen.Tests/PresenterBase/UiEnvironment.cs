@@ -189,6 +189,7 @@ namespace EvraRen.Tests.PresenterBase
             Services = null;
             Reporter = null;
             Domain = null;
+            DomainEnvironment.ForgetDisposedInstance<UiStateManager>();
         }
     }
 
