@@ -19,6 +19,7 @@ namespace EvraRen.Tests.Cameras
     public class CameraLibraryTests
     {
         private const int Width = 8, Height = 6, FileCount = 3;
+        private const System.Reflection.BindingFlags Internal = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
 
         private string _root;
 
@@ -195,7 +196,6 @@ namespace EvraRen.Tests.Cameras
         [Test]
         public void HighSpeedRecordingNotStartingAtFrameOneHasItsOwnLengthAndEndFrame()
         {
-            const System.Reflection.BindingFlags Internal = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
             var type = typeof(CameraLibrary).Assembly.GetType("EvraRen.Domain.Cameras.Devices.HighSpeed.RecordingSequenceRange");
             var range = Activator.CreateInstance(type, Internal, null, new object[] { 100 }, null);
 
@@ -208,7 +208,6 @@ namespace EvraRen.Tests.Cameras
         [Test]
         public void SetWaitingForANonEssentialFrameIsSentWhenThatFrameComes()
         {
-            const System.Reflection.BindingFlags Internal = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
             var cameras = new IPhysicalCamera[] { new NullCamera(), new NullCamera() };
             var fire = typeof(CameraBase).GetMethod("FireNewFrameEvent", Internal);
             var sets = new BlockingCollection<int>();
