@@ -126,9 +126,12 @@ namespace EvraRen.Domain.Testers
             // Reuses the same check id, so a new check on CHK_1 or CHK_2 replaces the earlier one
             // with that id.
             var result = _edc.Check.SetCheckX(id, sensor, limit, basicTare, mode, action, DoPE.CTRL.SPEED, 0, 0, 0, 0, ref _tan);
-            // A failed check is only reported; the move started before it keeps running
-            // unsupervised.
-            IsEdcOk(result);
+            // A failed check is reported and the move started before it is halted, so it does not
+            // run on unsupervised.
+            if (!IsEdcOk(result))
+            {
+                Stop();
+            }
         }
 
         private long GetKeyCode(DoPE.KEY key)

@@ -102,9 +102,9 @@ namespace EvraRen.Utilities
             if (_disposed)
                 return;
 
-            // Stop runs only on an explicit Dispose, not from the finalizer.
-            if (disposing)
-                Stop();
+            // Stop runs from the finalizer too: a timer left running would call the collected
+            // callback.
+            Stop();
 
             _disposed = true;
         }

@@ -1993,7 +1993,7 @@ namespace SpinnakerNET.GUI.WPFControls
             }
 
             // Check device is selected
-            if (theDevice == null)
+            if ((theDevice == null) || (theDevice.CameraObject == null))
             {
                 return;
             }

@@ -191,9 +191,9 @@ namespace SpinnakerNET.GUI.WPFControls
             _updateWorker.DoWork += _updateWorker_DoWork;
             _updateWorker.RunWorkerCompleted += _updateWorker_RunWorkerCompleted;
 
-            // The copy shares the original's Entries collection object, not a copy of it. Clearing
-            // the list in one control clears it in the other.
-            Entries = originalControl.Entries;
+            // The copy gets its own Entries collection, so refilling it leaves the original's list
+            // and selection alone.
+            Entries = new ObservableCollection<Entry>(originalControl.Entries);
             CurrentlySelectedEntry = originalControl.CurrentlySelectedEntry;
             SetMapper(originalControl.GetMapper());
             // Connect runs before the copy's label and tooltip settings are applied. The settings
@@ -431,6 +431,10 @@ namespace SpinnakerNET.GUI.WPFControls
         /// </summary>
         private void timer_Tick(object sender, EventArgs e)
         {
+            // The list is not rebuilt while the user has the drop-down open.
+            if (_userEditing)
+                return;
+
             try
             {
                 PopulateEntries();

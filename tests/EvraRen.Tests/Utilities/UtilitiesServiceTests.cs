@@ -1,7 +1,9 @@
 namespace EvraRen.Tests.Utilities
 {
+    using System;
     using System.Collections.Generic;
     using System.IO;
+    using System.Reflection;
     using System.Threading;
     using EvraRen.Utilities;
     using EvraRen.Utilities.DomainTools;
@@ -28,6 +30,32 @@ namespace EvraRen.Tests.Utilities
 
                 Assert.That(ticksAtStop, Is.InRange(5, 40));
                 Assert.AreEqual(ticksAtStop, Volatile.Read(ref ticks), "The timer ticked after Stop.");
+            }
+        }
+
+        [Test]
+        public void FinalizingARunningHighResolutionTimerStopsIt()
+        {
+            var ticks = 0;
+            var timer = new HighResolutionTimer();
+            try
+            {
+                timer.Tick += (s, e) => Interlocked.Increment(ref ticks);
+                timer.Start(5);
+                Thread.Sleep(50);
+
+                // The finalizer is called directly, so the timer stays reachable while the ticks
+                // are counted.
+                typeof(HighResolutionTimer).GetMethod("Finalize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(timer, null);
+                var ticksAfterFinalizing = Volatile.Read(ref ticks);
+                Thread.Sleep(100);
+
+                Assert.AreEqual(ticksAfterFinalizing, Volatile.Read(ref ticks), "The finalized timer still ticked.");
+            }
+            finally
+            {
+                timer.Stop();
+                GC.SuppressFinalize(timer);
             }
         }
 

@@ -361,9 +361,9 @@ namespace EvraRen.Domain.Cameras.Devices.HighSpeed
           throw new PhotronCameraException("PDC_GetVariableMaxRate failed!", retCode);
         }
 
-        // This keeps the highest listed rate strictly below maxRate, which relies on the list
-        // being ascending. Last throws if no listed rate is below maxRate.
-        maxFps = fpsArray.Last(item => item < maxRate);
+        // This keeps the highest listed rate up to maxRate, which relies on the list being
+        // ascending. Last throws if no listed rate is up to maxRate.
+        maxFps = fpsArray.Last(item => item <= maxRate);
       }
       else
       {
@@ -507,8 +507,8 @@ namespace EvraRen.Domain.Cameras.Devices.HighSpeed
           height = Math.Max(height, minHeight);
 
           // The resolution is changed first in value, and the frame rate is then checked against
-          // what the new size allows. The old rate is kept only if it is strictly below maxRate;
-          // otherwise the highest listed rate below maxRate is used.
+          // what the new size allows. The old rate is kept if it does not exceed maxRate;
+          // otherwise the highest listed rate up to maxRate is used.
           var oldFps = (uint)GetFps().Value;
           var fpsList = GetFpsList();
 
@@ -524,7 +524,7 @@ namespace EvraRen.Domain.Cameras.Devices.HighSpeed
             throw new PhotronCameraException("PDC_GetVariableMaxRate failed!", retCode);
           }
 
-          var newFps = oldFps < maxRate ? oldFps : fpsList.Last(item => item < maxRate);
+          var newFps = oldFps <= maxRate ? oldFps : fpsList.Last(item => item <= maxRate);
 
           SetVariableFpsAndResolution(newFps, width, height, xPos, yPos);
         }
